@@ -1,0 +1,9 @@
+namespace Common.MVVM.Converters
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    internal class MenuItemDataTemplateSelector
+    {
+    }
+}

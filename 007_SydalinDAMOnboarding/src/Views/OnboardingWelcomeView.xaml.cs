@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+using Sydalin.DAM.Onboarding.Models;
+
+namespace Sydalin.DAM.Onboarding.Views
+{
+    /// <summary>
+    /// Interaction logic for OnboardingWelcomeView.xaml
+    /// </summary>
+    public partial class OnboardingWelcomeView : UserControl
+    {
+        /// <summary>
+        /// Loads the XAML layout; this class sets no DataContext of its own.
+        /// </summary>
+        public OnboardingWelcomeView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,338 @@
+using System;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using Common.Infrastructure.Enums.FlipRotate;
+using Common.Infrastructure.Models.FlipRotate;
+using MiplWrapper;
+
+namespace Common.Core.Models
+{
+    /// <summary>
+    /// Maps sizes, normalized points, angles and bitmaps between the unrotated image and its
+    /// flipped and rotated display.
+    /// </summary>
+    public static class FlipRotateHelper
+    {
+        public static bool CheckForFlipRotate(FlipRotateInfo info)
+        {
+            // A null info counts as having no flip or rotation.
+            return info != null && (info.Angle != RotationAngle.Angle_0 || info.FlipHorizontal || info.FlipVertical);
+        }
+
+        /// <summary>
+        /// Only 90 and 270 degree orientations swap width and height, so 800x600 becomes 600x800.
+        /// </summary>
+        public static System.Drawing.Size GetSizeBeforeFlipRotate(System.Drawing.Size size, ImageOrientationEnum imageOrientation)
+        {
+            if (imageOrientation == ImageOrientationEnum.Rt90_FlipHorizontal || imageOrientation == ImageOrientationEnum.Rt90_FlipNone ||
+               imageOrientation == ImageOrientationEnum.Rt270_FlipHorizontal || imageOrientation == ImageOrientationEnum.Rt270_FlipNone)
+            {
+                return new System.Drawing.Size(size.Height, size.Width);
+            }
+            return size;  
+        }
+        
+        /// <summary>
+        /// A null source returns null, but a null info throws when it is read.
+        /// </summary>
+        public static BitmapSource ApplyFlipRotateTransform(BitmapSource source, FlipRotateInfo info)
+        {
+            if (source == null)
+                return null;
+            
+            TransformGroup transformGroup = new TransformGroup();
+
+            // The rotation is added before the flips, and the group applies its children in order,
+            // so changing the order changes the result for rotated and flipped images.
+            AttachAngleTransform(transformGroup, info.Angle);
+            AttachFlipTransform(transformGroup, info.FlipVertical, info.FlipHorizontal);
+            BitmapSource bitmapSource = ApplyTransform(source, transformGroup);
+
+            // Freezing lets the bitmap be used from threads other than the one that created it.
+            if (bitmapSource.CanFreeze)
+            {
+                bitmapSource.Freeze();
+            }
+            
+            return bitmapSource;
+        }
+
+        /// <summary>
+        /// Points are normalized to 0..1, so a flip is written as 1 - coordinate. Orientations not
+        /// listed pass through unchanged.
+        /// </summary>
+        public static Point ApplyFlipRotateTransformPoint(Point sourcePoint, FlipRotateInfo info)
+        {
+            switch (info.GetImageOrientation())
+            {
+                case ImageOrientationEnum.Rt0_FlipNone: /// normal picture rotation
+                    return sourcePoint;
+                case ImageOrientationEnum.Rt0_FlipHorizontal: /// flipped horizontal picture rotation
+                    return new Point(1 - sourcePoint.X, sourcePoint.Y);
+                case ImageOrientationEnum.Rt180_FlipHorizontal:
+                    return new Point(1 - sourcePoint.X, 1 - sourcePoint.Y);
+                case ImageOrientationEnum.Rt180_FlipVertical:
+                    return new Point(sourcePoint.X, 1 - sourcePoint.Y);
+                case ImageOrientationEnum.Rt90_FlipHorizontal:
+                    return new Point(sourcePoint.Y, sourcePoint.X);
+                case ImageOrientationEnum.Rt90_FlipNone:
+                    return new Point(sourcePoint.Y, 1 - sourcePoint.X);
+                case ImageOrientationEnum.Rt270_FlipHorizontal:
+                    return new Point(1 - sourcePoint.Y, 1 - sourcePoint.X);
+                case ImageOrientationEnum.Rt270_FlipNone:
+                    return new Point(1 - sourcePoint.Y, sourcePoint.X);
+                default:
+                    return sourcePoint;
+            }
+        }
+
+        /// <summary>
+        /// This is the reverse of ApplyFlipRotateTransformPoint. The 90 and 270 no-flip cases swap
+        /// formulas with each other; the flip-only and combined cases are their own inverses.
+        /// </summary>
+        public static Point InvertFlipRotateTransformPoint(Point sourcePoint, FlipRotateInfo info)
+        {
+            switch (info.GetImageOrientation())
+            {
+                case ImageOrientationEnum.Rt0_FlipNone: /// normal picture rotation
+                    return sourcePoint;
+                case ImageOrientationEnum.Rt0_FlipHorizontal: /// flipped horizontal picture rotation
+                    return new Point(1 - sourcePoint.X, sourcePoint.Y);
+                case ImageOrientationEnum.Rt180_FlipHorizontal:
+                    return new Point(1 - sourcePoint.X, 1 - sourcePoint.Y);
+                case ImageOrientationEnum.Rt180_FlipVertical:
+                    return new Point(sourcePoint.X, 1 - sourcePoint.Y);
+                case ImageOrientationEnum.Rt90_FlipHorizontal:
+                    return new Point(sourcePoint.Y, sourcePoint.X);
+                case ImageOrientationEnum.Rt90_FlipNone:
+                    // Example: Apply maps (0.2, 0.3) to (0.3, 0.8), and this line maps it back to
+                    // (0.2, 0.3).
+                    return new Point(1 - sourcePoint.Y, sourcePoint.X);
+                case ImageOrientationEnum.Rt270_FlipHorizontal:
+                    return new Point(1 - sourcePoint.Y, 1 - sourcePoint.X);
+                case ImageOrientationEnum.Rt270_FlipNone:
+                    return new Point(sourcePoint.Y, 1 - sourcePoint.X);
+                default:
+                    return sourcePoint;
+            }
+        }
+
+        /// <summary>
+        /// Inverts a single X coordinate. In 90 and 270 degree orientations it lands on the other
+        /// axis, so setY is called instead of setX. Unlisted orientations call neither setter.
+        /// </summary>
+        public static void InvertFlipRotateTransformX(double x, FlipRotateInfo info, Action<double> setX, Action<double> setY)
+        {
+            switch (info.GetImageOrientation())
+            {
+                case ImageOrientationEnum.Rt0_FlipNone: /// normal picture rotation
+                    setX?.Invoke(x);
+                    break;
+                case ImageOrientationEnum.Rt0_FlipHorizontal: /// flipped horizontal picture rotation
+                    setX?.Invoke(1 - x);
+                    break;
+                case ImageOrientationEnum.Rt180_FlipHorizontal:
+                    setX?.Invoke(1 - x);
+                    break;
+                case ImageOrientationEnum.Rt180_FlipVertical:
+                    setX?.Invoke(x);
+                    break;
+                case ImageOrientationEnum.Rt90_FlipHorizontal:
+                    setY?.Invoke(x);
+                    break;
+                case ImageOrientationEnum.Rt90_FlipNone:
+                    setY?.Invoke(x);
+                    break;
+                case ImageOrientationEnum.Rt270_FlipHorizontal:
+                    setY?.Invoke(1 - x);
+                    break;
+                case ImageOrientationEnum.Rt270_FlipNone:
+                    setY?.Invoke(1 - x);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Inverts a single Y coordinate, the counterpart of InvertFlipRotateTransformX.
+        /// </summary>
+        public static void InvertFlipRotateTransformY(double y, FlipRotateInfo info, Action<double> setX, Action<double> setY)
+        {
+            switch (info.GetImageOrientation())
+            {
+                case ImageOrientationEnum.Rt0_FlipNone: /// normal picture rotation
+                    setY?.Invoke(y);
+                    break;
+                case ImageOrientationEnum.Rt0_FlipHorizontal: /// flipped horizontal picture rotation
+                    setY?.Invoke(y);
+                    break;
+                case ImageOrientationEnum.Rt180_FlipHorizontal:
+                    setY?.Invoke(1 - y);
+                    break;
+                case ImageOrientationEnum.Rt180_FlipVertical:
+                    setY?.Invoke(1 - y);
+                    break;
+                case ImageOrientationEnum.Rt90_FlipHorizontal:
+                    setX?.Invoke(y);
+                    break;
+                case ImageOrientationEnum.Rt90_FlipNone:
+                    setX?.Invoke(1 - y);
+                    break;
+                case ImageOrientationEnum.Rt270_FlipHorizontal:
+                    setX?.Invoke(1 - y);
+                    break;
+                case ImageOrientationEnum.Rt270_FlipNone:
+                    setX?.Invoke(y);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Only brings angles down into the range up to PI; values below -PI are left as they are.
+        /// </summary>
+        private static double NormalizeAngle(double angle)
+        {
+            while (angle > Math.PI)
+                angle -= 2 * Math.PI;
+
+            return angle;
+        }
+
+        public static double ApplyFlipRotateTransformAngle(double angle, FlipRotateInfo info)
+        {
+            // Maps a non-positive angle into (0, 2PI] before the offset is added, so that
+            // NormalizeAngle can bring the sum back into range. For example, -PI/2 becomes 3PI/2.
+            var originalAngle = angle > 0 ? angle : (2 * Math.PI) - Math.Abs(angle);
+
+            var transformedAngle = 0.0;
+            switch (info.GetImageOrientation())
+            {
+                case ImageOrientationEnum.Rt0_FlipNone: /// normal picture rotation
+                    transformedAngle = angle;
+                    break;
+                case ImageOrientationEnum.Rt0_FlipHorizontal: /// flipped horizontal picture rotation
+                    transformedAngle = angle * -1;
+                    break;
+                case ImageOrientationEnum.Rt180_FlipHorizontal:
+                    transformedAngle = NormalizeAngle(originalAngle + Math.PI);
+                    break;
+                case ImageOrientationEnum.Rt180_FlipVertical:
+                    transformedAngle = NormalizeAngle(originalAngle + Math.PI) * -1;
+                    break;
+                case ImageOrientationEnum.Rt90_FlipHorizontal:
+                    transformedAngle = NormalizeAngle(originalAngle + Math.PI / 2) * -1;
+                    break;
+                case ImageOrientationEnum.Rt90_FlipNone:
+                    // The 90 and 270 degree no-flip cases add 3PI/2 and PI/2 here, and the inverse
+                    // uses the opposite pair.
+                    transformedAngle = NormalizeAngle(originalAngle + 3 * Math.PI / 2);
+                    break;
+                case ImageOrientationEnum.Rt270_FlipHorizontal:
+                    transformedAngle = NormalizeAngle(originalAngle + 3 * Math.PI / 2) * -1;
+                    break;
+                case ImageOrientationEnum.Rt270_FlipNone:
+                    transformedAngle = NormalizeAngle(originalAngle + Math.PI / 2);
+                    break;
+            }
+
+            return transformedAngle;
+        }
+
+        public static double InvertFlipRotateTransformAngle(double angle, FlipRotateInfo info)
+        {
+            double originalAngle = angle > 0 ? angle : (2 * Math.PI) - Math.Abs(angle);
+            double sourceAngle = 0.0;
+            switch (info.GetImageOrientation())
+            {
+                case ImageOrientationEnum.Rt0_FlipNone: /// normal picture rotation
+                    sourceAngle = angle;
+                    break;
+                case ImageOrientationEnum.Rt0_FlipHorizontal: /// flipped horizontal picture rotation
+                    sourceAngle = angle * -1;
+                    break;
+                case ImageOrientationEnum.Rt180_FlipHorizontal:
+                    sourceAngle = NormalizeAngle(originalAngle + Math.PI);
+                    break;
+                case ImageOrientationEnum.Rt180_FlipVertical:
+                    sourceAngle = NormalizeAngle(originalAngle + Math.PI) * -1;
+                    break;
+                case ImageOrientationEnum.Rt90_FlipHorizontal:
+                    sourceAngle = NormalizeAngle(originalAngle + Math.PI / 2) * -1;
+                    break;
+                case ImageOrientationEnum.Rt90_FlipNone:
+                    sourceAngle = NormalizeAngle(originalAngle + Math.PI / 2);
+                    break;
+                case ImageOrientationEnum.Rt270_FlipHorizontal:
+                    sourceAngle = NormalizeAngle(originalAngle + 3 * Math.PI / 2) * -1;
+                    break;
+                case ImageOrientationEnum.Rt270_FlipNone:
+                    sourceAngle = NormalizeAngle(originalAngle + 3 * Math.PI / 2);
+                    break;
+            }
+
+            return sourceAngle;
+        }
+
+        #region Helpers
+
+        private static void AttachFlipTransform(TransformGroup groupTransform, bool flipVertical, bool flipHorizontal)
+        {
+            if (flipHorizontal)
+            {
+                Transform transform = new ScaleTransform(-1, 1);
+                groupTransform.Children.Add(transform);
+            }
+
+            if (flipVertical)
+            {
+                Transform transform = new ScaleTransform(1, -1);
+                groupTransform.Children.Add(transform);
+            }
+        }
+
+        private static void AttachAngleTransform(TransformGroup groupTransform, RotationAngle angle)
+        {
+            Transform transform = null;
+
+            switch (angle)
+            {
+                case RotationAngle.Angle_90:
+                    transform = new RotateTransform(90);
+                    break;
+                case RotationAngle.Angle_180:
+                    transform = new RotateTransform(180);
+                    break;
+                case RotationAngle.Angle_270:
+                    transform = new RotateTransform(270);
+                    break;
+            }
+            if (transform != null)
+            {
+                groupTransform.Children.Add(transform);
+            }
+        }
+
+        /// <summary>
+        /// TransformedBitmap accepts only rotations in multiples of 90 degrees and axis scales,
+        /// which is all that AttachAngleTransform and AttachFlipTransform add.
+        /// </summary>
+        static BitmapSource Transform(BitmapSource source, Transform transform)
+        {
+            return new TransformedBitmap(source, transform); ;
+        }
+
+        private static BitmapSource ApplyTransform(BitmapSource source, TransformGroup transform)
+        {
+            // An empty group returns the original source object rather than a new bitmap.
+            if (transform.Children.Count > 0)
+            {
+                BitmapSource destination = Transform(source, transform);
+                destination.Freeze();
+                return destination;
+            }
+            return source;
+        }
+
+        #endregion // Helpers
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using Common.Core.Interfaces;
+using MiplWrapper;
+
+namespace Common.Core.Operations.Layers
+{
+    internal class ExportLayeredImageOperation : ProcessingOperation
+    {
+        private readonly MiplExportParameters _parameters;
+        private readonly ImageProcessorSettingsWrapper _imageProcessorSettings;
+        private readonly List<ILayer> _layers;
+        private readonly Action _callback;
+
+        public ExportLayeredImageOperation(MiplExportParameters parameters, ImageProcessorSettingsWrapper imageProcessorSettings, List<ILayer> layers, Action callback)
+        {
+            _parameters = parameters;
+            _imageProcessorSettings = imageProcessorSettings;
+            _layers = layers;
+            _callback = callback;
+        }
+
+        /// <summary>
+        /// Not waitable; completion is reported through the callback.
+        /// </summary>
+        public override void Execute(IProcessingExtended processingManager)
+        {
+            processingManager?.ExportImage(_parameters, _imageProcessorSettings, _layers);
+            // The callback runs even when the manager is null and nothing was exported.
+            _callback?.Invoke();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Common.SetOrientation.Views
+{
+    public partial class ToolBarSetOrientationSydalinView : UserControl
+    {
+        /// <summary>
+        /// Only builds the sliders; the data context is assigned by the owner.
+        /// </summary>
+        public ToolBarSetOrientationSydalinView()
+        {
+            InitializeComponent();
+        }
+    }
+}

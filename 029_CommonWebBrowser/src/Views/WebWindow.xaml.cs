@@ -1,0 +1,66 @@
+using System;
+using System.Windows;
+using Common.Localizer;
+using Common.WebBrowser.ViewModels;
+
+namespace Common.WebBrowser.Views;
+
+public partial class WebWindow
+{
+    private WebViewModel _viewModel;
+    
+    public WebWindow()
+    {
+        InitializeComponent();
+
+        browser.MenuHandler = new Helpers.ContextMenuHandler();
+        // The Accept-Language header follows the app's current UI culture, so server-rendered
+        // pages match the app language.
+        browser.BrowserSettings = new CefSharp.BrowserSettings
+        {
+            OffScreenTransparentBackground = false,
+            AcceptLanguageList = Translator.Instance.GetCurrentCulture().TextInfo.CultureName
+        };
+        
+        UseLayoutRounding = true;
+
+        DataContextChanged += OnDataContextChanged;
+    }
+
+    private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+    {
+        _viewModel = DataContext as WebViewModel;
+        
+        if(_viewModel is null) {return;}
+
+        _viewModel.BuyFinished += OnBuyFinished;
+        
+        browser.RequestHandler = _viewModel.GetRequestHandler();
+
+        // A new handler is added on every DataContext change and earlier ones are never removed,
+        // so each assignment of a view model adds another run of the scripts.
+        browser.FrameLoadEnd += (o, args) =>
+        {
+            // Scripts run only once the top-level document has loaded, not for each iframe.
+            if (!args.Frame.IsMain) {return;}
+
+            foreach (var script in _viewModel.GetJavaScriptList())
+            {
+                browser.ExecuteScriptAsync(script);
+            }
+        };
+        
+        var jsObjectContainer = _viewModel.GetCefJsObjectContainer();
+        
+        // The object is registered under the container's name, so page scripts reach it by that
+        // name.
+        browser.RegisterJsObject(jsObjectContainer.JsClassName, jsObjectContainer.GetCefJsObject());
+    }
+
+    private void OnBuyFinished()
+    {
+        // BuyFinished may be raised off the UI thread, and Close must run on the window's
+        // dispatcher.
+        Dispatcher?.Invoke(new Action(Close));
+    }
+}

@@ -1,0 +1,16 @@
+namespace Sydalin4_Setup.Views
+{
+    using System.Windows.Controls;
+    using Installer.Interfaces.Views;
+
+    public partial class SelectView : UserControl, ISelectView
+    {
+        /// <summary>
+        /// Builds the XAML controls; IoCModel assigns the view model afterwards.
+        /// </summary>
+        public SelectView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Input;
+using Prism.Events;
+
+namespace Common.Infrastructure.Events
+{
+    /// <summary>
+    /// Сообщение об отпускании Alt.
+    /// </summary>
+    public class AltKeyUpEvent : PubSubEvent<KeyEventArgs>
+    { }
+}

@@ -1,0 +1,10 @@
+using Prism.Events;
+
+namespace Common.Infrastructure.Events
+{
+    /// <summary>
+    /// Payload is the new visibility of quick compare.
+    /// </summary>
+    public class ImageQuickCompareVisibilityChangedEvent : PubSubEvent<bool>
+    { }
+}

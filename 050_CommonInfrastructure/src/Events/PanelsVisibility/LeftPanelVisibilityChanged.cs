@@ -1,0 +1,10 @@
+using Prism.Events;
+
+namespace Common.Infrastructure.Events.PanelsVisibility
+{
+    /// <summary>
+    /// Payload is the new panel visibility.
+    /// </summary>
+    public class LeftPanelVisibilityChanged : PubSubEvent<bool>
+    { }
+}

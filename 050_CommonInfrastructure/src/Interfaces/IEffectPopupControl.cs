@@ -1,0 +1,10 @@
+namespace Common.Infrastructure.Interfaces
+{
+    public interface IEffectPopupControl
+    {
+        /// <summary>
+        /// Position and size data used to place this control's popup.
+        /// </summary>
+        IPopupInfo PopupInfo { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Infrastructure.Interfaces
+{
+    public interface IHardwareIDGenerator
+    {
+        /// <summary>
+        /// Returns a string that identifies the machine.
+        /// </summary>
+        string GetHardwareId();
+    }
+}
