@@ -20,16 +20,16 @@ namespace Common.Styles.UserControls
 			DependencyProperty.Register("BackgroundColorSelected", typeof(SolidColorBrush), typeof(PopupBackgroundColor), new UIPropertyMetadata(null));
 
 		public static readonly DependencyProperty PopupPlacementProperty =
-			DependencyProperty.Register("PopupPlacement", typeof(PlacementMode), typeof(PopupBackgroundColor), new UIPropertyMetadata(null));
+			DependencyProperty.Register("PopupPlacement", typeof(PlacementMode), typeof(PopupBackgroundColor), new UIPropertyMetadata(PlacementMode.Bottom));
 
 		public static readonly DependencyProperty PopupPlacementTargetProperty =
 			DependencyProperty.Register("PopupPlacementTarget", typeof(UIElement), typeof(PopupBackgroundColor), new UIPropertyMetadata(null));
 
 		public static readonly DependencyProperty PopupHorizontalOffsetProperty =
-			DependencyProperty.Register("PopupHorizontalOffset", typeof(double), typeof(PopupBackgroundColor), new UIPropertyMetadata(null));
+			DependencyProperty.Register("PopupHorizontalOffset", typeof(double), typeof(PopupBackgroundColor), new UIPropertyMetadata(0.0d));
 
 		public static readonly DependencyProperty PopupVerticalOffsetProperty =
-			DependencyProperty.Register("PopupVerticalOffset", typeof(double), typeof(PopupBackgroundColor), new UIPropertyMetadata(null));
+			DependencyProperty.Register("PopupVerticalOffset", typeof(double), typeof(PopupBackgroundColor), new UIPropertyMetadata(0.0d));
 
 		public static readonly DependencyProperty BackgroundColorListProperty = DependencyProperty.Register(
 			"BackgroundColorList", typeof(ObservableCollection<BackgroundColor>), typeof(PopupBackgroundColor),

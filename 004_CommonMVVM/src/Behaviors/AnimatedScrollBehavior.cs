@@ -8,6 +8,8 @@ using System.Windows.Threading;
 
 namespace Common.MVVM.Behaviors
 {
+    using Cursors = System.Windows.Input.Cursors;
+
     /// <summary>
     /// Turns wheel notches and middle-button drags into many small vertical steps driven by a
     /// timer, on the first ScrollViewer found inside the associated element.

@@ -18,6 +18,18 @@ namespace Common.MVVM.Behaviors
             nameof(LastKeyUpChangedCommand), typeof(DelegateCommand<KeyEventArgs>), 
             typeof(GetKeysBehavior), new FrameworkPropertyMetadata(default(PropertyChangedCallback)));
 
+        public DelegateCommand<KeyEventArgs> LastKeyDownChangedCommand
+        {
+            get => GetLastKeyDownChangedCommand(this);
+            set => SetLastKeyDownChangedCommand(this, value);
+        }
+
+        public DelegateCommand<KeyEventArgs> LastKeyUpChangedCommand
+        {
+            get => GetLastKeyUpChangedCommand(this);
+            set => SetLastKeyUpChangedCommand(this, value);
+        }
+
         public static void SetLastKeyDownChangedCommand(GetKeysBehavior element, DelegateCommand<KeyEventArgs> value)
         {
             element.SetValue(LastKeyDownChangedCommandProperty, value);

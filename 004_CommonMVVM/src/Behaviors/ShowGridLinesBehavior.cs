@@ -65,9 +65,9 @@ namespace Common.MVVM.Behaviors
             var grid = (Grid)AssociatedObject;
             grid.Children.Clear();
 
-            // An infinite explicit size falls back to the rendered size.
-            var width = double.IsInfinity(AssociatedObject.Width) ? AssociatedObject.ActualWidth : AssociatedObject.Width;
-            var height = double.IsInfinity(AssociatedObject.Height) ? AssociatedObject.ActualHeight : AssociatedObject.Height;
+            // An unset (NaN) explicit size falls back to the rendered size.
+            var width = double.IsNaN(AssociatedObject.Width) ? AssociatedObject.ActualWidth : AssociatedObject.Width;
+            var height = double.IsNaN(AssociatedObject.Height) ? AssociatedObject.ActualHeight : AssociatedObject.Height;
 
             var size = new Size(width, height);
   

@@ -125,10 +125,11 @@ namespace Common.Cursors.Behaviors
                 var signX = Math.Sign(this.GridScaleX);
                 var signY = Math.Sign(this.GridScaleY);
                 // When the mouse is level with the centre, the arctangent would divide by zero, so
-                // a fixed 90 degrees, signed by the X scale, is used. For example, with angle 0, X
-                // scale 1 and a point at (10, -10), the result is 0 - 1 * (-45) = 45.
+                // a fixed 90 degrees, signed by the X scale and the side of the point, is used. For
+                // example, with angle 0, X scale 1 and a point at (10, -10), the result is
+                // 0 - 1 * (-45) = 45.
                 var angle = Math.Abs(point.Y) < double.Epsilon ?
-                    signY * RotationAngle - signX * 90 :
+                    signY * RotationAngle - signX * Math.Sign(point.X) * 90 :
                     signY * RotationAngle - signX * Math.Atan(point.X / point.Y) * 180 / Math.PI;
 
                 // A negative Y scale mirrors the grid vertically, so the angle is reflected around

@@ -1,7 +1,6 @@
 using System;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Common.Extensions;
-using Prism.Unity;
 using Unity;
 using Unity.Resolution;
 using Unity.Injection;

@@ -178,7 +178,7 @@ namespace Common.Infrastructure.Logics
                 case PermissionEnum.Transform:
                 case PermissionEnum.LensCorrection:
                 case PermissionEnum.History:
-                case PermissionEnum.TreyRalneriaPresets:
+                case PermissionEnum.TreyRatcliffPresets:
                 case PermissionEnum.CaptainKimoPresets:
                 case PermissionEnum.SergeRamelliPresets:
                 case PermissionEnum.ExportNotOnlysRGB:

@@ -61,7 +61,7 @@ namespace Common.Infrastructure.Logics
         {
             switch (viewMode)
             {
-                case ViewModesEnum.None:
+                case ViewModesEnum.Gallery:
                     NavigateToModule(NavigationToViewEnum.Gallery);
                     break;
                 case ViewModesEnum.SingleImage:

@@ -313,12 +313,12 @@ namespace Common.Infrastructure.Logics
 
         public string GetMenuHelpReferEarn()
         {
-            return ((IOnlineUrls)_onlineUrls).MenuHelpReferEarn;
+            return _onlineUrls.MenuHelpReferEarn;
         }
 
         public string GetMenuHelpContactEvderia()
         {
-            return ((IOnlineUrls)_onlineUrls).MenuHelpContactEvderia;
+            return _onlineUrls.MenuHelpContactEvderia;
         }
 
         public string GetSupportURL()

@@ -136,7 +136,7 @@ namespace Common.Infrastructure.Common.Collections
         {
             var res = _dictionary1.TryRemove(key, out value);
             if (res && CheckNotNull(value.Key.Item2))
-                _dictionary2.TryRemove(value.Key.Item2, out value);
+                _dictionary2.TryRemove(value.Key.Item2, out _);
             return res;
         }
 
@@ -144,7 +144,7 @@ namespace Common.Infrastructure.Common.Collections
         {
             var res = _dictionary2.TryRemove(key, out value);
             if (res && CheckNotNull(value.Key.Item1))
-                _dictionary1.TryRemove(value.Key.Item1, out value);
+                _dictionary1.TryRemove(value.Key.Item1, out _);
             return res;
         }
 

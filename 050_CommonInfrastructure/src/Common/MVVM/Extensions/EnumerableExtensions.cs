@@ -161,9 +161,9 @@ namespace Common.MVVM.Extensions
                     {
                         // Items from the first sequence are yielded while they sort strictly
                         // lower, or once the second sequence is exhausted. On ties the second
-                        // sequence goes first. Current may be read on an exhausted enumerator
-                        // here, but the flags decide the result.
-                        while ((comparer.Compare(enumerator1.Current, enumerator2.Current) < 0 || !isMoveNext2) && isMoveNext1)
+                        // sequence goes first. The flags are checked first, so Current is never
+                        // read on an exhausted enumerator.
+                        while (isMoveNext1 && (!isMoveNext2 || comparer.Compare(enumerator1.Current, enumerator2.Current) < 0))
                         {
                             yield return enumerator1.Current;
                             isMoveNext1 = enumerator1.MoveNext();

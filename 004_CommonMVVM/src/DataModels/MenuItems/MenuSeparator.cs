@@ -1,0 +1,15 @@
+using Common.MVVM.DataModels.Abstract;
+
+namespace Common.MVVM.DataModels.MenuItems
+{
+    /// <summary>
+    /// A line between groups of menu items.
+    /// </summary>
+    public class MenuSeparator : CommonMenuItem
+    {
+        public MenuSeparator(string name)
+            : base(name)
+        {
+        }
+    }
+}
