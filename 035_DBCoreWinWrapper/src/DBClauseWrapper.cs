@@ -49,7 +49,7 @@ namespace DBCoreWinWrapper
         }
     }
 
-    public unsafe class DBClauseWrapper : IDisposable
+    public unsafe partial class DBClauseWrapper : IDisposable
     {
         internal readonly ClauseHandle _clause;
 

@@ -44,7 +44,7 @@ namespace DBCoreWinWrapper
     /// <summary>
     /// Wraps a native favourite alias and reports its entity type by asking the native object.
     /// </summary>
-    public unsafe class DBFavoriteAliasWrapper : IDisposable
+    public unsafe partial class DBFavoriteAliasWrapper : IDisposable
     {
         private readonly FavoriteAliasHandle _dbEntityFavoriteAlias;
 

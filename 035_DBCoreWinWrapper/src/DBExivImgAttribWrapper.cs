@@ -45,7 +45,7 @@ namespace DBCoreWinWrapper
     /// <summary>
     /// Wraps native EXIF attributes of an image; the handle is reset first and then disposed.
     /// </summary>
-    public unsafe class DBExivImgAttribWrapper : IDisposable
+    public unsafe partial class DBExivImgAttribWrapper : IDisposable
     {
         internal readonly ExivAttribHandle _dbAttrib;
 

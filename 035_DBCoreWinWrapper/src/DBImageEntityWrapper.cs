@@ -46,7 +46,7 @@ namespace DBCoreWinWrapper
     /// Wraps a native image together with its attributes and path id, which are plain managed
     /// fields.
     /// </summary>
-    public unsafe class DBImageWrapper : IDBImageWrapper, IDisposable
+    public unsafe partial class DBImageWrapper : IDBImageWrapper, IDisposable
     {
         private readonly ImageHandle _dbImage;
         private IDBUserImgAttribWrapper _imageUserAttributes;

@@ -82,7 +82,7 @@ namespace DBCoreWinWrapper
     /// <summary>
     /// Wraps a native path and its managed path; the volume field is never disposed here.
     /// </summary>
-    public unsafe class DBPathWrapper : IDisposable
+    public unsafe partial class DBPathWrapper : IDisposable
     {
         internal readonly PathHandle path;
         private DBVolumeWrapper _volume;

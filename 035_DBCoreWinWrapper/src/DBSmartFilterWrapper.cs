@@ -6,7 +6,7 @@ namespace DBCoreWinWrapper
 	/// Smart filter entity that owns a native handle; it always reports SmartFilter as its entity
 	/// type.
 	/// </summary>
-	public class DBSmartFilterWrapper : DBBaseEntity, IDisposable
+	public partial class DBSmartFilterWrapper : DBBaseEntity, IDisposable
 	{
 		internal readonly SmartFilterHandle smartFilter;
 

@@ -7,7 +7,7 @@ namespace DBCoreWinWrapper
 	/// Fluent builder over a native image select query; each filter method mutates the shared
 	/// native query and returns this so calls can be chained.
 	/// </summary>
-	public class DBImageSelectWrapper : IDisposable
+	public partial class DBImageSelectWrapper : IDisposable
 	{
 		internal readonly ImgSelectQueryHandle DBQuery;
 
@@ -44,19 +44,19 @@ namespace DBCoreWinWrapper
 
 		public unsafe DBImageSelectWrapper RefFolder(DBRefFolderWrapper folder)
 		{
-			DBQuery.op_MemberSelection()->RefFolder(folder.refFolder.get());
+			DBQuery.op_MemberSelection()->RefFolder(folder.refFolder.GetPointer());
 			return this;
 		}
 
 		public unsafe DBImageSelectWrapper JoinUserAttribute(DBClauseWrapper clause)
 		{
-			DBQuery.op_MemberSelection()->JoinUserAttribute(clause._clause.get());
+			DBQuery.op_MemberSelection()->JoinUserAttribute(clause._clause.GetPointer());
 			return this;
 		}
 
 		public unsafe DBImageSelectWrapper JoinExivAttribute(DBClauseWrapper clause)
 		{
-			DBQuery.op_MemberSelection()->JoinExivAttribute(clause._clause.get());
+			DBQuery.op_MemberSelection()->JoinExivAttribute(clause._clause.GetPointer());
 			return this;
 		}
 
@@ -66,7 +66,7 @@ namespace DBCoreWinWrapper
 		/// </summary>
 		public unsafe DBImageSelectWrapper Where(DBClauseWrapper clause)
 		{
-			((dbcore.DBEntitySelectQuery*)DBQuery.op_MemberSelection())->Where(clause._clause.get());
+			((dbcore.DBEntitySelectQuery*)DBQuery.op_MemberSelection())->Where(clause._clause.GetPointer());
 			return this;
 		}
 
@@ -93,7 +93,7 @@ namespace DBCoreWinWrapper
 
 		public unsafe DBImageSelectWrapper Path(DBPathWrapper path)
 		{
-			DBQuery.op_MemberSelection()->Path(path.path.get());
+			DBQuery.op_MemberSelection()->Path(path.path.GetPointer());
 			return this;
 		}
 	}

@@ -7,7 +7,7 @@ namespace DBCoreWinWrapper
 	/// Saves favorite aliases through the reactor and mirrors them in memory, grouped by entity
 	/// type and then by entity id.
 	/// </summary>
-	internal class FavoriteAliasesReactor : IDisposable
+	internal partial class FavoriteAliasesReactor : IDisposable
 	{
 		private readonly ReactorHandle _dbReactor;
 

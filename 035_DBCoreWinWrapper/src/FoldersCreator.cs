@@ -5,7 +5,7 @@ namespace DBCoreWinWrapper
 	/// <summary>
 	/// Owns a reactor handle and disposes it without resetting it first.
 	/// </summary>
-	public class FoldersCreator : IDisposable
+	public partial class FoldersCreator : IDisposable
 	{
 		private readonly ReactorHandle _dbReactor;
 

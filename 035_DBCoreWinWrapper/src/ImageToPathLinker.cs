@@ -2,7 +2,7 @@ using System;
 
 namespace DBCoreWinWrapper
 {
-	public class ImageToPathLinker : IDisposable
+	public partial class ImageToPathLinker : IDisposable
 	{
 		private readonly ReactorHandle _dbReactor;
 

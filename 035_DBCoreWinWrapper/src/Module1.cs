@@ -1,3 +1,5 @@
+using static dbcore.NativeFunctions;
+
 partial class Module1
 {
     /// <summary>

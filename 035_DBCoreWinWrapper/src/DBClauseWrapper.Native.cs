@@ -1,0 +1,10 @@
+namespace DBCoreWinWrapper
+{
+    public unsafe partial class DBClauseWrapper
+    {
+        internal DBClauseWrapper(ClauseHandle clause)
+        {
+            _clause = clause;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace DBCoreWinWrapper
+{
+    public partial class DBImageSelectWrapper
+    {
+        internal DBImageSelectWrapper(ImgSelectQueryHandle query)
+        {
+            DBQuery = query;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace DBCoreWinWrapper
+{
+    public partial class FoldersCreator
+    {
+        internal FoldersCreator(ReactorHandle dbReactor)
+        {
+            _dbReactor = dbReactor;
+        }
+    }
+}

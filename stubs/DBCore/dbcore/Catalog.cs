@@ -1,0 +1,132 @@
+// Stand-in for the native catalog database (DBCore): the catalog a reactor opens. Its tables live
+// in memory; Save writes them to the catalog file and Open reads them back, in a plain binary
+// format of the stand-in's own.
+using System.Collections.Generic;
+using System.IO;
+
+namespace dbcore
+{
+    internal class Catalog
+    {
+        private const string FileTag = "DBCore stand-in catalog";
+        private const int FileVersion = 1;
+
+        private readonly string _filePath;
+        private long _lastId;
+
+        public int AppMajorVersion;
+        public readonly Dictionary<long, ImageRecord> Images = new Dictionary<long, ImageRecord>();
+        public readonly Dictionary<long, PathRecord> Paths = new Dictionary<long, PathRecord>();
+        public readonly Dictionary<long, UserAttribRecord> UserAttribs = new Dictionary<long, UserAttribRecord>();
+        public readonly Dictionary<long, ExivAttribRecord> ExivAttribs = new Dictionary<long, ExivAttribRecord>();
+        public readonly List<FavoriteAliasRecord> FavoriteAliases = new List<FavoriteAliasRecord>();
+        public readonly Dictionary<long, EntityRecord> Filters = new Dictionary<long, EntityRecord>();
+
+        private Catalog(string filePath, int appMajorVersion)
+        {
+            _filePath = filePath;
+            AppMajorVersion = appMajorVersion;
+        }
+
+        /// <summary>
+        /// Reads the catalog file when there is one; otherwise the catalog starts empty and the
+        /// file is made on the first Save.
+        /// </summary>
+        public static Catalog Open(string filePath, int appMajorVersion)
+        {
+            Catalog catalog = new Catalog(filePath, appMajorVersion);
+            if (File.Exists(filePath))
+            {
+                using (BinaryReader reader = new BinaryReader(File.OpenRead(filePath)))
+                {
+                    catalog.Read(reader);
+                }
+            }
+            return catalog;
+        }
+
+        public long NextId()
+        {
+            return ++_lastId;
+        }
+
+        /// <summary>
+        /// The image's EXIF row, made empty the first time it is asked for.
+        /// </summary>
+        public ExivAttribRecord ExivAttribOf(long imageId)
+        {
+            ExivAttribRecord exivAttrib;
+            if (!ExivAttribs.TryGetValue(imageId, out exivAttrib))
+            {
+                exivAttrib = new ExivAttribRecord { ImageId = imageId };
+                ExivAttribs.Add(imageId, exivAttrib);
+            }
+            return exivAttrib;
+        }
+
+        public void Save()
+        {
+            using (BinaryWriter writer = new BinaryWriter(File.Create(_filePath)))
+            {
+                writer.Write(FileTag);
+                writer.Write(FileVersion);
+                writer.Write(AppMajorVersion);
+                writer.Write(_lastId);
+                writer.Write(Paths.Count);
+                foreach (PathRecord path in Paths.Values)
+                {
+                    writer.Write(path.Id);
+                    writer.Write(path.Path);
+                }
+                writer.Write(Images.Count);
+                foreach (ImageRecord image in Images.Values)
+                {
+                    writer.Write(image.Id);
+                    writer.Write(image.Guid);
+                    writer.Write(image.PathId);
+                    foreach (long value in UserAttribs[image.Id].Values)
+                    {
+                        writer.Write(value);
+                    }
+                }
+                writer.Write(FavoriteAliases.Count);
+                foreach (FavoriteAliasRecord alias in FavoriteAliases)
+                {
+                    writer.Write((int)alias.EntityType);
+                    writer.Write(alias.EntityId);
+                }
+            }
+        }
+
+        private void Read(BinaryReader reader)
+        {
+            if (reader.ReadString() != FileTag || reader.ReadInt32() != FileVersion)
+            {
+                throw new InvalidDataException("Not a catalog file: " + _filePath);
+            }
+            // The version of the program that last wrote it; the one opening it now is kept instead.
+            reader.ReadInt32();
+            _lastId = reader.ReadInt64();
+            for (int count = reader.ReadInt32(); count > 0; count--)
+            {
+                PathRecord path = new PathRecord { Id = reader.ReadInt64(), Path = reader.ReadString() };
+                Paths.Add(path.Id, path);
+            }
+            for (int count = reader.ReadInt32(); count > 0; count--)
+            {
+                ImageRecord image = new ImageRecord { Id = reader.ReadInt64(), Guid = reader.ReadString(), PathId = reader.ReadInt64() };
+                UserAttribRecord userAttrib = new UserAttribRecord { ImageId = image.Id };
+                for (int column = 0; column < userAttrib.Values.Length; column++)
+                {
+                    userAttrib.Values[column] = reader.ReadInt64();
+                }
+                Images.Add(image.Id, image);
+                UserAttribs.Add(image.Id, userAttrib);
+            }
+            for (int count = reader.ReadInt32(); count > 0; count--)
+            {
+                FavoriteAliases.Add(new FavoriteAliasRecord { EntityType = (EntityType)reader.ReadInt32(), EntityId = reader.ReadInt64() });
+            }
+        }
+    }
+}
