@@ -1,0 +1,6 @@
+namespace Installer.Interfaces.Views
+{
+    public interface ICompleteView
+    {
+    }
+}
