@@ -4,6 +4,7 @@ namespace Sydalin4.Tests.Setup
     using System.IO;
     using System.Net;
     using System.Net.Sockets;
+    using System.Text;
     using System.Threading.Tasks;
     using Installer.DataModels;
     using Installer.Enums;
@@ -17,6 +18,7 @@ namespace Sydalin4.Tests.Setup
     /// </summary>
     public class InstallerModelTests : IDisposable
     {
+        private readonly HttpListener _listener = new HttpListener();
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "setup-test-" + Guid.NewGuid().ToString("N"));
         private readonly InstallerSettingsDataModel _settings = new InstallerSettingsDataModel { IsEmail = true };
         private readonly UrlPack _urls = new UrlPack
@@ -44,6 +46,7 @@ namespace Sydalin4.Tests.Setup
 
         public void Dispose()
         {
+            this._listener.Close();
             Directory.Delete(this._folder, true);
         }
 
@@ -142,7 +145,7 @@ namespace Sydalin4.Tests.Setup
 
         /// <summary>
         /// Answers one request on a free loopback port with the given body; the task gives the
-        /// request's body.
+        /// request's body. The listener closes with the test, after the client has read the answer.
         /// </summary>
         private Task<string> ServeOnce(Action<string> setAddress, string answer)
         {
@@ -150,20 +153,17 @@ namespace Sydalin4.Tests.Setup
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            var listener = new HttpListener();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            setAddress($"http://127.0.0.1:{port}/AppInstallInfo.xml");
+            this._listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            this._listener.Start();
+            setAddress($"http://127.0.0.1:{port}/");
             return Task.Run(() =>
             {
-                HttpListenerContext context = listener.GetContext();
+                HttpListenerContext context = this._listener.GetContext();
                 string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                using (var writer = new StreamWriter(context.Response.OutputStream))
-                {
-                    writer.Write(answer);
-                }
-
-                listener.Close();
+                byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                context.Response.ContentLength64 = bytes.Length;
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
                 return body;
             });
         }
