@@ -111,7 +111,7 @@ namespace Common.Licensing.Models
         public void OnFirstTrial()
         {
             UrlManager.Instance.OpenUrl(UrlManager.Instance.GetUrlOnFirstTrial());
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.FirstTrialSession, IsTrial).DontAwait();
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.FirstTrial, IsTrial).DontAwait();
         }
 
         public void OnContinueTrial()
@@ -131,7 +131,7 @@ namespace Common.Licensing.Models
             {
                 UrlManager.Instance.OpenUrl(UrlManager.Instance.GetUrlOnActivated());
             }
-            await _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LicenseActivated, IsTrial, _userData.Email);
+            await _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Activated, IsTrial, _userData.Email);
         }
 
         public void OnActivationResult(string s)
@@ -162,13 +162,13 @@ namespace Common.Licensing.Models
                 {
                     // These calls block a pool thread on .Result so the three events are sent one
                     // after another.
-                    _ = _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Startup, IsTrial, IsTrial).Result;
+                    _ = _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.AppLaunched, IsTrial, IsTrial).Result;
                     _ = _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LicenseActivation, IsTrial).Result;
                     // Hardware info is sent until one send succeeds. The flag stays false after a
                     // failed send, so the next online startup retries.
                     if (!CommonSettings.Instance.HardwareSent)
                     {
-                        bool sent = _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.HardwareInfo, IsTrial).Result;
+                        bool sent = _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Hardware, IsTrial).Result;
                         CommonSettings.Instance.HardwareSent = sent;
                     }
                 }).DontAwait();

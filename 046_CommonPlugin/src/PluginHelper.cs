@@ -179,17 +179,17 @@ namespace Common.Plugin
             {
                 case PluginEnum.Photoshop:
                 {
-                    return ApplicationHelper.Instance.IsEnabled(PermissionEnum.Photoshop);
+                    return ApplicationHelper.Instance.IsEnabled(PermissionEnum.PhotoshopPlugin);
                 }
 				
                 case PluginEnum.PsElements:
                 {
-                    return ApplicationHelper.Instance.IsEnabled(PermissionEnum.PSElements);
+                    return ApplicationHelper.Instance.IsEnabled(PermissionEnum.PhotoshopElementsPlugin);
                 }
 				
                 case PluginEnum.Lightroom:
                 {
-                    return ApplicationHelper.Instance.IsEnabled(PermissionEnum.Lightroom);
+                    return ApplicationHelper.Instance.IsEnabled(PermissionEnum.LightroomPlugin);
                 }
             }
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Media;
 using System.Xml.Serialization;
 using Common.Infrastructure.ApplicationEnvironment;
@@ -21,7 +23,73 @@ namespace Common.Settings
 
         public static CommonSettings Instance => _instance.Value;
 
+        private const int RecentPsPluginsCapacity = 4;
+
+        private static bool _isLoading;
+
+        private bool _hardwareSent;
+        private bool _onContinueTrialShowed;
+        private string _photoshopPath;
+        private string _psElementsPath;
+        private string _lightroomPath;
+
         public string SelectedBackgroundColor { get; set; } = BackgroundColorList.DefaultColor.ToString();
+
+        public List<string> RecentPsPluginsPathes { get; set; } = new List<string>();
+
+        public string LastRunnedAppVersion { get; set; }
+
+        public bool HardwareSent
+        {
+            get => _hardwareSent;
+            set => Set(ref _hardwareSent, value);
+        }
+
+        public bool OnContinueTrialShowed
+        {
+            get => _onContinueTrialShowed;
+            set => Set(ref _onContinueTrialShowed, value);
+        }
+
+        public string PhotoshopPath
+        {
+            get => _photoshopPath;
+            set => Set(ref _photoshopPath, value);
+        }
+
+        public string PsElementsPath
+        {
+            get => _psElementsPath;
+            set => Set(ref _psElementsPath, value);
+        }
+
+        public string LightroomPath
+        {
+            get => _lightroomPath;
+            set => Set(ref _lightroomPath, value);
+        }
+
+        public List<string> GetRecentPsPluginsPathes()
+        {
+            return RecentPsPluginsPathes.ToList();
+        }
+
+        /// <summary>
+        /// Puts the filter first among the recent ones; the oldest drop off past the capacity.
+        /// </summary>
+        public void AddRecentPsPluginsPathes(string path)
+        {
+            RecentPsPluginsPathes = new[] { path }.Concat(RecentPsPluginsPathes.Where(p => p != path))
+                .Take(RecentPsPluginsCapacity)
+                .ToList();
+            Save();
+        }
+
+        public void SetLastRunnedAppVersion()
+        {
+            LastRunnedAppVersion = ApplicationHelper.Instance.FullAppVersion;
+            Save();
+        }
 
         public SolidColorBrush GetSelectedBackgroundColor()
         {
@@ -48,14 +116,33 @@ namespace Common.Settings
                 return new CommonSettings();
             }
 
-            using (var stream = File.OpenRead(path))
+            _isLoading = true;
+            try
             {
-                return (CommonSettings)new XmlSerializer(typeof(CommonSettings)).Deserialize(stream);
+                using (var reader = new StringReader(File.ReadAllText(path)))
+                {
+                    return (CommonSettings)new XmlSerializer(typeof(CommonSettings)).Deserialize(reader);
+                }
             }
+            finally
+            {
+                _isLoading = false;
+            }
+        }
+
+        private void Set<T>(ref T field, T value)
+        {
+            field = value;
+            Save();
         }
 
         private void Save()
         {
+            if (_isLoading)
+            {
+                return;
+            }
+
             var path = GetSettingsFilePath();
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             using (var stream = File.Create(path))

@@ -3,6 +3,7 @@
 // the name of the folder it sits in, as filter vendors install them.
 using System.Collections.Generic;
 using System.IO;
+using System.Windows.Media.Imaging;
 
 namespace PSFilterHostDll
 {
@@ -23,6 +24,14 @@ namespace PSFilterHostDll
                 var category = Path.GetFileName(Path.GetDirectoryName(fileName));
                 yield return new PluginData(fileName, title, category);
             }
+        }
+
+        /// <summary>
+        /// The filter itself cannot be run here: the image comes back as it went in.
+        /// </summary>
+        public static BitmapSource RunFilter(BitmapSource source, PluginData plugin)
+        {
+            return source;
         }
     }
 }

@@ -4,7 +4,6 @@ using Common.Infrastructure.Logics.Special;
 using Common.Plugin;
 using Common.Plugin.Enums;
 using Common.Web.Enums;
-using Common.Web.Extensions;
 using Common.Web.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -48,13 +47,13 @@ namespace Common.Web.Helpers
                     dict = GetAnalyticsDataAtLaunch(action, label);
                     break;
 
-                case AnalyticsEventsEnum.AppIsLaunchedAs:
+                case AnalyticsEventsEnum.Startup:
                     action = "App Launched";
                     label = GetAppLaunchedLabel();
                     dict = GetAnalyticsDataAtLaunch(action, label);
                     break;
 
-                case AnalyticsEventsEnum.LaunchEnd:
+                case AnalyticsEventsEnum.UILoadedTime:
                     action = "Launch End";
                     label = "Time";
                     if (additionalData is TimeSpan)
@@ -69,7 +68,7 @@ namespace Common.Web.Helpers
                     dict = GetAnalyticsDataAtLaunch(action, label, value);
                     break;
 
-                case AnalyticsEventsEnum.ImageModeOnLaunch:
+                case AnalyticsEventsEnum.StartupViewMode:
                     action = "Image mode on Launch";
                     if (additionalData is ViewModesEnum)
                     {
@@ -79,7 +78,7 @@ namespace Common.Web.Helpers
                     dict = GetAnalyticsDataAtLaunch(action, label);
                     break;
 
-                case AnalyticsEventsEnum.YourLibrary:
+                case AnalyticsEventsEnum.StartupImagesCount:
                     action = "Image in library";
                     label = "Quantity";
                     if (additionalData is int)
@@ -90,20 +89,20 @@ namespace Common.Web.Helpers
                     dict = GetAnalyticsDataAtLaunch(action, label, value);
                     break;
 
-                case AnalyticsEventsEnum.Locale:
+                case AnalyticsEventsEnum.LanguageOnStartup:
                     action = "Locale at launch";
                     label = additionalData as string ?? string.Empty;
                     dict = GetAnalyticsDataAtLaunch(action, label);
                     break;
 
-                case AnalyticsEventsEnum.LaunchHardware:
+                case AnalyticsEventsEnum.Hardware:
                     // Hardware, trial-start and activation events go to separate endpoints. Their
                     // payloads do not have the Date, Screen or Action fields.
                     url = UrlManager.Instance.GetUrlStatisticOnHardware();
                     dict = GetAnalyticsDataHardware();
                     break;
 
-                case AnalyticsEventsEnum.TrialStarted:
+                case AnalyticsEventsEnum.FirstTrial:
                     url = UrlManager.Instance.GetUrlStatisticOnFirstTrial();
                     dict = new Dictionary<string, string>()
                         {
@@ -111,7 +110,7 @@ namespace Common.Web.Helpers
                         };
                     break;
 
-                case AnalyticsEventsEnum.LicenseActivated:
+                case AnalyticsEventsEnum.Activated:
                     url = UrlManager.Instance.GetUrlStatisticOnActivation();
                     // The email is sent as given. An empty string is sent when none is supplied.
                     var email = additionalData as string ?? string.Empty;
@@ -126,19 +125,19 @@ namespace Common.Web.Helpers
 
                 #region Onboarding Events
 
-                case AnalyticsEventsEnum.OnboardingLaunched:
-                case AnalyticsEventsEnum.GetStarted:
-                case AnalyticsEventsEnum.AddPhotos_View:
-                case AnalyticsEventsEnum.AddPhotos_ChangeCatalog:
-                case AnalyticsEventsEnum.AddPhotos_Modify:
-                case AnalyticsEventsEnum.Edit:
-                case AnalyticsEventsEnum.Buy:
-                case AnalyticsEventsEnum.AccessAnywhere:
-                case AnalyticsEventsEnum.SupportedFormats:
-                case AnalyticsEventsEnum.TryForMe:
-                case AnalyticsEventsEnum.LetsGo:
-                case AnalyticsEventsEnum.OnboardingLaterClicked:
-                case AnalyticsEventsEnum.OnboardingTryForMeClicked:
+                case AnalyticsEventsEnum.OnboardingOnboardingLaunched:
+                case AnalyticsEventsEnum.OnboardingGetStartedClicked:
+                case AnalyticsEventsEnum.OnboardingAddFolder:
+                case AnalyticsEventsEnum.OnboardingChangeCatalog:
+                case AnalyticsEventsEnum.OnboardingModify:
+                case AnalyticsEventsEnum.Onboarding2ScreenPassed:
+                case AnalyticsEventsEnum.Onboarding3ScreenPassed:
+                case AnalyticsEventsEnum.Onboarding4ScreenPassed:
+                case AnalyticsEventsEnum.Onboarding5ScreenPassed:
+                case AnalyticsEventsEnum.Onboarding6ScreenPassed:
+                case AnalyticsEventsEnum.Onboarding7ScreenPassed:
+                case AnalyticsEventsEnum.Onboarding8ScreenPassed:
+                case AnalyticsEventsEnum.OnboardingLetsGoClicked:
                     screen = "Onboarding";
                     category = "Onboarding";
                     // Every event in this group gets its action text from GetOnboardingAction. A
@@ -151,7 +150,7 @@ namespace Common.Web.Helpers
 
                 #region Image Adjustment Events
 
-                case AnalyticsEventsEnum.SyncEditsToManyPhotos:
+                case AnalyticsEventsEnum.SyncAdjustment:
                     screen = "Image";
                     category = "Adjustments";
                     action = "Sync Adjustments";
@@ -202,19 +201,19 @@ namespace Common.Web.Helpers
 
                 #region Top Menu Events
 
-                case AnalyticsEventsEnum.LoadMode:
+                case AnalyticsEventsEnum.ViewMode:
                     action = "Image mode selected";
                     if (additionalData is NavigationToViewEnum)
                     {
                         var viewMode = (NavigationToViewEnum)additionalData;
                         // View modes other than these two send an empty label.
-                        label = viewMode == NavigationToViewEnum.AlbumView ? "Gallery" :
-                                viewMode == NavigationToViewEnum.SingleImageEdit ? "Single Image" : string.Empty;
+                        label = viewMode == NavigationToViewEnum.Gallery ? "Gallery" :
+                                viewMode == NavigationToViewEnum.Preview ? "Single Image" : string.Empty;
                     }
                     dict = GetAnalyticsDataTopbarMenu(action, label);
                     break;
 
-                case AnalyticsEventsEnum.AddFolder:
+                case AnalyticsEventsEnum.MenuAddRefFolder:
                     action = "Add folder";
                     dict = GetAnalyticsDataTopbarMenu(action, label);
                     break;
@@ -224,17 +223,17 @@ namespace Common.Web.Helpers
                     dict = GetAnalyticsDataTopbarMenu(action, label);
                     break;
 
-                case AnalyticsEventsEnum.OpenRawImages:
-                case AnalyticsEventsEnum.OpenNonRawImages:
+                case AnalyticsEventsEnum.OpenImageRaw:
+                case AnalyticsEventsEnum.OpenImageNonRaw:
                     action = "Open Image";
-                    label = analyticsEvent == AnalyticsEventsEnum.OpenNonRawImages ? "non-RAW" : "RAW";
+                    label = analyticsEvent == AnalyticsEventsEnum.OpenImageNonRaw ? "non-RAW" : "RAW";
                     dict = GetAnalyticsDataTopbarMenu(action, label);
                     break;
 
-                case AnalyticsEventsEnum.BatchProcessingProcess:
-                case AnalyticsEventsEnum.BatchProcessingCancel:
+                case AnalyticsEventsEnum.BatchProcessingProcessed:
+                case AnalyticsEventsEnum.BatchProcessingCanceled:
                     action = "Batch Processing";
-                    label = analyticsEvent == AnalyticsEventsEnum.BatchProcessingProcess ? "Processed" : "Canceled";
+                    label = analyticsEvent == AnalyticsEventsEnum.BatchProcessingProcessed ? "Processed" : "Canceled";
                     dict = GetAnalyticsDataTopbarMenu(action, label);
                     break;
 
@@ -272,7 +271,7 @@ namespace Common.Web.Helpers
                     dict = GetAnalyticsDataTopbarMenu(action, presetId);
                     break;
 
-                case AnalyticsEventsEnum.PresetPacksToggle:
+                case AnalyticsEventsEnum.PresetsPanelStateChanged:
                     action = "Looks";
                     if (additionalData is bool)
                     {
@@ -286,12 +285,12 @@ namespace Common.Web.Helpers
 
                 #region Left Menu Events
 
-                case AnalyticsEventsEnum.AddFolderLibraryPanel:
+                case AnalyticsEventsEnum.LibraryAddRefFolder:
                     action = "Add folder";
                     dict = GetAnalyticsDataLibrary(action, label);
                     break;
 
-                case AnalyticsEventsEnum.NodeSelected:
+                case AnalyticsEventsEnum.SelectNode:
                     action = "Select folder";
                     // BaseNode is the fallback when no node type is passed. It falls into the
                     // default branch and is reported as "Smart Filter".
@@ -308,53 +307,53 @@ namespace Common.Web.Helpers
 
                 #region Edit Panel Events
 
-                case AnalyticsEventsEnum.CreatePresetDone:
+                case AnalyticsEventsEnum.PresetCreated:
                     action = "Preset Created";
                     label = "Custom";
                     dict = GetAnalyticsDataEditPanel(action, label);
                     break;
 
-                case AnalyticsEventsEnum.ResetFilters_ResetAll:
-                case AnalyticsEventsEnum.ResetFilters_ResetFilter:
+                case AnalyticsEventsEnum.ResetFiltersAll:
+                case AnalyticsEventsEnum.ResetFilter:
                     action = "Reset Filters";
                     // For a single-filter reset, the filter name comes from additionalData. "Reset
                     // All" ignores it.
-                    label = analyticsEvent == AnalyticsEventsEnum.ResetFilters_ResetAll ? "Reset All" : additionalData as string ?? string.Empty;
+                    label = analyticsEvent == AnalyticsEventsEnum.ResetFiltersAll ? "Reset All" : additionalData as string ?? string.Empty;
                     dict = GetAnalyticsDataEditPanelExtended(action, label, photoId);
                     break;
 
-                case AnalyticsEventsEnum.EditFilterSettingsAdjSett:
+                case AnalyticsEventsEnum.FilterAdvancedSettings:
                     action = "Filter Advanced Settings";
                     label = additionalData as string ?? string.Empty;
                     dict = GetAnalyticsDataEditPanelExtended(action, label, photoId);
                     break;
 
-                case AnalyticsEventsEnum.QuickCompareFilter:
+                case AnalyticsEventsEnum.FilterQuickCompare:
                     action = "Filter Quick Compare";
                     label = additionalData as string ?? string.Empty;
                     dict = GetAnalyticsDataEditPanelExtended(action, label, photoId);
                     break;
 
-                case AnalyticsEventsEnum.LayerAddAdjustmentLayer:
-                case AnalyticsEventsEnum.LayerAddDuplicateLayer:
-                case AnalyticsEventsEnum.LayerAddStampedLayer:
+                case AnalyticsEventsEnum.LayerAddedNewAdjustmentLayer:
+                case AnalyticsEventsEnum.LayerAddedNewImageLayer:
+                case AnalyticsEventsEnum.LayerAddedStampedLayer:
                     action = "Layer Added";
                     switch (analyticsEvent)
                     {
-                        case AnalyticsEventsEnum.LayerAddAdjustmentLayer:
+                        case AnalyticsEventsEnum.LayerAddedNewAdjustmentLayer:
                             label = "New Adjustment Layer";
                             break;
-                        case AnalyticsEventsEnum.LayerAddDuplicateLayer:
+                        case AnalyticsEventsEnum.LayerAddedNewImageLayer:
                             label = "New Image Layer";
                             break;
-                        case AnalyticsEventsEnum.LayerAddStampedLayer:
+                        case AnalyticsEventsEnum.LayerAddedStampedLayer:
                             label = "Stamped Layer";
                             break;
                     }
                     dict = GetAnalyticsDataEditPanel(action, label);
                     break;
 
-                case AnalyticsEventsEnum.LayerRemove:
+                case AnalyticsEventsEnum.LayerRemoved:
                     action = "Layer Removed";
                     string layerTitle = additionalData as string ?? string.Empty;
                     dict = GetAnalyticsDataEditPanel(action, layerTitle);
@@ -399,7 +398,7 @@ namespace Common.Web.Helpers
                     dict = GetAnalyticsDataEditPanelExtended(action, label, photoId);
                     break;
 
-                case AnalyticsEventsEnum.LuminosityMaskCreateLuminosityMask:
+                case AnalyticsEventsEnum.CreateLuminosityMask:
                     action = "Create Luminosity Mask";
                     dict = GetAnalyticsDataEditPanelExtended(action, label, photoId);
                     break;
@@ -423,7 +422,7 @@ namespace Common.Web.Helpers
         {
             var data = SpecialWebHelper.BuildRequestData(dict);
             var response = await SpecialWebHelper.GetServerResultAsync(url, data);
-            return response.Result == SerialValidationResultEnum.SuccessfullyValidated;
+            return response.Result == SerialValidationResultEnum.OK;
         }
 
         /// <summary>
@@ -466,13 +465,13 @@ namespace Common.Web.Helpers
             // Plugin values not listed here give an empty label.
             switch (PluginHelper.Instance.CurrentPlugin)
             {
-                case PluginEnum.None:
+                case PluginEnum.NoPlugin:
                     label = "as Standalone";
                     break;
                 case PluginEnum.Photoshop:
                     label = "as Plugin - Photoshop";
                     break;
-                case PluginEnum.PhotoshopElement:
+                case PluginEnum.PsElements:
                     label = "as Plugin - Photoshop Elements";
                     break;
                 case PluginEnum.Lightroom:
@@ -531,43 +530,43 @@ namespace Common.Web.Helpers
             string actionName;
             switch (analyticsEvent)
             {
-                case AnalyticsEventsEnum.OnboardingLaunched:
+                case AnalyticsEventsEnum.OnboardingOnboardingLaunched:
                     actionName = "Onboarding launched";
                     break;
-                case AnalyticsEventsEnum.GetStarted:
+                case AnalyticsEventsEnum.OnboardingGetStartedClicked:
                     actionName = "GetStarted clicked";
                     break;
-                case AnalyticsEventsEnum.AddPhotos_View:
+                case AnalyticsEventsEnum.OnboardingAddFolder:
                     actionName = "Add folder";
                     break;
-                case AnalyticsEventsEnum.AddPhotos_ChangeCatalog:
+                case AnalyticsEventsEnum.OnboardingChangeCatalog:
                     actionName = "Change catalog";
                     break;
-                case AnalyticsEventsEnum.AddPhotos_Modify:
+                case AnalyticsEventsEnum.OnboardingModify:
                     actionName = "Modify";
                     break;
-                case AnalyticsEventsEnum.Edit:
+                case AnalyticsEventsEnum.Onboarding2ScreenPassed:
                     actionName = "2screen passed";
                     break;
-                case AnalyticsEventsEnum.Buy:
+                case AnalyticsEventsEnum.Onboarding3ScreenPassed:
                     actionName = "3screen passed";
                     break;
-                case AnalyticsEventsEnum.AccessAnywhere:
+                case AnalyticsEventsEnum.Onboarding4ScreenPassed:
                     actionName = "4screen passed";
                     break;
-                case AnalyticsEventsEnum.SupportedFormats:
+                case AnalyticsEventsEnum.Onboarding5ScreenPassed:
                     actionName = "5screen passed";
                     break;
-                case AnalyticsEventsEnum.TryForMe:
+                case AnalyticsEventsEnum.Onboarding6ScreenPassed:
                     actionName = "6screen passed";
                     break;
-                case AnalyticsEventsEnum.LetsGo:
+                case AnalyticsEventsEnum.Onboarding7ScreenPassed:
                     actionName = "7screen passed";
                     break;
-                case AnalyticsEventsEnum.OnboardingLaterClicked:
+                case AnalyticsEventsEnum.Onboarding8ScreenPassed:
                     actionName = "8screen passed";
                     break;
-                case AnalyticsEventsEnum.OnboardingTryForMeClicked:
+                case AnalyticsEventsEnum.OnboardingLetsGoClicked:
                     actionName = "Let's go clicked";
                     break;
                 default:
@@ -621,22 +620,22 @@ namespace Common.Web.Helpers
             var label = string.Empty;
             switch (nodeType)
             {
-                case NodeTypeEnum.FoldersNode:
+                case NodeTypeEnum.RefFolder:
                     label = "Folders";
                     break;
-                case NodeTypeEnum.AlbumsNode:
+                case NodeTypeEnum.Collection:
                     label = "Albums";
                     break;
-                case NodeTypeEnum.LibrarySmartNode:
+                case NodeTypeEnum.SingleImageEdits:
                     label = "Single Image Edits";
                     break;
-                case NodeTypeEnum.RecentlyAddedNode:
+                case NodeTypeEnum.RecentlyAdded:
                     label = "Recently added";
                     break;
-                case NodeTypeEnum.RecentlyEditedtNode:
+                case NodeTypeEnum.RecentlyEdited:
                     label = "Recently edited";
                     break;
-                case NodeTypeEnum.LostEditsNode:
+                case NodeTypeEnum.LostEdits:
                     label = "Lost Edits";
                     break;
                 default:

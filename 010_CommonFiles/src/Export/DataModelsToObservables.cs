@@ -20,12 +20,12 @@ namespace Common.Files.Export
         {
             return new ObservableCollection<KeyValuePair<FileFormats, string>>
             {
-                FileFormats.Jpeg.Create("JPEG"),
-                FileFormats.Png.Create("PNG"),
-                FileFormats.Tiff.Create("TIFF"),
-                FileFormats.Jpeg2000.Create("JPEG-2000"),
-                FileFormats.Psd.Create("Photoshop"),
-                FileFormats.Pdf.Create("PDF")
+                FileFormats.JPEG.Create("JPEG"),
+                FileFormats.PNG.Create("PNG"),
+                FileFormats.TIFF.Create("TIFF"),
+                FileFormats.JPEG_2000.Create("JPEG-2000"),
+                FileFormats.PSD.Create("Photoshop"),
+                FileFormats.PDF.Create("PDF")
             };
         }
 
@@ -33,10 +33,10 @@ namespace Common.Files.Export
         {
             return new ObservableCollection<KeyValuePair<ResizeTypes, string>>
             {
-                ResizeTypes.Actual.Create("Actual Size".Translate()),
+                ResizeTypes.ActualSize.Create("Actual Size".Translate()),
                 ResizeTypes.LongEdge.Create("Long Edge".Translate()),
                 ResizeTypes.ShortEdge.Create("Short Edge".Translate()),
-                ResizeTypes.Dimensions.Create("Dimensions".Translate()),
+                ResizeTypes.ExplicitDimensions.Create("Dimensions".Translate()),
             };
         }
 
@@ -58,7 +58,7 @@ namespace Common.Files.Export
         {
             return new ObservableCollection<KeyValuePair<ColorSpaces, string>>
             {
-                ColorSpaces.SRGB.Create("sRGB".Translate()),
+                ColorSpaces.sRGB.Create("sRGB".Translate()),
                 ColorSpaces.AdobeRGB.Create("Adobe RGB".Translate()),
                 ColorSpaces.ProPhotoRGB.Create("ProPhoto RGB".Translate()),
             };
@@ -72,8 +72,8 @@ namespace Common.Files.Export
             return new ObservableCollection<KeyValuePair<CompressionTypes, string>>
             {
                 CompressionTypes.None.Create("None".Translate()),
-                CompressionTypes.Lzw.Create("LZW".Translate()),
-                CompressionTypes.RunLength.Create("PackBits".Translate()),
+                CompressionTypes.LZW.Create("LZW".Translate()),
+                CompressionTypes.PackBits.Create("PackBits".Translate()),
             };
         }
 
@@ -84,8 +84,8 @@ namespace Common.Files.Export
         {
             return new ObservableCollection<KeyValuePair<ColorDepths, string>>
             {
-                ColorDepths.Eight.Create("8"),
-                ColorDepths.Sixteen.Create("16"),
+                ColorDepths.Bpp8.Create("8"),
+                ColorDepths.Bpp16.Create("16"),
             };
         }
 
@@ -93,8 +93,8 @@ namespace Common.Files.Export
         {
             return new ObservableCollection<KeyValuePair<ResolutionUnits, string>>
             {
-                ResolutionUnits.Inch.Create("pixel/inch".Translate()),
-                ResolutionUnits.Cm.Create("pixel/cm".Translate()),
+                ResolutionUnits.PixelsPerInch.Create("pixel/inch".Translate()),
+                ResolutionUnits.PixelsPerCentimetre.Create("pixel/cm".Translate()),
             };
         }
     }

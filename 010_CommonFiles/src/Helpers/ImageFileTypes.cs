@@ -21,12 +21,12 @@ namespace Common.Files.Helpers
 	    /// RAW files are allowed when the permission is enabled or when the application is not
 	    /// Sydalin.
 	    /// </summary>
-	    private static bool IsRawAllowed => ApplicationHelper.Instance.IsEnabled(PermissionEnum.AdvancedRAWSlider) || !ApplicationHelper.Instance.IsSydalin;
+	    private static bool IsRawAllowed => ApplicationHelper.Instance.IsEnabled(PermissionEnum.LoadRAWImages) || !ApplicationHelper.Instance.IsSydalin;
 		private static readonly Dictionary<ImageFileTypeEnum, IEnumerable<string>> _fileTypeExtensions =
 			new Dictionary<ImageFileTypeEnum, IEnumerable<string>>
 			{
 				{
-					ImageFileTypeEnum.Bitmap,
+					ImageFileTypeEnum.BMP,
 					new[]
 					{
 						".bmp",
@@ -35,7 +35,7 @@ namespace Common.Files.Helpers
 					}
 				},
 				{
-					ImageFileTypeEnum.Jpeg,
+					ImageFileTypeEnum.JPEG,
 					new[]
 					{
 						".jpg",
@@ -47,7 +47,7 @@ namespace Common.Files.Helpers
 					}
 				},
 				{
-					ImageFileTypeEnum.Jpeg2000,
+					ImageFileTypeEnum.JPEG2000,
 					new[]
 					{
 						".jp2",
@@ -59,21 +59,21 @@ namespace Common.Files.Helpers
 					}
 				},
 				{
-					ImageFileTypeEnum.Png,
+					ImageFileTypeEnum.PNG,
 					new[]
 					{
 						".png"
 					}
 				},
 				{
-					ImageFileTypeEnum.Psd,
+					ImageFileTypeEnum.PSD,
 					new[]
 					{
 						".psd"
 					}
 				},
 				{
-					ImageFileTypeEnum.Tiff,
+					ImageFileTypeEnum.TIFF,
 					new[]
 					{
 						".tiff",
@@ -81,14 +81,14 @@ namespace Common.Files.Helpers
 					}
 				},
 				{
-					ImageFileTypeEnum.Exr,
+					ImageFileTypeEnum.OpenEXR,
 					new[]
 					{
 						".exr"
 					}
 				},
 				{
-					ImageFileTypeEnum.Raw,
+					ImageFileTypeEnum.RAW,
 					new[]
 					{
 						".arw",
@@ -202,7 +202,7 @@ namespace Common.Files.Helpers
 			foreach (ImageFileTypeEnum fileType in GetImageFileTypes())
 			{
 				// Textures cannot be RAW, so RAW is also left out of the combined entry.
-				if (isTexture && fileType == ImageFileTypeEnum.Raw)
+				if (isTexture && fileType == ImageFileTypeEnum.RAW)
 				{
 					continue;
 				}
@@ -213,7 +213,7 @@ namespace Common.Files.Helpers
 					filterListBuilder.Append("|");
 				}
 
-				var template = fileType == ImageFileTypeEnum.Raw ? "{0}|{1}" : allSupportImageListTemplate;
+				var template = fileType == ImageFileTypeEnum.RAW ? "{0}|{1}" : allSupportImageListTemplate;
 				filterListBuilder.Append(string.Format(template, fileType, extensionList));
 				if (allSupportExtensionsBuilder.Length > 0)
 				{
@@ -257,7 +257,7 @@ namespace Common.Files.Helpers
 			var result = EnumHelper<ImageFileTypeEnum>.GetValues();
 			if (!IsRawAllowed)
 			{
-				result = result.Where(fileType => fileType != ImageFileTypeEnum.Raw);
+				result = result.Where(fileType => fileType != ImageFileTypeEnum.RAW);
 			}
 
 			return result;
@@ -345,7 +345,7 @@ namespace Common.Files.Helpers
 		{
 			string ext = $".{extension.ToLower().Trim('.')}";
 
-			return GetExtensions(ImageFileTypeEnum.Raw).Contains(ext);
+			return GetExtensions(ImageFileTypeEnum.RAW).Contains(ext);
 		}
 
 		/// <summary>

@@ -7,7 +7,7 @@ namespace Common.Infrastructure.Common
     /// </summary>
     public static class KeyValuePair
     {
-        public static KeyValuePair<TKey, TValue> Create<TKey, TValue>(TKey key, TValue value)
+        public static KeyValuePair<TKey, TValue> Create<TKey, TValue>(this TKey key, TValue value)
         {
             return new KeyValuePair<TKey, TValue>(key, value);
         }

@@ -68,7 +68,7 @@ namespace Common.Infrastructure.Helpers
             return base64String;
         }
 
-        public static string Base64ToUtf7(string base64String)
+        public static string Base64ToUtf7(this string base64String)
         {
             string utf7String;
 

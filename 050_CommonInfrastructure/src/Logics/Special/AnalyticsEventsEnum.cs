@@ -106,7 +106,8 @@ namespace Common.Infrastructure.Logics.Special
         /// <summary>
         /// Add new events at the end so existing values keep their numbers.
         /// </summary>
-        LanguageOnStartup
+        LanguageOnStartup,
+        LicenseActivation
     }
 
     /// <summary>

@@ -1,0 +1,13 @@
+namespace Common.Plugin.Enums
+{
+    /// <summary>
+    /// The host application the program was started from; NoPlugin for a standalone start.
+    /// </summary>
+    public enum PluginEnum
+    {
+        NoPlugin,
+        Photoshop,
+        Lightroom,
+        PsElements
+    }
+}
