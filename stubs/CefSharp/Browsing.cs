@@ -1,5 +1,5 @@
-// Stand-in for CefSharp's browser and frame contracts, frame-load event arguments, browser settings
-// and the request and context-menu handler contracts that the browser control holds.
+// Stand-in for CefSharp's browser and frame contracts, frame-load event arguments, browser settings,
+// the request and context-menu handler contracts that the browser control holds, and the menu model.
 using System;
 
 namespace CefSharp
@@ -45,16 +45,26 @@ namespace CefSharp
     }
 
     /// <summary>
-    /// Requests are never made here, so the handler is asked nothing.
+    /// Asked before each navigation (true cancels it) and for a filter over each response body
+    /// (null leaves it unfiltered).
     /// </summary>
     public interface IRequestHandler
     {
+        bool OnBeforeBrowse(IBrowser browser, IFrame frame, IRequest request, bool isRedirect);
+
+        IResponseFilter GetResourceResponseFilter(IBrowser browser, IFrame frame, IRequest request, IResponse response);
     }
 
     /// <summary>
-    /// No context menu is ever shown here, so the handler is asked nothing.
+    /// Asked before the context menu opens; the menu shows what the model holds then.
     /// </summary>
     public interface IContextMenuHandler
     {
+        void OnBeforeContextMenu(IBrowser browser, IFrame frame, IMenuModel model);
+    }
+
+    public interface IMenuModel
+    {
+        bool Clear();
     }
 }

@@ -34,12 +34,14 @@ public class PassThruNotifyResponseFilter : IResponseFilter
         }
 
         dataInRead = dataIn.Length;
-        dataOutWritten = Math.Min(dataInRead, dataOut.Length);
+        // CopyTo writes every byte read, so that many are reported written.
+        dataOutWritten = dataInRead;
 
         // The copy runs before the text is read, so the page still gets the bytes as they arrived.
         dataIn.CopyTo(dataOut);
 
-        using (var sr = new StreamReader(dataIn, Encoding.UTF8))
+        // The reader leaves the input open: the stream is Cef's, not the filter's.
+        using (var sr = new StreamReader(dataIn, Encoding.UTF8, false, 1024, true))
         {
             // CopyTo left the position at the end, so it is reset before the text is read.
             dataIn.Position = 0;

@@ -1,4 +1,4 @@
-using Common.Infrastructure.Events.WebEvents;
+using static Common.Infrastructure.Events.WebEvents;
 using Common.Infrastructure.Logics;
 using Prism.Events;
 

@@ -7,6 +7,8 @@ namespace Common.WebBrowser.Views;
 
 public partial class WebControl
 {
+    private System.EventHandler<CefSharp.FrameLoadEndEventArgs> _runScriptsOnLoad;
+
     public WebControl()
     {
         InitializeComponent();
@@ -29,9 +31,10 @@ public partial class WebControl
         
         browser.RequestHandler = vm.GetRequestHandler();
         
-        // Only the main frame triggers the scripts; repeated DataContext changes stack further
-        // handlers.
-        browser.FrameLoadEnd += (o, args) =>
+        // Only the main frame triggers the scripts; the handler of an earlier view model is taken
+        // off first, so the scripts run once a load.
+        browser.FrameLoadEnd -= _runScriptsOnLoad;
+        _runScriptsOnLoad = (o, args) =>
         {
             if (!args.Frame.IsMain) {return;}
 
@@ -40,6 +43,7 @@ public partial class WebControl
                 browser.ExecuteScriptAsync(script);
             }
         };
+        browser.FrameLoadEnd += _runScriptsOnLoad;
 
         var jsObjectContainer = vm.GetCefJsObjectContainer();
         

@@ -8,6 +8,7 @@ namespace Common.WebBrowser.Views;
 public partial class WebWindow
 {
     private WebViewModel _viewModel;
+    private EventHandler<CefSharp.FrameLoadEndEventArgs> _runScriptsOnLoad;
     
     public WebWindow()
     {
@@ -37,9 +38,10 @@ public partial class WebWindow
         
         browser.RequestHandler = _viewModel.GetRequestHandler();
 
-        // A new handler is added on every DataContext change and earlier ones are never removed,
-        // so each assignment of a view model adds another run of the scripts.
-        browser.FrameLoadEnd += (o, args) =>
+        // The handler added for an earlier view model is taken off first, so the scripts run once
+        // a load.
+        browser.FrameLoadEnd -= _runScriptsOnLoad;
+        _runScriptsOnLoad = (o, args) =>
         {
             // Scripts run only once the top-level document has loaded, not for each iframe.
             if (!args.Frame.IsMain) {return;}
@@ -49,6 +51,7 @@ public partial class WebWindow
                 browser.ExecuteScriptAsync(script);
             }
         };
+        browser.FrameLoadEnd += _runScriptsOnLoad;
         
         var jsObjectContainer = _viewModel.GetCefJsObjectContainer();
         

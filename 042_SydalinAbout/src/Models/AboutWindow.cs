@@ -14,9 +14,9 @@ namespace Sydalin.About.Models
 			var id = ApplicationHelper.Instance.AppInfo.ApplicationID;
 			var type = ApplicationHelper.Instance.AppInfo.ApplicationType;
 
-            // Every application type other than Standard gets the Express layout, including any
+            // Every application type other than Normal gets the Express layout, including any
             // type added later.
-            if (type != ApplicationTypeEnum.Standard)
+            if (type != ApplicationTypeEnum.Normal)
 			{
 				window = new SydalinExpressAboutWindow();
 			}

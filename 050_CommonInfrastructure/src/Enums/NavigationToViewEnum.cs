@@ -27,6 +27,7 @@ namespace Common.Infrastructure.Enums
         Picker = 19,
         Preview = 20,
         PlaceCenter = 21,
-        Onboarding = 22
+        Onboarding = 22,
+        PartMarketView = 23
     }
 }
