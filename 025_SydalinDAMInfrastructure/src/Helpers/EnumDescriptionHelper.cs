@@ -10,7 +10,7 @@ namespace Sydalin.DAM.Infrastructure.Helpers
     /// Builds value and translated-description pairs for binding to pickers.
     /// </summary>
     public static class EnumDescriptionHelper<TEnum>
-        where TEnum : struct
+        where TEnum : struct, System.Enum
     {
         public static ObservableCollection<KeyValuePair<TEnum, string>> ToObservable()
         {
