@@ -16,5 +16,13 @@ namespace DBCoreWinWrapper
         {
             get { return _dbImage.op_MemberSelection()->GetId(); }
         }
+
+        /// <summary>
+        /// The upper-case GUID the image was added under.
+        /// </summary>
+        public string Guid
+        {
+            get { return _dbImage.op_MemberSelection()->GetGuid(); }
+        }
     }
 }

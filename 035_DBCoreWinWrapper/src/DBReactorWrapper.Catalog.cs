@@ -39,6 +39,38 @@ namespace DBCoreWinWrapper
         }
 
         /// <summary>
+        /// The path catalogued under the id.
+        /// </summary>
+        public DBPathWrapper GetPath(long pathId)
+        {
+            return new DBPathWrapper(new PathHandle(_dbReactor.op_MemberSelection()->GetPath(pathId)));
+        }
+
+        /// <summary>
+        /// Catalogs a folder given in Windows form as a ref folder, with its path.
+        /// </summary>
+        public DBFolderWithPath AddRefFolder(string windowsPath)
+        {
+            return _foldersCreator.CreateFolder(AddPath(windowsPath));
+        }
+
+        /// <summary>
+        /// The catalog's ref folders with their paths, in the order they were added.
+        /// </summary>
+        public IList<DBFolderWithPath> SelectRefFolders()
+        {
+            DBReactor* reactor = _dbReactor.op_MemberSelection();
+            int count = reactor->GetRefFolderCount();
+            List<DBFolderWithPath> folders = new List<DBFolderWithPath>(count);
+            for (int index = 0; index < count; index++)
+            {
+                DBRefFolderWrapper folder = new DBRefFolderWrapper(new RefFolderHandle(reactor->GetRefFolder(index)));
+                folders.Add(new DBFolderWithPath(folder, GetPath(folder.PathId)));
+            }
+            return folders;
+        }
+
+        /// <summary>
         /// Adds an image under the guid. args is the id of the path of the image's file
         /// (DBPathWrapper.Id). The image comes with its user and EXIF attributes.
         /// </summary>

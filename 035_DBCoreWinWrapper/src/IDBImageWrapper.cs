@@ -9,6 +9,8 @@ namespace DBCoreWinWrapper
     {
         Int64 Id { get; }
 
+        string Guid { get; }
+
         IDBUserImgAttribWrapper UserAttributes { get; set; }
 
         DBExivImgAttribWrapper ExivAttributes { get; set; }

@@ -8,6 +8,11 @@ namespace DBCoreWinWrapper
     /// </summary>
     public sealed unsafe partial class RefFolderHandle
     {
+        internal RefFolderHandle(RefFolderSharedPtr pointer)
+        {
+            pPtr = SharedPointer.New(pointer);
+        }
+
         ~RefFolderHandle()
         {
             Dispose(false);

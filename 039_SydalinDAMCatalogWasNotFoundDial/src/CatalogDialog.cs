@@ -55,14 +55,14 @@ namespace Sydalin.DAM.CatalogWasNotFoundDialog
                 var result = await _migrator.MigrateCatalogAsync(catalogPath);
                 switch (result.Status)
                 {
-                    case MigrationStatus.Cancelled:
-                    case MigrationStatus.Fail:
+                    case MigrationStatus.Cancel:
+                    case MigrationStatus.Error:
                         // Recursion shows a fresh dialog for the same missing path; each cancel or
                         // failure adds one nested call until the user picks a working catalog or
                         // quits.
                         await ShowCatalogNotFoundDialogAsync(oldCatalogPath);
                         return;
-                    case MigrationStatus.Success:
+                    case MigrationStatus.MigratedOk:
                         // A successful migration may move the catalog, so the migrated path
                         // replaces the chosen one.
                         catalogPath = result.NewCatalogPath;

@@ -73,7 +73,7 @@ namespace Sydalin.DAM.Onboarding.ViewModels
             if (targetFolder.ShowDialog() == DialogResult.OK)
             {
                 FoldersList.Add(CreateFolderModel(targetFolder.SelectedPath));
-                _itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.WelcomeNewFolderAdded);
+                _itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingAddFolder);
             }
         }
 
@@ -120,7 +120,7 @@ namespace Sydalin.DAM.Onboarding.ViewModels
             if (dialogResult == DialogResult.OK)
             {
                 _itemsCallBack.SetNewCatalogPath(_folderBrowserDialog.SelectedPath);
-                _itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.WelcomeCatalogChanged);
+                _itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingChangeCatalog);
             }
         }
 
@@ -140,7 +140,7 @@ namespace Sydalin.DAM.Onboarding.ViewModels
                     _lastFolder = targetFolder.SelectedPath;
                     folderModel.FolderName = _lastFolder.Substring(_lastFolder.LastIndexOf("\\") + 1);
                     folderModel.FolderPath = _lastFolder;
-                    _itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.WelcomeFolderChanged);
+                    _itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingModify);
                 }
             }
         }

@@ -4,7 +4,7 @@ using Common.Localizer.Helpers;
 using System.Windows.Input;
 using Prism.Commands;
 using Common.Infrastructure.Logics;
-using Common.Infrastructure.Events.UIEvents;
+using static Common.Infrastructure.Events.UIEvents;
 using System;
 
 namespace Sydalin.DAM.Onboarding.ViewModels

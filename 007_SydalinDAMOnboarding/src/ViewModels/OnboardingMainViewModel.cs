@@ -186,7 +186,7 @@ namespace Sydalin.DAM.Onboarding.ViewModels
         void IOnboardingItemsCallBack.FinishOnboarding()
         {
             OnboardingFinished?.Invoke();
-            ((IOnboardingItemsCallBack)this).SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingLetsGo);
+            ((IOnboardingItemsCallBack)this).SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingLetsGoClicked);
         }
 
         async Task IOnboardingItemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum analyticsEvent)
@@ -257,31 +257,31 @@ namespace Sydalin.DAM.Onboarding.ViewModels
             switch (viewNumber)
             {
                 case 0:
-                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingWelcome);
+                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingOnboardingLaunched);
                     break;
                 case 1:
-                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingFeature1);
+                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingGetStartedClicked);
                     break;
                 case 2:
-                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingFeature2);
+                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.Onboarding2ScreenPassed);
                     break;
                 case 3:
-                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingFeature3);
+                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.Onboarding3ScreenPassed);
                     break;
                 case 4:
-                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingFeature4);
+                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.Onboarding4ScreenPassed);
                     break;
                 case 5:
-                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingFeature5);
+                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.Onboarding5ScreenPassed);
                     break;
                 case 6:
-                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingFeature6);
+                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.Onboarding6ScreenPassed);
                     break;
                 case 7:
-                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingFeature7);
+                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.Onboarding7ScreenPassed);
                     break;
                 case 8:
-                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.OnboardingFeature8);
+                    itemsCallBack.SendAnalyticsEvent(AnalyticsEventsEnum.Onboarding8ScreenPassed);
                     break;
             }
         }

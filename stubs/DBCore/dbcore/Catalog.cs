@@ -9,7 +9,7 @@ namespace dbcore
     internal class Catalog
     {
         private const string FileTag = "DBCore stand-in catalog";
-        private const int FileVersion = 1;
+        private const int FileVersion = 2;
 
         private readonly string _filePath;
         private long _lastId;
@@ -21,6 +21,7 @@ namespace dbcore
         public readonly Dictionary<long, ExivAttribRecord> ExivAttribs = new Dictionary<long, ExivAttribRecord>();
         public readonly List<FavoriteAliasRecord> FavoriteAliases = new List<FavoriteAliasRecord>();
         public readonly Dictionary<long, EntityRecord> Filters = new Dictionary<long, EntityRecord>();
+        public readonly Dictionary<long, EntityRecord> RefFolders = new Dictionary<long, EntityRecord>();
 
         private Catalog(string filePath, int appMajorVersion)
         {
@@ -95,6 +96,12 @@ namespace dbcore
                     writer.Write((int)alias.EntityType);
                     writer.Write(alias.EntityId);
                 }
+                writer.Write(RefFolders.Count);
+                foreach (EntityRecord folder in RefFolders.Values)
+                {
+                    writer.Write(folder.Id);
+                    writer.Write(folder.PathId);
+                }
             }
         }
 
@@ -126,6 +133,11 @@ namespace dbcore
             for (int count = reader.ReadInt32(); count > 0; count--)
             {
                 FavoriteAliases.Add(new FavoriteAliasRecord { EntityType = (EntityType)reader.ReadInt32(), EntityId = reader.ReadInt64() });
+            }
+            for (int count = reader.ReadInt32(); count > 0; count--)
+            {
+                EntityRecord folder = new EntityRecord { Id = reader.ReadInt64(), PathId = reader.ReadInt64() };
+                RefFolders.Add(folder.Id, folder);
             }
         }
     }

@@ -9,5 +9,10 @@ namespace dbcore
         {
             return NativeObjects.Get<ImageRecord>(_id).Id;
         }
+
+        public string GetGuid()
+        {
+            return NativeObjects.Get<ImageRecord>(_id).Guid;
+        }
     }
 }

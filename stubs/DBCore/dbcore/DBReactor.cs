@@ -1,6 +1,7 @@
 // Stand-in for the native catalog database (DBCore): the reactor, the open catalog that entities
 // are added to and read from. Close writes the catalog to its file.
 using System.Collections.Generic;
+using System.Linq;
 using std;
 
 namespace dbcore
@@ -44,6 +45,44 @@ namespace dbcore
             PathRecord record = new PathRecord { Id = catalog.NextId(), Path = text };
             catalog.Paths.Add(record.Id, record);
             return NativeObjects.Share<PathSharedPtr, DBPath>(record);
+        }
+
+        public PathSharedPtr GetPath(long pathId)
+        {
+            return NativeObjects.Share<PathSharedPtr, DBPath>(Catalog.Paths[pathId]);
+        }
+
+        /// <summary>
+        /// A catalog keeps one ref folder a path: the folder of an already catalogued path is
+        /// handed back.
+        /// </summary>
+        public RefFolderSharedPtr AddRefFolder(PathSharedPtr* path)
+        {
+            long pathId = NativeObjects.Shared<PathRecord>(path).Id;
+            Catalog catalog = Catalog;
+            foreach (EntityRecord existing in catalog.RefFolders.Values)
+            {
+                if (existing.PathId == pathId)
+                {
+                    return NativeObjects.Share<RefFolderSharedPtr, DBRefFolder>(existing);
+                }
+            }
+            EntityRecord record = new EntityRecord { Id = catalog.NextId(), PathId = pathId };
+            catalog.RefFolders.Add(record.Id, record);
+            return NativeObjects.Share<RefFolderSharedPtr, DBRefFolder>(record);
+        }
+
+        public int GetRefFolderCount()
+        {
+            return Catalog.RefFolders.Count;
+        }
+
+        /// <summary>
+        /// The ref folders in the order they were added.
+        /// </summary>
+        public RefFolderSharedPtr GetRefFolder(int index)
+        {
+            return NativeObjects.Share<RefFolderSharedPtr, DBRefFolder>(Catalog.RefFolders.Values.OrderBy(folder => folder.Id).ElementAt(index));
         }
 
         /// <summary>

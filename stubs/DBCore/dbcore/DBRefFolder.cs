@@ -14,5 +14,10 @@ namespace dbcore
         {
             NativeObjects.Get<EntityRecord>(_id).Id = id;
         }
+
+        public long GetPathId()
+        {
+            return NativeObjects.Get<EntityRecord>(_id).PathId;
+        }
     }
 }

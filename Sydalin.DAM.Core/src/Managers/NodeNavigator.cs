@@ -1,0 +1,41 @@
+using Common.Infrastructure.Logics;
+using Sydalin.DAM.Core.Interfaces;
+using Sydalin.DAM.Core.Models.Nodes;
+using Sydalin.DAM.Core.Settings;
+
+namespace Sydalin.DAM.Core.Managers
+{
+    /// <summary>
+    /// Keeps the current node of the manager's tree and remembers the folder selected last in the
+    /// state settings.
+    /// </summary>
+    public class NodeNavigator : INodeNavigator
+    {
+        private readonly INodeManager _nodeManager;
+        private readonly IDAMStateSettings _stateSettings;
+
+        public NodeNavigator(INodeManager nodeManager, IDAMStateSettings stateSettings)
+        {
+            _nodeManager = nodeManager;
+            _stateSettings = stateSettings;
+        }
+
+        public CatalogNodeModel CurrentNode { get; private set; }
+
+        public bool IsAllPhotosSelected => CurrentNode != null && CurrentNode == _nodeManager.RootFolder;
+
+        public bool IsCurrentNodeTrash => CurrentNode != null && CurrentNode == _nodeManager.TrashNode;
+
+        public void SetCurrentNode(CatalogNodeModel node)
+        {
+            CurrentNode = node;
+            _stateSettings.SelectedFolderPath = (node as FolderNodeModel)?.FolderPath;
+            EventContainer.EventInstance.EventAggregator.GetEvent<DAMEvents.SelectedNodeModelChanged>().Publish(node);
+        }
+
+        public void SetAllPhotosAsCurrentNode()
+        {
+            SetCurrentNode(_nodeManager.RootFolder);
+        }
+    }
+}
