@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using Common.Infrastructure.Enums;
 using Common.MVVM;
-using Sydalin.DAM.Core.Models;
 
 namespace Sydalin.DAM.Core.Models.Nodes
 {

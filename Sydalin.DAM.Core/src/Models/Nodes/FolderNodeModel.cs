@@ -1,6 +1,5 @@
 using System;
 using Common.Infrastructure.Enums;
-using Sydalin.DAM.Core.Models;
 
 namespace Sydalin.DAM.Core.Models.Nodes
 {
