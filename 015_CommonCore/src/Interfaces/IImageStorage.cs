@@ -1,5 +1,4 @@
 using Common.Core.DataModels;
-using Common.Core.Models.Adjustment;
 using Common.Core.Models.Image;
 using Common.Infrastructure.Models.FlipRotate;
 using Size = System.Drawing.Size;

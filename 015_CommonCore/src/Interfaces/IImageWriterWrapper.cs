@@ -1,7 +1,4 @@
 using Common.Core.DataModels;
-using Common.Core.DataModels.TagsData;
-using Common.Core.Models.General;
-using Common.Core.Models.Image.Exporting;
 using MiplWrapper;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using Common.CoreNet.Common.Core.Plugins.Presets;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -11,7 +10,6 @@ using Common.Core.DataModels.Parameters;
 using Common.Core.Enums;
 using Common.Core.Helpers;
 using Common.Core.Interfaces.Filters;
-using Common.Core.Models.Image.Objects;
 using Common.Core.Operations;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;

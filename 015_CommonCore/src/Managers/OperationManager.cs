@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Unity;
 
 using Common.Core.Interfaces;
-using Common.Core.Models.State;
 
 namespace Common.Core.Managers
 {

@@ -2,7 +2,6 @@ using Common.Core.Containers;
 using Common.Core.DataModels;
 using Common.Core.DataModels.Parameters;
 using Common.Core.Events.DocumentEvents;
-using Common.Core.Filters;
 using Common.Core.Helpers;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;

@@ -1,12 +1,9 @@
-using Common.Core.Cache;
 using Common.Core.Containers;
 using Common.Core.DataModels;
 using Common.Core.Helpers;
 using Common.Core.Interfaces;
 using Common.Core.MiplModels;
 using Common.Core.Models.Image;
-using Common.Core.ProcessingTasks;
-using Common.Core.Queue;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;

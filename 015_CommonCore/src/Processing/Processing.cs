@@ -16,7 +16,6 @@ using Common.Core.Operations;
 using Common.Infrastructure;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
-using Common.Infrastructure.Logging;
 using Common.Infrastructure.Models;
 using MiplWrapper;
 using Unity;

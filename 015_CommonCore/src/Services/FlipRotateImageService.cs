@@ -1,12 +1,10 @@
 using Common.Core.Interfaces;
 using Common.Core.Managers;
 using Common.Core.Models.History;
-using Common.Infrastructure.Common.Capitalization;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Extensions;
-using Common.Infrastructure.Helpers.Plugins;
 using Common.Infrastructure.Logics.EventContainer;
 using Common.Localizer.Helpers;
 using Common.Plugin;

@@ -9,7 +9,6 @@ using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
-using Common.Infrastructure.Models.Messages;
 using Common.Localizer.Helpers;
 using Prism.Events;
 

@@ -1,5 +1,4 @@
 using Common.Core.DataModels;
-using Common.Core.DataProcessing.Sorting;
 using Common.Infrastructure.Enums;
 using System.Collections.Generic;
 

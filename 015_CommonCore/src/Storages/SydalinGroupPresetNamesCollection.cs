@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Common.Core.DataModels;
 using Common.Core.Interfaces;
-using Common.Core.Storages.Interfaces;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
 using Common.Localizer.Helpers;

@@ -19,7 +19,6 @@ namespace Common.Core.Managers.Layers
     using Common.Infrastructure;
     using Common.Infrastructure.ApplicationEnvironment;
     using Common.Infrastructure.Enums;
-    using Common.Infrastructure.FilesSystem;
     using Common.Infrastructure.Logics;
     using Common.Infrastructure.Models.FlipRotate;
     using MiplWrapper;

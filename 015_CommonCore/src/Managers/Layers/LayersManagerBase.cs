@@ -15,7 +15,6 @@ using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Common;
 using Common.Infrastructure.Common.Collections;
 using Common.Infrastructure.Common.Collections.Interfaces;
-using Common.Infrastructure.Common.Converter;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Logics.Loggers;

@@ -1,7 +1,6 @@
 using Common.Core.DataModels;
 using Common.Core.DataModels.Parameters;
 using Common.Core.Interfaces;
-using Common.Core.Interfaces.Effects.Loader;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Managers.Layers;
 using Common.Core.Operations;

@@ -10,7 +10,6 @@ using Common.Core.Models;
 using Common.Core.Storages;
 using Common.Infrastructure.Common;
 using Common.Infrastructure.Common.Extensions;
-using Common.Infrastructure.Common.MPInterop;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics.Loggers;
 using Common.Localizer.Helpers;

@@ -4,7 +4,6 @@ using Common.Core.DTO;
 using Common.Core.Interfaces.Filters;
 using Common.Infrastructure.Common;
 using Common.Infrastructure.Common.Extensions;
-using Common.Infrastructure.Common.MPInterop;
 using Common.Infrastructure.Enums;
 using Common.Localizer.Helpers;
 using MiplWrapper;

@@ -15,7 +15,7 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Logics.Loggers;
-using Common.Infrastructure.Modules.IoCContainer;
+using Common.Infrastructure.ApplicationEnvironment;
 using MiplWrapper;
 using PListNet.Nodes;
 

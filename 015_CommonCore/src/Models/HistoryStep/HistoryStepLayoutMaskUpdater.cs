@@ -4,7 +4,6 @@ using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Interfaces.History;
 using Common.Core.Managers;
-using Common.Infrastructure.Global;
 
 
 namespace Common.Core.Models.HistoryStep

@@ -16,7 +16,6 @@ using Common.Core.Interfaces.Filters;
 using Common.Core.Operations;
 using Common.Core.Operations.Layers;
 using Common.Core.Operations.Mask;
-using Common.Core.Operations.ProcessingExtended;
 using Common.Core.Processing;
 using Common.Infrastructure.Common.Collections.Interfaces;
 using Common.Infrastructure.Enums;

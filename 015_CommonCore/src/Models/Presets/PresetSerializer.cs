@@ -12,7 +12,6 @@ using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Common.Extensions;
 using Common.Infrastructure.Enums;
 using Common.MVVM.Extensions;
-using Common.Settings.Abstractions;
 using PListNet;
 using PListNet.Nodes;
 using Unity;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Threading;
-using Common.Core.Containers.AppStorages;
+using static Common.Core.Containers.AppStorages;
 using Common.Core.DataModels;
 using Common.Core.DTO;
 using Common.Core.Extensions;
@@ -16,14 +16,10 @@ using Common.Core.Processing.RenderSettings;
 using Common.Core.Services;
 using Common.Core.Storages;
 using Common.Infrastructure.DataModels.Export.Enums;
-using Common.Infrastructure.DataModels.Export.Models;
-using Common.Infrastructure.Effects.Enums;
-using Common.Infrastructure.Effects.Models;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Models.FlipRotate;
 using Common.MVVM.Extensions;
-using Common.NativeWrapper.Settings;
 using MiplWrapper;
 
 namespace Common.Core.Models.BatchProcessing.Base
