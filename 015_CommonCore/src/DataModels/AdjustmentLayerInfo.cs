@@ -66,7 +66,7 @@ namespace Common.Core.DataModels
         {
             switch (layerTypeEnum)
             {
-                case LayerTypeEnum.Flat:
+                case LayerTypeEnum.Image:
                 {
                     // If it is a raw specific filter, use the raw effects
                     if (isRaw)
@@ -83,7 +83,7 @@ namespace Common.Core.DataModels
                     // Fall back to the original effects if none of the above are available
                     return _effects;
                 }
-                case LayerTypeEnum.AdjustmentLayer:
+                case LayerTypeEnum.Adjustment:
                     return _effects;
             }
             return null;

@@ -182,7 +182,7 @@ namespace Common.Core.DataModels
             Opacity = 1;
             FiltersAmount = 1;
             IsPresetChanged = false;
-            LayerEnabled = LayerEnabledEnum.On;
+            LayerEnabled = LayerEnabledEnum.Enable;
             WorkspaceIdentifier = Guid.NewGuid().ToString();
             IsWorkspaceChanged = false;
             // Repeats the constructor's value; the image-layer constructor overwrites it with its
@@ -227,7 +227,7 @@ namespace Common.Core.DataModels
             result.State = Guid.NewGuid();
             result.HistoryId = Guid.NewGuid();
             result.DevelopParameters = (DevelopParameters)this.DevelopParameters.Clone();
-            result.LayerEnabled = LayerEnabledEnum.On;
+            result.LayerEnabled = LayerEnabledEnum.Enable;
             result.IsBaseLayer = false;
 
             return result;

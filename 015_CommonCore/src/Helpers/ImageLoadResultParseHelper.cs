@@ -37,7 +37,7 @@ namespace Common.Core.Helpers
             if (!image.GetIsRaw())
                 return true;
 
-            return ApplicationHelper.Instance.IsSydalin && ApplicationHelper.Instance.IsEnabled(PermissionEnum.RAWEditing);
+            return ApplicationHelper.Instance.IsSydalin && ApplicationHelper.Instance.IsEnabled(PermissionEnum.LoadRAWImages);
         }
     }
 }

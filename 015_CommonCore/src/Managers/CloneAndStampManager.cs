@@ -36,7 +36,7 @@ namespace Common.Core.Managers
 
             _processingManager = processingManager;
             _imageStorage = imageStorage;
-            _processingRenderType = ProcessingRenderEnum.CloneAndStampBrushRender;
+            _processingRenderType = ProcessingRenderEnum.RenderCurrentPart;
 
             Init();
         }

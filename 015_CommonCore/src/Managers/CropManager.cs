@@ -42,7 +42,7 @@ namespace Common.Core.Managers
             document.ImageStorage.UpdateImageSize(null);
 
             // Render settings are built after the size update so they reflect the new crop.
-            var fitToScreenSetting = _cropSettingsHelper.CreateRenderSettingForFitToScreen(ProcessingRenderEnum.CropRender, document.ImageStorage, cropAdjustment);
+            var fitToScreenSetting = _cropSettingsHelper.CreateRenderSettingForFitToScreen(ProcessingRenderEnum.RenderOriginal, document.ImageStorage, cropAdjustment);
             var zoomSetting = _cropSettingsHelper.CreateRenderSettingForZoom(document.ImageStorage.ImageState);
             
             // The crop operation is enqueued on all main processings before the renders are
@@ -65,7 +65,7 @@ namespace Common.Core.Managers
         {
             var pauseOperation = new PauseOperation<ImageVary>((processing) =>
             {
-                using (var copyProcessing = processingManager.CreateCopyProcessing(processing, ProcessingTypeEnum.Export, settings))
+                using (var copyProcessing = processingManager.CreateCopyProcessing(processing, ProcessingTypeEnum.CopyMain, settings))
                 {
                     var renderSetting = settingsHelper.CreateRenderSettingForFitToScreenWithoutCrop(imageStorage);
                     // This blocks on the render inside the main-queue pause, so the copy stays

@@ -48,7 +48,7 @@ namespace Common.Core.Managers
 			// The package is extracted into the cache before parsing; if extraction fails, the
 			// result carries BROKEN_DOCUMENT and a default document.
 			if (!document.CacheManager.LoadDocumentFile(path))
-				return factory.CreateResult(false, DocumentErrorsEnum.BROKEN_DOCUMENT, string.Empty, default(T));
+				return factory.CreateResult(false, DocumentErrorsEnum.ParsingError, string.Empty, default(T));
 
 			var tempDocument = new DeserializeDocument();
 			var result = await tempDocument.LoadDocumentAsync(document, deserializeSpecific, path, factory, renderManager, layersManager, uiController, cancellationToken);
@@ -67,7 +67,7 @@ namespace Common.Core.Managers
 			where T : IImageDocument
 		{
 			if (!document.CacheManager.LoadDocumentFile(path))
-				return factory.CreateResult(false, DocumentErrorsEnum.BROKEN_DOCUMENT, string.Empty, default(T));
+				return factory.CreateResult(false, DocumentErrorsEnum.ParsingError, string.Empty, default(T));
 
 			var tempDocument = new DeserializeDocument();
 			var result = await tempDocument.LoadDocumentPluginSmartAsync(document, deserializeSpecific, factory, renderManager, layersManager, uiController, cancellationToken, originalImagePath, originalImageName);
@@ -84,7 +84,7 @@ namespace Common.Core.Managers
 			where T : IDocumentInfo
 		{
 			if (!cacheManager.LoadDocumentFile(path))
-				return new DeserializeDocumentResult(DocumentErrorsEnum.BROKEN_DOCUMENT, string.Empty);
+				return new DeserializeDocumentResult(DocumentErrorsEnum.ParsingError, string.Empty);
 
 			var imageDocumentParser = new ImageDocumentParser();
 			return imageDocumentParser.DeserializeDocument(cacheManager, infoFactory);

@@ -102,7 +102,7 @@ namespace Common.Core.Managers
         private bool ExportLayeredProcessing(IProcessingExtended processingMain)
         {
             _copyProcessing = _processingManager.CreateCopyProcessing(processingMain,
-                ProcessingTypeEnum.Export, _processingSettings);
+                ProcessingTypeEnum.CopyMain, _processingSettings);
 
             _exportExtraFilterModel.AddFilterToProcessing(_copyProcessing, _layer, _sharpeningFilterOnExport, _layer.ID);
 
@@ -116,7 +116,7 @@ namespace Common.Core.Managers
         private bool ExportProcessing(IProcessingExtended processingMain)
         {
             _copyProcessing = _processingManager.CreateCopyProcessing(processingMain,
-                ProcessingTypeEnum.Export, _processingSettings);
+                ProcessingTypeEnum.CopyMain, _processingSettings);
 
             _exportExtraFilterModel.AddFilterToProcessing(_copyProcessing, _layer, _sharpeningFilterOnExport, _layer.ID);
 

@@ -203,8 +203,8 @@ namespace Common.Core.Managers
                     // The lambda captures the local data rather than the index, so each task
                     // writes to its own entry.
                     _ = _taskManager.ScheduleAsync(async () => data.Document = await CloneDocumentAsync(document, commonToken).ConfigureAwait(false),
-                        PriorityEnum.FiltersPresetsProcess,
-                        SubPriorityEnum.Second);
+                        PriorityEnum.HighPriority,
+                        SubPriorityEnum.HighPriority);
                 }
             }
         }

@@ -297,22 +297,22 @@ namespace Common.Core.Managers
                 // parsed.
                 switch(renderResult?.ProcessingType)
                 {
-                    case ProcessingTypeEnum.fitToScreen:
+                    case ProcessingTypeEnum.FitToScreen:
                         ParseFitToScreenResult(renderResult);
                         break;
-                    case ProcessingTypeEnum.zoom:
+                    case ProcessingTypeEnum.Zoom:
                         ParseZoomResult(renderResult);
                         break;
-                    case ProcessingTypeEnum.low:
+                    case ProcessingTypeEnum.Low:
                         ParseLowResult(renderResult);
                         break;
-                    case ProcessingTypeEnum.cloneStamp:
+                    case ProcessingTypeEnum.CloneAndStamp:
                         ParseCloneAndStampResult(renderResult);
                         break;
-                    case ProcessingTypeEnum.erase:
+                    case ProcessingTypeEnum.Erase:
                         ParseEraseResult(renderResult);
                         break;
-                    case ProcessingTypeEnum.stamp:
+                    case ProcessingTypeEnum.CopyMain:
                     default:
                         break;
                 }
@@ -332,26 +332,26 @@ namespace Common.Core.Managers
         {
             // Thumbnail renders are ignored here and in every other parser; only full-view results
             // update the stored images.
-            if(renderResult.ProcessingType != ProcessingTypeEnum.fitToScreen
-                || renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.thumbnail))
+            if(renderResult.ProcessingType != ProcessingTypeEnum.FitToScreen
+                || renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.Thumbnail))
                 return;
 
             SetLastAcceptedRenderResult(renderResult);
             SetImageCurrentFitToScreen(renderResult.ImageCurrent, renderResult.RenderID);
 
-            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.original))
+            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderOriginal))
             {
                 SetImageOriginalFitToScreen(renderResult.ImageOriginal, renderResult.RenderID);
             }
 
-            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.histogram))
+            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderHistogram))
             {
                 SetHistogramImages(renderResult.HistogramImages);
             }
 
             // With the zoom flag, the same fit-to-screen images also become the zoom images, so
             // the zoom view matches the fitted view.
-            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.zoom))
+            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.CopyResultToZoom))
             {
                 SetImageCurrentZoom(renderResult.ImageCurrent, renderResult.RenderID);
                 SetImageOriginalZoom(renderResult.ImageOriginal, renderResult.RenderID);
@@ -360,11 +360,11 @@ namespace Common.Core.Managers
 
         private void ParseZoomResult(IRenderResult renderResult)
         {
-            if(renderResult.ProcessingType != ProcessingTypeEnum.zoom
-                || renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.thumbnail))
+            if(renderResult.ProcessingType != ProcessingTypeEnum.Zoom
+                || renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.Thumbnail))
                 return;
 
-            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.part))
+            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderCurrentPart))
             {
                 SetImageCurrentPartZoom(renderResult.ImageCurrent, renderResult.RenderID);
             }
@@ -373,13 +373,13 @@ namespace Common.Core.Managers
                 SetImageCurrentZoom(renderResult.ImageCurrent, renderResult.RenderID);
             }
 
-            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.original))
+            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderOriginal))
             {
                 SetImageOriginalZoom(renderResult.ImageOriginal, renderResult.RenderID);
             }
             // Histograms are produced only by fit-to-screen renders; any other type carrying the
             // histogram flag is treated as a pipeline error.
-            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.histogram))
+            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderHistogram))
             {
                 throw new Exception("only fitToScreen render histogram");
             }
@@ -387,8 +387,8 @@ namespace Common.Core.Managers
 
         private void ParseLowResult(IRenderResult renderResult)
         {
-            if(renderResult.ProcessingType != ProcessingTypeEnum.low
-                || renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.thumbnail))
+            if(renderResult.ProcessingType != ProcessingTypeEnum.Low
+                || renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.Thumbnail))
                 return;
 
             // Drops low-res results that arrive after a newer fit-to-screen or low-res result, so
@@ -403,11 +403,11 @@ namespace Common.Core.Managers
 
             // The checks run after the image has already been published, so the low-res frame is
             // still shown before the exception is thrown.
-            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.original))
+            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderOriginal))
             {
                 throw new Exception("low processig can't process original");
             }
-            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.histogram))
+            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderHistogram))
             {
                 throw new Exception("low processig can't process histogram");
             }
@@ -415,15 +415,15 @@ namespace Common.Core.Managers
 
         private void ParseCloneAndStampResult(IRenderResult renderResult)
         {
-            if(renderResult.ProcessingType != ProcessingTypeEnum.cloneStamp
-                || renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.thumbnail))
+            if(renderResult.ProcessingType != ProcessingTypeEnum.CloneAndStamp
+                || renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.Thumbnail))
                 return;
 
             // Clone stamp refreshes the fit-to-screen image from the preview and the zoom image
             // from the current render, so both views show the stroke.
             SetImageCurrentFitToScreen(renderResult.ImagePreview, renderResult.RenderID);
 
-            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.part))
+            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderCurrentPart))
             {
                 SetImageCurrentPartZoom(renderResult.ImageCurrent, renderResult.RenderID);
             }
@@ -432,11 +432,11 @@ namespace Common.Core.Managers
                 SetImageCurrentZoom(renderResult.ImageCurrent, renderResult.RenderID);
             }
 
-            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.original))
+            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderOriginal))
             {
                 SetImageOriginalZoom(renderResult.ImageOriginal, renderResult.RenderID);
             }
-            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.histogram))
+            if(renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderHistogram))
             {
                 throw new Exception("only fitToScreen render histogram");
             }
@@ -444,17 +444,17 @@ namespace Common.Core.Managers
 
         private void ParseEraseResult(IRenderResult renderResult)
         {
-            if(renderResult.ProcessingType != ProcessingTypeEnum.erase
-                || renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.thumbnail))
+            if(renderResult.ProcessingType != ProcessingTypeEnum.Erase
+                || renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.Thumbnail))
                 return;
 
             // The flags are checked in order: fitToScreen first, then part, then whole zoom. The
             // original image is updated only in the whole-zoom case.
-            if (renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.fitToScreen))
+            if (renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.FitToScreenResult))
             {
                 SetImageCurrentFitToScreen(renderResult.ImageCurrent, renderResult.RenderID);
             }
-            else if (renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.part))
+            else if (renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderCurrentPart))
             {
                 SetImageCurrentPartZoom(renderResult.ImageCurrent, renderResult.RenderID);
             }
@@ -462,7 +462,7 @@ namespace Common.Core.Managers
             {
                 SetImageCurrentZoom(renderResult.ImageCurrent, renderResult.RenderID);
 
-                if (renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.original))
+                if (renderResult.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderOriginal))
                 {
                     SetImageOriginalZoom(renderResult.ImageOriginal, renderResult.RenderID);
                 }

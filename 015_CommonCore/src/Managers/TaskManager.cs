@@ -55,19 +55,19 @@ namespace Common.Core.Managers
         /// The int value of subPriority is passed to the pool as the ordering key within a priority
         /// level; the priority is baked into the operation itself.
         /// </summary>
-        public void Schedule (Action action, PriorityEnum priority = PriorityEnum.Normal, SubPriorityEnum subPriority = SubPriorityEnum.Billion)
+        public void Schedule (Action action, PriorityEnum priority = PriorityEnum.NormalPriority, SubPriorityEnum subPriority = SubPriorityEnum.LowPriority)
         {
             var op = OperationFactory.Create(action, (int)priority);
             EnqueueOperation(priority, subPriority, op);
         }
 
-        public void Schedule(string id, Action action, PriorityEnum priority = PriorityEnum.Normal, SubPriorityEnum subPriority = SubPriorityEnum.Billion)
+        public void Schedule(string id, Action action, PriorityEnum priority = PriorityEnum.NormalPriority, SubPriorityEnum subPriority = SubPriorityEnum.LowPriority)
         {
             var op = OperationFactory.Create(id, action, (int)priority);
             EnqueueOperation(priority, subPriority, op);
         }
         
-        public Task<T> ScheduleAsync<T> (Func<T> func, PriorityEnum priority = PriorityEnum.Normal, SubPriorityEnum subPriority = SubPriorityEnum.Billion)
+        public Task<T> ScheduleAsync<T> (Func<T> func, PriorityEnum priority = PriorityEnum.NormalPriority, SubPriorityEnum subPriority = SubPriorityEnum.LowPriority)
         {
             var (item1, item2) = OperationFactory.CreateAwaitable(func, (int)priority);
             EnqueueOperation(priority, subPriority, item1);
@@ -75,7 +75,7 @@ namespace Common.Core.Managers
             return item2;
         }
 
-        public Task ScheduleAsync (Action action, PriorityEnum priority = PriorityEnum.Normal, SubPriorityEnum subPriority = SubPriorityEnum.Billion)
+        public Task ScheduleAsync (Action action, PriorityEnum priority = PriorityEnum.NormalPriority, SubPriorityEnum subPriority = SubPriorityEnum.LowPriority)
         {
             var (item1, item2) = OperationFactory.CreateAwaitable(action, (int)priority);
             EnqueueOperation(priority, subPriority, item1);
@@ -83,7 +83,7 @@ namespace Common.Core.Managers
             return item2;
         }
 
-        public Task<T> ScheduleAsync<T>(string id, Func<T> func, PriorityEnum priority = PriorityEnum.Normal, SubPriorityEnum subPriority = SubPriorityEnum.Billion)
+        public Task<T> ScheduleAsync<T>(string id, Func<T> func, PriorityEnum priority = PriorityEnum.NormalPriority, SubPriorityEnum subPriority = SubPriorityEnum.LowPriority)
         {
             var (item1, item2) = OperationFactory.CreateAwaitable(id, func, (int)priority);
             EnqueueOperation(priority, subPriority, item1);
@@ -94,7 +94,7 @@ namespace Common.Core.Managers
         /// <summary>
         /// The id argument is not passed on here, unlike the other id overloads.
         /// </summary>
-        public Task ScheduleAsync(string id, Action action, PriorityEnum priority = PriorityEnum.Normal, SubPriorityEnum subPriority = SubPriorityEnum.Billion)
+        public Task ScheduleAsync(string id, Action action, PriorityEnum priority = PriorityEnum.NormalPriority, SubPriorityEnum subPriority = SubPriorityEnum.LowPriority)
         {
             var (item1, item2) = OperationFactory.CreateAwaitable(action, (int)priority);
             EnqueueOperation(priority, subPriority, item1);
@@ -106,7 +106,7 @@ namespace Common.Core.Managers
         /// Each call adds threadsCount threads that share one provider, all at the same thread
         /// priority.
         /// </summary>
-        public void RegisterTaskProvider(ITaskProvider taskProvider, int threadsCount, ThreadPriority threadPriority = ThreadPriority.Normal, PriorityEnum priority = PriorityEnum.Normal)
+        public void RegisterTaskProvider(ITaskProvider taskProvider, int threadsCount, ThreadPriority threadPriority = ThreadPriority.Normal, PriorityEnum priority = PriorityEnum.NormalPriority)
         {
             // Zero or negative counts are rejected before any thread is created.
             if ( threadsCount <= 0 )
@@ -185,7 +185,7 @@ namespace Common.Core.Managers
             {
                 new TasksManagerSettings
                 {
-                    TaskPriority = PriorityEnum.High,
+                    TaskPriority = PriorityEnum.HighestPriority,
                     ThreadPriority = ThreadPriority.Highest,
                     MaxThreadsCount = 1,
                     ResidentThreadsCount = 1,
@@ -193,7 +193,7 @@ namespace Common.Core.Managers
                 },
                 new TasksManagerSettings
                 {
-                    TaskPriority = PriorityEnum.AboveNormal,
+                    TaskPriority = PriorityEnum.HighPriority,
                     ThreadPriority = ThreadPriority.AboveNormal,
                     MaxThreadsCount = processors,
                     ResidentThreadsCount = 1,
@@ -201,7 +201,7 @@ namespace Common.Core.Managers
                 },
                 new TasksManagerSettings
                 {
-                    TaskPriority = PriorityEnum.Normal,
+                    TaskPriority = PriorityEnum.NormalPriority,
                     ThreadPriority = ThreadPriority.Normal,
                     MaxThreadsCount = processors,
                     ResidentThreadsCount = processors,
@@ -209,7 +209,7 @@ namespace Common.Core.Managers
                 },
                 new TasksManagerSettings
                 {
-                    TaskPriority = PriorityEnum.BelowNormal,
+                    TaskPriority = PriorityEnum.LowPriority,
                     ThreadPriority = ThreadPriority.BelowNormal,
                     MaxThreadsCount = 1,
                     ResidentThreadsCount = 1,
@@ -217,7 +217,7 @@ namespace Common.Core.Managers
                 },
                 new TasksManagerSettings
                 {
-                    TaskPriority = PriorityEnum.Idle,
+                    TaskPriority = PriorityEnum.LowestPriority,
                     ThreadPriority = ThreadPriority.Lowest,
                     MaxThreadsCount = 1,
                     ResidentThreadsCount = 1,

@@ -131,7 +131,7 @@ namespace Common.Core.MiplModels
 			string errorResult = string.Empty;
 
 			_lastImagesSize = new Size();
-			_lastHDRPathesError = HDRPathesErrorEnum.NoError;
+			_lastHDRPathesError = HDRPathesErrorEnum.Ok;
 
 			if (pathToFiles == null || !pathToFiles.Any())
 			{
@@ -142,28 +142,28 @@ namespace Common.Core.MiplModels
 
 			// Without the HDR permission, at most 3 files are allowed; 4 or more are refused
 			// before any file is opened.
-			if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.HDR) && pathToFiles.Length > 3)
+			if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.LoadMore3ImgesToHDR) && pathToFiles.Length > 3)
 			{
 				errorResult = TranslatorExtension.Translate("Aurora HDR Express can not merge more than 3 brackets.\\nTo merge 4 and more exposure brackets, get Aurora HDR 2019.\\nYou’ll also get access to additional tools and features.");
-				_lastHDRPathesError = HDRPathesErrorEnum.HDRLimitExceeded;
+				_lastHDRPathesError = HDRPathesErrorEnum.Permission3Images;
 				return errorResult;
 			}
 
 			if (!ImageFileTypes.CheckFileName(pathToFiles.First()))
 			{
 				errorResult = string.Format(TranslatorExtension.Translate("The file {0} could not be opened.\\nIt may be damaged or use a file format that application doesn't recognize."), pathToFiles[0]);
-				_lastHDRPathesError = HDRPathesErrorEnum.FileConnotOpen;
+				_lastHDRPathesError = HDRPathesErrorEnum.NotRecognizedFileFormat;
 				return errorResult;
 			}
 
 			string firstExtension = Path.GetExtension(pathToFiles[0]);
 
-			if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.RawFeatures))
+			if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.LoadRAWImages))
 			{
 				if (ImageFileTypes.IsRawExtension(firstExtension?.ToLower()))
 				{
 					errorResult = firstExtension;
-					_lastHDRPathesError = HDRPathesErrorEnum.UnsupportedRAWFormat;
+					_lastHDRPathesError = HDRPathesErrorEnum.PermissionNoRaw;
 					return errorResult;
 				}
 			}
@@ -172,7 +172,7 @@ namespace Common.Core.MiplModels
 			if (firstImageSize == Size.Empty)
 			{
 				errorResult = string.Format(TranslatorExtension.Translate("The file {0} could not be opened.\\nIt may be damaged or use a file format that application doesn't recognize."), pathToFiles[0]);
-				_lastHDRPathesError = HDRPathesErrorEnum.FileConnotOpen;
+				_lastHDRPathesError = HDRPathesErrorEnum.NotRecognizedFileFormat;
 				return errorResult;
 			}
 
@@ -194,7 +194,7 @@ namespace Common.Core.MiplModels
 				if (secondImageSize == Size.Empty)
 				{
 					errorResult = string.Format(TranslatorExtension.Translate("The file {0} could not be opened.\\nIt may be damaged or use a file format that application doesn't recognize."), path);
-					_lastHDRPathesError = HDRPathesErrorEnum.FileConnotOpen;
+					_lastHDRPathesError = HDRPathesErrorEnum.NotRecognizedFileFormat;
 					return errorResult;
 				}
 
@@ -204,14 +204,14 @@ namespace Common.Core.MiplModels
 				if (!AreSizesSimilar(secondImageSize, firstImageSize))
 				{
 					errorResult = string.Format(TranslatorExtension.Translate("Error\\nFirst image is {0} but image {1} is {2}.\\nImages do not have the same width and height."), firstImageSize, (i + 1), secondImageSize);
-					_lastHDRPathesError = HDRPathesErrorEnum.SizesDoNotMatch;
+					_lastHDRPathesError = HDRPathesErrorEnum.DifferentSize;
 					return errorResult;
 				}
 
 				if (secondImageSize.Width != firstImageSize.Width)
 				{
 					errorResult = TranslatorExtension.Translate("Error\\nImages do not have the same orientation.");
-					_lastHDRPathesError = HDRPathesErrorEnum.OrientationDoNotMatch;
+					_lastHDRPathesError = HDRPathesErrorEnum.DifferentOrientation;
 					return errorResult;
 				}
 
@@ -220,21 +220,21 @@ namespace Common.Core.MiplModels
 				if (!ImageFileTypes.CheckFileName(path))
 				{
 					errorResult = string.Format(TranslatorExtension.Translate("The file {0} could not be opened.\\nIt may be damaged or use a file format that application doesn't recognize."), path);
-					_lastHDRPathesError = HDRPathesErrorEnum.FileConnotOpen;
+					_lastHDRPathesError = HDRPathesErrorEnum.NotRecognizedFileFormat;
 					return errorResult;
 				}
 
 				if (!IsExtentionsEqual(Path.GetExtension(path), firstExtension))
 				{
 					errorResult = TranslatorExtension.Translate("Error\\nAll images should have the same file extension.");
-					_lastHDRPathesError = HDRPathesErrorEnum.ExtensionsDoNotMatch;
+					_lastHDRPathesError = HDRPathesErrorEnum.DifferentExtensions;
 					return errorResult;
 				}
 
 				if (GetColorDepth(path) != firstBitPerChanel)
 				{
 					errorResult = TranslatorExtension.Translate("Error\\nImages do not have the same number of bits per channel.");
-					_lastHDRPathesError = HDRPathesErrorEnum.BitsPerChanelDoNotMatch;
+					_lastHDRPathesError = HDRPathesErrorEnum.DifferentDepth;
 					return errorResult;
 				}
 			}

@@ -17,7 +17,7 @@ namespace Common.Core.Models
         public static bool CheckForFlipRotate(FlipRotateInfo info)
         {
             // A null info counts as having no flip or rotation.
-            return info != null && (info.Angle != RotationAngle.Angle_0 || info.FlipHorizontal || info.FlipVertical);
+            return info != null && (info.Angle != RotationAngle.Rotate0 || info.FlipHorizontal || info.FlipVertical);
         }
 
         /// <summary>
@@ -25,8 +25,8 @@ namespace Common.Core.Models
         /// </summary>
         public static System.Drawing.Size GetSizeBeforeFlipRotate(System.Drawing.Size size, ImageOrientationEnum imageOrientation)
         {
-            if (imageOrientation == ImageOrientationEnum.Rt90_FlipHorizontal || imageOrientation == ImageOrientationEnum.Rt90_FlipNone ||
-               imageOrientation == ImageOrientationEnum.Rt270_FlipHorizontal || imageOrientation == ImageOrientationEnum.Rt270_FlipNone)
+            if (imageOrientation == ImageOrientationEnum.ORIENT_LEFTTOP || imageOrientation == ImageOrientationEnum.ORIENT_RIGHTTOP ||
+               imageOrientation == ImageOrientationEnum.ORIENT_RIGHTBOT || imageOrientation == ImageOrientationEnum.ORIENT_LEFTBOT)
             {
                 return new System.Drawing.Size(size.Height, size.Width);
             }
@@ -66,21 +66,21 @@ namespace Common.Core.Models
         {
             switch (info.GetImageOrientation())
             {
-                case ImageOrientationEnum.Rt0_FlipNone: /// normal picture rotation
+                case ImageOrientationEnum.ORIENT_TOPLEFT: /// normal picture rotation
                     return sourcePoint;
-                case ImageOrientationEnum.Rt0_FlipHorizontal: /// flipped horizontal picture rotation
+                case ImageOrientationEnum.ORIENT_TOPRIGHT: /// flipped horizontal picture rotation
                     return new Point(1 - sourcePoint.X, sourcePoint.Y);
-                case ImageOrientationEnum.Rt180_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_BOTRIGHT:
                     return new Point(1 - sourcePoint.X, 1 - sourcePoint.Y);
-                case ImageOrientationEnum.Rt180_FlipVertical:
+                case ImageOrientationEnum.ORIENT_BOTLEFT:
                     return new Point(sourcePoint.X, 1 - sourcePoint.Y);
-                case ImageOrientationEnum.Rt90_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_LEFTTOP:
                     return new Point(sourcePoint.Y, sourcePoint.X);
-                case ImageOrientationEnum.Rt90_FlipNone:
+                case ImageOrientationEnum.ORIENT_RIGHTTOP:
                     return new Point(sourcePoint.Y, 1 - sourcePoint.X);
-                case ImageOrientationEnum.Rt270_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_RIGHTBOT:
                     return new Point(1 - sourcePoint.Y, 1 - sourcePoint.X);
-                case ImageOrientationEnum.Rt270_FlipNone:
+                case ImageOrientationEnum.ORIENT_LEFTBOT:
                     return new Point(1 - sourcePoint.Y, sourcePoint.X);
                 default:
                     return sourcePoint;
@@ -95,23 +95,23 @@ namespace Common.Core.Models
         {
             switch (info.GetImageOrientation())
             {
-                case ImageOrientationEnum.Rt0_FlipNone: /// normal picture rotation
+                case ImageOrientationEnum.ORIENT_TOPLEFT: /// normal picture rotation
                     return sourcePoint;
-                case ImageOrientationEnum.Rt0_FlipHorizontal: /// flipped horizontal picture rotation
+                case ImageOrientationEnum.ORIENT_TOPRIGHT: /// flipped horizontal picture rotation
                     return new Point(1 - sourcePoint.X, sourcePoint.Y);
-                case ImageOrientationEnum.Rt180_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_BOTRIGHT:
                     return new Point(1 - sourcePoint.X, 1 - sourcePoint.Y);
-                case ImageOrientationEnum.Rt180_FlipVertical:
+                case ImageOrientationEnum.ORIENT_BOTLEFT:
                     return new Point(sourcePoint.X, 1 - sourcePoint.Y);
-                case ImageOrientationEnum.Rt90_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_LEFTTOP:
                     return new Point(sourcePoint.Y, sourcePoint.X);
-                case ImageOrientationEnum.Rt90_FlipNone:
+                case ImageOrientationEnum.ORIENT_RIGHTTOP:
                     // Example: Apply maps (0.2, 0.3) to (0.3, 0.8), and this line maps it back to
                     // (0.2, 0.3).
                     return new Point(1 - sourcePoint.Y, sourcePoint.X);
-                case ImageOrientationEnum.Rt270_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_RIGHTBOT:
                     return new Point(1 - sourcePoint.Y, 1 - sourcePoint.X);
-                case ImageOrientationEnum.Rt270_FlipNone:
+                case ImageOrientationEnum.ORIENT_LEFTBOT:
                     return new Point(sourcePoint.Y, 1 - sourcePoint.X);
                 default:
                     return sourcePoint;
@@ -126,28 +126,28 @@ namespace Common.Core.Models
         {
             switch (info.GetImageOrientation())
             {
-                case ImageOrientationEnum.Rt0_FlipNone: /// normal picture rotation
+                case ImageOrientationEnum.ORIENT_TOPLEFT: /// normal picture rotation
                     setX?.Invoke(x);
                     break;
-                case ImageOrientationEnum.Rt0_FlipHorizontal: /// flipped horizontal picture rotation
+                case ImageOrientationEnum.ORIENT_TOPRIGHT: /// flipped horizontal picture rotation
                     setX?.Invoke(1 - x);
                     break;
-                case ImageOrientationEnum.Rt180_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_BOTRIGHT:
                     setX?.Invoke(1 - x);
                     break;
-                case ImageOrientationEnum.Rt180_FlipVertical:
+                case ImageOrientationEnum.ORIENT_BOTLEFT:
                     setX?.Invoke(x);
                     break;
-                case ImageOrientationEnum.Rt90_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_LEFTTOP:
                     setY?.Invoke(x);
                     break;
-                case ImageOrientationEnum.Rt90_FlipNone:
+                case ImageOrientationEnum.ORIENT_RIGHTTOP:
                     setY?.Invoke(x);
                     break;
-                case ImageOrientationEnum.Rt270_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_RIGHTBOT:
                     setY?.Invoke(1 - x);
                     break;
-                case ImageOrientationEnum.Rt270_FlipNone:
+                case ImageOrientationEnum.ORIENT_LEFTBOT:
                     setY?.Invoke(1 - x);
                     break;
             }
@@ -160,28 +160,28 @@ namespace Common.Core.Models
         {
             switch (info.GetImageOrientation())
             {
-                case ImageOrientationEnum.Rt0_FlipNone: /// normal picture rotation
+                case ImageOrientationEnum.ORIENT_TOPLEFT: /// normal picture rotation
                     setY?.Invoke(y);
                     break;
-                case ImageOrientationEnum.Rt0_FlipHorizontal: /// flipped horizontal picture rotation
+                case ImageOrientationEnum.ORIENT_TOPRIGHT: /// flipped horizontal picture rotation
                     setY?.Invoke(y);
                     break;
-                case ImageOrientationEnum.Rt180_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_BOTRIGHT:
                     setY?.Invoke(1 - y);
                     break;
-                case ImageOrientationEnum.Rt180_FlipVertical:
+                case ImageOrientationEnum.ORIENT_BOTLEFT:
                     setY?.Invoke(1 - y);
                     break;
-                case ImageOrientationEnum.Rt90_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_LEFTTOP:
                     setX?.Invoke(y);
                     break;
-                case ImageOrientationEnum.Rt90_FlipNone:
+                case ImageOrientationEnum.ORIENT_RIGHTTOP:
                     setX?.Invoke(1 - y);
                     break;
-                case ImageOrientationEnum.Rt270_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_RIGHTBOT:
                     setX?.Invoke(1 - y);
                     break;
-                case ImageOrientationEnum.Rt270_FlipNone:
+                case ImageOrientationEnum.ORIENT_LEFTBOT:
                     setX?.Invoke(y);
                     break;
             }
@@ -207,30 +207,30 @@ namespace Common.Core.Models
             var transformedAngle = 0.0;
             switch (info.GetImageOrientation())
             {
-                case ImageOrientationEnum.Rt0_FlipNone: /// normal picture rotation
+                case ImageOrientationEnum.ORIENT_TOPLEFT: /// normal picture rotation
                     transformedAngle = angle;
                     break;
-                case ImageOrientationEnum.Rt0_FlipHorizontal: /// flipped horizontal picture rotation
+                case ImageOrientationEnum.ORIENT_TOPRIGHT: /// flipped horizontal picture rotation
                     transformedAngle = angle * -1;
                     break;
-                case ImageOrientationEnum.Rt180_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_BOTRIGHT:
                     transformedAngle = NormalizeAngle(originalAngle + Math.PI);
                     break;
-                case ImageOrientationEnum.Rt180_FlipVertical:
+                case ImageOrientationEnum.ORIENT_BOTLEFT:
                     transformedAngle = NormalizeAngle(originalAngle + Math.PI) * -1;
                     break;
-                case ImageOrientationEnum.Rt90_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_LEFTTOP:
                     transformedAngle = NormalizeAngle(originalAngle + Math.PI / 2) * -1;
                     break;
-                case ImageOrientationEnum.Rt90_FlipNone:
+                case ImageOrientationEnum.ORIENT_RIGHTTOP:
                     // The 90 and 270 degree no-flip cases add 3PI/2 and PI/2 here, and the inverse
                     // uses the opposite pair.
                     transformedAngle = NormalizeAngle(originalAngle + 3 * Math.PI / 2);
                     break;
-                case ImageOrientationEnum.Rt270_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_RIGHTBOT:
                     transformedAngle = NormalizeAngle(originalAngle + 3 * Math.PI / 2) * -1;
                     break;
-                case ImageOrientationEnum.Rt270_FlipNone:
+                case ImageOrientationEnum.ORIENT_LEFTBOT:
                     transformedAngle = NormalizeAngle(originalAngle + Math.PI / 2);
                     break;
             }
@@ -244,28 +244,28 @@ namespace Common.Core.Models
             double sourceAngle = 0.0;
             switch (info.GetImageOrientation())
             {
-                case ImageOrientationEnum.Rt0_FlipNone: /// normal picture rotation
+                case ImageOrientationEnum.ORIENT_TOPLEFT: /// normal picture rotation
                     sourceAngle = angle;
                     break;
-                case ImageOrientationEnum.Rt0_FlipHorizontal: /// flipped horizontal picture rotation
+                case ImageOrientationEnum.ORIENT_TOPRIGHT: /// flipped horizontal picture rotation
                     sourceAngle = angle * -1;
                     break;
-                case ImageOrientationEnum.Rt180_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_BOTRIGHT:
                     sourceAngle = NormalizeAngle(originalAngle + Math.PI);
                     break;
-                case ImageOrientationEnum.Rt180_FlipVertical:
+                case ImageOrientationEnum.ORIENT_BOTLEFT:
                     sourceAngle = NormalizeAngle(originalAngle + Math.PI) * -1;
                     break;
-                case ImageOrientationEnum.Rt90_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_LEFTTOP:
                     sourceAngle = NormalizeAngle(originalAngle + Math.PI / 2) * -1;
                     break;
-                case ImageOrientationEnum.Rt90_FlipNone:
+                case ImageOrientationEnum.ORIENT_RIGHTTOP:
                     sourceAngle = NormalizeAngle(originalAngle + Math.PI / 2);
                     break;
-                case ImageOrientationEnum.Rt270_FlipHorizontal:
+                case ImageOrientationEnum.ORIENT_RIGHTBOT:
                     sourceAngle = NormalizeAngle(originalAngle + 3 * Math.PI / 2) * -1;
                     break;
-                case ImageOrientationEnum.Rt270_FlipNone:
+                case ImageOrientationEnum.ORIENT_LEFTBOT:
                     sourceAngle = NormalizeAngle(originalAngle + 3 * Math.PI / 2);
                     break;
             }
@@ -296,13 +296,13 @@ namespace Common.Core.Models
 
             switch (angle)
             {
-                case RotationAngle.Angle_90:
+                case RotationAngle.Rotate90:
                     transform = new RotateTransform(90);
                     break;
-                case RotationAngle.Angle_180:
+                case RotationAngle.Rotate180:
                     transform = new RotateTransform(180);
                     break;
-                case RotationAngle.Angle_270:
+                case RotationAngle.Rotate270:
                     transform = new RotateTransform(270);
                     break;
             }

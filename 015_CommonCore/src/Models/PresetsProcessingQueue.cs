@@ -244,7 +244,7 @@ namespace Common.Core.Models
                         _taskManager.Schedule(async () =>
                         {
                             await PresetProcessingData.GetPreviewAsync(document, layersManager, _presetProcessingModel, presetData, data);
-                        }, PriorityEnum.Critical, SubPriorityEnum.Factor_3);
+                        }, PriorityEnum.HighestPriority, SubPriorityEnum.NormalPriority);
                         taskIsScheduled = true;
                         break;
                     }

@@ -620,7 +620,7 @@ namespace Common.Core.Processing
 			_queueProcessing.OperationFailed += OnOperationFailed;
 			ProcessorWrapper = new ProcessorWrapper(resultFactory, helper);
 			_isLowResolution = false;
-			if (ProcessingType == ProcessingTypeEnum.LowResPreview)
+			if (ProcessingType == ProcessingTypeEnum.Low)
 			{
 				_isLowResolution = true;
 			}
@@ -647,7 +647,7 @@ namespace Common.Core.Processing
 		public virtual IRenderResult Render(long operationID, RenderSetting renderSettings)
 		{
 			//Если только обновление размеров, рендерить ничего не нужно
-			if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.UpdateSize))
+			if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.NoRender))
 			{
 				return null;
 			}
@@ -688,7 +688,7 @@ namespace Common.Core.Processing
 				//Получение оригинального изоюражения GLImage
 				using (new MiplScopeProfiler("RenderOriginalImage"))
 				{
-					if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RotateOrSize))
+					if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderOriginal))
 					{
 						result.ImageOriginal = RenderOriginalImage(imageProcessorSettings.ProcessingROI, imageProcessorSettings.ProcessingSize, renderSettings.FlipRotateInfo);
 					}
@@ -698,7 +698,7 @@ namespace Common.Core.Processing
 				//Гистограммы
 				using (new MiplScopeProfiler("RenderHistogram"))
 				{
-					if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.Histogram))
+					if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderHistogram))
 					{
 						result.HistogramImages = RenderHistograms();
 					}
@@ -711,7 +711,7 @@ namespace Common.Core.Processing
                     {
 						// The mask overlay is produced here, so the LayoutMask flag is cleared on
 						// the result. Consumers then see it as already handled.
-						result.ProcessingRender &= ~ProcessingRenderEnum.LayoutMask; // Отменяем флаг отрисовки маски
+						result.ProcessingRender &= ~ProcessingRenderEnum.RenderMask; // Отменяем флаг отрисовки маски
 						// ImageCurrent is set unconditionally above, so dereferencing it here is
 						// sound as long as GetRenderResultImage keeps returning a non-null
 						// ImageVary.
@@ -722,7 +722,7 @@ namespace Common.Core.Processing
 
 				// Only the first Hirez render builds bitmaps eagerly, for fit-to-screen. Later
 				// passes leave bitmap creation to the consumer.
-				if (ProcessingType == ProcessingTypeEnum.Hirez && _firstRenderFitToScreen)
+				if (ProcessingType == ProcessingTypeEnum.Main && _firstRenderFitToScreen)
 				{
 					using (new MiplScopeProfiler("RenderBitmapSourceForFitToScreen"))
 					{
@@ -749,7 +749,7 @@ namespace Common.Core.Processing
 		 protected Rectangle GetUpdateRect(RenderSetting renderSettings)
 		 {
 			 var updateRect = Rectangle.Empty;
-			 if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.DynamicRect))
+			 if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderCurrentPart))
 			 {
 				 updateRect = GetUpdateRect();
 				 if (updateRect == Rectangle.Empty) return updateRect;
@@ -758,7 +758,7 @@ namespace Common.Core.Processing
 			 // The update rectangle is refined through the processor only when the flags are
 			 // exactly DynamicRect and a brush is active. Any other flag combined with DynamicRect
 			 // keeps the raw brush rectangle.
-			 return _brushController != null && renderSettings.ProcessingRender == ProcessingRenderEnum.DynamicRect
+			 return _brushController != null && renderSettings.ProcessingRender == ProcessingRenderEnum.RenderCurrentPart
 				 ? ProcessorWrapper?.GetUpdatedRect(_brushController.IdLayer, updateRect, renderSettings.ImageProcessorSettings.ProcessingROI, renderSettings.ImageProcessorSettings.ProcessingSize) ?? Rectangle.Empty
                  : updateRect;
 		 }
@@ -768,7 +768,7 @@ namespace Common.Core.Processing
 		/// </summary>
 		protected bool IsNeedRenderCheckUpdateRect(RenderSetting renderSettings)
 		{
-			return !renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.DynamicRect) || renderSettings.ImageProcessorSettings.FinalRect != Rectangle.Empty;
+			return !renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderCurrentPart) || renderSettings.ImageProcessorSettings.FinalRect != Rectangle.Empty;
 		}
         public void EnqueueOperations(IEnumerable<ProcessingOperation> operations)
         {
@@ -1028,7 +1028,7 @@ namespace Common.Core.Processing
 			{
 				ILayer layer = layers[i];
 
-				if (layer.IsBaseLayer || layer.LayerType == LayerTypeEnum.FilterAdjustmentObnevex || layer.GetIsSyntheticTexture())
+				if (layer.IsBaseLayer || layer.LayerType == LayerTypeEnum.Adjustment || layer.GetIsSyntheticTexture())
 				{
 					baseLayerScales.Add(layer.ID, PointF.Empty);
 					continue;

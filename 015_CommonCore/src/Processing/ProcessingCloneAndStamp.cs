@@ -210,7 +210,7 @@ namespace Common.Core.Processing
         public override IRenderResult Render(long operationID, RenderSetting renderSettings)
         {
             // While a processing pass is running no render is produced.
-            if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.IsProcessing))
+            if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.NoRender))
             {
                 return null;
             }
@@ -221,7 +221,7 @@ namespace Common.Core.Processing
 
             // если запрос обновить только область изменений
             var updateRect = Rectangle.Empty;
-            if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.UpdateRect))
+            if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderCurrentPart))
             {
                 // The working image region takes priority; the preview region is used only when no
                 // stroke has changed anything.

@@ -40,7 +40,7 @@ namespace Common.Core.Processing
         /// <inheritdoc />
         public override IRenderResult Render(long operationID, RenderSetting renderSettings)
         {
-            if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.IsProcessing))
+            if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.NoRender))
                 return null;
 
             // Aborting is allowed only until the image render completes; it is switched off again
@@ -86,7 +86,7 @@ namespace Common.Core.Processing
 
                 using (var rp = new MiplScopeProfiler("RenderOriginalImage"))
                 {
-                    if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.ImageOriginal))
+                    if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderOriginal))
                     {
                         renderResultData.ImageOriginal = RenderOriginalImage(
                             imageProcessorSettings.ProcessingROI,
@@ -97,7 +97,7 @@ namespace Common.Core.Processing
 
                 using (var rp = new MiplScopeProfiler("RenderHistogram"))
                 {
-                    if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.Histogram))
+                    if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderHistogram))
                     {
                         renderResultData.HistogramImages = RenderHistograms();
                     }
@@ -109,7 +109,7 @@ namespace Common.Core.Processing
                     {
                         // рендерим маску
                         // для экономии времени отключаем рендер обычного изображения (в нём нет необходимости)
-                        renderResultData.ProcessingRender &= ~ProcessingRenderEnum.ImageMask;
+                        renderResultData.ProcessingRender &= ~ProcessingRenderEnum.RenderMask;
                         // заменяем отрендеренное изображение макси
                         renderResultData.ImageCurrent.GLImageMask = RenderGLMask(
                             imageProcessorSettings.ProcessingROI,

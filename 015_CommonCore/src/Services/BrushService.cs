@@ -113,7 +113,7 @@ namespace Common.Core.Services
             var strStep = string.Format(TranslatorExtension.Translate("{0}: Gradient Mask Applied"), _layoutName);
 
             _historyService.AddStep(strStep, cancellationToken);
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PredefinedGradientMaskApplied,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.GradientMaskApply,
                 LicenseChecker.Instance.IsTrial, photoId: photoId);
         }
 
@@ -122,7 +122,7 @@ namespace Common.Core.Services
             var strStep = string.Format(TranslatorExtension.Translate("{0}: Gradient Mask Applied"), _layoutName);
 
             _historyService.AddStep(strStep, cancellationToken);
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayoutRadialGradientMaskApplied,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.RadialMaskApply,
                 LicenseChecker.Instance.IsTrial, photoId: photoId);
         }
 
@@ -132,7 +132,7 @@ namespace Common.Core.Services
             // event is sent, with an empty photo id.
             if (!_isStroke)
             {
-                _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayoutBrushFinishedWithoutStrokes,
+                _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.MaskingBrushCancel,
                     LicenseChecker.Instance.IsTrial,
                     photoId: string.Empty);
                 return;
@@ -141,7 +141,7 @@ namespace Common.Core.Services
             var strStep = string.Format(TranslatorExtension.Translate("{0}: Strokes Finished"), _layoutName);
 
             _historyService.AddStep(strStep, cancellationToken);
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayoutBrushFinished, LicenseChecker.Instance.IsTrial,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.MaskingBrushApply, LicenseChecker.Instance.IsTrial,
                 photoId: photoId);
         }
 
@@ -153,7 +153,7 @@ namespace Common.Core.Services
         {
             if (!_isStroke)
             {
-                _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayoutBrushFinishedWithoutStrokes,
+                _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.MaskingBrushCancel,
                     LicenseChecker.Instance.IsTrial,
                     photoId: string.Empty);
                 return;
@@ -162,7 +162,7 @@ namespace Common.Core.Services
             var strStep = string.Format(TranslatorExtension.Translate("{0}: Strokes Finished"), customLayoutName);
 
             _historyService.AddStep(strStep, cancellationToken);
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayoutBrushFinished, LicenseChecker.Instance.IsTrial,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.MaskingBrushApply, LicenseChecker.Instance.IsTrial,
                 photoId: photoId);
         }
 

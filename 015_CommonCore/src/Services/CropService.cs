@@ -36,7 +36,7 @@ namespace Common.Core.Services
             // receives the crop task to await.
             var task =_cropManager.CropImage(document, cropAdjustment, cancellationToken);
             _historyService.AddStep(TranslatorExtension.Translate("Crop: Apply"), cancellationToken, isActive: true);
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Adjust_Crop_Ok, LicenseChecker.Instance.IsTrial);
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.CropToolApply, LicenseChecker.Instance.IsTrial);
             return task; 
         }
         
@@ -44,7 +44,7 @@ namespace Common.Core.Services
         public Task<bool> CropCancel()
         {
             // Cancelling only reports the event; no crop state is reverted here.
-            return _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Adjust_Crop_Cancel, LicenseChecker.Instance.IsTrial);
+            return _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.CropToolCancel, LicenseChecker.Instance.IsTrial);
         }
 
         public Task<ImageVary> GetFitToScreenWithoutCropAsync(IImageDocument document)

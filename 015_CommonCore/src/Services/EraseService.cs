@@ -141,7 +141,7 @@ namespace Common.Core.Services
     /// </summary>
     public Task CancelEraseAsync()
     {
-      _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.EraseCancel, LicenseChecker.Instance.IsTrial);
+      _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.EraseToolCancel, LicenseChecker.Instance.IsTrial);
 
       return _eraseManager.FreeResourcesAsync();
     }
@@ -183,7 +183,7 @@ namespace Common.Core.Services
       AddImageLayerParameters addImageLayerParameters = new AddImageLayerParameters(miplImage, "Erased image layer".Translate(), cacheNameImageFile, document.CurrentLayer.ID, true);
       var addedLayer = _layersManager.AddImageLayerAfterLayer(document, addImageLayerParameters, cancellationToken).SetLayerOriginalTextureModyfied();
 
-      _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.EraseApply, LicenseChecker.Instance.IsTrial).DontAwait();
+      _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.EraseToolApply, LicenseChecker.Instance.IsTrial).DontAwait();
     }
 
     /// <summary>

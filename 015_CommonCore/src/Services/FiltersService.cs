@@ -83,7 +83,7 @@ namespace Common.Core.Services
         {
             // Switches to the filters view and pumps the message loop so the view is shown before
             // the filters are removed.
-            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.FiltersView);
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
             Application.DoEvents();
 
             _layersManager.RemoveAllFilter(document, layer.ID, cancellationToken);
@@ -124,14 +124,14 @@ namespace Common.Core.Services
 
         public void AdvancedSettingsOpen(string filterName, string photoId)
         {
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayoutFilterAdvancedSettingsOpened,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.FilterAdvancedSettings,
                 LicenseChecker.Instance.IsTrial,
                 filterName, photoId);
         }
 
         public void FilterQuickCompare(string filterName, string photoId)
         {
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayoutFilterQuickCompare,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.FilterQuickCompare,
                 LicenseChecker.Instance.IsTrial, filterName, photoId);
         }
 
@@ -143,7 +143,7 @@ namespace Common.Core.Services
             // the untranslated name.
             _historyService.AddStep(strStep, document.CancellationToken, TranslatorExtension.Translate(blendMode.ToString()));
             
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayoutFilterBlendModeChanged,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.FilterBlendSelected,
                 LicenseChecker.Instance.IsTrial, blendMode.ToString());
         }
 
@@ -156,7 +156,7 @@ namespace Common.Core.Services
             var strStep = string.Format(TranslatorExtension.Translate("{0}: Filters resetted"), layerName);
             _historyService.AddStep(strStep, document.CancellationToken);
 
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayoutFiltersResetted,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.ResetFiltersAll,
                 LicenseChecker.Instance.IsTrial);
         }
 
@@ -252,8 +252,8 @@ namespace Common.Core.Services
 
             // For these two types the step name is the filter name alone, with OptionalDataInfo as
             // its extra value.
-            if (filterType == FilterType.RgbMixer ||
-                filterType == FilterType.SelectiveHSL)
+            if (filterType == FilterType.ChannelMixer ||
+                filterType == FilterType.HSL)
             {
                 _historyService.AddStep(filterName, document.CancellationToken, effect.OptionalDataInfo);
                 return;
@@ -317,7 +317,7 @@ namespace Common.Core.Services
             if (((Interfaces.ICommonLayersManager) _layersManager).SetEffectParameter(document, effect, newValue) && saveToHistory) 
                 SetEffectUpdatedHistoryStep(document, filterName, effect, newValue);
 
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayoutFilterParamsChanged,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.FilterAdjusted,
                 LicenseChecker.Instance.IsTrial,
                 argValueStr: filterNameOriginal, photoId: document.Guid);
         }
@@ -359,11 +359,11 @@ namespace Common.Core.Services
         {
             switch (filterType)
             {
-                case FilterType.Lut:
+                case FilterType.LUTMappingEffect:
                     return TranslatorExtension.Translate("Set lut file");
                 case FilterType.Curves:
                     return TranslatorExtension.Translate("Curve Modified");
-                case FilterType.Overlay:
+                case FilterType.TextureOverlay:
                     return TranslatorExtension.Translate("Set texture");
                 default:
                     return string.Empty;

@@ -79,7 +79,7 @@ namespace Common.Core.Services
           break;
         case NavigationToViewEnum.Collage:
         case NavigationToViewEnum.CollageColor:
-        case NavigationToViewEnum.Edit:
+        case NavigationToViewEnum.Preview:
           _canRotate = true;
           break;
         default:

@@ -79,7 +79,7 @@ namespace Common.Core.Services
             // The translated blend mode name is passed as the step's type text, separate from the
             // layer-prefixed step name.
             _historyService.AddStep(name, cancellationToken, blendMode.ToString().Translate(), true);
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Adjust_BlendMode, LicenseChecker.Instance.IsTrial, blendMode.ToString());
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayerBlendSelected, LicenseChecker.Instance.IsTrial, blendMode.ToString());
         }
 
         public void PreviewLayerBlendMode(IImageDocument document, uint layerID, MiplBlendMode blendMode)
@@ -130,7 +130,7 @@ namespace Common.Core.Services
             _layersManager.RemoveLayer(document, layer.ID);
             var text = string.Format(TranslatorExtension.Translate("Layer {0}: Deleted"), name);
             _historyService.AddStep(text, cancellationToken, isActive: true);
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Layers_DeleteLayer, LicenseChecker.Instance.IsTrial, layer.LayerType.ToString());
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayerRemoved, LicenseChecker.Instance.IsTrial, layer.LayerType.ToString());
         }
 
         public void AddAdjustmentLayerAfterCurrent(IImageDocument document, CancellationToken cancellationToken)
@@ -138,7 +138,7 @@ namespace Common.Core.Services
             _layersManager.AddAdjustmentLayerAfterCurrent(document, cancellationToken);
             var name = string.Format(TranslatorExtension.Translate("{0}: Added Layer"), document.CurrentLayer.Name);
             _historyService.AddStep(name, cancellationToken, isActive: true);
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Layers_NewAdjustmentLayer, LicenseChecker.Instance.IsTrial);
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayerAddedNewAdjustmentLayer, LicenseChecker.Instance.IsTrial);
         }
 
         public ILayer AddImageLayerAfterCurrent(IImageDocument document, IMiplImage image, string layerName, 
@@ -154,7 +154,7 @@ namespace Common.Core.Services
                 _historyService.AddStep(name, cancellationToken, isActive: true);
             }
             // The usage event is sent even when writeHistory is false.
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Layers_LayerImported, LicenseChecker.Instance.IsTrial);
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayerAddedNewImageLayer, LicenseChecker.Instance.IsTrial);
             return layer;
         }
 
@@ -269,7 +269,7 @@ namespace Common.Core.Services
             _historyService.AddStep(text, cancellationToken, isActive: true);
             // Fire-and-forget: the history step is already written, so a failing analytics send
             // does not affect the operation.
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Adjust_LuminosityMask, LicenseChecker.Instance.IsTrial, null, document.Guid).DontAwait();
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.CreateLuminosityMask, LicenseChecker.Instance.IsTrial, null, document.Guid).DontAwait();
         }
 
         public Task<uint> PrepareCloneAndStampAsync(IImageDocument document, uint operateOnLayerID, CancellationToken cancellationToken)
@@ -294,7 +294,7 @@ namespace Common.Core.Services
                 await _layersManager.CompleteCloneAndStampAsync(document, cloneAndStampLayerID, image, layerName, cacheID, cancellationToken);
                 var text = TranslatorExtension.Translate("Clone And Stamp: Apply");
                 _historyService.AddStep(text, cancellationToken, isActive: true);
-                _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Adjust_CloneStamp_Ok, LicenseChecker.Instance.IsTrial).DontAwait();
+                _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.CloneStampToolApply, LicenseChecker.Instance.IsTrial).DontAwait();
             }
         }
 
@@ -302,7 +302,7 @@ namespace Common.Core.Services
         {
             // The cancel event is sent before the manager's cancel finishes, so it is recorded
             // even if the cancellation later fails.
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Adjust_CloneStamp_Cancel, LicenseChecker.Instance.IsTrial);
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.CloneStampToolCancel, LicenseChecker.Instance.IsTrial);
             return _layersManager.CancelCloneAndStampAsync(document, cloneAndStampLayerID, cancellationToken);
         }
 
@@ -325,7 +325,7 @@ namespace Common.Core.Services
                                                                                GetMergedLayerName(document),
                                                                                fullFileName,
                                                                                currentLayerID,
-                                                                               ImageMappingModes.FillImage,
+                                                                               ImageMappingModes.Fill,
                                                                                true), cancellationToken);
 
             _layersManager.EndUpdate(document);
@@ -345,12 +345,12 @@ namespace Common.Core.Services
                                                                                          TranslatorExtension.Translate("Stamped Layer"),
                                                                                          fullFileName,
                                                                                          document.CurrentLayer.ID,
-                                                                                         ImageMappingModes.FillImage,
+                                                                                         ImageMappingModes.Fill,
                                                                                          true), cancellationToken);
 
             var name = string.Format(TranslatorExtension.Translate("{0}: Added Stamped Layer"), document.CurrentLayer.Name);
             _historyService.AddStep(name, cancellationToken, isActive: true);
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Layers_StampLayers, LicenseChecker.Instance.IsTrial).DontAwait();
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LayerAddedStampedLayer, LicenseChecker.Instance.IsTrial).DontAwait();
         }
 
         public void SetImageMappingMode(IImageDocument document, uint layerId, ImageMappingModes imageMappingMode, CancellationToken cancellationToken)
@@ -372,7 +372,7 @@ namespace Common.Core.Services
             await _layersManager.SetTransformMatrixWaitRenderAsync(document, parameters, cancellationToken);
             var text = TranslatorExtension.Translate("Free Transform") + ": " + TranslatorExtension.Translate("Apply");
             _historyService.AddStep(text, cancellationToken, isActive: true);
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Adjust_FreeTransform_Ok, LicenseChecker.Instance.IsTrial).DontAwait();
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.FreeTransformToolApply, LicenseChecker.Instance.IsTrial).DontAwait();
         }
 
         /// <summary>
@@ -380,7 +380,7 @@ namespace Common.Core.Services
         /// </summary>
         public Task CancelTransformAsync()
         {
-            return _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Adjust_FreeTransform_Cancel, LicenseChecker.Instance.IsTrial);
+            return _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.FreeTransformToolCancel, LicenseChecker.Instance.IsTrial);
         }
 
         /// <summary>

@@ -60,7 +60,7 @@ namespace Common.Core.Services
                     // Here we are calculating next DISPLAY NUMBER
                     // With adjustments
                     var currentNumber = 0;
-                    if (layer.LayerType == LayerTypeEnum.Normal &&
+                    if (layer.LayerType == LayerTypeEnum.Image &&
                         TryParseLayerDisplayNumber(layer.Name, out currentNumber))
                         layerNameIndex = Math.Max(layerNameIndex, currentNumber);
                 }

@@ -60,7 +60,7 @@ namespace Common.Core.Services
         /// </summary>
         public IFiltersGroupDTO SavePreset(IImageDocument document, string newPresetName, bool saveDcp = true)
         {
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetSavedAsPlugin,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetCreated,
                          LicenseChecker.Instance.IsTrial);
 
             return _presetsManager.AddNewPreset(document, _layersManager, _presetsStorage, newPresetName, saveDcp);
@@ -125,7 +125,7 @@ namespace Common.Core.Services
 
                 var presetGroupName = presetData.Name;
 
-                _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetUsed,
+                _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetSelected,
                     LicenseChecker.Instance.IsTrial, presetGroupName);
             }
             catch (OperationCanceledException)
@@ -170,7 +170,7 @@ namespace Common.Core.Services
             var result = _presetsStorage.AddNewGroup(fileName);
 
             string groupName = GetGroups().FirstOrDefault(g => g.Id == result.GroupID)?.Name;
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetGroupImported,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.AddCustomPresetpack,
                 LicenseChecker.Instance.IsTrial, groupName);
 
             return result;
@@ -198,7 +198,7 @@ namespace Common.Core.Services
         public IEnumerable<IFiltersGroupDTO> GetGroupPreset(int idGroup)
         {
             string groupName = GetGroups().FirstOrDefault(g => g.Id == idGroup)?.Name;
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetGroupOpened,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetsCategorySelected,
                 LicenseChecker.Instance.IsTrial, groupName);
 
             return _presetsStorage.GetPresetsGroup(idGroup);

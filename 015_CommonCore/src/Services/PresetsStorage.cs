@@ -135,7 +135,7 @@ namespace Common.Core.Services
 
                 // User presets are loaded only when the license permission allows the user group
                 // to be shown.
-                if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.ShowUserPresetsGroup))
+                if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.UserPresets))
                 {
                     LoadUserPresetsFromFolder();
                 }

@@ -105,7 +105,7 @@ namespace Common.Core.Services
                 module == NavigationToViewEnum.ArtisticPanelToolState || module == NavigationToViewEnum.CurvesToolState ||
                 module == NavigationToViewEnum.SelectiveHSLToolState)
             {
-                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.FiltersView);
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
             }
         }
 

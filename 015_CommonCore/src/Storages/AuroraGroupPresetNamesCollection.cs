@@ -37,11 +37,11 @@ namespace Common.Core.Storages
 
             // Licensed artist groups appear only when their permission is enabled at construction;
             // the list is not rebuilt if permissions change later.
-            if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.AppPreset_TR))
+            if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.TreyRatcliffPresets))
                 _data.Add(new GroupPreset((int)AuroraGroupPresets.TreyRatcliff, GetGroupDisplayName("Jordan Blake Looks"), true,
                     false, false, GroupConvertToResourceName(AuroraGroupPresets.TreyRatcliff), ""));
 
-            if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.AppPreset_SergeRamelli))
+            if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.SergeRamelliPresets))
                 _data.Add(new GroupPreset((int)AuroraGroupPresets.SergeRamelli, GetGroupDisplayName("Casey Marlow Looks"), true,
                     false, false, GroupConvertToResourceName(AuroraGroupPresets.SergeRamelli), ""));
             _data.Add(new GroupPreset((int)AuroraGroupPresets.RandyVanDuinen, GetGroupDisplayName("Morgan Ellis Looks"), true,

@@ -17,12 +17,12 @@ namespace Common.Core.Storages
 
 		private static Dictionary<FilterType, List<Tuple<EffectType, string, string>>> _data = new Dictionary<FilterType, List<Tuple<EffectType, string, string>>>
 		{
-			{ FilterType.HSkyReplacement, new List<Tuple<EffectType, string, string>> { new Tuple<EffectType, string, string>(EffectType.Expanded, "MIPLSkyReplacementEffect", "Texture")}},
-			{ FilterType.HTextureOverlay, new List<Tuple<EffectType, string, string>> { new Tuple<EffectType, string, string>(EffectType.Expanded, "MIPLTextureOverlayEffect", "Texture")}},
-			{ FilterType.HTextureOverlay_v1, new List<Tuple<EffectType, string, string>> { new Tuple<EffectType, string, string>(EffectType.Expanded, "MIPLTextureOverlay_v1_Effect", "Texture")}},
-			{ FilterType.HTextureOverlay_LUT, new List<Tuple<EffectType, string, string>> { new Tuple<EffectType, string, string>(EffectType.Expanded, "MIPLLUTMappingEffect", "Texture")}},
-			{ FilterType.Presets, new List<Tuple<EffectType, string, string>> { new Tuple<EffectType, string, string>(EffectType.Expanded, "MIPLRawDevelopCommonEffectID", "Texture")}},
-			{ FilterType.Curves, new List<Tuple<EffectType, string, string>> { new Tuple<EffectType, string, string>(EffectType.Expanded, "MIPLCurveEffect", "RGB"), new Tuple<EffectType, string, string>(EffectType.Expanded, "MIPLCurveEffect", "R"), new Tuple<EffectType, string, string>(EffectType.Expanded, "MIPLCurveEffect", "G"), new Tuple<EffectType, string, string>(EffectType.Expanded, "MIPLCurveEffect", "B")}}
+			{ FilterType.SkyReplacementAdjustmentLayer, new List<Tuple<EffectType, string, string>> { new Tuple<EffectType, string, string>(EffectType.OptionalData, "MIPLSkyReplacementEffect", "Texture")}},
+			{ FilterType.TextureOverlay, new List<Tuple<EffectType, string, string>> { new Tuple<EffectType, string, string>(EffectType.OptionalData, "MIPLTextureOverlayEffect", "Texture")}},
+			{ FilterType.TextureOverlayV1, new List<Tuple<EffectType, string, string>> { new Tuple<EffectType, string, string>(EffectType.OptionalData, "MIPLTextureOverlay_v1_Effect", "Texture")}},
+			{ FilterType.LUTMappingEffect, new List<Tuple<EffectType, string, string>> { new Tuple<EffectType, string, string>(EffectType.OptionalData, "MIPLLUTMappingEffect", "Texture")}},
+			{ FilterType.Presets, new List<Tuple<EffectType, string, string>> { new Tuple<EffectType, string, string>(EffectType.OptionalData, "MIPLRawDevelopCommonEffectID", "Texture")}},
+			{ FilterType.Curves, new List<Tuple<EffectType, string, string>> { new Tuple<EffectType, string, string>(EffectType.OptionalData, "MIPLCurveEffect", "RGB"), new Tuple<EffectType, string, string>(EffectType.OptionalData, "MIPLCurveEffect", "R"), new Tuple<EffectType, string, string>(EffectType.OptionalData, "MIPLCurveEffect", "G"), new Tuple<EffectType, string, string>(EffectType.OptionalData, "MIPLCurveEffect", "B")}}
 		};
 
 		#endregion
@@ -31,7 +31,7 @@ namespace Common.Core.Storages
 
 		public static EffectType ParameterToParameterEnum(FilterType filterType, string miplEffectName, string miplParameterName)
 		{
-			var parameterType = EffectType.None;
+			var parameterType = EffectType.Slider;
 
 			if (!_data.ContainsKey(filterType))
 			{

@@ -88,7 +88,7 @@ namespace Common.Core.Storages
 			Dictionary<string, object> targetSource;
 
 			// Smart objects read only the normal data, with no fallback.
-			if (layerType == LayerTypeEnum.SmartObject)
+			if (layerType == LayerTypeEnum.Adjustment)
 			{
 				targetSource = layerData;
 			}
@@ -119,7 +119,7 @@ namespace Common.Core.Storages
 		{
 			// The Presets key on a LUT mapping filter is read from the data stored under the
 			// Presets filter type.
-			if (key == "Presets" && filterType == FilterType.LutMapping)
+			if (key == "Presets" && filterType == FilterType.LUTMappingEffect)
 			{
 				return FilterType.Presets;
 			}

@@ -35,10 +35,10 @@ namespace Common.Core.Storages
         private static Dictionary<FilterType, List<System.Tuple<OptionalDataTypes, string, string>>> _data = new Dictionary<FilterType, List<System.Tuple<OptionalDataTypes, string, string>>>()
         {
             {
-                FilterType.SkyReplacement,
+                FilterType.SkyReplacementAdjustmentLayer,
                 new List<System.Tuple<OptionalDataTypes, string, string>>()
                 {
-                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.Utility, "MIPLSkyReplacementEffect", "Texture")
+                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.NamedString, "MIPLSkyReplacementEffect", "Texture")
                 }
             },
 
@@ -46,43 +46,43 @@ namespace Common.Core.Storages
                 FilterType.TextureOverlay,
                 new List<System.Tuple<OptionalDataTypes, string, string>>()
                 {
-                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.Overlay, "MIPLTextureOverlayEffect", "Texture")
+                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.NamedString, "MIPLTextureOverlayEffect", "Texture")
                 }
             },
 
             {
-                FilterType.TextureOverlay_v1,
+                FilterType.TextureOverlayV1,
                 new List<System.Tuple<OptionalDataTypes, string, string>>()
                 {
-                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.Overlay, "MIPLTextureOverlay_v1_Effect", "Texture")
+                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.NamedString, "MIPLTextureOverlay_v1_Effect", "Texture")
                 }
             },
 
 
             {
-                FilterType.LutMapping,
+                FilterType.LUTMappingEffect,
                 new List<System.Tuple<OptionalDataTypes, string, string>>()
                 {
-                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.Utility, "MIPLLUTMappingEffect", "Texture")
+                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.NamedString, "MIPLLUTMappingEffect", "Texture")
                 }
             },
 
             {
-                FilterType.RawDeveloper,
+                FilterType.RawDevelopAdjustmentSubLayer,
                 new List<System.Tuple<OptionalDataTypes, string, string>>()
                 {
-                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.Utility, "MIPLRawDevelopCommonEffectID", "Texture")
+                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.NamedString, "MIPLRawDevelopCommonEffectID", "Texture")
                 }
             },
 
             {
-                FilterType.Curve,
+                FilterType.Curves,
                 new List<System.Tuple<OptionalDataTypes, string, string>>()
                 {
-                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.Histogram, "MIPLCurveEffect", "RGB"),
-                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.Histogram, "MIPLCurveEffect", "R"),
-                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.Histogram, "MIPLCurveEffect", "G"),
-                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.Histogram, "MIPLCurveEffect", "B")
+                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.ArrayReal, "MIPLCurveEffect", "RGB"),
+                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.ArrayReal, "MIPLCurveEffect", "R"),
+                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.ArrayReal, "MIPLCurveEffect", "G"),
+                    new System.Tuple<OptionalDataTypes, string, string>(OptionalDataTypes.ArrayReal, "MIPLCurveEffect", "B")
                 }
             },
         };

@@ -35,7 +35,7 @@ namespace Common.Core.Storages
             // permitted, so its position among them varies.
             _fixedData.Add(new GroupPreset((int)SydalinGroupPresets.All, GetGroupDisplayName(_groupNameAll), true, false, false, "all", ""));
             _fixedData.Add(new GroupPreset((int)SydalinGroupPresets.Favorite, GetGroupDisplayName(_groupNameFavorite), true, false, false, "favorite", ""));
-            if (Infrastructure.Logics.ApplicationHelper.Instance.IsEnabled(PermissionEnum.Export))
+            if (Infrastructure.Logics.ApplicationHelper.Instance.IsEnabled(PermissionEnum.UserPresets))
             {
                 _fixedData.Add(new GroupPreset((int)SydalinGroupPresets.User, GetGroupDisplayName(_groupNameUser), true, false, false, "user", ""));
             }

@@ -66,7 +66,7 @@ namespace Common.Core.Storages
 			_data.Add(new GroupPreset(9, GetGroupDisplayName("Street"), true, false, false, GroupConvertToResourceName(SydalinGroupPresets.Street), ""));
 			_data.Add(new GroupPreset(7, GetGroupDisplayName("Landscape"), true, false, false, GroupConvertToResourceName(SydalinGroupPresets.Landscape), ""));
 			_data.Add(new GroupPreset(8, GetGroupDisplayName("Portrait"), true, false, false, GroupConvertToResourceName(SydalinGroupPresets.Portrait), ""));
-			_data.Add(new GroupPreset(10, GetGroupDisplayName("Lifestyle"), true, false, false, GroupConvertToResourceName(SydalinGroupPresets.Lifestyle), ""));
+			_data.Add(new GroupPreset(10, GetGroupDisplayName("Lifestyle"), true, false, false, GroupConvertToResourceName(SydalinGroupPresets.Travel), ""));
 			_data.Add(new GroupPreset(6, GetGroupDisplayName("Dramatic"), true, false, false, GroupConvertToResourceName(SydalinGroupPresets.Dramatic), ""));
 			_data.Add(new GroupPreset(11, GetGroupDisplayName("Aerial"), true, false, false, GroupConvertToResourceName(SydalinGroupPresets.Aerial), ""));
 
@@ -75,8 +75,8 @@ namespace Common.Core.Storages
 			if (ApplicationHelper.Instance.IsSydalin && ApplicationHelper.Instance.IsExpress)
 			{
 				_data.Add(new GroupPreset(14, "Analog Style", true, false, false, GroupConvertToResourceName(SydalinGroupPresets.AnalogStyle), ""));
-				_data.Add(new GroupPreset(15, "Lifestyle", true, false, false, GroupConvertToResourceName(SydalinGroupPresets.Lifestyle_2), ""));
-				_data.Add(new GroupPreset(12, "Accent – AI", true, false, false, GroupConvertToResourceName(SydalinGroupPresets.Accent_AI), ""));
+				_data.Add(new GroupPreset(15, "Lifestyle", true, false, false, GroupConvertToResourceName(SydalinGroupPresets.Lifestyle), ""));
+				_data.Add(new GroupPreset(12, "Accent – AI", true, false, false, GroupConvertToResourceName(SydalinGroupPresets.AccentAI), ""));
 				_data.Add(new GroupPreset(16, "B&W Basic", true, false, false, GroupConvertToResourceName(SydalinGroupPresets.BWBasic), ""));
 			}
 
@@ -206,7 +206,7 @@ namespace Common.Core.Storages
 				case SydalinGroupPresets.Street:
 					return "Street";
 
-				case SydalinGroupPresets.Lifestyle:
+				case SydalinGroupPresets.Travel:
 					return "Lifestyle";
 
 				case SydalinGroupPresets.Aerial:
@@ -215,10 +215,10 @@ namespace Common.Core.Storages
 				case SydalinGroupPresets.AnalogStyle:
 					return "Analog Style";
 
-				case SydalinGroupPresets.Accent_AI:
+				case SydalinGroupPresets.AccentAI:
 					return "Accent – AI";
 
-				case SydalinGroupPresets.Lifestyle_2:
+				case SydalinGroupPresets.Lifestyle:
 					return "Lifestyle";
 
 				case SydalinGroupPresets.Corporate:
@@ -264,7 +264,7 @@ namespace Common.Core.Storages
 				case SydalinGroupPresets.Street:
 					return "sydalin_street";
 
-				case SydalinGroupPresets.Lifestyle:
+				case SydalinGroupPresets.Travel:
 					return "sydalin_travel";
 
 				case SydalinGroupPresets.Aerial:
@@ -276,10 +276,10 @@ namespace Common.Core.Storages
 				case SydalinGroupPresets.Corporate:
 					return "corporate";
 
-				case SydalinGroupPresets.Accent_AI:
+				case SydalinGroupPresets.AccentAI:
 					return "accent_ai";
 
-				case SydalinGroupPresets.Lifestyle_2:
+				case SydalinGroupPresets.Lifestyle:
 					return "the_life_style";
 
 				case SydalinGroupPresets.BWBasic:

@@ -441,7 +441,7 @@ namespace Common.Core.Storages
                 {
                     // Only RAW-layer Temperature and Tint are wrapped as normalized; everything
                     // else is a plain clone, so the source layer info is not shared.
-                    var effect = isRaw && layerTypeEnum == LayerTypeEnum.RAW && (effectDTO.ParamName == "Temperature" || effectDTO.ParamName == "Tint")
+                    var effect = isRaw && layerTypeEnum == LayerTypeEnum.Image && (effectDTO.ParamName == "Temperature" || effectDTO.ParamName == "Tint")
                         ? new NormalizedEffectDTO((EffectDTO)effectDTO.Clone())
                         : (EffectDTO)effectDTO.Clone();
 

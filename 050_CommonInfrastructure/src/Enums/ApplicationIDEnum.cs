@@ -11,5 +11,7 @@ namespace Common.Infrastructure.Enums
         Sydalin3 = 2,
         SydalinFlex = 3,
         Sydalin4 = 4,
+        AdobePs = 5,
+        WorkspaceEditor = 6,
     }
 }

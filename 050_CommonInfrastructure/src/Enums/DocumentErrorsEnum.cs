@@ -8,6 +8,8 @@ namespace Common.Infrastructure.Enums
         OK,
         ParsingError,
         PermissionRawError,
-        VersionError
+        VersionError,
+        DocumentNotFound,
+        InvalidRawFormat
     }
 }

@@ -291,5 +291,16 @@ namespace Common.Infrastructure.Enums
         /// </summary>
         [Description("BWChannels_v1_Effect")]
         BWConversionV1,
+
+        LuminanceContrast,
+        Presets,
+        DreamBlur,
+        FairyLights,
+        FallColor,
+        CropAndRotate,
+        Glitch,
+        EverydayProMoment,
+        SimpleTrendyVibe,
+        AdjustmentLayerRecursive,
     }
 }

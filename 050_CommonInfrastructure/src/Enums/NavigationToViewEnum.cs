@@ -28,6 +28,35 @@ namespace Common.Infrastructure.Enums
         Preview = 20,
         PlaceCenter = 21,
         Onboarding = 22,
-        PartMarketView = 23
+        PartMarketView = 23,
+
+        // Views of other editions that share Common.Core; this program never shows them.
+        Home = 24,
+        Upscale = 25,
+        Super = 26,
+        ArtClassifier = 27,
+        Settings = 28,
+        ColorEnhance = 29,
+        Localization = 30,
+        Restore = 31,
+        CopyMove = 32,
+        Noise = 33,
+        Unblur = 34,
+        DarkSaver = 35,
+        IrregularSaver = 36,
+        EnlargeCanvas = 37,
+        Collage = 38,
+        CollageColor = 39,
+        CommonToolState = 40,
+        AdjustmentsToolState = 41,
+        SmartColoringView = 42,
+        OverlayGenerationState = 43,
+        ArtisticPanelToolState = 44,
+        CurvesToolState = 45,
+        SelectiveHSLToolState = 46,
+        Canvas = 47,
+        Camera = 48,
+        Distortion = 49,
+        CopySpace = 50
     }
 }

@@ -45,6 +45,7 @@ namespace Common.Infrastructure.Enums
         /// <summary>
         /// Last value, 30; new permissions go after it.
         /// </summary>
-        LoadHDRImageFormats // Permission to open EXR / HDRi / HDRi RAW files
+        LoadHDRImageFormats, // Permission to open EXR / HDRi / HDRi RAW files
+        LuminanceContrast // Permission to use the Luminance Contrast layer
     }
 }

@@ -18,6 +18,7 @@ namespace Common.Infrastructure.Enums
         RenderHistogram = 8,
         CopyResultToZoom = 16,
         RenderMask = 32,
-        FitToScreenResult = 64
+        FitToScreenResult = 64,
+        Thumbnail = 128
     }
 }

@@ -15,6 +15,8 @@ namespace Common.Infrastructure.Enums
         CopyMain = 16,
         Main = 32,
         CloneAndStamp = 64,
-        Erase = 128
+        Erase = 128,
+        BrushPreview = 256,
+        Crop = 512
     }
 }

@@ -5,6 +5,10 @@ namespace Common.Infrastructure.Enums
     /// </summary>
     public enum SydalinGroupPresets
     {
+        All = 1,
+        User = 2,
+        Favorite = 3,
+        More = 4,
         Essentials = 5,
         Dramatic = 6,       
         Landscape = 7,

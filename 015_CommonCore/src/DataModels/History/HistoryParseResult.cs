@@ -13,7 +13,7 @@ namespace Common.Core.DataModels.History
 			ErrorCode = errorCode;
 			ErrorInfo = errorInfo;
 			// Derived once at construction, so it cannot drift from ErrorCode.
-			IsSuccess = ErrorCode == DocumentErrorsEnum.Ok;
+			IsSuccess = ErrorCode == DocumentErrorsEnum.OK;
 		}
 
 		/// <summary>

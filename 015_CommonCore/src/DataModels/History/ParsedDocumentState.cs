@@ -58,7 +58,7 @@ namespace Common.Core.DataModels.History
 		/// </summary>
 		public ICropAdjustment CropAdjustment { get; set; }
 
-		public ImageOrientationEnum ImageOrientation { get; set; } = ImageOrientationEnum.TopLeft;
+		public ImageOrientationEnum ImageOrientation { get; set; } = ImageOrientationEnum.ORIENT_TOPLEFT;
 
 		/// <summary>
 		/// Shallow copy: the Layers list and its items are shared with the source, so changing one

@@ -249,7 +249,7 @@ namespace Common.Core.Managers.Layers
         /// </summary>
         public uint RemoveLayers(IImageDocument document, bool onlyVisible)
         {
-            var layerIDs = onlyVisible ? document.Layers.Where(l => l.LayerEnabled == LayerEnabledEnum.Normal && l.IsBaseLayer == false).Select(l => l.ID).ToArray() : document.Layers.Where(l => l.IsBaseLayer == false).Select(l => l.ID).ToArray();
+            var layerIDs = onlyVisible ? document.Layers.Where(l => l.LayerEnabled == LayerEnabledEnum.Enable && l.IsBaseLayer == false).Select(l => l.ID).ToArray() : document.Layers.Where(l => l.IsBaseLayer == false).Select(l => l.ID).ToArray();
             ILayer lastRemoveLayer = null;
 
             for (int i = 0; i < layerIDs.Length; i++)
@@ -1299,8 +1299,8 @@ namespace Common.Core.Managers.Layers
         /// </summary>
         internal void UpdateBrushState(IFilterDTO filter)
         {
-            if (filter.FilterType == FilterType.DodgeAndBurn ||
-                filter.FilterType == FilterType.DodgeAndBurnLocal)
+            if (filter.FilterType == FilterType.DodgeBurn ||
+                filter.FilterType == FilterType.DodgeBurn)
             {
                 _uiController.RaiseReinitBrush(filter.ID);
             }
@@ -1355,7 +1355,7 @@ namespace Common.Core.Managers.Layers
 
         public void ApplyFillImageModeToLayer(IImageDocument document, uint layerId)
         {
-            SetImageMappingMode(document, layerId, ImageMappingModes.FillImage, true);
+            SetImageMappingMode(document, layerId, ImageMappingModes.Fill, true);
         }
 
         /// <summary>
@@ -1367,10 +1367,10 @@ namespace Common.Core.Managers.Layers
             switch (NavigationManager.Instance.GetCurrentModule())
             {
                 case NavigationToViewEnum.Canvas:
-                case NavigationToViewEnum.CropAndRotate:
+                case NavigationToViewEnum.Crop:
                 case NavigationToViewEnum.Camera:
                 case NavigationToViewEnum.Distortion:
-                case NavigationToViewEnum.PerspectiveCorrection:
+                case NavigationToViewEnum.Transform:
                 case NavigationToViewEnum.CopySpace:
                     SetCurrentLayout(document, document.CurrentLayer.ID);
                     break;

@@ -131,7 +131,7 @@ namespace Common.Core.Managers.Layers
                 {
                     document.ProcessingManager.EnqueueOperationsAllMain(_batchUpdateQueue);
 
-                    AddRenderFitToScreenZoom(document, ProcessingRenderEnum.ParametersChanged);
+                    AddRenderFitToScreenZoom(document, ProcessingRenderEnum.NoSpecialFlag);
                 }
             }
         }
@@ -357,7 +357,7 @@ namespace Common.Core.Managers.Layers
         /// </summary>
         protected internal IFilterDTO AddInitialFilters(IImageDocument document, ILayer layer, CancellationToken cancellationToken)
         {
-            AdjustmentLayerInfo filterInfo = _filtersInfo.GetAdjustmentLayerInfo(FilterType.LightAndColor);
+            AdjustmentLayerInfo filterInfo = _filtersInfo.GetAdjustmentLayerInfo(FilterType.DEVELOP);
             if (filterInfo == null)
             {
                 return null;
@@ -731,11 +731,11 @@ namespace Common.Core.Managers.Layers
 
             if (isEnable)
             {
-                ((FilterDTO)filter).LayerEnabled = LayerEnabledEnum.Enabled;
+                ((FilterDTO)filter).LayerEnabled = LayerEnabledEnum.Enable;
             }
             else
             {
-                ((FilterDTO)filter).LayerEnabled = LayerEnabledEnum.Disabled;
+                ((FilterDTO)filter).LayerEnabled = LayerEnabledEnum.DisableByUser;
             }
 
             ChangeStatesIfFilterChanged(layer, filterID);
@@ -774,12 +774,12 @@ namespace Common.Core.Managers.Layers
 
             for (int i = 0; i < allFilters.Count; i++)
             {
-                if (i == 0 && layer.LayerType == LayerTypeEnum.Base)
+                if (i == 0 && layer.LayerType == LayerTypeEnum.Image)
                 {
                     continue;
                 }
 
-                if (allFilters[i].LayerEnabled == LayerEnabledEnum.Disabled)
+                if (allFilters[i].LayerEnabled == LayerEnabledEnum.DisableByUser)
                 {
                     continue;
                 }
@@ -805,12 +805,12 @@ namespace Common.Core.Managers.Layers
 
             for (int i = 0; i < allFilters.Count; i++)
             {
-                if (i == 0 && layer.LayerType == LayerTypeEnum.Base)
+                if (i == 0 && layer.LayerType == LayerTypeEnum.Image)
                 {
                     continue;
                 }
 
-                if (allFilters[i].LayerEnabled != LayerEnabledEnum.Enabled)
+                if (allFilters[i].LayerEnabled != LayerEnabledEnum.Enable)
                 {
                     continue;
                 }
@@ -962,9 +962,9 @@ namespace Common.Core.Managers.Layers
             try
             {
                 ILayer layer = document.Layers.Find(x => x.ID == layerID);
-                var dodgeBurnFilter = layer.FiltersGroup.Filters.FirstOrDefault(x => x.ID == filterDodgeBurnID).SubFilters.FirstOrDefault(x => x.FilterType == FilterType.Dodge);
-                var filterBlack = dodgeBurnFilter.SubFilters.FirstOrDefault(x => x.FilterType == FilterType.DodgeMask);
-                var filterWhite = dodgeBurnFilter.SubFilters.FirstOrDefault(x => x.FilterType == FilterType.BurnMask);
+                var dodgeBurnFilter = layer.FiltersGroup.Filters.FirstOrDefault(x => x.ID == filterDodgeBurnID).SubFilters.FirstOrDefault(x => x.FilterType == FilterType.DodgeBurnOverlayLayer);
+                var filterBlack = dodgeBurnFilter.SubFilters.FirstOrDefault(x => x.FilterType == FilterType.DodgeBurnBlackLayer);
+                var filterWhite = dodgeBurnFilter.SubFilters.FirstOrDefault(x => x.FilterType == FilterType.DodgeBurnWhiteLayer);
 
                 // Runs only once per dodge/burn filter. When the DodgeMask filter already has a
                 // mask, nothing is reset.
@@ -1070,7 +1070,7 @@ namespace Common.Core.Managers.Layers
                 return;
             }
 
-            IFilterDTO developFilter = layer.FiltersGroup.Filters.FirstOrDefault(filter => filter.FilterType == FilterType.LightAndColor);
+            IFilterDTO developFilter = layer.FiltersGroup.Filters.FirstOrDefault(filter => filter.FilterType == FilterType.DEVELOP);
 
             if (developFilter == null)
             {
@@ -1142,8 +1142,8 @@ namespace Common.Core.Managers.Layers
             ChangeStatesIfFilterChanged(document, layerID, filterID);
 
             _layersSettingsHelper.SetIsLensCorrectionPreviewFlag(effect.EffectName, effect.ParamName);
-            if (filterWithEffect.FilterType == FilterType.Sharpen
-            || filterWithEffect.FilterType == FilterType.DenoiseLive
+            if (filterWithEffect.FilterType == FilterType.Sharpening
+            || filterWithEffect.FilterType == FilterType.Denoise
             || (filterWithEffect.FilterType == FilterType.LensCorrection && (effect.ParamName == "ChromaticAberrationB" || effect.ParamName == "ChromaticAberrationR")))
             {
                 SetPreviewEffectParameterWithoutLowRes(document, effectForUpdateMIPL.FilterID, effectForUpdateMIPL.EffectID, effectForUpdateMIPL.ParamName, effectForUpdateMIPL.GetValue());
@@ -1322,7 +1322,7 @@ namespace Common.Core.Managers.Layers
 
             switch (layer.LayerType)
             {
-                case LayerTypeEnum.Base:
+                case LayerTypeEnum.Image:
                     {
                         return GetLensCorrection(document, layer, cancellationToken, isCreate);
                     }
@@ -1345,7 +1345,7 @@ namespace Common.Core.Managers.Layers
         {
             // Needs the Decorative permission and a document that is not cancelled. The layer
             // rules match GetLensCorrectionBase.
-            if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.Decorative) || document.CancellationToken.IsCancellationRequested)
+            if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.LensCorrection) || document.CancellationToken.IsCancellationRequested)
             {
                 return false;
             }
@@ -1358,7 +1358,7 @@ namespace Common.Core.Managers.Layers
 
             switch (layer.LayerType)
             {
-                case LayerTypeEnum.Base:
+                case LayerTypeEnum.Image:
                     {
                         return true;
                     }
@@ -1425,13 +1425,13 @@ namespace Common.Core.Managers.Layers
 
         internal IFilterDTO GetFilterDodgeBurnBase(IFilterDTO filterDodgeBurn)
         {
-            IFilterDTO filterDodge = filterDodgeBurn.SubFilters.FirstOrDefault(x => x.FilterType == FilterType.Dodge);
+            IFilterDTO filterDodge = filterDodgeBurn.SubFilters.FirstOrDefault(x => x.FilterType == FilterType.DodgeBurnOverlayLayer);
             if (filterDodge == null)
             {
                 return null;
             }
 
-            return filterDodge.SubFilters.FirstOrDefault(x => x.FilterType == FilterType.DodgeMask);
+            return filterDodge.SubFilters.FirstOrDefault(x => x.FilterType == FilterType.DodgeBurnBlackLayer);
         }
 
         internal IFilterDTO GetParentFilterDodgeBurnBase(IImageDocument document, ILayer parentLayer)
@@ -1447,7 +1447,7 @@ namespace Common.Core.Managers.Layers
                 return null;
             }
 
-            return layer.FiltersGroup.Filters.FirstOrDefault(x => x.FilterType == FilterType.LightAndColorMask);
+            return layer.FiltersGroup.Filters.FirstOrDefault(x => x.FilterType == FilterType.DodgeBurn);
         }
 
         internal void ResetAllFiltersBase(IImageDocument document, uint layerID, CancellationToken cancellationToken)
@@ -1520,12 +1520,12 @@ namespace Common.Core.Managers.Layers
 
         internal List<IFilterDTO> GetFiltersListDodgeBurnBase(ILayer layer)
         {
-            return layer.FiltersGroup.Filters.Where(x => x.FilterType == FilterType.LightAndColorMask).ToList();
+            return layer.FiltersGroup.Filters.Where(x => x.FilterType == FilterType.DodgeBurn).ToList();
         } 
         
         internal List<IFilterDTO> GetFiltersListSunLightRaysBase(ILayer layer)
         {
-            return layer.FiltersGroup.Filters.Where(x => x.FilterType == FilterType.SunLightRays).ToList();
+            return layer.FiltersGroup.Filters.Where(x => x.FilterType == FilterType.SunLightRaysEffect).ToList();
         }
 
         internal List<ILayer> CloneLayersBase(IImageDocument document)
@@ -1645,7 +1645,7 @@ namespace Common.Core.Managers.Layers
                 IFilterDTO newFilter = AddFilterBase(document, layerID, filter.FilterType, null);
                 if (newFilter != null)
                 {
-                    if (newFilter.FilterType == FilterType.LightAndColor)
+                    if (newFilter.FilterType == FilterType.DEVELOP)
                     {
                         InternalSetDevelopFilterValues(document, layerID, filter, newFilter, cancellationToken);
                     }
@@ -1691,7 +1691,7 @@ namespace Common.Core.Managers.Layers
                 IFilterDTO newFilter = AddFilterBase(document, layerID, filter.FilterType, null);
                 if (newFilter != null)
                 {
-                    if (newFilter.FilterType == FilterType.LightAndColor)
+                    if (newFilter.FilterType == FilterType.DEVELOP)
                     {
                         InternalSetDevelopFilterValues(document, layerID, filter, newFilter, cancellationToken);
                         // The DCP sub-filters are rebuilt from the preset, because the flat effect
@@ -1729,7 +1729,7 @@ namespace Common.Core.Managers.Layers
 
         private static bool IsDevelopSublayer(IFilterDTO type)
         {
-            return type.FilterType == FilterType.DCPSubLayer;
+            return type.FilterType == FilterType.DevelopAdjustmentSubLayer;
         }
 
         /// <summary>
@@ -1757,7 +1757,7 @@ namespace Common.Core.Managers.Layers
             var flag = false;
             foreach (ILayer layer in document.Layers)
             {
-                if (layer.LayerType == LayerTypeEnum.Base)
+                if (layer.LayerType == LayerTypeEnum.Image)
                 {
                     imageLayer = (Layer)layer;
                 }
@@ -1826,7 +1826,7 @@ namespace Common.Core.Managers.Layers
                 layer.ChangeState();
                 if (parameters.IsPreviewProcessing)
                 {
-                    parameters.IsPreviewProcessing = layer.LayerType == LayerTypeEnum.Base && !(layer.GetIsSyntheticTexture());
+                    parameters.IsPreviewProcessing = layer.LayerType == LayerTypeEnum.Image && !(layer.GetIsSyntheticTexture());
                 }
             }
 
@@ -1855,7 +1855,7 @@ namespace Common.Core.Managers.Layers
         protected TemperatureTintData GetTemperatureTintBase(IImageDocument document, System.Drawing.Point pixelPosition)
         {
             // The last enabled Base layer is the topmost image source.
-            var layer = document.Layers.LastOrDefault(l => l.LayerType == LayerTypeEnum.Base && l.LayerEnabled == LayerEnabledEnum.Enabled);
+            var layer = document.Layers.LastOrDefault(l => l.LayerType == LayerTypeEnum.Image && l.LayerEnabled == LayerEnabledEnum.Enable);
             return layer?.ImageSource?.GetTemperatureTintForImagePoint(pixelPosition);
         }
 
@@ -1867,7 +1867,7 @@ namespace Common.Core.Managers.Layers
         /// <param name="pixel"></param>
         protected TemperatureTintData GetTemperatureTintBase(IImageDocument document, PixelRGBFloat pixel)
         {
-            var layer = document.Layers.LastOrDefault(l => l.LayerType == LayerTypeEnum.Base && l.LayerEnabled == LayerEnabledEnum.Enabled);
+            var layer = document.Layers.LastOrDefault(l => l.LayerType == LayerTypeEnum.Image && l.LayerEnabled == LayerEnabledEnum.Enable);
             return layer?.ImageSource?.GetTemperatureTintForImagePixel(pixel);
         }
 
@@ -2032,7 +2032,7 @@ namespace Common.Core.Managers.Layers
         {
             // Temperature and Tint on a raw Base layer are wrapped so their values can be carried
             // between images through normalization.
-            EffectDTO newEffectDTO = layer.IsRaw && layer.LayerType == LayerTypeEnum.Base && (effect.ParamName == "Temperature" || effect.ParamName == "Tint")
+            EffectDTO newEffectDTO = layer.IsRaw && layer.LayerType == LayerTypeEnum.Image && (effect.ParamName == "Temperature" || effect.ParamName == "Tint")
                 ? new NormalizedEffectDTO((EffectDTO)effect.Clone())
                 : (EffectDTO)effect.Clone();
 
@@ -2052,7 +2052,7 @@ namespace Common.Core.Managers.Layers
         /// </summary>
         private void CheckEffectDefault(ILayer layer, EffectDTO effect)
         {
-            if (!layer.IsRaw || layer.LayerType != LayerTypeEnum.Base || effect.EffectName == "MIPLBlackWhiteEffect")
+            if (!layer.IsRaw || layer.LayerType != LayerTypeEnum.Image || effect.EffectName == "MIPLBlackWhiteEffect")
             {
                 return;
             }
@@ -2238,7 +2238,7 @@ namespace Common.Core.Managers.Layers
 
             if (filterSource.LayerEnabled != filterDestination.LayerEnabled)
             {
-                SetFilterEnabledBase(document, layerID, filterDestination.ID, filterSource.LayerEnabled == LayerEnabledEnum.Enabled);
+                SetFilterEnabledBase(document, layerID, filterDestination.ID, filterSource.LayerEnabled == LayerEnabledEnum.Enable);
             }
         }
 
@@ -2288,7 +2288,7 @@ namespace Common.Core.Managers.Layers
                 return;
             }
 
-            if (filterSource.FilterType != FilterType.LightAndColor || filterSource.FilterType != filterDestination.FilterType)
+            if (filterSource.FilterType != FilterType.DEVELOP || filterSource.FilterType != filterDestination.FilterType)
             {
                 return;
             }
@@ -2440,7 +2440,7 @@ namespace Common.Core.Managers.Layers
 
             ILayer layer = GetLayer(document, targetEffect.LayerID);
 
-            if (layer == null || layer.LayerType != LayerTypeEnum.Base)
+            if (layer == null || layer.LayerType != LayerTypeEnum.Image)
             {
                 return InternalSetEffectParameter(document, effectDTO, historyEffect.Value, clearCache);
             }
@@ -2515,28 +2515,28 @@ namespace Common.Core.Managers.Layers
             int indexLayer = document.Layers.IndexOf(layer);
             switch (layer.LayerEnabled)
             {
-                case LayerEnabledEnum.Disabled:
+                case LayerEnabledEnum.DisableByUser:
                     {
                         // The parameter type is ILayer, so these calls bind to the protected
                         // overload, which always queues an operation. For a Disabled layer the
                         // state does not change, so this returns false but still sends a disable
                         // operation.
-                        return ChangeLayerEnabled(document, layer, LayerEnabledEnum.Disabled);
+                        return ChangeLayerEnabled(document, layer, LayerEnabledEnum.DisableByUser);
                     }
-                case LayerEnabledEnum.Next:
+                case LayerEnabledEnum.DisableInHierarchy:
                     {
                         if (indexCurrentLayer >= indexLayer)
                         {
-                            return ChangeLayerEnabled(document, layer, LayerEnabledEnum.Enabled);
+                            return ChangeLayerEnabled(document, layer, LayerEnabledEnum.Enable);
                         }
 
                         break;
                     }
-                case LayerEnabledEnum.Enabled:
+                case LayerEnabledEnum.Enable:
                     {
                         if (indexCurrentLayer < indexLayer)
                         {
-                            return ChangeLayerEnabled(document, layer, LayerEnabledEnum.Next);
+                            return ChangeLayerEnabled(document, layer, LayerEnabledEnum.DisableInHierarchy);
                         }
 
                         break;
@@ -2590,7 +2590,7 @@ namespace Common.Core.Managers.Layers
         {
             switch (effect.OptionalDataType)
             {
-                case OptionalDataTypes.Lut3d:
+                case OptionalDataTypes.NamedString:
                     {
                         var lutCompletePath = document.CacheManager.AddImageFileToCache(optionalData as string, false);
                         if (!string.IsNullOrEmpty(lutCompletePath))
@@ -2603,7 +2603,7 @@ namespace Common.Core.Managers.Layers
                         }
                         return lutCompletePath;
                     }
-                case OptionalDataTypes.Texture2d:
+                case OptionalDataTypes.Image:
                     {
                         var texturePath = document.CacheManager.AddImageFileToCache(optionalData as string, false);
                         return texturePath;
@@ -2703,7 +2703,7 @@ namespace Common.Core.Managers.Layers
             {
                 ResetSubFilters(document, filter.SubFilters);
                 ResetFilterData(document, filter as FilterDTO);
-                if (filter.FilterType == FilterType.DodgeMask)
+                if (filter.FilterType == FilterType.DodgeBurnBlackLayer)
                 {
                     Enqueue(document, new SetMaskOperation(filter.ID, null));
                 }
@@ -2744,7 +2744,7 @@ namespace Common.Core.Managers.Layers
                 return null;
             }
 
-            return layer.FiltersGroup.Filters.FirstOrDefault(x => x.FilterType == FilterType.SunLightRays);
+            return layer.FiltersGroup.Filters.FirstOrDefault(x => x.FilterType == FilterType.SunLightRaysEffect);
         }
 
         private IFilterDTO AddFilter(IImageDocument document, ILayer layer, AdjustmentLayerInfo filterInfo, IFilterDTO historyFilter, CancellationToken cancellationToken, bool isFirstChild, bool isHidden = false)
@@ -2791,7 +2791,7 @@ namespace Common.Core.Managers.Layers
         /// </summary>
         private void SetDevelopParameters(IImageDocument document, ILayer layer, IFilterDTO filterSource, IFilterDTO filterDest, CancellationToken cancellationToken)
         {
-            if (filterDest.FilterType != FilterType.LightAndColor)
+            if (filterDest.FilterType != FilterType.DEVELOP)
             {
                 return;
             }
@@ -2804,7 +2804,7 @@ namespace Common.Core.Managers.Layers
 
             // Only Base layers have camera information. For any other layer imageInfo is null and
             // SetDefaultDcp does nothing.
-            var imageInfo = layer.LayerType != LayerTypeEnum.Base ? null : document.ImageStorage.GetImageInfo(layer, cancellationToken);
+            var imageInfo = layer.LayerType != LayerTypeEnum.Image ? null : document.ImageStorage.GetImageInfo(layer, cancellationToken);
 
             if (filterSource == null)
             {
@@ -2870,7 +2870,7 @@ namespace Common.Core.Managers.Layers
                 return null;
             }
 
-            var filter = GetAllFiltersWithSubfilters(filtersGroup).FirstOrDefault(filter => filter.FilterType == FilterType.LightAndColor);
+            var filter = GetAllFiltersWithSubfilters(filtersGroup).FirstOrDefault(filter => filter.FilterType == FilterType.DEVELOP);
 
             if (filter == null)
             {
@@ -2886,7 +2886,7 @@ namespace Common.Core.Managers.Layers
         /// </summary>
         private IEffectDTO GetDcpEffect(IFilterDTO filter, bool isRaw)
         {
-            if (!isRaw || filter == null || (filter.FilterType != FilterType.LightAndColor && filter.FilterType != FilterType.DCPSubLayer))
+            if (!isRaw || filter == null || (filter.FilterType != FilterType.DEVELOP && filter.FilterType != FilterType.DevelopAdjustmentSubLayer))
             {
                 return null;
             }
@@ -2963,12 +2963,12 @@ namespace Common.Core.Managers.Layers
 
         private IFilterDTO CheckDevelopAdjustmentLayer(FilterType filterType, ILayer layer)
         {
-            if (filterType != FilterType.LightAndColor)
+            if (filterType != FilterType.DEVELOP)
             {
                 return null;
             }
 
-            var developAdjustment = layer.FiltersGroup.Filters.FirstOrDefault(filter => filter.FilterType == FilterType.LightAndColor);
+            var developAdjustment = layer.FiltersGroup.Filters.FirstOrDefault(filter => filter.FilterType == FilterType.DEVELOP);
             if (developAdjustment == null)
             {
                 return null;
@@ -2989,8 +2989,8 @@ namespace Common.Core.Managers.Layers
         /// </summary>
         private void RemoveFilterFromLayer(IImageDocument document, ILayer layer, IFilterDTO filter, CancellationToken cancellationToken)
         {
-            bool needRemove = filter.FilterType != FilterType.LightAndColor && filter.FilterType != FilterType.DCPSubLayer &&
-                              filter.FilterType != FilterType.RawDevelop || layer.LayerType == LayerTypeEnum.Adjustment;
+            bool needRemove = filter.FilterType != FilterType.DEVELOP && filter.FilterType != FilterType.DevelopAdjustmentSubLayer &&
+                              filter.FilterType != FilterType.RawDevelopAdjustmentSubLayer || layer.LayerType == LayerTypeEnum.Adjustment;
 
             // Stays 0 when the filter is hidden rather than removed, so every filter of the layer
             // gets a new state below. When removed, only the filters from the old position onward
@@ -3020,7 +3020,7 @@ namespace Common.Core.Managers.Layers
         {
             switch (filterType)
             {
-                case FilterType.LightAndColor:
+                case FilterType.DEVELOP:
                     {
                         return true;
                     }
@@ -3383,7 +3383,7 @@ namespace Common.Core.Managers.Layers
             op = new SetMiplProcessorOperation(processingZoom.CopyMiplImageProcessor());
             await document.ProcessingManager.EnqueueOperationLowAsync(op);
 
-            var renderSetting = _layersSettingsHelper.CreateRenderSettingForFitToScreen(document.ImageStorage.ImageState, ProcessingRenderEnum.FromScratch, document.ImageStorage.ImageState.GetImageSize(), true);
+            var renderSetting = _layersSettingsHelper.CreateRenderSettingForFitToScreen(document.ImageStorage.ImageState, ProcessingRenderEnum.RenderOriginal, document.ImageStorage.ImageState.GetImageSize(), true);
             return await document.ProcessingManager.AddRenderOperationFitToScreenAsync(renderSetting);
         }
         
@@ -3436,14 +3436,14 @@ namespace Common.Core.Managers.Layers
         {
             document.ProcessingManager.EnqueueOperationsAllMain(operations);
 
-            var renderSettingFitToScreen = _layersSettingsHelper.CreateRenderSettingForFitToScreen(document.ImageStorage.ImageState, ProcessingRenderEnum.ParametersChanged, document.ImageStorage.ImageState.GetImageSize(), false);
+            var renderSettingFitToScreen = _layersSettingsHelper.CreateRenderSettingForFitToScreen(document.ImageStorage.ImageState, ProcessingRenderEnum.NoSpecialFlag, document.ImageStorage.ImageState.GetImageSize(), false);
             var renderSettingZoom = _layersSettingsHelper.CreateRenderSettingForZoom(document.ImageStorage.ImageState, false);
             return AddRenderLayerOperationWait(document, renderSettingFitToScreen, renderSettingZoom, cancellationToken);
         }
 
         protected void AddRenderFitToScreenZoom(IImageDocument document)
         {
-            RenderSetting renderSettingFitToScreen = _layersSettingsHelper.CreateRenderSettingForFitToScreen(document.ImageStorage.ImageState, ProcessingRenderEnum.FromScratch, document.ImageStorage.ImageState.GetImageSize(), true);
+            RenderSetting renderSettingFitToScreen = _layersSettingsHelper.CreateRenderSettingForFitToScreen(document.ImageStorage.ImageState, ProcessingRenderEnum.RenderOriginal, document.ImageStorage.ImageState.GetImageSize(), true);
             RenderSetting renderSettingZoom = _layersSettingsHelper.CreateRenderSettingForZoom(document.ImageStorage.ImageState, true);
 
             AddRenderLayerOperation(document, renderSettingFitToScreen, renderSettingZoom);
@@ -3509,7 +3509,7 @@ namespace Common.Core.Managers.Layers
                 return false;
             }
 
-            return filter.FilterType == FilterType.Sharpen;
+            return filter.FilterType == FilterType.Sharpening;
         }
 
         /// <summary>
@@ -3551,7 +3551,7 @@ namespace Common.Core.Managers.Layers
                 }
             }
 
-            if (filter.FilterType == FilterType.DCPSubLayer)
+            if (filter.FilterType == FilterType.DevelopAdjustmentSubLayer)
             {
                 if (layer.IsRaw)
                 {
@@ -3561,7 +3561,7 @@ namespace Common.Core.Managers.Layers
                 SetDefaultDcp(document, dcpEffect, cancellationToken, imageInfo);
                 update(parent);
             }
-            if (filter.FilterType == FilterType.WhiteBalanceCorrection)
+            if (filter.FilterType == FilterType.ColorTemperature)
             {
                 if (layer.IsRaw)
                 {

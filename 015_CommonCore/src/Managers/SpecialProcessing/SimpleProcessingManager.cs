@@ -44,7 +44,7 @@ namespace Common.Core.Managers.SpecialProcessing
             // Reads the settings from the global AppStorages, so this constructor depends on them
             // being set up first.
             IProcessingSettings processingSettings = AppStorages.AppSettings.ProcessingSettings;
-            _processingMain = new Processing.Processing(ProcessingTypeEnum.ProcessingOperations, processingSettings);
+            _processingMain = new Processing.Processing(ProcessingTypeEnum.Preset, processingSettings);
             _processingMain.ProcessingStopped = OnProcessingStopped;
         }
 

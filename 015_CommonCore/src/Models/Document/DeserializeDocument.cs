@@ -96,7 +96,7 @@ namespace Common.Core.Models.Document
 
 				// Stops at the first failing stage and returns its error without touching history.
 				result = await deserializeSpecific.LoadInitialAsync(rootNode, document, documentName, renderManager, cancellationToken);
-				if (result.ErrorCode != DocumentErrorsEnum.NoError)
+				if (result.ErrorCode != DocumentErrorsEnum.OK)
 				{
 					return result;
 				}
@@ -144,7 +144,7 @@ namespace Common.Core.Models.Document
 
 				result = await deserializeSpecific.LoadInitialPluginSmartAsync(document, renderManager, cancellationToken, forcedOriginalImagePath,
 					forcedOriginalImageName);
-				if (result.ErrorCode != DocumentErrorsEnum.NoError)
+				if (result.ErrorCode != DocumentErrorsEnum.OK)
 				{
 					return result;
 				}
@@ -228,7 +228,7 @@ namespace Common.Core.Models.Document
 
 			Log.Warning("LoadHistory loadingHistoryStep = " + loadingHistoryStep + " file name =" + historySteps[loadingHistoryStep].Guid);
 
-			return resultFactory.CreateResult(historyResult.ErrorCode == DocumentErrorsEnum.NoError, historyResult.ErrorCode, historyResult.ErrorInfo,
+			return resultFactory.CreateResult(historyResult.ErrorCode == DocumentErrorsEnum.OK, historyResult.ErrorCode, historyResult.ErrorInfo,
 				document);
 		}
 
@@ -288,7 +288,7 @@ namespace Common.Core.Models.Document
 
 			var firstStep = new HistoryStepInfo(guid, firstStepName, string.Empty,
 				new ResourcesInfo(document.ImagePath, CachedFilesParseHelper.GetCachedFilesNames(path, document.CacheManager)), string.Empty,
-				ImageOrientationEnum.Vertical, string.Empty, true);
+				ImageOrientationEnum.ORIENT_TOPLEFT, string.Empty, true);
 			return firstStep;
 		}
 	}

@@ -83,7 +83,7 @@ namespace Common.Core.Models.Document
             catch (Exception ex)
             {
                 Log.Warning(ex);
-                return new DeserializeDocumentResult(DocumentErrorsEnum.ErrorDamagedFile, string.Empty);
+                return new DeserializeDocumentResult(DocumentErrorsEnum.ParsingError, string.Empty);
             }
         }
 
@@ -186,7 +186,7 @@ namespace Common.Core.Models.Document
                     imagePath,
                     CachedFilesParseHelper.GetCachedFilesNames(pathToStateFile, cacheManager)),
                 string.Empty,
-                ImageOrientationEnum.OrientationEnabled,
+                ImageOrientationEnum.ORIENT_TOPLEFT,
                 string.Empty,
                 true);
             return firstHistoryStep;

@@ -19,8 +19,8 @@ namespace Common.Core.Models.Files
 
             // The check depends on the declared order of NavigationToViewEnum: every module from
             // GeneralSettings through EditImage, plus ModalEdit, allows export.
-            if (currentModuleId >= NavigationToViewEnum.GeneralSettings && currentModuleId <= NavigationToViewEnum.EditImage ||
-                currentModuleId == NavigationToViewEnum.ModalEdit)
+            if (currentModuleId >= NavigationToViewEnum.Preview && currentModuleId <= NavigationToViewEnum.Preview ||
+                currentModuleId == NavigationToViewEnum.Preview)
             {
                 moduleAllowsExport = true;
             }

@@ -19,8 +19,8 @@ namespace Common.Core.Models.Files
 
             // The check depends on the declared order of NavigationToViewEnum: modules from
             // GeneralSettings through EditImage, plus ModalEdit, allow export.
-            if (currentModuleId >= NavigationToViewEnum.GeneralSettings && currentModuleId <= NavigationToViewEnum.EditImage ||
-                currentModuleId == NavigationToViewEnum.ModalEdit)
+            if (currentModuleId >= NavigationToViewEnum.Preview && currentModuleId <= NavigationToViewEnum.Preview ||
+                currentModuleId == NavigationToViewEnum.Preview)
             {
                 moduleAllowsExport = true;
             }

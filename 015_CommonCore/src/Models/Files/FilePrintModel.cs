@@ -52,8 +52,8 @@ namespace Common.Core.Models.Files
 
             // Uses the same module range as the export commands and depends on the enum's declared
             // order.
-            if (currentModuleId >= NavigationToViewEnum.GeneralSettings && currentModuleId <= NavigationToViewEnum.EditImage ||
-                currentModuleId == NavigationToViewEnum.ModalEdit)
+            if (currentModuleId >= NavigationToViewEnum.Preview && currentModuleId <= NavigationToViewEnum.Preview ||
+                currentModuleId == NavigationToViewEnum.Preview)
             {
                 moduleAllowsExport = true;
             }

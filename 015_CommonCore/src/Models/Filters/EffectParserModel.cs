@@ -183,7 +183,7 @@ namespace Common.Core.Models.Filters
 					return name == "PreserveLuminosity" ? ParseParameterDiscreteValues(miplParameter, node, effectIdentifier) : ParseParameterDefault(miplParameter, node, effectIdentifier);
 				case FilterType.RemoveColorCast:
 					return name == "RemovalMethod" ? ParseParameterDiscreteValues(miplParameter, node, effectIdentifier) : ParseParameterDefault(miplParameter, node, effectIdentifier);
-				case FilterType.Focus:
+				case FilterType.SoftFocus:
 					return name == "SoftFocusType" ? ParseParameterDiscreteValues(miplParameter, node, effectIdentifier) : ParseParameterDefault(miplParameter, node, effectIdentifier);
 				case FilterType.CropAndRotate:
 					return name == "KeepAspectRatio" || name == "FlipH" || name == "FlipV" ? ParseParameterDiscreteValues(miplParameter, node, effectIdentifier) : ParseParameterDefault(miplParameter, node, effectIdentifier);

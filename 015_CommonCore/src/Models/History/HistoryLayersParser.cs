@@ -218,7 +218,7 @@ namespace Common.Core.Models.History
 
         private static IntegerNode SerializeImageOrientation(ImageOrientationEnum imageOrientation)
         {
-            if (imageOrientation == ImageOrientationEnum.Default)
+            if (imageOrientation == ImageOrientationEnum.ORIENT_TOPLEFT)
             {
                 return null;
             }

@@ -119,7 +119,7 @@ namespace Common.Core.Models.History
                 if (CurrentHistoryStep?.Guid == fileName)
                     return Task.FromResult(false);
 
-                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Render);
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
 
                 // An unknown name gives null, SetHistoryStep ignores null, so the current step is
                 // then restored again unchanged.
@@ -290,7 +290,7 @@ namespace Common.Core.Models.History
             var guid = Guid.NewGuid().ToString();
             
             _defaultStepInfo = new HistoryStepInfo(guid, FirstStepName, string.Empty, new ResourcesInfo(imageState.OriginalFileName, null), 
-                string.Empty, ImageOrientationEnum.IO_NORMAL, imageState.StepHash, isDefaultStep: true);
+                string.Empty, ImageOrientationEnum.ORIENT_TOPLEFT, imageState.StepHash, isDefaultStep: true);
         }
 
         private void Init()

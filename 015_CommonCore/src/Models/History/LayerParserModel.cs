@@ -83,7 +83,7 @@ namespace Common.Core.Models.History
             {
                 // An empty document has no layer to insert after, so nothing is added and the
                 // caller receives LessThan instead of an exception.
-                return DocumentErrorsEnum.LessThan;
+                return DocumentErrorsEnum.ParsingError;
             }
 
             ILayer layer = null;
@@ -119,7 +119,7 @@ namespace Common.Core.Models.History
                 // caller tell a permission problem apart from a missing or unreadable file.
                 if (!this.ValidateRaw(tempFileName))
                 {
-                    return DocumentErrorsEnum.Raw;
+                    return DocumentErrorsEnum.PermissionRawError;
                 }
 
                 IMiplImage image = this.LoadImage(document, deserializeSpecific, tempFileName, cancellationToken);
@@ -145,7 +145,7 @@ namespace Common.Core.Models.History
                 }
             }
 
-            return DocumentErrorsEnum.None;
+            return DocumentErrorsEnum.OK;
         }
 
         /// <summary>
@@ -317,14 +317,14 @@ namespace Common.Core.Models.History
                     case "Enabled":
                         bool enabled = ((BooleanNode)keyValuePair.Value).Value;
 
-                        if (enabled && layer.LayerEnabled != LayerEnabledEnum.Enabled)
+                        if (enabled && layer.LayerEnabled != LayerEnabledEnum.Enable)
                         {
-                            layer.LayerEnabled = LayerEnabledEnum.Enabled;
+                            layer.LayerEnabled = LayerEnabledEnum.Enable;
                         }
 
-                        if (!enabled && layer.LayerEnabled != LayerEnabledEnum.Disabled)
+                        if (!enabled && layer.LayerEnabled != LayerEnabledEnum.DisableByUser)
                         {
-                            layer.LayerEnabled = LayerEnabledEnum.Disabled;
+                            layer.LayerEnabled = LayerEnabledEnum.DisableByUser;
                         }
 
                         break;
@@ -507,7 +507,7 @@ namespace Common.Core.Models.History
             string fileExtension = Path.GetExtension(pathToFile);
             // A raw extension is refused only when the Raw permission is off. The extension is
             // lower-cased before checking, and a path with no extension passes.
-            if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.Raw) &&
+            if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.LoadRAWImages) &&
                 ImageFileTypes.IsRawExtension(fileExtension?.ToLower()))
             {
                 return false;

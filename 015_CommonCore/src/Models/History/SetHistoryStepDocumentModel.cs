@@ -60,7 +60,7 @@ namespace Common.Core.Models.History {
 
             // On failure the method returns while the UI and layers manager are still in the
             // loading state entered above, since SetDocumentToNormalState is skipped.
-            if (result != DocumentErrorsEnum.Empty) {
+            if (result != DocumentErrorsEnum.OK) {
                 return result;
             }
 
@@ -77,7 +77,7 @@ namespace Common.Core.Models.History {
 
             var transformChanged = CheckImageTransform(layers, document.Layers);
             await SetDocumentToNormalState(document, orientationChanged, cropChanged, transformChanged);
-            return DocumentErrorsEnum.Empty;
+            return DocumentErrorsEnum.OK;
         }
 
         /// <summary>

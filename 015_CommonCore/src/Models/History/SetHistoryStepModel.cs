@@ -46,7 +46,7 @@ namespace Common.Core.Models.History {
             Init(document);
             DictionaryNode rootNode = _historyStateLoader.Load(pathToStep, isSync);
             if (rootNode == null) {
-                return DocumentErrorsEnum.IOFileNotExist;
+                return DocumentErrorsEnum.DocumentNotFound;
             }
 
             return ParseState(document, deserializeSpecific, rootNode, cancellationToken);
@@ -92,7 +92,7 @@ namespace Common.Core.Models.History {
             CheckLayersState(document, deserializeSpecific, _parsedDocumentState.Layers, cancellationToken);
             cancellationToken.ThrowIfCancellationRequested();
             SetResult(document, _parsedDocumentState.CropAdjustment, _parsedDocumentState.ImageOrientation);
-            return DocumentErrorsEnum.Empty;
+            return DocumentErrorsEnum.OK;
         }
 
         private void SetResult<T>(T document, ICropAdjustment cropAdjustment, ImageOrientationEnum imageOrientation)

@@ -238,10 +238,10 @@ namespace Common.Core.Models.HistoryStep
                         var enabled = ((BooleanNode)item.Value).Value;
                         // LayerEnabled is written only when it differs, so an unchanged value is
                         // never reassigned.
-                        if (enabled && filter.LayerEnabled != LayerEnabledEnum.Enabled)
-                            filter.LayerEnabled = LayerEnabledEnum.Enabled;
-                        if (!enabled && filter.LayerEnabled != LayerEnabledEnum.Disabled)
-                            filter.LayerEnabled = LayerEnabledEnum.Disabled;
+                        if (enabled && filter.LayerEnabled != LayerEnabledEnum.Enable)
+                            filter.LayerEnabled = LayerEnabledEnum.Enable;
+                        if (!enabled && filter.LayerEnabled != LayerEnabledEnum.DisableByUser)
+                            filter.LayerEnabled = LayerEnabledEnum.DisableByUser;
                         break;
                     case "Hidden":
                         var isHidden = ((BooleanNode)item.Value).Value;
@@ -272,7 +272,7 @@ namespace Common.Core.Models.HistoryStep
             // Temperature and Tint on a raw layer of RAW type use a normalized wrapper over a
             // clone; all other effects are plain clones, so the template effect is never changed.
             EffectDTO effectDto =
-                (layer.IsRaw && (layer.LayerType == LayerTypeEnum.RAW) &&
+                (layer.IsRaw && (layer.LayerType == LayerTypeEnum.Image) &&
                  (effectDTO.ParamName == "Temperature" ||
                   effectDTO.ParamName == "Tint"))
                     ? new NormalizedEffectDTO((EffectDTO)effectDTO.Clone())
@@ -364,7 +364,7 @@ namespace Common.Core.Models.HistoryStep
                 return null;
             }
 
-            if (optionalDataType == OptionalDataTypes.Identifier1D)
+            if (optionalDataType == OptionalDataTypes.NamedString)
             {
                 DictionaryNode optionalDataNode =
                     PListParseHelper.GetDictionaryNode(parameterNode, "OptionalData");
@@ -431,7 +431,7 @@ namespace Common.Core.Models.HistoryStep
 
             switch (optionalDataType)
             {
-                case OptionalDataTypes.Data:
+                case OptionalDataTypes.ArrayReal:
                     var nodeData = PListParseHelper.GetArrayNode(parameterNode, "OptionalData");
                     if (nodeData != null)
                     {
@@ -439,8 +439,8 @@ namespace Common.Core.Models.HistoryStep
                     }
 
                     break;
-                case OptionalDataTypes.Identifier:
-                case OptionalDataTypes.Identifier1D:
+                case OptionalDataTypes.String:
+                case OptionalDataTypes.NamedString:
                     // Identifier data may be saved as a plain string or as a dictionary, and each
                     // form is read differently; a null result keeps the template's optional data.
                     var answer = string.Empty;
@@ -469,7 +469,7 @@ namespace Common.Core.Models.HistoryStep
         private void SetLayerDevelopParameters(ILayer layer, IFiltersGroupDTO filtersGroup)
         {
             // Only the first Raw filter is read; without one, develop parameters stay unchanged.
-            var raw = filtersGroup.Filters?.FirstOrDefault(x => x.FilterType == FilterType.Raw);
+            var raw = filtersGroup.Filters?.FirstOrDefault(x => x.FilterType == FilterType.DEVELOP);
 
             IEffectDTO autoLensCorrectionOn = null;
             IEffectDTO chromaticAberrationOn = null;

@@ -40,7 +40,7 @@ namespace Common.Core.Models.HistoryStep
         {
             // Starts as ErrorReadFile so any exception other than cancellation returns a read
             // error after being logged.
-            IDeserializeHistoryStepResult result = new DeserializeHistoryStepResult(DocumentErrorsEnum.ErrorReadFile, string.Empty);
+            IDeserializeHistoryStepResult result = new DeserializeHistoryStepResult(DocumentErrorsEnum.ParsingError, string.Empty);
             try
             {
                 result = await ParseState(
@@ -134,7 +134,7 @@ namespace Common.Core.Models.HistoryStep
             CancellationToken cancellationToken)
             where T : IImageDocument
         {
-            IDeserializeHistoryStepResult result = new DeserializeHistoryStepResult(DocumentErrorsEnum.NoErrors, string.Empty)
+            IDeserializeHistoryStepResult result = new DeserializeHistoryStepResult(DocumentErrorsEnum.OK, string.Empty)
             {
                 CurrentLayerPosition = 0,
                 OrientationCanged = false,
@@ -195,7 +195,7 @@ namespace Common.Core.Models.HistoryStep
                         // Every saved layer after the first is added as a new layer on top; the
                         // first error stops the restore with that result.
                         result = ParseLayer(layerParserModel, document, deserializeSpecific, layersManager, layerNode, cancellationToken);
-                        if (result.ErrorCode != DocumentErrorsEnum.NoErrors)
+                        if (result.ErrorCode != DocumentErrorsEnum.OK)
                         {
                             return result;
                         }
@@ -266,7 +266,7 @@ namespace Common.Core.Models.HistoryStep
             cancellationToken.ThrowIfCancellationRequested();
             layerParserModel.SetLayerMask(document, layerNode, layer, cancellationToken);
 
-            return DocumentErrorsEnum.NoErrors;
+            return DocumentErrorsEnum.OK;
         }
 
         private static IDeserializeHistoryStepResult ParseLayer<T>(
@@ -281,7 +281,7 @@ namespace Common.Core.Models.HistoryStep
             var layers = document.Layers;
             if (layers.Count == 0)
             {
-                return new DeserializeHistoryStepResult(DocumentErrorsEnum.ErrorReadFile, string.Empty);
+                return new DeserializeHistoryStepResult(DocumentErrorsEnum.ParsingError, string.Empty);
             }
 
             // New layers are placed after the current last layer, so saved order is kept.
@@ -324,7 +324,7 @@ namespace Common.Core.Models.HistoryStep
                 var image = LoadImage(document.CacheManager, deserializeSpecific, fileName, cancellationToken);
                 if (image == null)
                 {
-                    return new DeserializeHistoryStepResult(DocumentErrorsEnum.ErrorReadFile, string.Empty);
+                    return new DeserializeHistoryStepResult(DocumentErrorsEnum.ParsingError, string.Empty);
                 }
 
                 cancellationToken.ThrowIfCancellationRequested();
@@ -366,7 +366,7 @@ namespace Common.Core.Models.HistoryStep
         {
             // Extension compared in lower case, so ".CR2" and ".cr2" are treated alike.
             var extension = Path.GetExtension(pathToFile);
-            if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.Raw)
+            if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.LoadRAWImages)
                 && ImageFileTypes.IsRawExtension(extension?.ToLower()))
             {
                 return (false, extension);

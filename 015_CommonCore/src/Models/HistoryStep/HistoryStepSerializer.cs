@@ -130,7 +130,7 @@ namespace Common.Core.Models.HistoryStep
         {
             var preferredCanvasSize = _layersManager.GetPreferredCanvasSize(document);
 
-            var enabled = layer.LayerEnabled != LayerEnabledEnum.Off;
+            var enabled = layer.LayerEnabled != LayerEnabledEnum.DisableByUser;
 
             var serializeFiltersGroup = new SerializeFiltersGroup(document, preferredCanvasSize);
             var subLayersStates = serializeFiltersGroup.Serialize(layer.FiltersGroup);
@@ -233,7 +233,7 @@ namespace Common.Core.Models.HistoryStep
         /// </summary>
         private string SerializeHistoryTexturePath(ILayer layer)
         {
-            if (layer.LayerType == LayerTypeEnum.ChannelReplacement)
+            if (layer.LayerType == LayerTypeEnum.Adjustment)
             {
                 return null;
             }
@@ -259,7 +259,7 @@ namespace Common.Core.Models.HistoryStep
         /// <returns>A key into the cached file</returns>
         private string SerializeImagePath(ICacheManager cacheManager, ILayer layer)
         {
-            if (layer.LayerType == LayerTypeEnum.ChannelReplacement)
+            if (layer.LayerType == LayerTypeEnum.Adjustment)
             {
                 return null;
             }

@@ -71,7 +71,7 @@ namespace Common.Core.Models.HistoryStep
             var enable = true;
             // Only DisabledInDocument writes Enabled as false; every other LayerEnabled value
             // writes true.
-            if (filter.LayerEnabled == LayerEnabledEnum.DisabledInDocument)
+            if (filter.LayerEnabled == LayerEnabledEnum.DisableByUser)
                 enable = false;
             var filterTypeName = filter.FilterType.GetDescription();
             var filterData = new DictionaryNode
@@ -155,7 +155,6 @@ namespace Common.Core.Models.HistoryStep
             // present.
             switch (optionalDataType)
             {
-                case OptionalDataTypes.Texture:
                 case OptionalDataTypes.NamedString:
                     parameter = new DictionaryNode
                     {
@@ -164,7 +163,7 @@ namespace Common.Core.Models.HistoryStep
                         {"Value", new RealNode(value)}
                     };
                     break;
-                case OptionalDataTypes.DoubleArrayReal:
+                case OptionalDataTypes.ArrayReal:
                     parameter = new DictionaryNode
                     {
                         {"OptionalData", GetArrayNodeFromArrayReal(optionalData)},

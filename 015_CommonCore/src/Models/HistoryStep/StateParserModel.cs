@@ -20,7 +20,7 @@ namespace Common.Core.Models.HistoryStep
             {
                 return (ImageOrientationEnum)orientation;
             }
-            return ImageOrientationEnum.Normal;
+            return ImageOrientationEnum.ORIENT_TOPLEFT;
         }
 
         /// <summary>

@@ -204,7 +204,7 @@ namespace Common.Core.Models.Presets
             document.ProcessingManager.EnqueueOperationMain(new SetEffectParameterOperation(filterID, effectID, parameter.ParamName, value));
             switch (parameter.OptionalDataType)
             {
-                case OptionalDataTypes.OptionalDataTypeBrush:
+                case OptionalDataTypes.Image:
                     {
                         // For brush data, a sibling file named "<name>_tumb.jpeg" is used in place
                         // of the brush file when both exist. Otherwise the path is passed on as it
@@ -228,8 +228,8 @@ namespace Common.Core.Models.Presets
                         break;
                     }
                 // Named strings and float arrays are passed through without being checked.
-                case OptionalDataTypes.OptionalDataTypeNamedString:
-                case OptionalDataTypes.OptionalDataTypeArrayOfCGFloat:
+                case OptionalDataTypes.NamedString:
+                case OptionalDataTypes.ArrayReal:
                     token.ThrowIfCancellationRequested();
                     document.ProcessingManager.EnqueueOperationMain(new SetOptionalDataParameterOperation(filterID, effectID, parameter.ParamName, presetParameter.OptionalData));
                     break;

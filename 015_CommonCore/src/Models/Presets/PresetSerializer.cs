@@ -68,7 +68,7 @@ namespace Common.Core.Models.Presets
 
         protected virtual bool CanSerialize(IFilterDTO filter)
         {
-            return !filter.IsHidden && filter.FilterType != FilterType.Unknown;
+            return !filter.IsHidden && filter.FilterType != FilterType.None;
         }
 
         private DictionaryNode SerializeCachedResources()
@@ -124,13 +124,13 @@ namespace Common.Core.Models.Presets
             filter.Effects.GroupBy(x => x.EffectName).Select(o => SerializeEffects(o, filter.ID)).ToList().ForEach(item => effects.Add(item));
             var subFilters = SerializeSubFilters(filter);
             // Face beauty filters are stored with the recursive adjustment layer identifier.
-            var filterType = filter.FilterType == FilterType.FaceBeauty ? FilterType.AdjustmentLayerRecursive : filter.FilterType; 
+            var filterType = filter.FilterType == FilterType.FaceEnhancerEffect ? FilterType.AdjustmentLayerRecursive : filter.FilterType; 
             var filterDictionary = new DictionaryNode
             {
                 {"BlendModeIdentifier", new StringNode(filter.BlendMode.ToString())},
                 {"Effects", effects},
                 {"Identifier", new StringNode(filterType.GetDescription())},
-                {"Enabled", new BooleanNode(filter.LayerEnabled == LayerEnabledEnum.Enabled)}
+                {"Enabled", new BooleanNode(filter.LayerEnabled == LayerEnabledEnum.Enable)}
             };
             if (subFilters != null)
             {
@@ -198,21 +198,21 @@ namespace Common.Core.Models.Presets
         {
             switch (optionalDataType)
             {
-                case OptionalDataTypes.OptionalDataTypeNamedString:
+                case OptionalDataTypes.NamedString:
                     return new DictionaryNode
                     {
                         {"OptionalData", SerializeNamedStringParameter(optionalData, optionalDataInfo, filterID)},
                         {"OptionalDataType", new IntegerNode((int) optionalDataType)},
                         {"Value", new RealNode(value)}
                     };
-                case OptionalDataTypes.OptionalDataTypeBrush:
+                case OptionalDataTypes.Image:
                     return new DictionaryNode
                     {
                         {"OptionalData", new StringNode(SaveTexture(optionalData, filterID, isSaveTumb:true))},
                         {"OptionalDataType", new IntegerNode((int) optionalDataType)},
                         {"Value", new RealNode(value)}
                     };
-                case OptionalDataTypes.OptionalDataTypeArrayOfCGFloat:
+                case OptionalDataTypes.ArrayReal:
                 {
                     var arrayNode = GetArrayNodeFromArrayReal(optionalData);
                     return new DictionaryNode

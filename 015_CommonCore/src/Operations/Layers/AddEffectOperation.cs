@@ -78,9 +78,8 @@ namespace Common.Core.Operations.Layers
                     {
                         // Only these three optional data types are forwarded; any other type is
                         // skipped silently, even when changed.
-                        case OptionalDataTypes.VisiColdPixels:
-                        case OptionalDataTypes.VisiHotPixels:
-                        case OptionalDataTypes.Gradient:
+                        case OptionalDataTypes.Image:
+                        case OptionalDataTypes.ArrayReal:
                             processingManager.SetParameterOptionalData(AdjustmentLayerID, EffectID, param.ParamName, param.OptionalData);
 
                             break;

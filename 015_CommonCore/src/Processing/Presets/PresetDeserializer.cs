@@ -226,9 +226,9 @@ namespace Common.Core.Processing.Presets
         {
             FilterType resultFilter = filterIdentifier.ToFilterType();
 
-            if (resultFilter == FilterType.StructureHDRFilter)
+            if (resultFilter == FilterType.HDRStructureLayer)
             {
-                return FilterType.StructureFilter;
+                return FilterType.StructureLayer;
             }
 
             return resultFilter;
@@ -307,14 +307,14 @@ namespace Common.Core.Processing.Presets
 
         private static LayerEnabledEnum ParseEnabled(DictionaryNode filterNode)
         {
-            LayerEnabledEnum ret = LayerEnabledEnum.Enabled;
+            LayerEnabledEnum ret = LayerEnabledEnum.Enable;
             try
             {
                 bool? nextVal =
                     PListParseHelper.GetValueBooleanNullableNode(filterNode, "Enabled");
                 // Only an explicit false disables the layer; a missing value or a read error
                 // leaves it enabled.
-                ret = nextVal.HasValue && !nextVal.Value ? LayerEnabledEnum.Disable : LayerEnabledEnum.Enabled;
+                ret = nextVal.HasValue && !nextVal.Value ? LayerEnabledEnum.DisableByUser : LayerEnabledEnum.Enable;
             }
             catch (Exception ex)
             {
@@ -449,7 +449,7 @@ namespace Common.Core.Processing.Presets
                 return null;
             }
 
-            if (optionalDataType == OptionalDataTypes.FileData)
+            if (optionalDataType == OptionalDataTypes.NamedString)
             {
                 DictionaryNode dataNode = PListParseHelper.GetDictionaryNode(parameterNode, "OptionalData");
 
@@ -472,7 +472,7 @@ namespace Common.Core.Processing.Presets
 
             switch (optionalDataType)
             {
-                case OptionalDataTypes.DecimalList:
+                case OptionalDataTypes.ArrayReal:
                 {
                     ArrayNode optionalDataNode =
                         PListParseHelper.GetArrayNode(parameterNode, "OptionalData");
@@ -483,7 +483,7 @@ namespace Common.Core.Processing.Presets
 
                     break;
                 }
-                case OptionalDataTypes.Path:
+                case OptionalDataTypes.String:
                 {
                     string data = PListParseHelper.GetValueStringNode(parameterNode, "OptionalData");
                     if (!string.IsNullOrEmpty(data))
@@ -494,7 +494,7 @@ namespace Common.Core.Processing.Presets
                     }
                     break;
                 }
-                case OptionalDataTypes.FileData:
+                case OptionalDataTypes.NamedString:
                 {
                     DictionaryNode dataNode = PListParseHelper.GetDictionaryNode(parameterNode, "OptionalData");
                     if (dataNode != null)

@@ -107,7 +107,8 @@ namespace Common.Infrastructure.Logics.Special
         /// Add new events at the end so existing values keep their numbers.
         /// </summary>
         LanguageOnStartup,
-        LicenseActivation
+        LicenseActivation,
+        LayoutFilterDeleted
     }
 
     /// <summary>

@@ -87,7 +87,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 
 			// Without a develop filter definition there is nothing to build, so no develop layer
 			// is queued at all.
-			var developFilter = _filtersInfo.GetAdjustmentLayerInfo(FilterType.FilterDevelop);
+			var developFilter = _filtersInfo.GetAdjustmentLayerInfo(FilterType.DEVELOP);
 			if (developFilter == null) {
 				return;
 			}
@@ -95,7 +95,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 			if (preset != null) {
 				// Only the first develop filter in the preset counts; its effects from every sub
 				// filter are merged into one flat list matched later by parameter name.
-				var presetFilter = preset.Filters.FirstOrDefault(x => x.FilterType == FilterType.FilterDevelop);
+				var presetFilter = preset.Filters.FirstOrDefault(x => x.FilterType == FilterType.DEVELOP);
 				if (presetFilter != null) {
 					presetFilter.SubFilters.ForEachNullSafe(x => presetEffects.AddRange(x.Effects));
 				}
@@ -113,7 +113,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 				return;
 			preset.Filters.ToList().ForEach(x =>
 			{
-				if (x.LayerEnabled == LayerEnabledEnum.LayerEnabled)
+				if (x.LayerEnabled == LayerEnabledEnum.Enable)
 					AddFilter(processing, image, x, layerID);
 			});
 		}
@@ -137,7 +137,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 			// isFirstChild is passed only for the top develop layer; child filters called below
 			// use the default false.
 			processing.EnqueueOperation(new AddFilterLayerOperation(parentID, filterID, isFirstChild));
-			var effects = filter.GetEffects(LayerTypeEnum.FilterType, image.GetIsRaw()).Cast<EffectDTO>().ToList();
+			var effects = filter.GetEffects(LayerTypeEnum.Image, image.GetIsRaw()).Cast<EffectDTO>().ToList();
 			// Parameters sharing an effect name become one effect with one ID; e.g. three
 			// parameters of two effects yield two AddEffectOperation calls.
 			var gropedList = effects.GroupBy(p => p.EffectName, x => x);
@@ -171,7 +171,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 				return;
 			var sharpeningFilter = new FilterDTO(filter.Identifier.ToFilterType(), filter.Name, filter.NameOriginal, 0, filter.EffectsGroups, 0, 0);
 			// Raw flag is always false here; raw-specific values come from effectsValues instead.
-			var effectsDTO = filter.GetEffects(LayerTypeEnum.LayerType, false);
+			var effectsDTO = filter.GetEffects(LayerTypeEnum.Image, false);
 			sharpeningFilter.Effects = GetEffects(effectsDTO, effectsValues);
 			AddFilter(processing, image, sharpeningFilter, parentID);
 		}
@@ -183,7 +183,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 
 			// Develop filters are built only by AddDevelopFilter, which knows the raw state;
 			// adding them here would duplicate the layer.
-			if (filter.FilterType == FilterType.FilterDevelop)
+			if (filter.FilterType == FilterType.DEVELOP)
 				return;
 
 			var filterID = _numberGenerator.GetNextID();
@@ -234,9 +234,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 			// operation after the value.
 			switch (parameter.OptionalDataType)
 			{
-				case OptionalDataTypes.Curve:
-				case OptionalDataTypes.CurveRgb:
-				case OptionalDataTypes.CurveVideo:
+				case OptionalDataTypes.ArrayReal:
 					processing.EnqueueOperation(new SetOptionalDataParameterOperation(filterID, effectID, parameter.ParamName, presetParameter.OptionalData));
 					break;
 			}
