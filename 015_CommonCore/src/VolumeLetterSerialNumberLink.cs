@@ -11,7 +11,7 @@ namespace Common.Core
         public string VolumeLetter { get; set; }
         public string VolumeSerialNumber { get; set; }
 
-        public (string VolumeLetter, string VolumeSerialNumber) Key { get; set; }
+        public (string, string) Key { get; set; }
         /// <summary>
         /// Marks an entry whose volume information repeats another entry's.
         /// </summary>

@@ -73,7 +73,7 @@ namespace Common.Core.DataModels
 
         public static explicit operator ImageLoadState(int other)
         {
-            if (other < Error & other > Full)
+            if (other < Error || other > Full)
                 throw new ArgumentOutOfRangeException();
 
             return new ImageLoadState()

@@ -7,7 +7,6 @@ using Common.Core.Processing.RenderSettings;
 using Prism.Events;
 using System.Threading.Tasks;
 using Common.Core.Operations;
-using Common.Core.Interfaces.Adjustments;
 
 namespace Common.Core.Managers
 {

@@ -2,7 +2,6 @@ using Common.Core.Interfaces;
 using Common.Core.Processing;
 using Common.Core.Processing.RenderSettings;
 using System;
-using Common.Core.Interfaces.Adjustments;
 
 namespace Common.Core.Managers
 {

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Settings;
 using Common.Core.Models.Picker;
-using Common.Infrastructure.Events.PickerEvents;
+using static Common.Infrastructure.Events.PickerEvents;
 using Common.Infrastructure.Logics;
 using MiplWrapper;
 using Prism.Events;

@@ -26,7 +26,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Media.Imaging;
 using Unity;
-using Common.Core.Interfaces.Adjustments;
 
 namespace Common.Core.Managers
 {

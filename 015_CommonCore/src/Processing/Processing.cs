@@ -17,6 +17,7 @@ using Common.Infrastructure;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Models;
+using FlipRotate = Common.Infrastructure.Models.FlipRotate;
 using MiplWrapper;
 using Unity;
 using Point = System.Windows.Point;
@@ -1116,6 +1117,48 @@ namespace Common.Core.Processing
         public virtual void PreviewCloneAndStamp(Point point)
         {
             
+        }
+
+        // The clone-and-stamp steps do nothing here; ProcessingCloneAndStamp carries them out.
+        public virtual void CreateMiplCloneAndStampController(uint idLayer)
+        {
+        }
+
+        public virtual void SetClonePoint(Point point)
+        {
+        }
+
+        public virtual void SetStampPoint(Point point)
+        {
+        }
+
+        public virtual void StartCloneAndStampBrush()
+        {
+        }
+
+        public virtual void FinishCloneAndStampBrush()
+        {
+        }
+
+        public virtual void CancelCloneAndStampBrush()
+        {
+        }
+
+        public virtual void StrokeCloneAndStamp(Point point)
+        {
+        }
+
+        public virtual void CancelPreviewCloneAndStamp()
+        {
+        }
+
+        public virtual void ResetCloneAndStampBrush()
+        {
+        }
+
+        public virtual IMiplImage GetCloneAndStampFullResult()
+        {
+            return null;
         }
 
 		/// <summary>

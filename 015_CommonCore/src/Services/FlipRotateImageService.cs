@@ -5,7 +5,7 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Extensions;
-using Common.Infrastructure.Logics.EventContainer;
+using static Common.Infrastructure.Logics.EventContainer;
 using Common.Localizer.Helpers;
 using Common.Plugin;
 using Prism.Events;

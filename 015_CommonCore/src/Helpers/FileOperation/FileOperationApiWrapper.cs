@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Common.Core.Native.NativeMethods;
+using static Common.Core.Native.NativeMethods;
 using Common.Infrastructure.Logics.Loggers;
 using Microsoft.Win32.SafeHandles;
 

@@ -5,7 +5,6 @@ using MiplWrapper;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Common.Core.Interfaces.Adjustments;
 
 namespace Common.Core.Managers.Layers
 {

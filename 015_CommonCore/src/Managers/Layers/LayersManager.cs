@@ -940,7 +940,7 @@ namespace Common.Core.Managers.Layers
         /// Sets every pair inside one update batch, so there is one render. Gives back, in input
         /// order, whether each value was applied.
         /// </summary>
-        public List<(IEffectDTO effect, bool isSetted)> SetEffectsParameters(IImageDocument document, IList<(IEffectDTO effect, double value)> effectValuePairs)
+        public List<(IEffectDTO effect, bool isAppliedPreset)> SetEffectsParameters(IImageDocument document, IList<(IEffectDTO effect, double value)> effectValuePairs)
         {
 
             var result = new List<(IEffectDTO effect, bool isSetted)>();

@@ -7,6 +7,7 @@ using Common.Core.DTO;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Interfaces.Presets;
+using Common.Core.Processing.Presets;
 using Common.Core.Helpers.Files;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Common.Extensions;

@@ -1,0 +1,8 @@
+using Common.Core.Interfaces;
+
+namespace Common.Core.Controllers
+{
+    public class UIController : IUIController
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Core.Interfaces.Filters;
+
+namespace Common.Core.DTO
+{
+    public class EffectDTO : IEffectDTO
+    {
+    }
+}

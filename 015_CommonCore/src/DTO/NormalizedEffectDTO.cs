@@ -1,0 +1,6 @@
+namespace Common.Core.DTO
+{
+    public class NormalizedEffectDTO : EffectDTO
+    {
+    }
+}

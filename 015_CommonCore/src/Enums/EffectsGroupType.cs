@@ -1,0 +1,6 @@
+namespace Common.Core.Enums
+{
+    public enum EffectsGroupType
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Helpers.OperationsHelper
+{
+    public interface IFileSystemCommands
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Helpers
+{
+    public static class StatisticsHelper
+    {
+    }
+}

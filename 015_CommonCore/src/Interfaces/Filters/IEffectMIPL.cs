@@ -1,0 +1,6 @@
+namespace Common.Core.Interfaces.Filters
+{
+    public interface IEffectMIPL
+    {
+    }
+}

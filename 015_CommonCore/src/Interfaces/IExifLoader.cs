@@ -1,0 +1,24 @@
+using Common.Infrastructure.Extensions;
+using Common.Infrastructure.Logics.Loggers;
+using MiplWrapper;
+using System.Drawing;
+using System.Runtime.ExceptionServices;
+using System;
+using Unity;
+
+namespace Common.Core.Interfaces
+{
+    /// <summary>
+    /// Reads image sizes and metadata from files.
+    /// </summary>
+    public interface IExifLoader
+    {
+        Size GetImageSize(string fileName);
+
+        int GetColorDepth(string fileName);
+
+        BatchExifData ReadBatchExif(string fileName);
+
+        ExifDataWrapper ReadMetadata(string path);
+    }
+}

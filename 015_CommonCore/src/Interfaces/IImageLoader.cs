@@ -1,0 +1,29 @@
+using Common.Core.DataModels;
+using Common.Core.MiplModels;
+using Common.Infrastructure.Extensions;
+using MiplWrapper;
+using System.Drawing;
+using System.IO;
+using System.Threading;
+using Unity;
+
+namespace Common.Core.Interfaces
+{
+    /// <summary>
+    /// Opens image files for editing.
+    /// </summary>
+    public interface IImageLoader
+    {
+        long LoaderId { get; }
+
+        ImageLoader(IImageReaderWrapper imageReader, IPreviewLoader previewLoader, IExifLoader exifLoader, long loaderId) : this(imageReader, previewLoader, exifLoader);
+
+        IMiplImage LoadImage(string path, Size size, CancellationToken cancellationToken, bool isRawDevelopApply, bool isPreview = false, bool isFastRawPreview = false, long loaderId = -1);
+
+        MiplImageLoadResult OpenImage(string path, Size size, CancellationToken cancellationToken, bool isRawDevelopApply, bool isPreview = false, bool isFastRawPreview = false, long loaderId = -1);
+
+        IMiplImage OpenThumbnail(string imagePath, Size requestedSize, CancellationToken cancellationToken, bool isRawDevelopApply, bool isPreview = false, bool isFastRawPreview = false, long loaderId = -1);
+
+        ImageInfo CreateImageInfo(IMiplImage image, string path, CancellationToken token);
+    }
+}

@@ -1,0 +1,27 @@
+using Common.Infrastructure.ApplicationEnvironment;
+using Common.Infrastructure.Extensions;
+using Common.Infrastructure.Logics.Loggers;
+using Common.Native.Models;
+using MiplWrapper;
+using System.Drawing;
+using System.Runtime.ExceptionServices;
+using System.Windows.Media.Imaging;
+using System;
+using Unity;
+
+namespace Common.Core.Interfaces
+{
+    /// <summary>
+    /// Loads previews and thumbnails of image files.
+    /// </summary>
+    public interface IPreviewLoader
+    {
+        IResult<BitmapFrame> GetPreview(string fileName, Size requestedSize);
+
+        IResult<BitmapFrame> GetPreviewFromImageData(MiplImageData data, Size size);
+
+        IResult<IMiplImage> GetThumbnail(string fileName, Size requestedSize, ImageOpenFlagWrapper flag);
+
+        IResult<IMiplImage> OpenThumbnail(string fileName, Size requestedSize, ImageOpenFlagWrapper flag);
+    }
+}

@@ -1,0 +1,13 @@
+using PListNet.Nodes;
+using System.IO;
+
+namespace Common.Core.Interfaces.Presets
+{
+    /// <summary>
+    /// Reads preset files.
+    /// </summary>
+    public interface IPresetLoader
+    {
+        DictionaryNode LoadPreset(string pathToPreset);
+    }
+}

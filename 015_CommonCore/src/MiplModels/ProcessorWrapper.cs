@@ -1,0 +1,8 @@
+using System;
+
+namespace Common.Core.MiplModels
+{
+    public class ProcessorWrapper : IDisposable
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Models.Export
+{
+    public class ExportExtraFilterModel
+    {
+    }
+}

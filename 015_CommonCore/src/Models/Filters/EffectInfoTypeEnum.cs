@@ -1,0 +1,9 @@
+namespace Common.Core.Models.Filters
+{
+    public enum EffectInfoTypeEnum
+    {
+        Normal,
+        Raw,
+        Img
+    }
+}

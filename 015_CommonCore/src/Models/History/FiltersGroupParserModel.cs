@@ -1,0 +1,6 @@
+namespace Common.Core.Models.History
+{
+    public class FiltersGroupParserModel
+    {
+    }
+}

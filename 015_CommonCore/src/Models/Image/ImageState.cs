@@ -1,0 +1,8 @@
+using Common.Core.Interfaces;
+
+namespace Common.Core.Models.Image
+{
+    public class ImageState : IImageState
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Models.Mask
+{
+    public class MaskUpdateModel
+    {
+    }
+}

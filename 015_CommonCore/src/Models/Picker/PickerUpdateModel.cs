@@ -1,0 +1,6 @@
+namespace Common.Core.Models.Picker
+{
+    public class PickerUpdateModel
+    {
+    }
+}

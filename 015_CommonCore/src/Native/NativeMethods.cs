@@ -1,0 +1,6 @@
+namespace Common.Core.Native
+{
+    public static class NativeMethods
+    {
+    }
+}

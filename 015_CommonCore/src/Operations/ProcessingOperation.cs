@@ -1,0 +1,8 @@
+using Common.Core.Interfaces;
+
+namespace Common.Core.Operations
+{
+    public abstract class ProcessingOperation : Operation<IProcessingExtended>
+    {
+    }
+}

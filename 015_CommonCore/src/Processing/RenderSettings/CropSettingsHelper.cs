@@ -1,0 +1,6 @@
+namespace Common.Core.Processing.RenderSettings
+{
+    public class CropSettingsHelper
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Core.Tasks.OperationItems
+{
+    public interface IItemsProvider<T>
+    {
+    }
+}
