@@ -16,8 +16,6 @@ namespace Common.Core.Interfaces
     {
         long LoaderId { get; }
 
-        ImageLoader(IImageReaderWrapper imageReader, IPreviewLoader previewLoader, IExifLoader exifLoader, long loaderId) : this(imageReader, previewLoader, exifLoader);
-
         IMiplImage LoadImage(string path, Size size, CancellationToken cancellationToken, bool isRawDevelopApply, bool isPreview = false, bool isFastRawPreview = false, long loaderId = -1);
 
         MiplImageLoadResult OpenImage(string path, Size size, CancellationToken cancellationToken, bool isRawDevelopApply, bool isPreview = false, bool isFastRawPreview = false, long loaderId = -1);

@@ -17,8 +17,6 @@ namespace Common.Core.Interfaces
     /// </summary>
     public interface IProcessingExtended : IProcessing
     {
-        Processing(MiplImageProcessor miplProcessor, ProcessingTypeEnum processingType, IProcessingSettings processingSettings) : this(processingType, processingSettings);
-
         MiplImageProcessor CopyMiplImageProcessor();
 
         MiplImageProcessor CopyMiplImageProcessorForPreview(List<string> noRenderEffectsNames);

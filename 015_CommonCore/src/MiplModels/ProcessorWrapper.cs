@@ -4,5 +4,8 @@ namespace Common.Core.MiplModels
 {
     public class ProcessorWrapper : IDisposable
     {
+        public void Dispose()
+        {
+        }
     }
 }

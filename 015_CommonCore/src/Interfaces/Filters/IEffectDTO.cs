@@ -1,6 +1,39 @@
+using System;
+using Common.Infrastructure.Enums;
+
 namespace Common.Core.Interfaces.Filters
 {
+    /// <summary>
+    /// One parameter of a filter's effect as the editor sees it.
+    /// </summary>
     public interface IEffectDTO
     {
+        string EffectName { get; }
+
+        string ParamName { get; }
+
+        string Name { get; }
+
+        double Value { get; }
+
+        bool IsNonLinearForRaw { get; }
+
+        OptionalDataTypes OptionalDataType { get; }
+
+        object OptionalData { get; }
+
+        string OptionalDataInfo { get; set; }
+
+        Func<IEffectDTO, float> ConverterToMipl { get; }
+
+        Func<float, IEffectDTO, double> ConverterToModel { get; }
+
+        Func<double, string> GetHistoryValue { get; }
+
+        bool IsEffectChanged();
+
+        void ChangeState();
+
+        object Clone();
     }
 }
