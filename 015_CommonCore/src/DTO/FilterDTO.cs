@@ -84,6 +84,8 @@ namespace Common.Core.DTO
 
         public bool IsMaskCached { get; private set; }
 
+        public Guid HistoryId { get; } = Guid.NewGuid();
+
         public void ChangeState()
         {
             State = Guid.NewGuid();

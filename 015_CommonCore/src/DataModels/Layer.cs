@@ -81,7 +81,7 @@ namespace Common.Core.DataModels
         /// displayNumber, for example "Adjustment Layer 3".
         /// </summary>
         public Layer(uint id, int displayNumber, IFiltersGroupFactory filtersGroupFactory)
-            : this(id, $"{Translate("Adjustment Layer")} {displayNumber}", string.Empty, filtersGroupFactory)
+            : this(id, $"{"Adjustment Layer".Translate()} {displayNumber}", string.Empty, filtersGroupFactory)
         {
             DisplayNumber = displayNumber;
         }
@@ -332,7 +332,7 @@ namespace Common.Core.DataModels
 
         private string GetCopyName()
         {
-            return string.Format(Translate("Copy of {0}"), Name);
+            return string.Format("Copy of {0}".Translate(), Name);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Common.Core.Interfaces.Filters
 
         OptionalDataTypes OptionalDataType { get; }
 
-        object OptionalData { get; }
+        object OptionalData { get; set; }
 
         string OptionalDataInfo { get; set; }
 

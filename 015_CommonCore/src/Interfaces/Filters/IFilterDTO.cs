@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Common.Core.DataModels;
 using Common.Infrastructure.Common.Collections.Interfaces;
@@ -10,15 +9,11 @@ namespace Common.Core.Interfaces.Filters
     /// <summary>
     /// One filter of a layer as the editor sees it.
     /// </summary>
-    public interface IFilterDTO
+    public interface IFilterDTO : ILayout
     {
-        uint ID { get; }
-
         uint ParentLayerID { get; }
 
         FilterType FilterType { get; }
-
-        string Name { get; }
 
         string NameOriginal { get; }
 
@@ -28,25 +23,9 @@ namespace Common.Core.Interfaces.Filters
 
         List<IEffectDTO> Effects { get; }
 
-        IExtendedReadOnlyCollection<IFilterDTO> SubFilters { get; }
-
-        double Opacity { get; }
-
-        MiplBlendMode BlendMode { get; }
-
-        bool IsBlendModeChanged { get; }
-
-        LayerEnabledEnum LayerEnabled { get; }
-
-        bool IsHidden { get; }
+        IExtendedReadOnlyCollection<IFilterDTO> SubFilters { get; set; }
 
         bool IsFilterUnchangeable { get; }
-
-        List<byte> Mask { get; }
-
-        Guid State { get; }
-
-        Guid MaskState { get; }
 
         object Clone();
     }

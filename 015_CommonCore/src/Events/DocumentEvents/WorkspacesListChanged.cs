@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace Common.Core.Events.DocumentEvents
+{
+    /// <summary>
+    /// The list of workspaces changed.
+    /// </summary>
+    public class WorkspacesListChanged : PubSubEvent
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace Common.Core.Events.HistoryEvents
+{
+    /// <summary>
+    /// A history step has been applied.
+    /// </summary>
+    public class CurrentStepChangeFinished : PubSubEvent
+    {
+    }
+}
