@@ -14,6 +14,8 @@ namespace MiplWrapper
 
         IResult<BitmapSource> GetImage();
 
+        IResult<BitmapSource> GetImage(System.Windows.Media.ColorContext colorContext, MiplColorProfile colorProfile);
+
         IResult<BitmapSource> GetThumbnail();
 
         IResult<BitmapSource> GetThumbnail(Size size);

@@ -55,6 +55,14 @@ namespace MiplWrapper
         }
 
         /// <summary>
+        /// The stand-in does no colour management, so the profiles do not change the pixels.
+        /// </summary>
+        public IResult<BitmapSource> GetImage(System.Windows.Media.ColorContext colorContext, MiplColorProfile colorProfile)
+        {
+            return GetImage();
+        }
+
+        /// <summary>
         /// The stand-in keeps no separate embedded thumbnail, so this is the whole image.
         /// </summary>
         public IResult<BitmapSource> GetThumbnail()

@@ -14,6 +14,7 @@ using Common.Core.MiplModels;
 using Common.Core.Models;
 using Common.Core.Operations;
 using Common.Infrastructure;
+using ApplicationEnvironment = Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Models;

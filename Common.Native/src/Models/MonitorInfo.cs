@@ -1,5 +1,8 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
+using System.Windows.Media;
+using MiplWrapper;
 
 namespace Common.Native.Models
 {
@@ -8,6 +11,44 @@ namespace Common.Native.Models
     /// </summary>
     public static class MonitorInfo
     {
-        public static Size CurrentResolution => Screen.PrimaryScreen.Bounds.Size;
+        private static double? _dpi;
+
+        public static System.Drawing.Size CurrentResolution => Screen.PrimaryScreen.Bounds.Size;
+
+        /// <summary>
+        /// The DPI that WPF lays out at scale 1.
+        /// </summary>
+        public static double DefaultDpi => 96d;
+
+        /// <summary>
+        /// The DPI of the display; read from the system until a window reports its own.
+        /// </summary>
+        public static double Dpi
+        {
+            get
+            {
+                if (!_dpi.HasValue)
+                {
+                    using (var graphics = Graphics.FromHwnd(IntPtr.Zero))
+                    {
+                        _dpi = graphics.DpiX;
+                    }
+                }
+
+                return _dpi.Value;
+            }
+            set => _dpi = value;
+        }
+
+        /// <summary>
+        /// The colour profile of the display; null while none is known, and images are then
+        /// shown unconverted.
+        /// </summary>
+        public static ColorContext ColorContext { get; set; }
+
+        /// <summary>
+        /// The display's colour profile in the form the image engine takes.
+        /// </summary>
+        public static MiplColorProfile MiplColorProfile { get; set; } = new MiplColorProfile();
     }
 }

@@ -740,7 +740,7 @@ namespace Common.Core.Managers.Layers
                 SetShowHotPixels(document, false);
             }
 
-            ILayer newLayer = AddImageLayerWithInitialFilterBase(document, new AddImageLayerParameters(cloneAndStampImage, "clone_and_stamp", string.Empty, layerID, isDcp: false, isCloneAndStamp: true), cancellationToken);
+            ILayer newLayer = AddImageLayerWithInitialFilterBase(document, new AddImageLayerParameters(cloneAndStampImage, "clone_and_stamp", string.Empty, layerID), cancellationToken);
             _cloneAndStampLayerID = newLayer?.ID;
 
             await EndUpdateWaitRenderAsync(document, cancellationToken);
@@ -774,7 +774,7 @@ namespace Common.Core.Managers.Layers
                 RemoveLayerBase(document, (uint)_cloneAndStampLayerID);
             }
 
-            ILayer newLayer = AddImageLayerWithInitialFilterBase(document, new AddImageLayerParameters(image, layerName, cacheNameImageFile, layer.ID, isDcp: false, isCloneAndStamp: true), cancellationToken);
+            ILayer newLayer = AddImageLayerWithInitialFilterBase(document, new AddImageLayerParameters(image, layerName, cacheNameImageFile, layer.ID), cancellationToken);
             // Cleared so that a later Cancel or Complete cannot remove a layer again.
             _cloneAndStampLayerID = null;
 

@@ -300,7 +300,7 @@ namespace Common.Core.Managers.Layers
         /// <param name="cacheNameImageFile">File name in the cache.</param>
         /// <param name="layerName">Layer name.</param>
         /// <returns>Created new layer with specified id and name.</returns>
-        protected internal ILayer AddInitialImageLayer(IImageDocument document, string cacheNameImageFile, string layerName, bool isHideLayer)
+        protected internal ILayer AddInitialImageLayer(IImageDocument document, string cacheNameImageFile, string layerName, bool isHideLayer = false)
         {
             // The new layer is appended on top, and the operation renders unless a batch is open.
             uint layerId = document.NumberGeneratorService.GetNextID();

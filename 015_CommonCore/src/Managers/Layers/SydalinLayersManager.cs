@@ -236,7 +236,7 @@ namespace Common.Core.Managers.Layers
                     // .Result blocks this pool thread until the render is done; a cancellation
                     // inside it comes wrapped in an AggregateException, which the catch below does
                     // not handle.
-                    bool updateResult = EndUpdateWaitRenderAsync(document, token).Result;
+                    var updateResult = EndUpdateWaitRenderAsync(document, token).Result;
 
                     document.CancellationToken.ThrowIfCancellationRequested();
                     // The new load state is stored only after the render finishes, so a cancelled

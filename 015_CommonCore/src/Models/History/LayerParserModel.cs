@@ -18,6 +18,7 @@ namespace Common.Core.Models.History
     using Common.Core.Interfaces;
     using Common.Files.Helpers;
     using Common.Infrastructure;
+    using ApplicationEnvironment = Common.Infrastructure.ApplicationEnvironment;
     using Common.Infrastructure.Common;
     using Common.Infrastructure.Enums;
     using Common.Infrastructure.Extensions;

@@ -2,6 +2,7 @@ using System;
 using Common.Core.DataModels;
 using Common.Core.Interfaces;
 using Common.Infrastructure.Enums;
+using Common.Infrastructure.Enums.FlipRotate;
 using Common.Infrastructure.Models.FlipRotate;
 using Point = System.Windows.Point;
 using Rectangle = System.Drawing.Rectangle;
