@@ -32,6 +32,7 @@ namespace Common.Settings
         private string _photoshopPath;
         private string _psElementsPath;
         private string _lightroomPath;
+        private string _defaultWorkspaceId;
 
         public string SelectedBackgroundColor { get; set; } = BackgroundColorList.DefaultColor.ToString();
 
@@ -67,6 +68,23 @@ namespace Common.Settings
         {
             get => _lightroomPath;
             set => Set(ref _lightroomPath, value);
+        }
+
+        public string DefaultWorkspaceId
+        {
+            get => _defaultWorkspaceId;
+            set => Set(ref _defaultWorkspaceId, value);
+        }
+
+        /// <summary>
+        /// The uuids of the presets the user marked as favourites; call SaveFavoritePresets after
+        /// changing the list.
+        /// </summary>
+        public List<string> FavoritePresets { get; set; } = new List<string>();
+
+        public void SaveFavoritePresets()
+        {
+            Save();
         }
 
         public List<string> GetRecentPsPluginsPathes()

@@ -62,7 +62,7 @@ namespace Common.Core.DataModels
         /// Flat layers prefer raw effects for raw input, then image effects, then the base list.
         /// Adjustment layers always get the base list. Any other layer type returns null.
         /// </summary>
-        public List<IEffectDTO>? GetEffects(LayerTypeEnum layerTypeEnum, bool isRaw = false)
+        public List<IEffectDTO>? GetEffects(LayerTypeEnum layerTypeEnum = LayerTypeEnum.Adjustment, bool isRaw = false)
         {
             switch (layerTypeEnum)
             {

@@ -42,6 +42,17 @@ namespace Common.Core.DataModels
             this.SupportedPresetPackExtentsions.AddRange(additionalPresetPackExtensions);
         }
 
+        /// <summary>
+        /// For a processing that writes no preset files, such as erase or clone and stamp.
+        /// </summary>
+        public ProcessingSettings(Color histogramBackground)
+        {
+            HistogramBackground = histogramBackground;
+            CurvesBackground = histogramBackground;
+            SupportedPresetFileExtensions = new List<string>();
+            SupportedPresetPackExtentsions = new List<string>();
+        }
+
         public List<string> SupportedPresetFileExtensions { get; }
 
         public List<string> SupportedPresetPackExtentsions { get; }

@@ -181,7 +181,7 @@ namespace Common.Core.Services
       await FreeResourcesAsync();
 
       AddImageLayerParameters addImageLayerParameters = new AddImageLayerParameters(miplImage, "Erased image layer".Translate(), cacheNameImageFile, document.CurrentLayer.ID, true);
-      var addedLayer = _layersManager.AddImageLayerAfterLayer(document, addImageLayerParameters, cancellationToken).SetLayerOriginalTextureModyfied();
+      _layersManager.AddImageLayerAfterLayer(document, addImageLayerParameters, cancellationToken).SetLayerOriginalTextureModyfied();
 
       _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.EraseToolApply, LicenseChecker.Instance.IsTrial).DontAwait();
     }

@@ -319,7 +319,7 @@ namespace Common.Core.Services
 
             _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.FilterAdjusted,
                 LicenseChecker.Instance.IsTrial,
-                argValueStr: filterNameOriginal, photoId: document.Guid);
+                additionalData: filterNameOriginal, photoId: document.Guid);
         }
 
         private void SetEffectUpdatedHistoryStep(Interfaces.IImageDocument document, string filterName, IEffectDTO effect, double value)

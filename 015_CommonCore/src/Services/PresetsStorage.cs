@@ -1,4 +1,5 @@
 using System;
+using OperationsHelper = Common.Core.Helpers.OperationsHelper;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;

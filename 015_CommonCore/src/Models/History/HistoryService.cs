@@ -149,7 +149,7 @@ namespace Common.Core.Models.History
             SaveHistoryStepFinished?.Invoke();
         }
 
-        public virtual void AddStep(string stepName, CancellationToken cancellationToken, string stepInfo = null, bool canUpdate = true)
+        public virtual void AddStep(string stepName, CancellationToken cancellationToken, string stepInfo = null, bool isActive = true)
         {
             SaveHistoryStepStarted?.Invoke();
 
@@ -290,7 +290,7 @@ namespace Common.Core.Models.History
             var guid = Guid.NewGuid().ToString();
             
             _defaultStepInfo = new HistoryStepInfo(guid, FirstStepName, string.Empty, new ResourcesInfo(imageState.OriginalFileName, null), 
-                string.Empty, ImageOrientationEnum.ORIENT_TOPLEFT, imageState.StepHash, isDefaultStep: true);
+                string.Empty, ImageOrientationEnum.ORIENT_TOPLEFT, imageState.StepHash, isOriginal: true);
         }
 
         private void Init()

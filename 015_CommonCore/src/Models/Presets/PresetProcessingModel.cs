@@ -371,11 +371,11 @@ namespace Common.Core.Models.Presets
         /// <param name="token">The token.</param>
         /// <returns></returns>
         protected virtual IResult<PresetProcessingModel> SetDevelopParameterValue(IImageDocument document, uint filterID, uint effectID, string parameterName,
-            float value, CancellationToken token)
+            double value, CancellationToken token)
         {
             var result = Factory.CreateResult<PresetProcessingModel>().SetResult(this);
             token.ThrowIfCancellationRequested();
-            document.ProcessingManager.EnqueueOperationMain(new SetEffectParameterOperation(filterID, effectID, parameterName, value));
+            document.ProcessingManager.EnqueueOperationMain(new SetEffectParameterOperation(filterID, effectID, parameterName, (float)value));
 
             return result;
         } // SetDevelopParameterValue()
