@@ -1,6 +1,12 @@
+using System;
+using Common.Core.Tasks.OperationItems;
+
 namespace Common.Core.Interfaces
 {
-    public interface ITaskProvider
+    /// <summary>
+    /// A source of actions that threads of the task manager run.
+    /// </summary>
+    public interface ITaskProvider : IItemsProvider<Action>
     {
     }
 }

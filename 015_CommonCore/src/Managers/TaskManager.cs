@@ -91,12 +91,9 @@ namespace Common.Core.Managers
             return item2;
         }
 
-        /// <summary>
-        /// The id argument is not passed on here, unlike the other id overloads.
-        /// </summary>
         public Task ScheduleAsync(string id, Action action, PriorityEnum priority = PriorityEnum.NormalPriority, SubPriorityEnum subPriority = SubPriorityEnum.LowPriority)
         {
-            var (item1, item2) = OperationFactory.CreateAwaitable(action, (int)priority);
+            var (item1, item2) = OperationFactory.CreateAwaitable(id, action, (int)priority);
             EnqueueOperation(priority, subPriority, item1);
 
             return item2;

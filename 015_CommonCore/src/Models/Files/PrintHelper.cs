@@ -27,7 +27,7 @@ namespace Common.Core.Models.Files
             }
 
             var pageSize = new Size(dialog.PrintableAreaWidth, dialog.PrintableAreaHeight);
-            var visual = new Image { Source = image, Stretch = Stretch.Uniform };
+            var visual = new System.Windows.Controls.Image { Source = image, Stretch = Stretch.Uniform };
             visual.Measure(pageSize);
             visual.Arrange(new Rect(pageSize));
             dialog.PrintVisual(visual, "Image");

@@ -1,6 +1,9 @@
 namespace Common.Core.Tasks.OperationItems
 {
-    public interface IOperationItemProvider
+    /// <summary>
+    /// A source of operations for an operations processor.
+    /// </summary>
+    public interface IOperationItemProvider : IItemsProvider<IOperationItem>
     {
     }
 }

@@ -108,7 +108,7 @@ namespace Common.Core.Tasks.OperationItems
         /// </summary>
         private void Unsubscribe()
         {
-            _operationsPool.Subscribe(_priority, OnNextItemAvailable);
+            _operationsPool.Unsubscribe(_priority, OnNextItemAvailable);
         }
 
         /// <summary>
