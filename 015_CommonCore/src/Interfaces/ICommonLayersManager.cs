@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Threading;
 using Common.Core.DataModels.Parameters;
 using Common.Core.Interfaces.Filters;
+using Common.Infrastructure.Enums;
 using MiplWrapper;
 
 namespace Common.Core.Interfaces
@@ -37,6 +38,10 @@ namespace Common.Core.Interfaces
         Size GetPreferredCanvasSize(IImageDocument document);
 
         void UpdateFilterGroup(IImageDocument document, uint layerID, IFiltersGroupDTO presetData, CancellationToken cancellationToken);
+
+        IFilterDTO AddFilter(IImageDocument document, uint layerID, FilterType filterType, IFilterDTO historyFilter = null);
+
+        void RemoveFilter(IImageDocument document, uint layerID, uint filterID, CancellationToken cancellationToken);
 
         void MoveFilter(IImageDocument document, uint layerID, uint filterID, uint moveOverFilterID);
 

@@ -94,13 +94,15 @@ namespace Common.Core.Managers
             {
                 // Both stacks are filtered under the lock so no entry moves between them
                 // mid-rebuild. ConcurrentStack enumerates top first and PushRange pushes in array
-                // order, so the rebuilt stacks come out with their order reversed.
+                // order, so the filtered entries are reversed to keep each stack's order.
                 var re1 = _undoStack
                     .Where(x => !x.Operation.GetTarget().Equals(obj))
+                    .Reverse()
                     .ToArray();
 
                 var re2 = _redoStack
                     .Where(x => !x.Operation.GetTarget().Equals(obj))
+                    .Reverse()
                     .ToArray();
 
                 _undoStack.Clear();

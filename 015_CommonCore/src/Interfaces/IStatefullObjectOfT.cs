@@ -1,6 +1,0 @@
-namespace Common.Core.Interfaces
-{
-    public interface IStatefullObject<T>
-    {
-    }
-}
