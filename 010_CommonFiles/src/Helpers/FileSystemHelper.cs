@@ -199,7 +199,7 @@ namespace Common.Files.Helpers
         /// <summary>
         /// DateTime.MinValue means the path was empty, missing or unreadable.
         /// </summary>
-        public static DateTime GetFileCreationTime(string path)
+        public static DateTime GetFileCreationTime(this string path)
         {
             DateTime result = DateTime.MinValue;
             try

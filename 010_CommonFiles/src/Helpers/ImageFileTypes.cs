@@ -356,7 +356,7 @@ namespace Common.Files.Helpers
 			return startupArguments.Count < 2 ? new List<string>() : GetCorrectImagePaths(startupArguments.GetRange(1, startupArguments.Count - 1));
         }
 
-		public static string RemoveInvalidFilePathCharacters(string filename, string replaceChar = "_")
+		public static string RemoveInvalidFilePathCharacters(this string filename, string replaceChar = "_")
 		{
 			string regexSearch = new string(Path.GetInvalidFileNameChars()) + new string(Path.GetInvalidPathChars());
 			var r = new Regex($"[{Regex.Escape(regexSearch)}]");

@@ -9,7 +9,7 @@ namespace Common.Infrastructure.Helpers
 {
     public static class EncodingHelper
     {
-        public static string ToXmlString<T>(T sourceObject)
+        public static string ToXmlString<T>(this T sourceObject)
         {
             // A null object gives an empty string, and FromXmlString turns null or empty back into
             // default(T).
@@ -23,7 +23,7 @@ namespace Common.Infrastructure.Helpers
             return writer.ToString();
         }
 
-        public static T FromXmlString<T>(string sourceString)
+        public static T FromXmlString<T>(this string sourceString)
         {
             if (string.IsNullOrEmpty(sourceString)) return default(T);
 

@@ -70,7 +70,7 @@ namespace Common.Core.Helpers.Files
             return LoadNodeFromString(stringNode) as DictionaryNode;
         }
 
-        public static string? ConvertNodeToString(PNode node)
+        public static string? ConvertNodeToString(this PNode node)
         {
             string? result;
             if (node != null)

@@ -1,6 +1,10 @@
 namespace Common.Core.Interfaces.Filters
 {
+    /// <summary>
+    /// Creates the empty filters group of a new layer.
+    /// </summary>
     public interface IFiltersGroupFactory
     {
+        IFiltersGroupDTO CreateFiltersGroupDTO();
     }
 }
