@@ -6,5 +6,7 @@ namespace Common.Core.Interfaces.Filters
     public interface IFiltersGroupFactory
     {
         IFiltersGroupDTO CreateFiltersGroupDTO();
+
+        IFiltersGroupDTO CreateFiltersGroupDTO(uint id);
     }
 }
