@@ -137,9 +137,9 @@ namespace Common.Core.Managers
 				if (string.IsNullOrEmpty(resourceName) | forceAdd || !File.Exists(resourceName))
 				{
                     resourceName = ResourcesCollection.CreateNewCachePath(Path.GetExtension(pathToFile));
-                    // Here both the key and the value are derived from the new cache path, not
-                    // from the source path.
-                    AddCacheToResourcesCollection(resourceName, Path.GetFileName(resourceName));
+                    // Keyed by the source path, as the lookup above is, so the same file is cached
+                    // once.
+                    AddCacheToResourcesCollection(pathToFile, Path.GetFileName(resourceName));
 		            File.Copy(pathToFile, resourceName);
                     // Copies keep the source attributes, so read-only is cleared so the cache can
                     // later be deleted.

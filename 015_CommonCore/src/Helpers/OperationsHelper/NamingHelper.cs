@@ -29,16 +29,18 @@ namespace Common.Core.Helpers.OperationsHelper
             }
             else
             {
+                // Braces in the path are doubled, so string.Format keeps them as text.
+                var escapedPath = path.Replace("{", "{{").Replace("}", "}}");
                 if (_fileSystemCommands.HasExtension(path))
                 {
                     // The last occurrence of the extension text puts the number just before the
                     // final extension.
-                    var extensionIndex = path.LastIndexOf(_fileSystemCommands.GetExtension(path));
-                    resultPath = GetNextFilename(path.Insert(extensionIndex, NumberFormattingPattern));
+                    var extensionIndex = escapedPath.LastIndexOf(_fileSystemCommands.GetExtension(path));
+                    resultPath = GetNextFilename(escapedPath.Insert(extensionIndex, NumberFormattingPattern));
                 }
                 else
                 {
-                    resultPath = GetNextFilename(path + NumberFormattingPattern);
+                    resultPath = GetNextFilename(escapedPath + NumberFormattingPattern);
                 }
             }
             return resultPath;

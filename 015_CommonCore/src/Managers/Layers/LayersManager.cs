@@ -769,12 +769,15 @@ namespace Common.Core.Managers.Layers
 
             BeginUpdate();
 
+            // When the given layer is the temporary one, it is removed below, so the new layer
+            // goes after the layer under it and takes the temporary layer's place.
+            var afterLayerID = layer.ID == _cloneAndStampLayerID ? document.Layers[document.Layers.IndexOf(layer) - 1].ID : layer.ID;
             if (_cloneAndStampLayerID != null)
             {
                 RemoveLayerBase(document, (uint)_cloneAndStampLayerID);
             }
 
-            ILayer newLayer = AddImageLayerWithInitialFilterBase(document, new AddImageLayerParameters(image, layerName, cacheNameImageFile, layer.ID), cancellationToken);
+            ILayer newLayer = AddImageLayerWithInitialFilterBase(document, new AddImageLayerParameters(image, layerName, cacheNameImageFile, afterLayerID), cancellationToken);
             // Cleared so that a later Cancel or Complete cannot remove a layer again.
             _cloneAndStampLayerID = null;
 

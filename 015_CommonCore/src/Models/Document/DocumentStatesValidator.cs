@@ -85,7 +85,7 @@ namespace Common.Core.Models.Document
                             {
                                 // HistoryTextureName is added next to TexturePath so that
                                 // CachedFilesParseHelper finds the resource.
-                                dictionaryNode.Add("HistoryTextureName", new StringNode(historyResourceName));
+                                dictionaryNode["HistoryTextureName"] = new StringNode(historyResourceName);
                             }
 
                             break;

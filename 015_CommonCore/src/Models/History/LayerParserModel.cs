@@ -520,8 +520,8 @@ namespace Common.Core.Models.History
         private LoadImageException CreateException(string fileName, string texturePath, string historyTextureName)
         {
             return new LoadImageException(
-                fileName, 
-                $"TexturePath = {texturePath}, HistoryTextureName = {historyTextureName}");
+                $"TexturePath = {texturePath}, HistoryTextureName = {historyTextureName}",
+                fileName);
         }
 
         #endregion
