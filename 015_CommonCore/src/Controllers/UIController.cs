@@ -7,7 +7,6 @@ using Common.Core.Events.DocumentEvents;
 using Common.Core.Events.HistoryEvents;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
-using Common.Infrastructure.Events;
 using Common.Infrastructure.Models.FlipRotate;
 using MiplWrapper;
 using Prism.Events;

@@ -1,15 +1,6 @@
-using Common.Core.Containers.Models;
 using Common.Core.DataModels;
-using Common.Core.Storages;
-using Common.Infrastructure.ApplicationEnvironment;
-using Common.Infrastructure.Common.Document;
-using Common.Infrastructure.Extensions;
-using Common.Infrastructure.Logics.Loggers;
 using MiplWrapper;
 using System.Collections.Generic;
-using System.IO.Compression;
-using System.IO;
-using System.Linq;
 using System.Threading;
 using System.Windows.Media.Imaging;
 using System;

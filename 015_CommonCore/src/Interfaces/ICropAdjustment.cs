@@ -1,6 +1,4 @@
-using Common.Infrastructure.Extensions;
 using System.Drawing;
-using System;
 
 namespace Common.Core.Interfaces
 {

@@ -1,20 +1,5 @@
-using Common.Core.Containers.Models;
-using Common.Core.DataModels;
-using Common.Core.Interfaces.History;
-using Common.Core.Models.Document;
-using Common.Core.Models;
-using Common.Core.Storages;
-using Common.Infrastructure.ApplicationEnvironment;
-using Common.Infrastructure.Common.Document;
-using Common.Infrastructure.Enums;
-using Common.Infrastructure.Extensions;
-using Common.Infrastructure.Logics.Loggers;
-using MiplWrapper;
-using System.IO.Compression;
-using System.IO;
 using System.Threading.Tasks;
 using System.Threading;
-using System;
 
 namespace Common.Core.Interfaces
 {

@@ -1,10 +1,5 @@
-using Common.Infrastructure.Extensions;
-using Common.Infrastructure.Logics.Loggers;
 using MiplWrapper;
 using System.Drawing;
-using System.Runtime.ExceptionServices;
-using System;
-using Unity;
 
 namespace Common.Core.Interfaces
 {

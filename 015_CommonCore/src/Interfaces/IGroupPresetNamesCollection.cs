@@ -1,9 +1,5 @@
 using Common.Core.DataModels;
-using Common.Infrastructure.Enums;
-using Common.Infrastructure.Logics;
-using Common.Localizer.Helpers;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Common.Core.Interfaces
 {

@@ -1,11 +1,7 @@
 using Common.Core.DataModels;
-using Common.Core.MiplModels;
-using Common.Infrastructure.Extensions;
 using MiplWrapper;
 using System.Drawing;
-using System.IO;
 using System.Threading;
-using Unity;
 
 namespace Common.Core.Interfaces
 {

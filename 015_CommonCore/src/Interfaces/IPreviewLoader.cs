@@ -1,13 +1,6 @@
-using Common.Infrastructure.ApplicationEnvironment;
-using Common.Infrastructure.Extensions;
-using Common.Infrastructure.Logics.Loggers;
-using Common.Native.Models;
 using MiplWrapper;
 using System.Drawing;
-using System.Runtime.ExceptionServices;
 using System.Windows.Media.Imaging;
-using System;
-using Unity;
 
 namespace Common.Core.Interfaces
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Common.Core.DataModels;
 using Common.Core.Processing;
 using Common.Infrastructure.Models.FlipRotate;
 using MiplWrapper;

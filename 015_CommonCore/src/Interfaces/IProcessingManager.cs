@@ -1,13 +1,10 @@
-using Common.Core.Containers;
 using Common.Core.Interfaces.Settings;
 using Common.Core.Operations;
 using Common.Core.Processing;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Extensions;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System;
-using Unity;
 
 namespace Common.Core.Interfaces
 {

@@ -1,15 +1,8 @@
 using Common.Core.Managers;
-using Common.Core.Containers;
 using Common.Core.DataModels;
-using Common.Core.Helpers;
-using Common.Core.MiplModels;
 using Common.Core.Models.Image;
-using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Models.FlipRotate;
-using Common.Infrastructure.Models;
-using MiplWrapper;
 using System.Threading;
 using System.Windows;
 using System;

@@ -1,14 +1,7 @@
-using Common.Core.Tasks.OperationItems;
-using Common.Core.Tasks.Processors;
-using Common.Core.Tasks;
-using Common.Infrastructure.Common;
 using Common.Infrastructure.Enums;
-using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
 using System;
-using Unity;
 
 namespace Common.Core.Interfaces
 {

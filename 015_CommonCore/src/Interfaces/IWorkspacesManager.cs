@@ -1,6 +1,4 @@
 using Common.Core.Interfaces.Filters;
-using Common.Infrastructure.Logics.Loggers;
-using System;
 
 namespace Common.Core.Interfaces
 {

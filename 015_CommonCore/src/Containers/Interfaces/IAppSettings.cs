@@ -1,5 +1,4 @@
 using Common.Core.Interfaces.Settings;
-using Common.Infrastructure.Logics;
 using System;
 
 namespace Common.Core.Containers.Interfaces

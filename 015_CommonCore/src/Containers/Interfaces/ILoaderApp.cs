@@ -1,6 +1,3 @@
-using Common.Core.MiplModels;
-using SharpGL.WPF;
-
 namespace Common.Core.Containers.Interfaces
 {
     /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Common.Core.DataModels;
 using Common.Infrastructure.Common.Collections.Interfaces;
 using Common.Infrastructure.Enums;
-using MiplWrapper;
 
 namespace Common.Core.Interfaces.Filters
 {

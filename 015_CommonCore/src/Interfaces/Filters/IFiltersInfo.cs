@@ -1,12 +1,6 @@
 using Common.Core.DataModels;
-using Common.Core.Interfaces;
-using Common.Infrastructure.Common.Extensions;
 using Common.Infrastructure.Enums;
-using PListNet.Nodes;
-using PListNet;
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 
 namespace Common.Core.Interfaces.Filters
 {

@@ -1,23 +1,6 @@
-using Common.Core.DTO;
 using Common.Core.DataModels;
-using Common.Files.Helpers;
-using Common.Infrastructure.ApplicationEnvironment;
-using Common.Infrastructure.Common.Collections.Interfaces;
-using Common.Infrastructure.Common.Extensions;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Extensions;
-using Common.Infrastructure.Logics.Loggers;
-using Common.Infrastructure.Logics;
-using Common.MVVM.Extensions;
-using Common.Settings;
-using PListNet.Nodes;
-using PListNet;
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System;
-using Unity;
-using static Common.Core.Containers.AppStorages;
 
 namespace Common.Core.Interfaces.Filters
 {

@@ -1,4 +1,3 @@
-using Common.Core.Interfaces;
 using Common.Core.Managers;
 using Common.Core.Services;
 

@@ -1,5 +1,3 @@
-using Common.Core.Interfaces;
-
 namespace Common.Core.Interfaces.History
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using PListNet.Nodes;
-using System.IO;
 
 namespace Common.Core.Interfaces.Presets
 {
