@@ -62,11 +62,11 @@ namespace Common.Core.DataModels
         /// Flat layers prefer raw effects for raw input, then image effects, then the base list.
         /// Adjustment layers always get the base list. Any other layer type returns null.
         /// </summary>
-        public List<IEffectDTO>? GetEffects(LayerTypeEnum layerTypeEnum, bool isRaw = false)
+        public List<IEffectDTO>? GetEffects(LayerTypeEnum layerTypeEnum = LayerTypeEnum.Adjustment, bool isRaw = false)
         {
             switch (layerTypeEnum)
             {
-                case LayerTypeEnum.Flat:
+                case LayerTypeEnum.Image:
                 {
                     // If it is a raw specific filter, use the raw effects
                     if (isRaw)
@@ -83,7 +83,7 @@ namespace Common.Core.DataModels
                     // Fall back to the original effects if none of the above are available
                     return _effects;
                 }
-                case LayerTypeEnum.AdjustmentLayer:
+                case LayerTypeEnum.Adjustment:
                     return _effects;
             }
             return null;

@@ -81,7 +81,7 @@ namespace Common.Core.DataModels
         /// displayNumber, for example "Adjustment Layer 3".
         /// </summary>
         public Layer(uint id, int displayNumber, IFiltersGroupFactory filtersGroupFactory)
-            : this(id, $"{Translate("Adjustment Layer")} {displayNumber}", string.Empty, filtersGroupFactory)
+            : this(id, $"{"Adjustment Layer".Translate()} {displayNumber}", string.Empty, filtersGroupFactory)
         {
             DisplayNumber = displayNumber;
         }
@@ -182,7 +182,7 @@ namespace Common.Core.DataModels
             Opacity = 1;
             FiltersAmount = 1;
             IsPresetChanged = false;
-            LayerEnabled = LayerEnabledEnum.On;
+            LayerEnabled = LayerEnabledEnum.Enable;
             WorkspaceIdentifier = Guid.NewGuid().ToString();
             IsWorkspaceChanged = false;
             // Repeats the constructor's value; the image-layer constructor overwrites it with its
@@ -227,7 +227,7 @@ namespace Common.Core.DataModels
             result.State = Guid.NewGuid();
             result.HistoryId = Guid.NewGuid();
             result.DevelopParameters = (DevelopParameters)this.DevelopParameters.Clone();
-            result.LayerEnabled = LayerEnabledEnum.On;
+            result.LayerEnabled = LayerEnabledEnum.Enable;
             result.IsBaseLayer = false;
 
             return result;
@@ -332,7 +332,7 @@ namespace Common.Core.DataModels
 
         private string GetCopyName()
         {
-            return string.Format(Translate("Copy of {0}"), Name);
+            return string.Format("Copy of {0}".Translate(), Name);
         }
     }
 }

@@ -2,7 +2,6 @@ using Common.Core.Containers;
 using Common.Core.DataModels;
 using Common.Core.DataModels.Parameters;
 using Common.Core.Events.DocumentEvents;
-using Common.Core.Filters;
 using Common.Core.Helpers;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
@@ -27,7 +26,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Media.Imaging;
 using Unity;
-using Common.Core.Interfaces.Adjustments;
 
 namespace Common.Core.Managers
 {
@@ -204,8 +202,8 @@ namespace Common.Core.Managers
                     // The lambda captures the local data rather than the index, so each task
                     // writes to its own entry.
                     _ = _taskManager.ScheduleAsync(async () => data.Document = await CloneDocumentAsync(document, commonToken).ConfigureAwait(false),
-                        PriorityEnum.FiltersPresetsProcess,
-                        SubPriorityEnum.Second);
+                        PriorityEnum.HighPriority,
+                        SubPriorityEnum.HighPriority);
                 }
             }
         }

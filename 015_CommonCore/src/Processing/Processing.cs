@@ -14,10 +14,11 @@ using Common.Core.MiplModels;
 using Common.Core.Models;
 using Common.Core.Operations;
 using Common.Infrastructure;
+using ApplicationEnvironment = Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
-using Common.Infrastructure.Logging;
 using Common.Infrastructure.Models;
+using FlipRotate = Common.Infrastructure.Models.FlipRotate;
 using MiplWrapper;
 using Unity;
 using Point = System.Windows.Point;
@@ -621,7 +622,7 @@ namespace Common.Core.Processing
 			_queueProcessing.OperationFailed += OnOperationFailed;
 			ProcessorWrapper = new ProcessorWrapper(resultFactory, helper);
 			_isLowResolution = false;
-			if (ProcessingType == ProcessingTypeEnum.LowResPreview)
+			if (ProcessingType == ProcessingTypeEnum.Low)
 			{
 				_isLowResolution = true;
 			}
@@ -648,7 +649,7 @@ namespace Common.Core.Processing
 		public virtual IRenderResult Render(long operationID, RenderSetting renderSettings)
 		{
 			//Если только обновление размеров, рендерить ничего не нужно
-			if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.UpdateSize))
+			if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.NoRender))
 			{
 				return null;
 			}
@@ -689,7 +690,7 @@ namespace Common.Core.Processing
 				//Получение оригинального изоюражения GLImage
 				using (new MiplScopeProfiler("RenderOriginalImage"))
 				{
-					if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RotateOrSize))
+					if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderOriginal))
 					{
 						result.ImageOriginal = RenderOriginalImage(imageProcessorSettings.ProcessingROI, imageProcessorSettings.ProcessingSize, renderSettings.FlipRotateInfo);
 					}
@@ -699,7 +700,7 @@ namespace Common.Core.Processing
 				//Гистограммы
 				using (new MiplScopeProfiler("RenderHistogram"))
 				{
-					if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.Histogram))
+					if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderHistogram))
 					{
 						result.HistogramImages = RenderHistograms();
 					}
@@ -712,7 +713,7 @@ namespace Common.Core.Processing
                     {
 						// The mask overlay is produced here, so the LayoutMask flag is cleared on
 						// the result. Consumers then see it as already handled.
-						result.ProcessingRender &= ~ProcessingRenderEnum.LayoutMask; // Отменяем флаг отрисовки маски
+						result.ProcessingRender &= ~ProcessingRenderEnum.RenderMask; // Отменяем флаг отрисовки маски
 						// ImageCurrent is set unconditionally above, so dereferencing it here is
 						// sound as long as GetRenderResultImage keeps returning a non-null
 						// ImageVary.
@@ -723,7 +724,7 @@ namespace Common.Core.Processing
 
 				// Only the first Hirez render builds bitmaps eagerly, for fit-to-screen. Later
 				// passes leave bitmap creation to the consumer.
-				if (ProcessingType == ProcessingTypeEnum.Hirez && _firstRenderFitToScreen)
+				if (ProcessingType == ProcessingTypeEnum.Main && _firstRenderFitToScreen)
 				{
 					using (new MiplScopeProfiler("RenderBitmapSourceForFitToScreen"))
 					{
@@ -750,7 +751,7 @@ namespace Common.Core.Processing
 		 protected Rectangle GetUpdateRect(RenderSetting renderSettings)
 		 {
 			 var updateRect = Rectangle.Empty;
-			 if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.DynamicRect))
+			 if (renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderCurrentPart))
 			 {
 				 updateRect = GetUpdateRect();
 				 if (updateRect == Rectangle.Empty) return updateRect;
@@ -759,7 +760,7 @@ namespace Common.Core.Processing
 			 // The update rectangle is refined through the processor only when the flags are
 			 // exactly DynamicRect and a brush is active. Any other flag combined with DynamicRect
 			 // keeps the raw brush rectangle.
-			 return _brushController != null && renderSettings.ProcessingRender == ProcessingRenderEnum.DynamicRect
+			 return _brushController != null && renderSettings.ProcessingRender == ProcessingRenderEnum.RenderCurrentPart
 				 ? ProcessorWrapper?.GetUpdatedRect(_brushController.IdLayer, updateRect, renderSettings.ImageProcessorSettings.ProcessingROI, renderSettings.ImageProcessorSettings.ProcessingSize) ?? Rectangle.Empty
                  : updateRect;
 		 }
@@ -769,7 +770,7 @@ namespace Common.Core.Processing
 		/// </summary>
 		protected bool IsNeedRenderCheckUpdateRect(RenderSetting renderSettings)
 		{
-			return !renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.DynamicRect) || renderSettings.ImageProcessorSettings.FinalRect != Rectangle.Empty;
+			return !renderSettings.ProcessingRender.HasFlag(ProcessingRenderEnum.RenderCurrentPart) || renderSettings.ImageProcessorSettings.FinalRect != Rectangle.Empty;
 		}
         public void EnqueueOperations(IEnumerable<ProcessingOperation> operations)
         {
@@ -1029,7 +1030,7 @@ namespace Common.Core.Processing
 			{
 				ILayer layer = layers[i];
 
-				if (layer.IsBaseLayer || layer.LayerType == LayerTypeEnum.FilterAdjustmentObnevex || layer.GetIsSyntheticTexture())
+				if (layer.IsBaseLayer || layer.LayerType == LayerTypeEnum.Adjustment || layer.GetIsSyntheticTexture())
 				{
 					baseLayerScales.Add(layer.ID, PointF.Empty);
 					continue;
@@ -1117,6 +1118,48 @@ namespace Common.Core.Processing
         public virtual void PreviewCloneAndStamp(Point point)
         {
             
+        }
+
+        // The clone-and-stamp steps do nothing here; ProcessingCloneAndStamp carries them out.
+        public virtual void CreateMiplCloneAndStampController(uint idLayer)
+        {
+        }
+
+        public virtual void SetClonePoint(Point point)
+        {
+        }
+
+        public virtual void SetStampPoint(Point point)
+        {
+        }
+
+        public virtual void StartCloneAndStampBrush()
+        {
+        }
+
+        public virtual void FinishCloneAndStampBrush()
+        {
+        }
+
+        public virtual void CancelCloneAndStampBrush()
+        {
+        }
+
+        public virtual void StrokeCloneAndStamp(Point point)
+        {
+        }
+
+        public virtual void CancelPreviewCloneAndStamp()
+        {
+        }
+
+        public virtual void ResetCloneAndStampBrush()
+        {
+        }
+
+        public virtual IMiplImage GetCloneAndStampFullResult()
+        {
+            return null;
         }
 
 		/// <summary>

@@ -1,13 +1,11 @@
 using Common.Core.Interfaces;
 using Common.Core.Managers;
 using Common.Core.Models.History;
-using Common.Infrastructure.Common.Capitalization;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Extensions;
-using Common.Infrastructure.Helpers.Plugins;
-using Common.Infrastructure.Logics.EventContainer;
+using static Common.Infrastructure.Logics.EventContainer;
 using Common.Localizer.Helpers;
 using Common.Plugin;
 using Prism.Events;
@@ -81,7 +79,7 @@ namespace Common.Core.Services
           break;
         case NavigationToViewEnum.Collage:
         case NavigationToViewEnum.CollageColor:
-        case NavigationToViewEnum.Edit:
+        case NavigationToViewEnum.Preview:
           _canRotate = true;
           break;
         default:

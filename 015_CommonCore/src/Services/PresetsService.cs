@@ -3,24 +3,18 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Common.Core.Containers.AppStorages;
+using static Common.Core.Containers.AppStorages;
 using Common.Core.DataModels;
-using Common.Core.DataModels.CloudServices;
 using Common.Core.Enums;
 using Common.Core.Extensions;
-using Common.Core.Helpers.Utilites;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Models.History;
 using Common.Core.Models.Presets;
 using Common.Core.Processing;
-using Common.Core.ViewModels;
-using Common.Core.ViewModels.Collections;
-using Common.Core.ViewModels.LicenseWindow;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Helpers;
-using Common.Infrastructure.Licensing;
 using Common.Infrastructure.Logics.Loggers;
 using Common.Infrastructure.Logics.Special;
 using Common.Licensing.Models;
@@ -66,7 +60,7 @@ namespace Common.Core.Services
         /// </summary>
         public IFiltersGroupDTO SavePreset(IImageDocument document, string newPresetName, bool saveDcp = true)
         {
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetSavedAsPlugin,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetCreated,
                          LicenseChecker.Instance.IsTrial);
 
             return _presetsManager.AddNewPreset(document, _layersManager, _presetsStorage, newPresetName, saveDcp);
@@ -131,7 +125,7 @@ namespace Common.Core.Services
 
                 var presetGroupName = presetData.Name;
 
-                _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetUsed,
+                _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetSelected,
                     LicenseChecker.Instance.IsTrial, presetGroupName);
             }
             catch (OperationCanceledException)
@@ -176,7 +170,7 @@ namespace Common.Core.Services
             var result = _presetsStorage.AddNewGroup(fileName);
 
             string groupName = GetGroups().FirstOrDefault(g => g.Id == result.GroupID)?.Name;
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetGroupImported,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.AddCustomPresetpack,
                 LicenseChecker.Instance.IsTrial, groupName);
 
             return result;
@@ -204,7 +198,7 @@ namespace Common.Core.Services
         public IEnumerable<IFiltersGroupDTO> GetGroupPreset(int idGroup)
         {
             string groupName = GetGroups().FirstOrDefault(g => g.Id == idGroup)?.Name;
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetGroupOpened,
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetsCategorySelected,
                 LicenseChecker.Instance.IsTrial, groupName);
 
             return _presetsStorage.GetPresetsGroup(idGroup);

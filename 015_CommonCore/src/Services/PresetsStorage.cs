@@ -1,4 +1,5 @@
 using System;
+using OperationsHelper = Common.Core.Helpers.OperationsHelper;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -6,9 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
-using Common.Core.Containers.AppStorages;
-using Common.Core.CustomSettings;
-using Common.Core.CustomSettings.DefaultNameSources;
+using static Common.Core.Containers.AppStorages;
 using Common.Core.DataModels;
 using Common.Core.Enums;
 using Common.Core.Extensions;
@@ -18,11 +17,8 @@ using Common.Core.Interfaces.Filters;
 using Common.Core.Interfaces.Presets;
 using Common.Core.Models;
 using Common.Core.Models.Filters;
-using Common.Core.Models.Filters.Container;
 using Common.Core.Models.Presets;
-using Common.Core.Resources;
 using Common.Core.Storages;
-using Common.Core.Thumbnails;
 using Common.Files.Helpers;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Common;
@@ -30,17 +26,10 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Logics;
-using Common.Infrastructure.Logics.ExtensionsMethods;
-using Common.Infrastructure.Licensing;
-using Common.Infrastructure.Logics.ExtensionsMethods.Converts;
 using Common.Infrastructure.Logics.Loggers;
-using Common.Infrastructure.Mapping;
 using Common.Licensing.Models;
 using Common.Localizer.Helpers;
 using Common.Infrastructure.Logics.Special;
-using Common.Infrastructure.Resources;
-using Common.Infrastructure.Settings;
-using Common.Native.Win32.Helpers;
 using Common.Web.Helpers;
 using MiplWrapper;
 using PListNet;
@@ -147,7 +136,7 @@ namespace Common.Core.Services
 
                 // User presets are loaded only when the license permission allows the user group
                 // to be shown.
-                if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.ShowUserPresetsGroup))
+                if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.UserPresets))
                 {
                     LoadUserPresetsFromFolder();
                 }

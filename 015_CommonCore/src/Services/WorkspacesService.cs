@@ -9,7 +9,6 @@ using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
-using Common.Infrastructure.Models.Messages;
 using Common.Localizer.Helpers;
 using Prism.Events;
 
@@ -106,7 +105,7 @@ namespace Common.Core.Services
                 module == NavigationToViewEnum.ArtisticPanelToolState || module == NavigationToViewEnum.CurvesToolState ||
                 module == NavigationToViewEnum.SelectiveHSLToolState)
             {
-                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.FiltersView);
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
             }
         }
 

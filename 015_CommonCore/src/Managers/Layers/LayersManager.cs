@@ -19,7 +19,6 @@ namespace Common.Core.Managers.Layers
     using Common.Infrastructure;
     using Common.Infrastructure.ApplicationEnvironment;
     using Common.Infrastructure.Enums;
-    using Common.Infrastructure.FilesSystem;
     using Common.Infrastructure.Logics;
     using Common.Infrastructure.Models.FlipRotate;
     using MiplWrapper;
@@ -250,7 +249,7 @@ namespace Common.Core.Managers.Layers
         /// </summary>
         public uint RemoveLayers(IImageDocument document, bool onlyVisible)
         {
-            var layerIDs = onlyVisible ? document.Layers.Where(l => l.LayerEnabled == LayerEnabledEnum.Normal && l.IsBaseLayer == false).Select(l => l.ID).ToArray() : document.Layers.Where(l => l.IsBaseLayer == false).Select(l => l.ID).ToArray();
+            var layerIDs = onlyVisible ? document.Layers.Where(l => l.LayerEnabled == LayerEnabledEnum.Enable && l.IsBaseLayer == false).Select(l => l.ID).ToArray() : document.Layers.Where(l => l.IsBaseLayer == false).Select(l => l.ID).ToArray();
             ILayer lastRemoveLayer = null;
 
             for (int i = 0; i < layerIDs.Length; i++)
@@ -741,7 +740,7 @@ namespace Common.Core.Managers.Layers
                 SetShowHotPixels(document, false);
             }
 
-            ILayer newLayer = AddImageLayerWithInitialFilterBase(document, new AddImageLayerParameters(cloneAndStampImage, "clone_and_stamp", string.Empty, layerID, isDcp: false, isCloneAndStamp: true), cancellationToken);
+            ILayer newLayer = AddImageLayerWithInitialFilterBase(document, new AddImageLayerParameters(cloneAndStampImage, "clone_and_stamp", string.Empty, layerID), cancellationToken);
             _cloneAndStampLayerID = newLayer?.ID;
 
             await EndUpdateWaitRenderAsync(document, cancellationToken);
@@ -770,12 +769,15 @@ namespace Common.Core.Managers.Layers
 
             BeginUpdate();
 
+            // When the given layer is the temporary one, it is removed below, so the new layer
+            // goes after the layer under it and takes the temporary layer's place.
+            var afterLayerID = layer.ID == _cloneAndStampLayerID ? document.Layers[document.Layers.IndexOf(layer) - 1].ID : layer.ID;
             if (_cloneAndStampLayerID != null)
             {
                 RemoveLayerBase(document, (uint)_cloneAndStampLayerID);
             }
 
-            ILayer newLayer = AddImageLayerWithInitialFilterBase(document, new AddImageLayerParameters(image, layerName, cacheNameImageFile, layer.ID, isDcp: false, isCloneAndStamp: true), cancellationToken);
+            ILayer newLayer = AddImageLayerWithInitialFilterBase(document, new AddImageLayerParameters(image, layerName, cacheNameImageFile, afterLayerID), cancellationToken);
             // Cleared so that a later Cancel or Complete cannot remove a layer again.
             _cloneAndStampLayerID = null;
 
@@ -941,7 +943,7 @@ namespace Common.Core.Managers.Layers
         /// Sets every pair inside one update batch, so there is one render. Gives back, in input
         /// order, whether each value was applied.
         /// </summary>
-        public List<(IEffectDTO effect, bool isSetted)> SetEffectsParameters(IImageDocument document, IList<(IEffectDTO effect, double value)> effectValuePairs)
+        public List<(IEffectDTO effect, bool isAppliedPreset)> SetEffectsParameters(IImageDocument document, IList<(IEffectDTO effect, double value)> effectValuePairs)
         {
 
             var result = new List<(IEffectDTO effect, bool isSetted)>();
@@ -1300,8 +1302,8 @@ namespace Common.Core.Managers.Layers
         /// </summary>
         internal void UpdateBrushState(IFilterDTO filter)
         {
-            if (filter.FilterType == FilterType.DodgeAndBurn ||
-                filter.FilterType == FilterType.DodgeAndBurnLocal)
+            if (filter.FilterType == FilterType.DodgeBurn ||
+                filter.FilterType == FilterType.DodgeBurn)
             {
                 _uiController.RaiseReinitBrush(filter.ID);
             }
@@ -1356,7 +1358,7 @@ namespace Common.Core.Managers.Layers
 
         public void ApplyFillImageModeToLayer(IImageDocument document, uint layerId)
         {
-            SetImageMappingMode(document, layerId, ImageMappingModes.FillImage, true);
+            SetImageMappingMode(document, layerId, ImageMappingModes.Fill, true);
         }
 
         /// <summary>
@@ -1368,10 +1370,10 @@ namespace Common.Core.Managers.Layers
             switch (NavigationManager.Instance.GetCurrentModule())
             {
                 case NavigationToViewEnum.Canvas:
-                case NavigationToViewEnum.CropAndRotate:
+                case NavigationToViewEnum.Crop:
                 case NavigationToViewEnum.Camera:
                 case NavigationToViewEnum.Distortion:
-                case NavigationToViewEnum.PerspectiveCorrection:
+                case NavigationToViewEnum.Transform:
                 case NavigationToViewEnum.CopySpace:
                     SetCurrentLayout(document, document.CurrentLayer.ID);
                     break;

@@ -10,7 +10,6 @@ using Common.Core.Models;
 using Common.Core.Storages;
 using Common.Infrastructure.Common;
 using Common.Infrastructure.Common.Extensions;
-using Common.Infrastructure.Common.MPInterop;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics.Loggers;
 using Common.Localizer.Helpers;
@@ -184,7 +183,7 @@ namespace Common.Core.Models.Filters
 					return name == "PreserveLuminosity" ? ParseParameterDiscreteValues(miplParameter, node, effectIdentifier) : ParseParameterDefault(miplParameter, node, effectIdentifier);
 				case FilterType.RemoveColorCast:
 					return name == "RemovalMethod" ? ParseParameterDiscreteValues(miplParameter, node, effectIdentifier) : ParseParameterDefault(miplParameter, node, effectIdentifier);
-				case FilterType.Focus:
+				case FilterType.SoftFocus:
 					return name == "SoftFocusType" ? ParseParameterDiscreteValues(miplParameter, node, effectIdentifier) : ParseParameterDefault(miplParameter, node, effectIdentifier);
 				case FilterType.CropAndRotate:
 					return name == "KeepAspectRatio" || name == "FlipH" || name == "FlipV" ? ParseParameterDiscreteValues(miplParameter, node, effectIdentifier) : ParseParameterDefault(miplParameter, node, effectIdentifier);

@@ -18,6 +18,7 @@ namespace Common.Core.Models.History
     using Common.Core.Interfaces;
     using Common.Files.Helpers;
     using Common.Infrastructure;
+    using ApplicationEnvironment = Common.Infrastructure.ApplicationEnvironment;
     using Common.Infrastructure.Common;
     using Common.Infrastructure.Enums;
     using Common.Infrastructure.Extensions;
@@ -83,7 +84,7 @@ namespace Common.Core.Models.History
             {
                 // An empty document has no layer to insert after, so nothing is added and the
                 // caller receives LessThan instead of an exception.
-                return DocumentErrorsEnum.LessThan;
+                return DocumentErrorsEnum.ParsingError;
             }
 
             ILayer layer = null;
@@ -119,7 +120,7 @@ namespace Common.Core.Models.History
                 // caller tell a permission problem apart from a missing or unreadable file.
                 if (!this.ValidateRaw(tempFileName))
                 {
-                    return DocumentErrorsEnum.Raw;
+                    return DocumentErrorsEnum.PermissionRawError;
                 }
 
                 IMiplImage image = this.LoadImage(document, deserializeSpecific, tempFileName, cancellationToken);
@@ -145,7 +146,7 @@ namespace Common.Core.Models.History
                 }
             }
 
-            return DocumentErrorsEnum.None;
+            return DocumentErrorsEnum.OK;
         }
 
         /// <summary>
@@ -317,14 +318,14 @@ namespace Common.Core.Models.History
                     case "Enabled":
                         bool enabled = ((BooleanNode)keyValuePair.Value).Value;
 
-                        if (enabled && layer.LayerEnabled != LayerEnabledEnum.Enabled)
+                        if (enabled && layer.LayerEnabled != LayerEnabledEnum.Enable)
                         {
-                            layer.LayerEnabled = LayerEnabledEnum.Enabled;
+                            layer.LayerEnabled = LayerEnabledEnum.Enable;
                         }
 
-                        if (!enabled && layer.LayerEnabled != LayerEnabledEnum.Disabled)
+                        if (!enabled && layer.LayerEnabled != LayerEnabledEnum.DisableByUser)
                         {
-                            layer.LayerEnabled = LayerEnabledEnum.Disabled;
+                            layer.LayerEnabled = LayerEnabledEnum.DisableByUser;
                         }
 
                         break;
@@ -507,7 +508,7 @@ namespace Common.Core.Models.History
             string fileExtension = Path.GetExtension(pathToFile);
             // A raw extension is refused only when the Raw permission is off. The extension is
             // lower-cased before checking, and a path with no extension passes.
-            if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.Raw) &&
+            if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.LoadRAWImages) &&
                 ImageFileTypes.IsRawExtension(fileExtension?.ToLower()))
             {
                 return false;
@@ -519,8 +520,8 @@ namespace Common.Core.Models.History
         private LoadImageException CreateException(string fileName, string texturePath, string historyTextureName)
         {
             return new LoadImageException(
-                fileName, 
-                $"TexturePath = {texturePath}, HistoryTextureName = {historyTextureName}");
+                $"TexturePath = {texturePath}, HistoryTextureName = {historyTextureName}",
+                fileName);
         }
 
         #endregion

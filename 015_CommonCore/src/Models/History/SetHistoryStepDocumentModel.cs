@@ -3,12 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Common.Core.DataModels.Interfaces;
 using Common.Core.DTO;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.History;
 using Common.Core.Models.HistoryStep;
-using Common.Core.Models.States.Document;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
@@ -62,7 +60,7 @@ namespace Common.Core.Models.History {
 
             // On failure the method returns while the UI and layers manager are still in the
             // loading state entered above, since SetDocumentToNormalState is skipped.
-            if (result != DocumentErrorsEnum.Empty) {
+            if (result != DocumentErrorsEnum.OK) {
                 return result;
             }
 
@@ -79,7 +77,7 @@ namespace Common.Core.Models.History {
 
             var transformChanged = CheckImageTransform(layers, document.Layers);
             await SetDocumentToNormalState(document, orientationChanged, cropChanged, transformChanged);
-            return DocumentErrorsEnum.Empty;
+            return DocumentErrorsEnum.OK;
         }
 
         /// <summary>

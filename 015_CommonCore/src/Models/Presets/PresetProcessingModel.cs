@@ -16,7 +16,6 @@ using Common.Core.Interfaces.Filters;
 using Common.Core.Operations;
 using Common.Core.Operations.Layers;
 using Common.Core.Operations.Mask;
-using Common.Core.Operations.ProcessingExtended;
 using Common.Core.Processing;
 using Common.Infrastructure.Common.Collections.Interfaces;
 using Common.Infrastructure.Enums;
@@ -205,7 +204,7 @@ namespace Common.Core.Models.Presets
             document.ProcessingManager.EnqueueOperationMain(new SetEffectParameterOperation(filterID, effectID, parameter.ParamName, value));
             switch (parameter.OptionalDataType)
             {
-                case OptionalDataTypes.OptionalDataTypeBrush:
+                case OptionalDataTypes.Image:
                     {
                         // For brush data, a sibling file named "<name>_tumb.jpeg" is used in place
                         // of the brush file when both exist. Otherwise the path is passed on as it
@@ -229,8 +228,8 @@ namespace Common.Core.Models.Presets
                         break;
                     }
                 // Named strings and float arrays are passed through without being checked.
-                case OptionalDataTypes.OptionalDataTypeNamedString:
-                case OptionalDataTypes.OptionalDataTypeArrayOfCGFloat:
+                case OptionalDataTypes.NamedString:
+                case OptionalDataTypes.ArrayReal:
                     token.ThrowIfCancellationRequested();
                     document.ProcessingManager.EnqueueOperationMain(new SetOptionalDataParameterOperation(filterID, effectID, parameter.ParamName, presetParameter.OptionalData));
                     break;
@@ -372,11 +371,11 @@ namespace Common.Core.Models.Presets
         /// <param name="token">The token.</param>
         /// <returns></returns>
         protected virtual IResult<PresetProcessingModel> SetDevelopParameterValue(IImageDocument document, uint filterID, uint effectID, string parameterName,
-            float value, CancellationToken token)
+            double value, CancellationToken token)
         {
             var result = Factory.CreateResult<PresetProcessingModel>().SetResult(this);
             token.ThrowIfCancellationRequested();
-            document.ProcessingManager.EnqueueOperationMain(new SetEffectParameterOperation(filterID, effectID, parameterName, value));
+            document.ProcessingManager.EnqueueOperationMain(new SetEffectParameterOperation(filterID, effectID, parameterName, (float)value));
 
             return result;
         } // SetDevelopParameterValue()

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Threading;
-using Common.Core.Containers.AppStorages;
+using static Common.Core.Containers.AppStorages;
 using Common.Core.DataModels;
 using Common.Core.DTO;
 using Common.Core.Extensions;
@@ -16,14 +16,10 @@ using Common.Core.Processing.RenderSettings;
 using Common.Core.Services;
 using Common.Core.Storages;
 using Common.Infrastructure.DataModels.Export.Enums;
-using Common.Infrastructure.DataModels.Export.Models;
-using Common.Infrastructure.Effects.Enums;
-using Common.Infrastructure.Effects.Models;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Models.FlipRotate;
 using Common.MVVM.Extensions;
-using Common.NativeWrapper.Settings;
 using MiplWrapper;
 
 namespace Common.Core.Models.BatchProcessing.Base
@@ -91,7 +87,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 
 			// Without a develop filter definition there is nothing to build, so no develop layer
 			// is queued at all.
-			var developFilter = _filtersInfo.GetAdjustmentLayerInfo(FilterType.FilterDevelop);
+			var developFilter = _filtersInfo.GetAdjustmentLayerInfo(FilterType.DEVELOP);
 			if (developFilter == null) {
 				return;
 			}
@@ -99,7 +95,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 			if (preset != null) {
 				// Only the first develop filter in the preset counts; its effects from every sub
 				// filter are merged into one flat list matched later by parameter name.
-				var presetFilter = preset.Filters.FirstOrDefault(x => x.FilterType == FilterType.FilterDevelop);
+				var presetFilter = preset.Filters.FirstOrDefault(x => x.FilterType == FilterType.DEVELOP);
 				if (presetFilter != null) {
 					presetFilter.SubFilters.ForEachNullSafe(x => presetEffects.AddRange(x.Effects));
 				}
@@ -117,7 +113,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 				return;
 			preset.Filters.ToList().ForEach(x =>
 			{
-				if (x.LayerEnabled == LayerEnabledEnum.LayerEnabled)
+				if (x.LayerEnabled == LayerEnabledEnum.Enable)
 					AddFilter(processing, image, x, layerID);
 			});
 		}
@@ -141,7 +137,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 			// isFirstChild is passed only for the top develop layer; child filters called below
 			// use the default false.
 			processing.EnqueueOperation(new AddFilterLayerOperation(parentID, filterID, isFirstChild));
-			var effects = filter.GetEffects(LayerTypeEnum.FilterType, image.GetIsRaw()).Cast<EffectDTO>().ToList();
+			var effects = filter.GetEffects(LayerTypeEnum.Image, image.GetIsRaw()).Cast<EffectDTO>().ToList();
 			// Parameters sharing an effect name become one effect with one ID; e.g. three
 			// parameters of two effects yield two AddEffectOperation calls.
 			var gropedList = effects.GroupBy(p => p.EffectName, x => x);
@@ -175,7 +171,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 				return;
 			var sharpeningFilter = new FilterDTO(filter.Identifier.ToFilterType(), filter.Name, filter.NameOriginal, 0, filter.EffectsGroups, 0, 0);
 			// Raw flag is always false here; raw-specific values come from effectsValues instead.
-			var effectsDTO = filter.GetEffects(LayerTypeEnum.LayerType, false);
+			var effectsDTO = filter.GetEffects(LayerTypeEnum.Image, false);
 			sharpeningFilter.Effects = GetEffects(effectsDTO, effectsValues);
 			AddFilter(processing, image, sharpeningFilter, parentID);
 		}
@@ -187,7 +183,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 
 			// Develop filters are built only by AddDevelopFilter, which knows the raw state;
 			// adding them here would duplicate the layer.
-			if (filter.FilterType == FilterType.FilterDevelop)
+			if (filter.FilterType == FilterType.DEVELOP)
 				return;
 
 			var filterID = _numberGenerator.GetNextID();
@@ -238,9 +234,7 @@ namespace Common.Core.Models.BatchProcessing.Base
 			// operation after the value.
 			switch (parameter.OptionalDataType)
 			{
-				case OptionalDataTypes.Curve:
-				case OptionalDataTypes.CurveRgb:
-				case OptionalDataTypes.CurveVideo:
+				case OptionalDataTypes.ArrayReal:
 					processing.EnqueueOperation(new SetOptionalDataParameterOperation(filterID, effectID, parameter.ParamName, presetParameter.OptionalData));
 					break;
 			}
