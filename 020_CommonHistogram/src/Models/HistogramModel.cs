@@ -57,7 +57,7 @@ public class HistogramModel
         ImageChanged();
     }
 
-    private HistogramEnum GetDefaultHistogramType() => HistogramEnum.HistogramFalseColor;
+    private HistogramEnum GetDefaultHistogramType() => HistogramEnum.HistogramTypeMix;
 
     public HistogramEnum SwitchHistogramType()
     {
@@ -65,7 +65,7 @@ public class HistogramModel
         // larger one. When none is larger, FirstOrDefault yields the enum's default value.
         var next = Enum.GetValues(typeof(HistogramEnum)).Cast<HistogramEnum>().FirstOrDefault(x => x > _typeHistogram);
         // That default is compared with None and, when equal, the cycle wraps to HistogramRgb.
-        return next == HistogramEnum.None ? HistogramEnum.HistogramRgb : next;
+        return next == HistogramEnum.None ? HistogramEnum.HistogramTypeRed : next;
     }
 
     private void OnImageIsChanged()
@@ -87,16 +87,16 @@ public class HistogramModel
         if (_histogramImages != null)
             switch (_typeHistogram)
             {
-                case HistogramEnum.HistogramRgb:
+                case HistogramEnum.HistogramTypeRed:
                     bitmapSource = _histogramImages.HistogramRed;
                     break;
-                case HistogramEnum.HistogramRg:
+                case HistogramEnum.HistogramTypeGreen:
                     bitmapSource = _histogramImages.HistogramGreen;
                     break;
-                case HistogramEnum.HistogramRb:
+                case HistogramEnum.HistogramTypeBlue:
                     bitmapSource =_histogramImages.HistogramBlue;
                     break;
-                case HistogramEnum.HistogramGray:
+                case HistogramEnum.HistogramTypeGray:
                     bitmapSource =_histogramImages.HistogramGray;
                     break;
                 // Any value without its own case, including the default type, shows the mixed

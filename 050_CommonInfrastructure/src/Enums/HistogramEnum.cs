@@ -6,6 +6,7 @@ namespace Common.Infrastructure.Enums
     /// </summary>
     public enum HistogramEnum
     {
+        None = 0,
         /// <summary>
         /// Single bits, so channels can be combined with bitwise OR.
         /// </summary>
