@@ -68,7 +68,7 @@ namespace Common.Transform.Controls
 
         #region dependency properties
 
-        public static readonly DependencyProperty ZoomModeProperty = DependencyProperty.Register("ZoomMode", typeof(ZoomModeEnum), typeof(TransformControl), new UIPropertyMetadata(ZoomModeEnum. Auto));
+        public static readonly DependencyProperty ZoomModeProperty = DependencyProperty.Register("ZoomMode", typeof(ZoomModeEnum), typeof(TransformControl), new UIPropertyMetadata(ZoomModeEnum.Fit));
         public static readonly DependencyProperty ScaleProperty = DependencyProperty.Register("Scale", typeof(double), typeof(TransformControl), new UIPropertyMetadata(1d, new PropertyChangedCallback(OnScaleChanged)));
          public static readonly DependencyProperty ViewboxWidthProperty = DependencyProperty.Register("ViewboxWidth", typeof(double), typeof(TransformControl), new UIPropertyMetadata(0d));
          public static readonly DependencyProperty ViewboxHeightProperty = DependencyProperty.Register("ViewboxHeight", typeof(double), typeof(TransformControl), new UIPropertyMetadata(0d));
@@ -492,15 +492,15 @@ namespace Common.Transform.Controls
 
             _ratio = _initialWidth / _initialHeight;
 
-            // The length of each basis column is the scale along that axis, whatever the rotation.
-            // For example, M11 = 0 and M21 = 2 give scaleX = 2.
-            var scaleX = Math.Sqrt(Math.Pow(this.Transform.M11, 2) + Math.Pow(this.Transform.M21, 2));
-            var scaleY = Math.Sqrt(Math.Pow(this.Transform.M12, 2) + Math.Pow(this.Transform.M22, 2));
+            // The length of each basis row is the scale along that axis, whatever the rotation.
+            // For example, M11 = 0 and M12 = 2 give scaleX = 2.
+            var scaleX = Math.Sqrt(Math.Pow(this.Transform.M11, 2) + Math.Pow(this.Transform.M12, 2));
+            var scaleY = Math.Sqrt(Math.Pow(this.Transform.M21, 2) + Math.Pow(this.Transform.M22, 2));
             GridSize = new Size(_initialWidth * scaleX * _previewScaleX, _initialHeight * scaleY * _previewScaleY);
 
-            // This reads the rotation in degrees from the second column. The frame's Angle is set
-            // to the opposite sign of that value.
-            var angle = Math.Atan2(this.Transform.M12, this.Transform.M22) * (180 / Math.PI);
+            // This reads the rotation in degrees from the second row (the image of the y axis). The
+            // frame's Angle is set to the opposite sign of that value.
+            var angle = Math.Atan2(this.Transform.M21, this.Transform.M22) * (180 / Math.PI);
             Angle = -angle;
 
             var gridTransform = Matrix.Identity;
@@ -821,9 +821,9 @@ namespace Common.Transform.Controls
 
             transform.M11 = ((P1Moved.X - P2Moved.X) * (P1.Y - P3.Y) - (P1Moved.X - P3Moved.X) * (P1.Y - P2.Y)) / divisor;
 
-            transform.M12 = ((P1.X - P2.X) * (P1Moved.X - P3Moved.X) - (P1Moved.X - P2Moved.X) * (P1.X - P3.X)) / divisor;
+            transform.M21 = ((P1.X - P2.X) * (P1Moved.X - P3Moved.X) - (P1Moved.X - P2Moved.X) * (P1.X - P3.X)) / divisor;
 
-            transform.M21 = ((P1Moved.Y - P2Moved.Y) * (P1.Y - P3.Y) - (P1Moved.Y - P3Moved.Y) * (P1.Y - P2.Y)) / divisor;
+            transform.M12 = ((P1Moved.Y - P2Moved.Y) * (P1.Y - P3.Y) - (P1Moved.Y - P3Moved.Y) * (P1.Y - P2.Y)) / divisor;
 
             transform.M22 = ((P1.X - P2.X) * (P1Moved.Y - P3Moved.Y) - (P1.X - P3.X) * (P1Moved.Y - P2Moved.Y)) / divisor;
 

@@ -7,7 +7,7 @@ using Common.Core.DataModels;
 using Common.Core.Interfaces;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
-using Common.Infrastructure.Events.TopToolbarEnabledEvents;
+using static Common.Infrastructure.Events.TopToolbarEnabledEvents;
 using Common.Infrastructure.Extensions;
 using Prism.Events;
 using Common.Infrastructure.Models;
@@ -217,7 +217,7 @@ namespace Common.Transform.Models
                 var layer = _document.CurrentLayer;
                 // Drawing layers use their own size as the texture size; all other cases use the
                 // document image size.
-                this.TextureSize = (layer != null) && (layer.LayerType == LayerTypeEnum.Drawing)
+                this.TextureSize = (layer != null) && (layer.LayerType == LayerTypeEnum.Image)
                     ? layer.GetImageSize()
                     : _document.ImageStorage.ImageInfo.ImageSize;
             }

@@ -7,6 +7,7 @@ using Common.Infrastructure.Models;
 using Common.Infrastructure.Logics;
 using Prism.Events;
 using Common.Infrastructure.Events;
+using Common.Infrastructure.Extensions;
 
 namespace Common.Transform.Models
 {
@@ -77,8 +78,8 @@ namespace Common.Transform.Models
 
         private void SetCurrentValues()
         {
-            // The parent grid size is pushed only when the reported view size is empty.
-            if (GetViewSize().IsEmpty)
+            // The parent grid size is pushed only when the view has reported a size.
+            if (!GetViewSize().IsEmpty)
             {
                 _renderManager.ImageState.ParentGridSizeChanged(GetViewSize());
             }

@@ -384,7 +384,7 @@ namespace Common.Core.Interfaces
         /// matrixForDoc selects the matrix for the document instead of the layer's own; the result
         /// is null when there is no matrix.
         /// </summary>
-        Task<Matrix?> GetTransformMatrix(IImageDocument document, uint layerID, bool matrixForDoc);
+        Task<Matrix?> GetTransformMatrix(IImageDocument document, uint layerID, bool matrixForDoc = false);
 
         void ApplyFillImageModeToLayer(IImageDocument document, uint layerId);
 

@@ -8,6 +8,8 @@ using MiplWrapper;
 
 namespace Common.Core.Models
 {
+    using Transform = System.Windows.Media.Transform;
+
     /// <summary>
     /// Maps sizes, normalized points, angles and bitmaps between the unrotated image and its
     /// flipped and rotated display.
