@@ -80,7 +80,7 @@ namespace Common.Login.Helpers
             {
                 // Both valid results return null. Callers decide which of them actually counts as
                 // success.
-                case SerialValidationResultEnum.ValidRetail:
+                case SerialValidationResultEnum.OK:
                 case SerialValidationResultEnum.ValidRetailDemo:
                     return null;
                 case SerialValidationResultEnum.InvalidData:
@@ -136,7 +136,7 @@ namespace Common.Login.Helpers
                     };
                 case SerialValidationResultEnum.NoInternetConnection:
                     return new MessageBoxInfo(
-                                              TranslatorExtension.Translate("Internet connection required.\\nTo activate your software you must be connected to the internet.\\nPlease fix this and try again."),
+                                              TranslatorExtension.Translate("Internet connection required.\nTo activate your software you must be connected to the internet.\nPlease fix this and try again."),
                                               TranslatorExtension.Translate("Authentication failed"));
                 default:
                     return new MessageBoxInfo(

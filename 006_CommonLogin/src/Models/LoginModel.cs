@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Common.Infrastructure.Events.LicenseEvents;
+using static Common.Infrastructure.Events.LicenseEvents;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
@@ -103,7 +103,7 @@ namespace Common.Login.Models
         {
             // Only ValidRetail is accepted. ValidRetailDemo gets a null error message here, yet
             // the method still reports failure.
-            bool isSuccessfull = responseData.Result == SerialValidationResultEnum.ValidRetail;
+            bool isSuccessfull = responseData.Result == SerialValidationResultEnum.OK;
 
             errorMessageInfo =
                    isSuccessfull ?
@@ -118,7 +118,7 @@ namespace Common.Login.Models
             if (view == NavigationToViewEnum.Login)
             {
                 //when navigating to the login view, check once more whether the trial/login view has to be shown
-                ResponseData responseData = new ResponseData(IsSydalinExpress ? SerialValidationResultEnum.ValidRetail : LicenseChecker.Instance.CheckTrialResult);
+                ResponseData responseData = new ResponseData(IsSydalinExpress ? SerialValidationResultEnum.OK : LicenseChecker.Instance.CheckTrialResult);
 
                 MessageBoxInfo messageBoxInfo;
 

@@ -360,8 +360,8 @@ namespace Common.Login.ViewModels
         {
             if (LicenseChecker.Instance.IsTrial)
             {
-                if (ApplicationHelper.Instance.AppInfo.ApplicationID == ApplicationIDEnum.SYDALIN ||
-                    ApplicationHelper.Instance.AppInfo.ApplicationID == ApplicationIDEnum.SYDALINAI)
+                if (ApplicationHelper.Instance.AppInfo.ApplicationID == ApplicationIDEnum.Sydalin3 ||
+                    ApplicationHelper.Instance.AppInfo.ApplicationID == ApplicationIDEnum.Sydalin4)
                 {
                     if (!LicenseChecker.Instance.IsOnline)
                     {
