@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Threading;
+using System.Windows.Threading;
+using Common.Core.Containers;
+using Common.Core.Containers.Models;
+using Common.Core.Controllers;
+using Common.Core.DataModels;
+using Common.Core.Interfaces;
+using Common.Core.Interfaces.Filters;
+using Common.Core.Interfaces.History;
+using Common.Core.Managers;
+using Common.Core.Managers.Layers;
+using Common.Core.Managers.SpecialProcessing;
+using Common.Core.MiplModels;
+using Common.Core.Models;
+using Common.Core.Models.Document;
+using Common.Core.Models.Filters;
+using Common.Core.Models.History;
+using Common.Core.Models.Image;
+using Common.Core.Services;
+using Common.Core.Storages;
+using Common.Infrastructure.ApplicationEnvironment;
+using Common.Infrastructure.Interfaces;
+using Common.Infrastructure.Logics;
+using Common.MVVM.Extensions;
+using Common.Web.Interfaces;
+using MiplWrapper;
+using PListNet;
+using PListNet.Nodes;
+using Prism.Events;
+using Unity;
+
+namespace Sydalin4.Tests.Core
+{
+    /// <summary>
+    /// An editor document as the program's start and document load build it: the container
+    /// registrations of 023's injection models, AppStorages as ApplicationBase.Init fills them, an
+    /// image opened through the engine stand-in, and the managers and services over it. Where the
+    /// program's class is still missing from the whole code (it lands with 023), a small double
+    /// below stands in for it.
+    /// </summary>
+    /// <remarks>The container is filled once, under the test collection's serial run.</remarks>
+    public sealed class CoreDocument
+    {
+        public CoreDocument(int width = 80, int height = 60)
+        {
+            TestEnvironment.EnsureInitialized();
+            InitAppStorages();
+            Folder = Path.Combine(TestEnvironment.AppDataFolder, "core", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Folder);
+            ImagePath = WriteImage(Path.Combine(Folder, "photo.png"), width, height);
+            Container = CreateContainer();
+            LayersManager = Container.Resolve<ILayersManager>();
+            RenderManager = Container.Resolve<IRenderManager>();
+            Document = Open(ImagePath);
+        }
+
+        public string Folder { get; }
+
+        public string ImagePath { get; }
+
+        public IUnityContainer Container { get; }
+
+        public ILayersManager LayersManager { get; }
+
+        public IRenderManager RenderManager { get; }
+
+        public PreviewImageDocument Document { get; }
+
+        public static string WriteImage(string path, int width, int height)
+        {
+            using (var bitmap = new Bitmap(width, height))
+            {
+                using (var graphics = Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(Color.SteelBlue);
+                    graphics.FillRectangle(Brushes.Orange, 0, 0, width / 2, height / 2);
+                }
+                bitmap.Save(path, path.EndsWith(".png") ? ImageFormat.Png : ImageFormat.Jpeg);
+            }
+            return path;
+        }
+
+        /// <summary>
+        /// What ApplicationBase.Init sets before the main window.
+        /// </summary>
+        public static void InitAppStorages()
+        {
+            if (AppStorages.AppSettings != null)
+            {
+                return;
+            }
+            AppStorages.LoaderApp = new LoaderApp();
+            AppStorages.LoaderApp.InitAppStorages();
+            AppStorages.AppSettings = new AppSettings
+            {
+                ProcessingSettings = new ProcessingSettings(Color.FromArgb(0x212121), ".lmp", ".mplumpack", Color.FromArgb(0x454545)),
+            };
+        }
+
+        public PreviewImageDocument Open(string path)
+        {
+            var image = Container.Resolve<IImageLoader>().LoadImage(path, Size.Empty, CancellationToken.None, false);
+            var imageStorage = new ImageStorage { ImageState = new ImageState(), ImageInfo = new ImageInfo { FileInfo = new FileInfo(path), ImageSize = image.GetSize() } };
+            imageStorage.ImageState.SetImageLoadState(new ImageLoadState());
+            imageStorage.UpdateImageSize();
+            var cacheManager = new CacheManager(Container.Resolve<IPathsProvider>(), new FiltersPreviewCollection());
+            var document = new PreviewImageDocument(image, new SimpleProcessingManager(), cacheManager, imageStorage, CancellationToken.None);
+            var uiController = Container.Resolve<IUIController>();
+            var analytics = Container.Resolve<IAnalyticsHelper>();
+            var settings = AppStorages.AppSettings.ProcessingSettings;
+            document.HistoryManager = Container.Resolve<HistoryManager>();
+            document.HistoryService = new HistoryService(document.HistoryManager, document, RenderManager, LayersManager);
+            document.LayersManager = LayersManager;
+            document.LayersService = new LayersService(document.HistoryService, LayersManager, analytics);
+            document.FlipRotateImageManager = new FlipRotateImageManager(imageStorage, uiController);
+            document.FlipRotateImageService = new FlipRotateImageService(document.HistoryService, LayersManager, RenderManager, document.FlipRotateImageManager);
+            document.BrushManager = new BrushManager(document.ProcessingManager, imageStorage);
+            document.BrushService = new BrushService(document.HistoryService, document.BrushManager, analytics);
+            document.CropManager = new CropManager(settings);
+            document.CropService = new CropService(document.HistoryService, document.CropManager, analytics);
+            document.ExportManager = new ExportManager(document.ProcessingManager, imageStorage, settings, document.NumberGeneratorService, Container.Resolve<IFiltersInfo>());
+            document.SerializeSpecific = new SerializeSpecific();
+            LayersManager.LoadImageWaitRenderAsync(document, path, Path.GetFileName(path), null, true, CancellationToken.None).Wait();
+            document.HistoryService.CreateFirstStep();
+            return document;
+        }
+
+        /// <summary>
+        /// The registrations of 023's BaseInjectionModel, LibraryInjectionModel and DAMInjectionModel
+        /// that a document needs.
+        /// </summary>
+        private static IUnityContainer CreateContainer()
+        {
+            // The program's parts resolve from IOContainer.Instance, so the registrations go there.
+            var container = IOContainer.Instance;
+            if (container.IsRegistered<ILayersManager>())
+            {
+                return container;
+            }
+            container.RegisterType<IResultFactory, ResultFactory>();
+            container.RegisterType<IConvertImageHelper, ConvertImageHelper>();
+            container.RegisterType<IPreviewReader, MiplPreviewReader>();
+            container.RegisterType<IExifLoader, ExifLoader>();
+            container.RegisterType<IImageReader, MiplImageReader>();
+            container.RegisterType<IImageReaderWrapper, ImageReaderWrapper>();
+            container.RegisterType<IMiplExifReader, MiplExifReader>();
+            container.RegisterType<IImageWriter, MiplImageWriter>();
+            container.RegisterType<IImageWriterWrapper, ImageWriterWrapper>();
+            container.RegisterType<IPreviewLoader, PreviewLoader>();
+            container.RegisterType<IImageLoader, ImageLoader>();
+            container.RegisterInstance<IDispatcher>(new ApplicationDispatcher(Dispatcher.CurrentDispatcher));
+            container.RegisterSingleton<IEventAggregator, EventAggregator>();
+            container.RegisterSingleton<IUIController, UIController>();
+            container.RegisterSingleton<IRenderManager, RenderManager>();
+            container.RegisterSingleton<IFiltersInfoProvider, FiltersInfoProvider>();
+            container.RegisterSingleton<IEffectsInfoParser, EffectsInfoParser>();
+            container.RegisterSingleton<IFiltersInfo, FiltersInfo>();
+            container.RegisterSingleton<IFiltersGroupFactory, FiltersGroupFactory>();
+            container.RegisterType<IBindManager, BindManager>();
+            container.RegisterSingleton<IHistoryStateLoader, HistoryStateLoader>();
+            container.Resolve<IFiltersInfo>().Load();
+            var workspacesList = new WorkspacesList(container.Resolve<IPathsProvider>(), "quick_awesome", container.Resolve<IFiltersInfo>(), container.Resolve<IFiltersGroupFactory>());
+            // The program ships its built-in workspaces as files; the clear one and the default one
+            // are all a document needs.
+            foreach (var id in new[] { WorkspacesList.WsClearId, "quick_awesome" })
+            {
+                using (var stream = new MemoryStream())
+                {
+                    PList.Save(new DictionaryNode { { "Identifier", new StringNode(id) }, { "Name", new StringNode(id) }, { "IdentifierLayers", new ArrayNode() } }, stream, PListFormat.Xml);
+                    workspacesList.Load(stream.ToArray(), true);
+                }
+            }
+            container.RegisterInstance<IWorkspacesList>(workspacesList);
+            container.RegisterSingleton<ILayersManager, SydalinLayersManager>();
+            return container;
+        }
+
+        // Doubles for the program's classes that are still missing from the whole code.
+
+        private class ConvertImageHelper : IConvertImageHelper
+        {
+        }
+
+        private class ImageReaderWrapper : IImageReaderWrapper
+        {
+            private readonly IImageReader _reader;
+
+            public ImageReaderWrapper(IImageReader reader) => _reader = reader;
+
+            public IResult<MiplImageLoadResult> OpenImage(string path, Size size, ImageOpenFlagWrapper flags, CancellationToken cancellationToken = default(CancellationToken), long loaderId = -1)
+                => _reader.OpenImage(path, size, flags, cancellationToken);
+        }
+
+        private class FiltersInfoProvider : IFiltersInfoProvider
+        {
+            public byte[] GetFiltersInfo()
+            {
+                using (var stream = new MemoryStream())
+                {
+                    PList.Save(new DictionaryNode(), stream, PListFormat.Xml);
+                    return stream.ToArray();
+                }
+            }
+        }
+
+        private class EffectsInfoParser : IEffectsInfoParser
+        {
+            public IReadOnlyCollection<AdjustmentLayerInfo> GetCategoriesInfo(DictionaryNode rootNode, out List<CategoryInfo> categoryInfoList)
+            {
+                categoryInfoList = new List<CategoryInfo>();
+                return new List<AdjustmentLayerInfo>();
+            }
+        }
+
+        private class FiltersGroupFactory : IFiltersGroupFactory
+        {
+            public IFiltersGroupDTO CreateFiltersGroupDTO() => new FiltersGroup(0);
+
+            public IFiltersGroupDTO CreateFiltersGroupDTO(uint id) => new FiltersGroup(id);
+        }
+
+        private class FiltersGroup : Common.Core.DataModels.Filters.BaseFiltersGroupDTO
+        {
+            public FiltersGroup(uint id)
+            {
+                ID = id;
+                Filters = new List<IFilterDTO>().ToExtendedReadOnly();
+            }
+        }
+
+        private class BindManager : IBindManager
+        {
+            public void DocumentUpdated(string documentGuid)
+            {
+            }
+        }
+
+        private class HistoryStateLoader : IHistoryStateLoader
+        {
+            public DictionaryNode Load(string pathToState, bool isSync)
+            {
+                using (var stream = File.OpenRead(pathToState))
+                {
+                    return PList.Load(stream) as DictionaryNode;
+                }
+            }
+        }
+
+        private class SerializeSpecific : ISerializeSpecific
+        {
+            public List<string> CachedFilesNames { get; } = new List<string>();
+
+            public void AdditionData(DictionaryNode rootNode, bool saveOriginalImage)
+            {
+            }
+        }
+    }
+}

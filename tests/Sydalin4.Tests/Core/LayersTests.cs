@@ -1,0 +1,28 @@
+using System.Linq;
+using System.Threading;
+using Xunit;
+
+namespace Sydalin4.Tests.Core
+{
+    public class LayersTests
+    {
+        [Fact]
+        public void LayerIsAddedMovedAndRemovedWithAHistoryStepEach()
+        {
+            var core = new CoreDocument();
+            var document = core.Document;
+            var baseLayer = document.Layers.Single();
+
+            document.LayersService.AddAdjustmentLayerAfterCurrent(document, CancellationToken.None);
+            var added = document.CurrentLayer;
+            Assert.Equal(new[] { baseLayer.ID, added.ID }, document.Layers.Select(x => x.ID));
+
+            document.LayersService.MoveLayer(document, added.ID, baseLayer.ID, CancellationToken.None);
+            Assert.Equal(new[] { added.ID, baseLayer.ID }, document.Layers.Select(x => x.ID));
+
+            document.LayersService.RemoveLayer(document, added.ID, CancellationToken.None);
+            Assert.Equal(new[] { baseLayer.ID }, document.Layers.Select(x => x.ID));
+            Assert.Equal(4, document.HistoryService.GetHistoryList().Count());
+        }
+    }
+}
