@@ -2,5 +2,6 @@ namespace Common.Core.Interfaces
 {
     public interface IHistoryStepInfo
     {
+        string Guid { get; }
     }
 }

@@ -57,6 +57,10 @@ namespace Common.Infrastructure.Enums
         Canvas = 47,
         Camera = 48,
         Distortion = 49,
-        CopySpace = 50
+        CopySpace = 50,
+        Effects = 51,
+        Paint = 52,
+        Mask = 53,
+        Webp = 54
     }
 }
