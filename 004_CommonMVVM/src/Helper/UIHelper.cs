@@ -53,7 +53,7 @@ namespace Common.MVVM.Helper
             return null;
         }
 
-        public static T FindParent<T>(DependencyObject child) where T : DependencyObject
+        public static T FindParent<T>(this DependencyObject child) where T : DependencyObject
         {
             var parent = GetParent(child);
             while (parent != null && !(parent is T))

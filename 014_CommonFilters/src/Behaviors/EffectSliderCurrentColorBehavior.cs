@@ -107,12 +107,12 @@ namespace Common.Filters.Behaviors
                 return;
             }
 
-            // Stops are matched against Value divided by Maximum minus Minimum. Value 25 on a
-            // 0-100 slider gives 0.25.
+            // Stops are matched against the value's place between Minimum and Maximum. Value 25 on
+            // a 0-100 slider gives 0.25, value 0 on a -100-100 slider gives 0.5.
             var gsc = linearGradientBrush.GradientStops;
 
             //текущая точка от 0 до 1
-            var progress = AssociatedObject.Value / (AssociatedObject.Maximum - AssociatedObject.Minimum);
+            var progress = (AssociatedObject.Value - AssociatedObject.Minimum) / (AssociatedObject.Maximum - AssociatedObject.Minimum);
 
             //Вычисление промежуточного цвета.
             var minGradientStop = gsc.First(w => w.Offset == gsc.Min(m => m.Offset));

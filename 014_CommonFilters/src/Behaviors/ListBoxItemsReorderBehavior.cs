@@ -99,6 +99,7 @@ namespace Common.Filters.Behaviors
             }
             var itemsReorderBehavior = new ListBoxItemsReorderBehavior();
             SetItemsReorderBehavior(listBox, itemsReorderBehavior);
+            Interaction.GetBehaviors(listBox).Add(itemsReorderBehavior);
         }
 
         private static void AllowDragByThisElementPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
@@ -124,6 +125,11 @@ namespace Common.Filters.Behaviors
         {
             base.OnAttached();
             AssociatedObject.Loaded += DraggingElementLoaded;
+            // Set in XAML, the flag arrives before the behavior is attached.
+            if (GetAllowDragByThisElement(this))
+            {
+                AssociatedObject.MouseMove += DraggingElementPreviewMouseMove;
+            }
         }
 
         private static void DraggingElementLoaded(object sender, RoutedEventArgs e)

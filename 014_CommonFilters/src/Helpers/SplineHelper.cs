@@ -102,7 +102,8 @@ namespace Common.Filters.Helpers
         /// </summary>
         public static double[] CreateSplineCurve(List<Point> points, int numElements)
         {
-            double[] second = SecondDerivative(points);
+            // A single knot has no second derivatives; it gives a flat curve at its Y.
+            double[] second = SecondDerivative(points) ?? new double[points.Count];
             var length = second.Length;
             if (length < 1)
             {
@@ -152,7 +153,7 @@ namespace Common.Filters.Helpers
             }
 
             // Indices from the last knot's X up to numElements - 1 hold the last knot's Y.
-            if (xmax < numElements - 1)
+            if (xmax < numElements)
             {
                 for (var xf = xmax; xf < numElements; xf++)
                 {

@@ -44,7 +44,7 @@ namespace Common.Filters.Models
             {
                 var navigationManager = NavigationManager.Instance;
 
-                return navigationManager.IsCurrentModule(NavigationToViewEnum.PlaceCenterSetModeView);
+                return navigationManager.IsCurrentModule(NavigationToViewEnum.PlaceCenter);
             }
         }
 
@@ -75,7 +75,7 @@ namespace Common.Filters.Models
             }
             else
             {
-                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.PlaceCenterSetModeView);
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.PlaceCenter);
 
                 //Чтобы успел отработать рендеринг
                 Application.DoEvents();
@@ -105,7 +105,7 @@ namespace Common.Filters.Models
         private void OnNavigationToModuleChanged(NavigationToViewEnum view)
         {
             // Navigation to None also switches the mode off.
-            if (view != NavigationToViewEnum.PlaceCenterSetModeView)
+            if (view != NavigationToViewEnum.PlaceCenter)
             {
                 PlaceCenterModeSwitchedOff?.Invoke();
             }

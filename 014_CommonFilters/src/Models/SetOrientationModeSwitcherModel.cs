@@ -44,7 +44,7 @@ namespace Common.Filters.Models
             {
                 var navigationManager = NavigationManager.Instance;
 
-                return navigationManager.IsCurrentModule(NavigationToViewEnum.OrientationSetModeView);
+                return navigationManager.IsCurrentModule(NavigationToViewEnum.SetOrientation);
             }
         }
 
@@ -75,7 +75,7 @@ namespace Common.Filters.Models
             }
             else
             {
-                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.OrientationSetModeView);
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.SetOrientation);
 
                 //Чтобы успел отработать рендеринг
                 Application.DoEvents();
@@ -106,7 +106,7 @@ namespace Common.Filters.Models
         private void OnNavigationToModuleChanged(NavigationToViewEnum view)
         {
             // Leaving to any other view, None included, counts as switching the mode off.
-            if (view != NavigationToViewEnum.OrientationSetModeView)
+            if (view != NavigationToViewEnum.SetOrientation)
             {
                 SetOrientationModeSwitchedOff?.Invoke();
             }
