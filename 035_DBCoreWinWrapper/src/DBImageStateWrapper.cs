@@ -5,7 +5,7 @@ namespace DBCoreWinWrapper
 	/// <summary>
 	/// Owns one image history state handle.
 	/// </summary>
-	public class DBImageStateWrapper : IDBImageStateWrapper, IDisposable
+	public partial class DBImageStateWrapper : IDBImageStateWrapper, IDisposable
 	{
 		private readonly ImageHistoryStateHandle imageHistoryState;
 

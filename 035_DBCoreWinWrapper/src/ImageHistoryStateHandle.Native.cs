@@ -8,6 +8,11 @@ namespace DBCoreWinWrapper
     /// </summary>
     public sealed unsafe partial class ImageHistoryStateHandle
     {
+        internal ImageHistoryStateHandle(NativeHistoryStateRef pointer)
+        {
+            m_pPtr = SharedPointer.New(pointer);
+        }
+
         /// <summary>
         /// A second handle on the same native object.
         /// </summary>

@@ -1,6 +1,8 @@
+using Common.Core.Interfaces;
 using Prism.Events;
 using Sydalin.DAM.Core.DataModels;
 using Sydalin.DAM.Core.EventArgs;
+using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Models.Nodes;
 
 namespace Sydalin.DAM.Core
@@ -28,6 +30,28 @@ namespace Sydalin.DAM.Core
         /// The gallery was filled with the images of the current node.
         /// </summary>
         public class GalleryImagesAdded : PubSubEvent<ImagesUpdatedArgs>
+        {
+        }
+
+        /// <summary>
+        /// True when the selected image is loaded as a document and can be edited; false while
+        /// only its preview is shown.
+        /// </summary>
+        public class EditingEnabledChanged : PubSubEvent<bool>
+        {
+        }
+
+        /// <summary>
+        /// The selected image could not be loaded as a document.
+        /// </summary>
+        public class ImageLoadFailed : PubSubEvent<IPropagateExceptionEventArgs<IDAMImageModel>>
+        {
+        }
+
+        /// <summary>
+        /// The image was loaded but the edit history the catalog keeps for it could not be applied.
+        /// </summary>
+        public class HistoryLoadFailed : PubSubEvent<IPropagateExceptionEventArgs<IDAMImageModel>>
         {
         }
     }

@@ -31,6 +31,11 @@ namespace Sydalin.DAM.Core.Interfaces
         bool HasNodes();
 
         /// <summary>
+        /// True when the tree holds an album (a collection node).
+        /// </summary>
+        bool HasCollections();
+
+        /// <summary>
         /// The nodes below the root down to the depth, each with its level (1 for the root's
         /// children), parents before their children.
         /// </summary>

@@ -1,3 +1,4 @@
+using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Models.Nodes;
 
 namespace Sydalin.DAM.Core.Interfaces
@@ -13,8 +14,15 @@ namespace Sydalin.DAM.Core.Interfaces
 
         bool IsCurrentNodeTrash { get; }
 
+        bool IsCurrentNodeLostEdits { get; }
+
         void SetCurrentNode(CatalogNodeModel node);
 
         void SetAllPhotosAsCurrentNode();
+
+        /// <summary>
+        /// The gallery's selected image when its file is at the path; otherwise null.
+        /// </summary>
+        IDAMImageModel TryGetSelectedImageModel(string filePath);
     }
 }

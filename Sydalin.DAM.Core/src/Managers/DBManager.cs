@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Common.Core.Interfaces;
 using DBCoreWinWrapper;
 using Sydalin.DAM.Core.Interfaces.Managers;
 using Sydalin.DAM.Core.Models;
@@ -13,11 +14,13 @@ namespace Sydalin.DAM.Core.Managers
     public class DBManager : IDBManager
     {
         private readonly DBContext _context;
+        private readonly IExifLoader _exifLoader;
         private readonly object _sync = new object();
 
-        public DBManager(DBContext context)
+        public DBManager(DBContext context, IExifLoader exifLoader)
         {
             _context = context;
+            _exifLoader = exifLoader;
         }
 
         public bool IsCatalogOpened => _context.Reactor != null;
@@ -62,7 +65,7 @@ namespace Sydalin.DAM.Core.Managers
                 DBPathWrapper path = reactor.AddPath(filePath);
                 IDBImageWrapper image = reactor.SelectImages(reactor.CreateImageSelectQuery().Path(path)).FirstOrDefault()
                                         ?? reactor.AddImage(path.Id);
-                return new DAMImageModel(image, path.Path.WinPath);
+                return CreateImageModel(reactor, image, path.Path.WinPath);
             }
         }
 
@@ -72,9 +75,48 @@ namespace Sydalin.DAM.Core.Managers
             {
                 DBReactorWrapper reactor = _context.Reactor;
                 return reactor.SelectImages(reactor.CreateImageSelectQuery())
-                    .Select(image => (IDAMImageModel)new DAMImageModel(image, reactor.GetPath(image.PathId).Path.WinPath))
+                    .Select(image => (IDAMImageModel)CreateImageModel(reactor, image, reactor.GetPath(image.PathId).Path.WinPath))
                     .ToList();
             }
+        }
+
+        public IList<IDBImageStateData> GetImageStates(IDAMImageModel image, out long currentStateIndex)
+        {
+            lock (_sync)
+            {
+                return _context.Reactor.GetImageStates(((DAMImageModel)image).DBImage, out currentStateIndex);
+            }
+        }
+
+        public void SetImageStates(IDAMImageModel image, IList<IDBImageStateData> states, long currentStateIndex)
+        {
+            DAMImageModel imageModel = (DAMImageModel)image;
+            List<DBImageStateWrapper> stateWrappers = states.Select(state => new DBImageStateWrapper(state)).ToList();
+            try
+            {
+                lock (_sync)
+                {
+                    _context.Reactor.SetImageStates(new SetImageStatesDTO(imageModel.DBImage, stateWrappers, currentStateIndex));
+                }
+            }
+            finally
+            {
+                stateWrappers.ForEach(state => state.Dispose());
+            }
+
+            imageModel.CurrentState = currentStateIndex >= 0 && currentStateIndex < states.Count ? states[(int)currentStateIndex] : null;
+        }
+
+        /// <summary>
+        /// The model comes with the state of its edit history in use.
+        /// </summary>
+        private DAMImageModel CreateImageModel(DBReactorWrapper reactor, IDBImageWrapper image, string filePath)
+        {
+            IList<IDBImageStateData> states = reactor.GetImageStates(image, out long currentStateIndex);
+            return new DAMImageModel(image, filePath, _exifLoader)
+            {
+                CurrentState = currentStateIndex >= 0 && currentStateIndex < states.Count ? states[(int)currentStateIndex] : null
+            };
         }
     }
 }

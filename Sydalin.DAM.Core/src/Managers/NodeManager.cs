@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Common.Infrastructure.Enums;
 using Common.Localizer.Helpers;
 using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Interfaces.Managers;
@@ -74,6 +75,15 @@ namespace Sydalin.DAM.Core.Managers
         public bool HasNodes()
         {
             return RootFolder?.Children.Count > 0;
+        }
+
+        /// <summary>
+        /// The tree is built from the catalog's folders only, so it holds an album only once one
+        /// is added to it.
+        /// </summary>
+        public bool HasCollections()
+        {
+            return GetNodeWithChildrenForRoot(int.MaxValue).Any(item => item.catalogNodeModel.NodeType == NodeTypeEnum.Collection);
         }
 
         public IEnumerable<(CatalogNodeModel catalogNodeModel, int level)> GetNodeWithChildrenForRoot(int depth)

@@ -1,4 +1,5 @@
 using System.IO;
+using Common.Core.Interfaces;
 using DBCoreWinWrapper;
 using Sydalin.DAM.Infrastructure.Enums;
 
@@ -10,15 +11,21 @@ namespace Sydalin.DAM.Core.Models
     /// </summary>
     public class DAMImageModel : IDAMImageModel
     {
-        private readonly IDBImageWrapper _dbImage;
+        private readonly IExifLoader _exifLoader;
 
-        public DAMImageModel(IDBImageWrapper dbImage, string filePath)
+        public DAMImageModel(IDBImageWrapper dbImage, string filePath, IExifLoader exifLoader)
         {
-            _dbImage = dbImage;
+            DBImage = dbImage;
             FilePath = filePath;
+            _exifLoader = exifLoader;
         }
 
-        public string Guid => _dbImage.Guid;
+        /// <summary>
+        /// The catalog's image, for the manager that reads and writes its states.
+        /// </summary>
+        internal IDBImageWrapper DBImage { get; }
+
+        public string Guid => DBImage.Guid;
 
         public string FilePath { get; }
 
@@ -27,25 +34,61 @@ namespace Sydalin.DAM.Core.Models
         /// </summary>
         public string FileName => FilePath.Substring(FilePath.LastIndexOf('\\') + 1);
 
-        public int Rating => _dbImage.UserAttributes.Rating;
+        public int Rating => DBImage.UserAttributes.Rating;
 
-        public ImageColorType Color => (ImageColorType)_dbImage.UserAttributes.Color;
+        public ImageColorType Color => (ImageColorType)DBImage.UserAttributes.Color;
 
         /// <summary>
         /// The flag is kept in the marker column.
         /// </summary>
-        public ImageFlagType Flag => (ImageFlagType)_dbImage.UserAttributes.Marker;
+        public ImageFlagType Flag => (ImageFlagType)DBImage.UserAttributes.Marker;
 
-        public bool IsTrashed => _dbImage.UserAttributes.Trash;
+        public bool IsTrashed => DBImage.UserAttributes.Trash;
+
+        public IDBImageStateData CurrentState { get; internal set; }
+
+        public int Width => ImageAttributesModel.Width;
+
+        public int Height => ImageAttributesModel.Height;
+
+        public long Size => ImageAttributesModel.Size;
+
+        public ImageAttributesModel ImageAttributesModel { get; } = new ImageAttributesModel();
 
         public bool GetIsImageExist()
         {
             return File.Exists(FilePath);
         }
 
+        public string GetFileName()
+        {
+            return FileName;
+        }
+
+        public ImagePathModel GetPath()
+        {
+            return new ImagePathModel(FilePath);
+        }
+
+        /// <summary>
+        /// A missing file leaves every detail empty.
+        /// </summary>
+        public void FillImageMetadata()
+        {
+            FileInfo fileInfo = new FileInfo(FilePath);
+            if (!fileInfo.Exists)
+            {
+                ImageAttributesModel.Fill(0, 0, 0, null, null);
+                return;
+            }
+
+            System.Drawing.Size size = _exifLoader.GetImageSize(FilePath);
+            ImageAttributesModel.Fill(size.Width, size.Height, fileInfo.Length, fileInfo.LastWriteTime, _exifLoader.ReadMetadata(FilePath)?.CameraModel);
+        }
+
         public void SetUserAttribute<T>(IAttributeValue<T> value)
         {
-            _dbImage.UserAttributes.SetValue(value);
+            DBImage.UserAttributes.SetValue(value);
         }
     }
 }

@@ -28,7 +28,32 @@ namespace Sydalin.DAM.Core.Models
 
         bool IsTrashed { get; }
 
+        /// <summary>
+        /// The state of the image's edit history in use; null for an image never edited.
+        /// </summary>
+        IDBImageStateData CurrentState { get; }
+
+        /// <summary>
+        /// The size of the image file in pixels and in bytes; 0 until FillImageMetadata.
+        /// </summary>
+        int Width { get; }
+
+        int Height { get; }
+
+        long Size { get; }
+
+        ImageAttributesModel ImageAttributesModel { get; }
+
         bool GetIsImageExist();
+
+        string GetFileName();
+
+        ImagePathModel GetPath();
+
+        /// <summary>
+        /// Reads the file and camera details from the image file.
+        /// </summary>
+        void FillImageMetadata();
 
         /// <summary>
         /// Writes one user attribute (rating, colour, marker, trash...) to the catalog.

@@ -9,7 +9,7 @@ namespace dbcore
     internal class Catalog
     {
         private const string FileTag = "DBCore stand-in catalog";
-        private const int FileVersion = 2;
+        private const int FileVersion = 3;
 
         private readonly string _filePath;
         private long _lastId;
@@ -22,6 +22,7 @@ namespace dbcore
         public readonly List<FavoriteAliasRecord> FavoriteAliases = new List<FavoriteAliasRecord>();
         public readonly Dictionary<long, EntityRecord> Filters = new Dictionary<long, EntityRecord>();
         public readonly Dictionary<long, EntityRecord> RefFolders = new Dictionary<long, EntityRecord>();
+        public readonly Dictionary<long, ImageStatesRecord> ImageStates = new Dictionary<long, ImageStatesRecord>();
 
         private Catalog(string filePath, int appMajorVersion)
         {
@@ -102,12 +103,25 @@ namespace dbcore
                     writer.Write(folder.Id);
                     writer.Write(folder.PathId);
                 }
+                writer.Write(ImageStates.Count);
+                foreach (KeyValuePair<long, ImageStatesRecord> imageStates in ImageStates)
+                {
+                    writer.Write(imageStates.Key);
+                    writer.Write(imageStates.Value.CurrentIndex);
+                    writer.Write(imageStates.Value.States.Count);
+                    foreach (StateRecord state in imageStates.Value.States)
+                    {
+                        WriteState(writer, state);
+                    }
+                }
             }
         }
 
         private void Read(BinaryReader reader)
         {
-            if (reader.ReadString() != FileTag || reader.ReadInt32() != FileVersion)
+            // Version 2 files were written before the catalog kept edit histories.
+            int version = reader.ReadString() == FileTag ? reader.ReadInt32() : 0;
+            if (version != FileVersion && version != 2)
             {
                 throw new InvalidDataException("Not a catalog file: " + _filePath);
             }
@@ -139,6 +153,51 @@ namespace dbcore
                 EntityRecord folder = new EntityRecord { Id = reader.ReadInt64(), PathId = reader.ReadInt64() };
                 RefFolders.Add(folder.Id, folder);
             }
+            for (int count = version == 2 ? 0 : reader.ReadInt32(); count > 0; count--)
+            {
+                long imageId = reader.ReadInt64();
+                ImageStatesRecord imageStates = new ImageStatesRecord { CurrentIndex = reader.ReadInt64() };
+                for (int stateCount = reader.ReadInt32(); stateCount > 0; stateCount--)
+                {
+                    imageStates.States.Add(ReadState(reader));
+                }
+                ImageStates.Add(imageId, imageStates);
+            }
+        }
+
+        private static void WriteState(BinaryWriter writer, StateRecord state)
+        {
+            writer.Write(state.Guid);
+            writer.Write(state.Name);
+            writer.Write(state.Data);
+            writer.Write(state.Hash);
+            writer.Write(state.IsOriginal);
+            writer.Write(state.CropInfo);
+            writer.Write(state.ImageOrientation);
+            writer.Write(state.ResourcesNames.Count);
+            foreach (string resourceName in state.ResourcesNames)
+            {
+                writer.Write(resourceName);
+            }
+        }
+
+        private static StateRecord ReadState(BinaryReader reader)
+        {
+            StateRecord state = new StateRecord
+            {
+                Guid = reader.ReadString(),
+                Name = reader.ReadString(),
+                Data = reader.ReadString(),
+                Hash = reader.ReadString(),
+                IsOriginal = reader.ReadBoolean(),
+                CropInfo = reader.ReadString(),
+                ImageOrientation = reader.ReadInt64()
+            };
+            for (int count = reader.ReadInt32(); count > 0; count--)
+            {
+                state.ResourcesNames.Add(reader.ReadString());
+            }
+            return state;
         }
     }
 }

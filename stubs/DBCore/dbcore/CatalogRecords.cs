@@ -68,4 +68,28 @@ namespace dbcore
         public long PathId;
         public readonly HashSet<long> ImageIds = new HashSet<long>();
     }
+
+    /// <summary>
+    /// A state of an image's edit history.
+    /// </summary>
+    internal class StateRecord
+    {
+        public string Guid;
+        public string Name;
+        public string Data;
+        public string Hash;
+        public bool IsOriginal;
+        public string CropInfo;
+        public long ImageOrientation;
+        public readonly List<string> ResourcesNames = new List<string>();
+    }
+
+    /// <summary>
+    /// An image's edit history: its states, oldest first, and the index of the one in use.
+    /// </summary>
+    internal class ImageStatesRecord
+    {
+        public readonly List<StateRecord> States = new List<StateRecord>();
+        public long CurrentIndex;
+    }
 }

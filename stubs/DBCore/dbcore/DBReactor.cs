@@ -109,6 +109,43 @@ namespace dbcore
             return NativeObjects.Share<ExivAttribSharedPtr, DBExivImgAttrib>(Catalog.ExivAttribOf(record.Id));
         }
 
+        /// <summary>
+        /// Replaces the image's edit history with the states, oldest first; currentIndex is the
+        /// state in use.
+        /// </summary>
+        public void SetImageStates(ImageSharedPtr* image, NativeHistoryStateRef** states, int count, long currentIndex)
+        {
+            ImageStatesRecord imageStates = new ImageStatesRecord { CurrentIndex = currentIndex };
+            for (int index = 0; index < count; index++)
+            {
+                imageStates.States.Add(NativeObjects.Shared<StateRecord>(states[index]));
+            }
+            Catalog.ImageStates[NativeObjects.Shared<ImageRecord>(image).Id] = imageStates;
+        }
+
+        /// <summary>
+        /// 0 for an image that has never been edited.
+        /// </summary>
+        public int GetImageStateCount(ImageSharedPtr* image)
+        {
+            ImageStatesRecord imageStates;
+            return Catalog.ImageStates.TryGetValue(NativeObjects.Shared<ImageRecord>(image).Id, out imageStates) ? imageStates.States.Count : 0;
+        }
+
+        public NativeHistoryStateRef GetImageState(ImageSharedPtr* image, int index)
+        {
+            return NativeObjects.Share<NativeHistoryStateRef, DBImgHistoryState>(Catalog.ImageStates[NativeObjects.Shared<ImageRecord>(image).Id].States[index]);
+        }
+
+        /// <summary>
+        /// -1 for an image that has never been edited.
+        /// </summary>
+        public long GetCurrentImageStateIndex(ImageSharedPtr* image)
+        {
+            ImageStatesRecord imageStates;
+            return Catalog.ImageStates.TryGetValue(NativeObjects.Shared<ImageRecord>(image).Id, out imageStates) ? imageStates.CurrentIndex : -1;
+        }
+
         public ImgSelectQuerySharedPtr CreateImgSelectQuery()
         {
             return NativeObjects.Share<ImgSelectQuerySharedPtr, DBImgSelectQuery>(new ImageSelectQuery(Catalog));

@@ -16,9 +16,4 @@ namespace dbcore
     {
         internal int _id;
     }
-
-    public struct DBImgHistoryState
-    {
-        internal int _id;
-    }
 }

@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Common.Core.Interfaces;
+using Common.Core.MiplModels;
+using Common.Core.Models;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.DataModels.Abstract;
 using Common.Infrastructure.Enums.Migration;
@@ -21,6 +24,7 @@ using Sydalin.DAM.Infrastructure.Common;
 using Sydalin.DAM.Infrastructure.Enums;
 using Sydalin.DAM.Infrastructure.Interfaces;
 using Sydalin.DAM.Onboarding.Models;
+using MiplWrapper;
 using Unity;
 using Xunit;
 
@@ -123,6 +127,9 @@ namespace Sydalin4.Tests.Catalog
             container.RegisterSingleton<IDAMStateSettings, DAMStateSettings>();
             container.RegisterSingleton<IMigrator, DAMMigrator>();
             container.RegisterSingleton<ICatalogDialog, CatalogDialog>();
+            container.RegisterType<IResultFactory, ResultFactory>();
+            container.RegisterType<IMiplExifReader, MiplExifReader>();
+            container.RegisterType<IExifLoader, ExifLoader>();
             container.RegisterSingleton<IDBManager, DBManager>();
             container.RegisterSingleton<DBContext>();
             container.RegisterSingleton<INodeManager, NodeManager>();

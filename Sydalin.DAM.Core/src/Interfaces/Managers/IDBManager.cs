@@ -31,5 +31,17 @@ namespace Sydalin.DAM.Core.Interfaces.Managers
         /// Every image of the catalog, those in the trash too.
         /// </summary>
         IList<IDAMImageModel> GetImages();
+
+        /// <summary>
+        /// The image's edit history, oldest first, and the index of the state in use; no states
+        /// and -1 for an image never edited.
+        /// </summary>
+        IList<IDBImageStateData> GetImageStates(IDAMImageModel image, out long currentStateIndex);
+
+        /// <summary>
+        /// Replaces the image's edit history; the state at currentStateIndex becomes the image's
+        /// CurrentState.
+        /// </summary>
+        void SetImageStates(IDAMImageModel image, IList<IDBImageStateData> states, long currentStateIndex);
     }
 }

@@ -22,6 +22,11 @@ namespace Sydalin.DAM.Core.Models.Nodes
 
         public event Action<FolderNodeModel> FolderAdded;
 
+        /// <summary>
+        /// A child node left the folder.
+        /// </summary>
+        public event Action<CatalogNodeModel> ChildRemoved;
+
         public void AddFolder(FolderNodeModel folder)
         {
             Children.Add(folder);
