@@ -2,10 +2,10 @@ using Common.Core;
 using Common.Core.DataModels;
 using Common.Core.Interfaces;
 using Common.Infrastructure.DataModels;
-using Common.Infrastructure.Events.CropEvents;
-using Common.Infrastructure.Events.FlipRotateEvents;
-using Common.Infrastructure.Events.TopToolbarEnabledEvents;
-using Common.Infrastructure.Events.UIEvents;
+using static Common.Infrastructure.Events.CropEvents;
+using static Common.Infrastructure.Events.FlipRotateEvents;
+using static Common.Infrastructure.Events.TopToolbarEnabledEvents;
+using static Common.Infrastructure.Events.UIEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Logics;
@@ -165,13 +165,13 @@ namespace Common.Crop.Models
 
             if (cropAdjustment == null || !cropAdjustment.Equals(initialAdjustment))
             {
-                // With no flip or rotate info, the orientation is treated as LeftTop, which means
+                // With no flip or rotate info, the orientation is treated as ORIENT_TOPLEFT, which means
                 // no transform.
-                var imageOrientation = document.ImageStorage.FlipRotateInfo?.GetImageOrientation() ?? ImageOrientationEnum.LeftTop;
+                var imageOrientation = document.ImageStorage.FlipRotateInfo?.GetImageOrientation() ?? ImageOrientationEnum.ORIENT_TOPLEFT;
                 // The crop is defined in displayed orientation. Size and center are mapped into
                 // stored image coordinates, and the top-left corner is then rebuilt from them. For
                 // example, center (300,200) with size 100x60 gives location (250,170).
-                if (imageOrientation != ImageOrientationEnum.LeftTop && cropAdjustment != null)
+                if (imageOrientation != ImageOrientationEnum.ORIENT_TOPLEFT && cropAdjustment != null)
                 {
                     cropAdjustment.CropSize = MiplFlipRotateHelper.GetFlipRotateSize(cropAdjustment.CropSize, imageOrientation);
                     cropAdjustment.CropCenter = MiplFlipRotateHelper.GetFlipRotatePoint(cropAdjustment.CropCenter, document.ImageStorage.ImageInfo.ImageSize, imageOrientation);

@@ -1,9 +1,9 @@
 using Prism.Events;
 using System;
-using Common.Infrastructure.Events.CropEvents;
+using static Common.Infrastructure.Events.CropEvents;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Events.PopupEvents;
+using static Common.Infrastructure.Events.PopupEvents;
 using Common.Infrastructure.DataModels;
 using Common.Infrastructure.Interfaces;
 

@@ -390,12 +390,12 @@ namespace Common.Crop.ViewModels
             var appid = ApplicationHelper.Instance.AppInfo.ApplicationID;
             switch (appid)
             {
-                case ApplicationIDEnum.AuroraCPE:
+                case ApplicationIDEnum.Aurora2018:
                     ToolbarView = new CropToolbarAuroraView();
                     break;
-                case ApplicationIDEnum.LightZoneCPE:
-                case ApplicationIDEnum.LightZoneRAW:
-                case ApplicationIDEnum.LightZoneDIY:
+                case ApplicationIDEnum.Sydalin3:
+                case ApplicationIDEnum.SydalinFlex:
+                case ApplicationIDEnum.Sydalin4:
                     ToolbarView = new CropToolbarSydalinView();
                     break;
             }
@@ -466,29 +466,29 @@ namespace Common.Crop.ViewModels
             switch (cropRatio)
             {
                 case CropRatioEnum.Square:
-                    return CropModeEnum.Square;
+                    return CropModeEnum.Mode_1_1;
                 case CropRatioEnum.Free:
-                    return CropModeEnum.Free;
+                    return CropModeEnum.Mode_Free;
                 case CropRatioEnum.Custom:
-                    return CropModeEnum.Custom;
+                    return CropModeEnum.Mode_Custom;
                 case CropRatioEnum.TenbyEight:
                     return CropModeEnum.TenbyEight;
                 case CropRatioEnum.SevenbyFive:
-                    return CropModeEnum.SevenbyFive;
+                    return CropModeEnum.Mode_7_5;
                 case CropRatioEnum.SixteenbyNine:
-                    return CropModeEnum.SixteenbyNine;
+                    return CropModeEnum.Mode_16_9;
                 case CropRatioEnum.THREEbyTWO:
-                    return CropModeEnum.THREEbyTWO;
+                    return CropModeEnum.Mode_3_2;
                 case CropRatioEnum.FOURbyFIVE:
-                    return CropModeEnum.FOURbyFIVE;
+                    return CropModeEnum.Mode_4_5;
                 case CropRatioEnum.FOURbyTHREE:
-                    return CropModeEnum.FOURbyTHREE;
+                    return CropModeEnum.Mode_4_3;
                 case CropRatioEnum.FIVEbyFOUR:
-                    return CropModeEnum.FIVEbyFOUR;
+                    return CropModeEnum.Mode_5_4;
                 case CropRatioEnum.SevenbyTEN:
                     return CropModeEnum.SevenbyTEN;
                 case CropRatioEnum.FIVEbySEVEN:
-                    return CropModeEnum.FIVEbySEVEN;
+                    return CropModeEnum.Mode_5_7;
                 case CropRatioEnum.EIGHTbyTEN:
                     return CropModeEnum.EIGHTbyTEN;
                 case CropRatioEnum.EIGHTbyTEN_Landscape:
@@ -502,7 +502,7 @@ namespace Common.Crop.ViewModels
                 case CropRatioEnum.THREEbyFIVE:
                     return CropModeEnum.THREEbyFIVE;
                 case CropRatioEnum.TwoByThree:
-                    return CropModeEnum.TwoByThree;
+                    return CropModeEnum.Mode_2_3;
                 case CropRatioEnum.SQUAREbyINCH:
                     return CropModeEnum.SQUAREbyINCH;
                 case CropRatioEnum.FourByThree:
@@ -510,9 +510,9 @@ namespace Common.Crop.ViewModels
                 case CropRatioEnum.FiveByTen:
                     return CropModeEnum.FiveByTen;
                 case CropRatioEnum.Original:
-                    return CropModeEnum.Original;
+                    return CropModeEnum.Mode_Original;
                 default:
-                    return CropModeEnum.Square;
+                    return CropModeEnum.Mode_1_1;
             }
         }
 
@@ -525,40 +525,40 @@ namespace Common.Crop.ViewModels
             var cropRatio = CropRatioEnum.Square;
             switch (cropMode.Mode)
             {
-                case CropModeEnum.Square:
+                case CropModeEnum.Mode_1_1:
                     cropRatio = CropRatioEnum.Square;
                     break;
-                case CropModeEnum.Free:
+                case CropModeEnum.Mode_Free:
                     cropRatio = CropRatioEnum.Free;
                     break;
-                case CropModeEnum.Custom:
+                case CropModeEnum.Mode_Custom:
                     cropRatio = CropRatioEnum.Custom;
                     break;
                 case CropModeEnum.TenbyEight:
                     cropRatio = CropRatioEnum.TenbyEight;
                     break;
-                case CropModeEnum.SevenbyFive:
+                case CropModeEnum.Mode_7_5:
                     cropRatio = CropRatioEnum.SevenbyFive;
                     break;
-                case CropModeEnum.SixteenbyNine:
+                case CropModeEnum.Mode_16_9:
                     cropRatio = CropRatioEnum.SixteenbyNine;
                     break;
-                case CropModeEnum.THREEbyTWO:
+                case CropModeEnum.Mode_3_2:
                     cropRatio = CropRatioEnum.THREEbyTWO;
                     break;
-                case CropModeEnum.FOURbyFIVE:
+                case CropModeEnum.Mode_4_5:
                     cropRatio = CropRatioEnum.FOURbyFIVE;
                     break;
-                case CropModeEnum.FOURbyTHREE:
+                case CropModeEnum.Mode_4_3:
                     cropRatio = CropRatioEnum.FOURbyTHREE;
                     break;
-                case CropModeEnum.FIVEbyFOUR:
+                case CropModeEnum.Mode_5_4:
                     cropRatio = CropRatioEnum.FIVEbyFOUR;
                     break;
                 case CropModeEnum.SevenbyTEN:
                     cropRatio = CropRatioEnum.SevenbyTEN;
                     break;
-                case CropModeEnum.FIVEbySEVEN:
+                case CropModeEnum.Mode_5_7:
                     cropRatio = CropRatioEnum.FIVEbySEVEN;
                     break;
                 case CropModeEnum.EIGHTbyTEN:
@@ -579,7 +579,7 @@ namespace Common.Crop.ViewModels
                 case CropModeEnum.THREEbyFIVE:
                     cropRatio = CropRatioEnum.THREEbyFIVE;
                     break;
-                case CropModeEnum.TwoByThree:
+                case CropModeEnum.Mode_2_3:
                     cropRatio = CropRatioEnum.TwoByThree;
                     break;
                 case CropModeEnum.SQUAREbyINCH:
@@ -591,7 +591,7 @@ namespace Common.Crop.ViewModels
                 case CropModeEnum.FiveByTen:
                     cropRatio = CropRatioEnum.FiveByTen;
                     break;
-                case CropModeEnum.Original:
+                case CropModeEnum.Mode_Original:
                     cropRatio = CropRatioEnum.Original;
                     break;
             }
@@ -680,7 +680,7 @@ namespace Common.Crop.ViewModels
             ICropAdjustment curCropAdjustment = imageDocument.ImageStorage.CropAdjustment;
 
             // A document without flip or rotate info is treated as unrotated.
-            var orientation = imageDocument.ImageStorage.FlipRotateInfo?.GetImageOrientation() ?? ImageOrientationEnum.OK;
+            var orientation = imageDocument.ImageStorage.FlipRotateInfo?.GetImageOrientation() ?? ImageOrientationEnum.ORIENT_TOPLEFT;
 
             if (curCropAdjustment != null)
             {

@@ -187,7 +187,7 @@ namespace Common.Crop.ViewModels
                     _isCropModeAutoChange = false;
                     // Any mode other than Free locks the size; LockCropModeCommand reads this flag
                     // to pick the opposite mode.
-                    IsLockCropSize = CropMode != CropModeEnum.Free;
+                    IsLockCropSize = CropMode != CropModeEnum.Mode_Free;
                 }
             }
         }
@@ -328,34 +328,34 @@ namespace Common.Crop.ViewModels
             CropRatioHeight = 1;
             // Setting the mode here only updates local state; no CropModeChanging is sent during
             // Init. Init also sets IsLockCropSize to true, because this mode is not Free.
-            CropMode = CropModeEnum.SourceImageRatio;
+            CropMode = CropModeEnum.Mode_Original;
             // The fallback used when the custom ratio dialog is cancelled.
             _cropModePrevious = CropMode;
             CropModesList = new List<CropModeEnum>
             {
-                CropModeEnum.Free,
-                CropModeEnum.SourceImageRatio,
-                CropModeEnum.Square,
-                CropModeEnum.Ratio16x9,
-                CropModeEnum.Ratio5x4,
-                CropModeEnum.Ratio4x3,
-                CropModeEnum.Ratio3x2,
+                CropModeEnum.Mode_Free,
+                CropModeEnum.Mode_Original,
+                CropModeEnum.Mode_1_1,
+                CropModeEnum.Mode_16_9,
+                CropModeEnum.Mode_5_4,
+                CropModeEnum.Mode_4_3,
+                CropModeEnum.Mode_3_2,
                 CropModeEnum.Ratio5x3,
                 CropModeEnum.Ratio8x5,
                 CropModeEnum.Ratio6x7,
-                CropModeEnum.Ratio5x7,
-                CropModeEnum.Ratio4x5,
-                CropModeEnum.Ratio8x10,
-                CropModeEnum.Ratio10x8,
-                CropModeEnum.Ratio3x5,
+                CropModeEnum.Mode_5_7,
+                CropModeEnum.Mode_4_5,
+                CropModeEnum.EIGHTbyTEN,
+                CropModeEnum.TenbyEight,
+                CropModeEnum.THREEbyFIVE,
                 CropModeEnum.Ratio5x8,
-                CropModeEnum.Ratio4x6,
-                CropModeEnum.Ratio6x4,
-                CropModeEnum.Ratio6x8,
-                CropModeEnum.Ratio8x6,
+                CropModeEnum.Mode_2_3,
+                CropModeEnum.Mode_3_2,
+                CropModeEnum.Mode_3_4,
+                CropModeEnum.Mode_4_3,
                 CropModeEnum.Width4Inch,
                 CropModeEnum.Width5Inch,
-                CropModeEnum.Custom
+                CropModeEnum.Mode_Custom
             };
 
             var mediator = CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>();
@@ -379,12 +379,12 @@ namespace Common.Crop.ViewModels
 
         private void CropCommandExecute()
         {
-            Infrastructure.Logics.NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.BackTBViewFromCrop);
+            Infrastructure.Logics.NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
         }
 
         private void CancelCropCommandExecute()
         {
-            Infrastructure.Logics.NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.BackTBViewFromCrop);
+            Infrastructure.Logics.NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
         }
 
         private void ResetCropCommandExecute()
@@ -411,7 +411,7 @@ namespace Common.Crop.ViewModels
         /// </summary>
         private void LockCropModeCommandExecute()
         {
-            CropModeEnum mode = IsLockCropSize ? CropModeEnum.Free : CropModeEnum.Custom;
+            CropModeEnum mode = IsLockCropSize ? CropModeEnum.Mode_Free : CropModeEnum.Mode_Custom;
             SetCropMode(mode);
         }
 
@@ -441,7 +441,7 @@ namespace Common.Crop.ViewModels
         /// </summary>
         private void SetCropMode(CropModeEnum cropMode, bool isSilent = true)
         {
-            if (cropMode == CropMode && cropMode != CropModeEnum.Custom)
+            if (cropMode == CropMode && cropMode != CropModeEnum.Mode_Custom)
             {
                 return;
             }
@@ -449,7 +449,7 @@ namespace Common.Crop.ViewModels
             double width = double.NaN;
             double height = double.NaN;
 
-            if (cropMode == CropModeEnum.Custom && !isSilent)
+            if (cropMode == CropModeEnum.Mode_Custom && !isSilent)
             {
                 // The dialog binds to this view model, so CropRatioWidth and CropRatioHeight are
                 // edited in place before they are read below.

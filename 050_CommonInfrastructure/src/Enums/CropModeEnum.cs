@@ -33,6 +33,23 @@ namespace Common.Infrastructure.Enums
         Mode_85_11           = 19,
         Mode_9_16            = 20,
         Mode_10_16           = 21,
-        Mode_9_21            = 22
+        Mode_9_21            = 22,
+        TenbyEight = 23,
+        EIGHTbyTEN = 24,
+        EIGHTbyTEN_Landscape = 25,
+        FourByThree = 26,
+        SevenbyTEN = 27,
+        WIDTHbyTEN = 28,
+        TEENbyTWELVE = 29,
+        NineByTen = 30,
+        THREEbyFIVE = 31,
+        SQUAREbyINCH = 32,
+        FiveByTen = 33,
+        Ratio5x3 = 34,
+        Ratio8x5 = 35,
+        Ratio6x7 = 36,
+        Ratio5x8 = 37,
+        Width4Inch = 38,
+        Width5Inch = 39
     }
 }

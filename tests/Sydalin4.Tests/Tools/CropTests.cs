@@ -1,0 +1,88 @@
+using System.Drawing;
+using System.Threading;
+using Common.Core.DataModels;
+using Common.Core.Interfaces;
+using Common.Crop.Models;
+using Common.Crop.ViewModels;
+using Common.Infrastructure.DataModels;
+using Common.Infrastructure.Enums;
+using Common.Infrastructure.Events;
+using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
+using Common.Infrastructure.Mediators.Abstract;
+using Sydalin.DAM.Core.Mediators.CommandManagers;
+using Sydalin4.Tests.Core;
+using Unity;
+using Xunit;
+
+namespace Sydalin4.Tests.Tools
+{
+    public class CropTests
+    {
+        /// <summary>
+        /// The toolbar's requests reach the crop model as the crop view model receives them, and
+        /// the crop the frame reports is set on the document.
+        /// </summary>
+        [Fact]
+        public void ToolbarRatioSizeAndStraightenReachTheCropAndTheCropIsApplied()
+        {
+            var core = new CoreDocument();
+            // The crop events are handled on the UI thread: the test thread takes that part.
+            SynchronizationContext.SetSynchronizationContext(EventContainer.EventInstance.EventAggregator.GetEvent<CropEvents.CropModeChangingEvent>().SynchronizationContext);
+            CommandMediatorContainer.Instance.RegisterMediatorContainer<ICommonCommandMediatorContainer>(new ModesMediators());
+            CropMode mode = default(CropMode);
+            int width = 0;
+            double angle = 0;
+            var adjustment = new CropAdjustment { CropSize = new Size(40, 30), CropCenter = new Point(30, 25), CropLocation = new Point(10, 10) };
+            var model = new CropImageModel(core.Container.Resolve<IUIController>(), core.LayersManager)
+            {
+                CropModeChanging = x => mode = x,
+                CropWidthChanging = x => width = x,
+                CropAngleChanging = x => angle = x,
+                GetActualCropAdjustment = () => adjustment,
+                GetInitialCropAdjustment = () => null
+            };
+            var toolbar = new CropToolbarViewModel();
+            var mediator = CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>();
+
+            // The toolbar's mode pick (SetCropMode) also holds the custom-ratio dialog, which Mono
+            // cannot load, so the pick is sent through the toolbar model as SetCropMode sends it.
+            new CropToolbarModel().CropModeChanging(new CropMode(CropModeEnum.Mode_16_9, double.NaN, double.NaN));
+            Assert.Equal(CropModeEnum.Mode_16_9, mode.Mode);
+
+            toolbar.CropWidth = 300;
+            toolbar.CropWidthUpdatedCommand.Execute();
+            Assert.Equal(300, width);
+
+            mediator.ModesCommands.CropRotate.Execute(40);
+            mediator.ModesCommands.CropRotate.Execute(10);
+            Assert.Equal(45, angle);
+
+            // The crop is set on the document before its renders are queued; the fixture's simple
+            // processing manager renders no zoom, so the task is not awaited.
+            model.NavigateTo(core.Document);
+            _ = model.CropImage();
+            Assert.Equal(adjustment.CropSize, core.Document.ImageStorage.CropAdjustment.CropSize);
+            Assert.Equal(new Size(40, 30), core.Document.ImageStorage.ImageInfo.CurrentImageSize);
+        }
+
+        /// <summary>
+        /// The program's mediator container (DAMCommandMediatorContainer) holds WPF brushes Mono
+        /// cannot load; the crop toolbar only uses the modes commands.
+        /// </summary>
+        private class ModesMediators : ICommonCommandMediatorContainer
+        {
+            public BatchCommandManager BatchCommands => null;
+            public ContentCommandManager ContentCommands => null;
+            public FilesCommandManager FilesCommands => null;
+            public HistoryCommandManager HistoryCommands => null;
+            public ModesCommandManager ModesCommands { get; } = new DAMModesCommandManager();
+            public ToolsCommandManager ToolsCommands => null;
+            public LayersCommandManager LayersCommands => null;
+            public MaskCommandManager MaskCommands => null;
+            public ImageCommandManager ImageCommands => null;
+            public PanelsVisibiltyCommandManager PanelsVisibilityCommands => null;
+            public PresetsCommandManager PresetsCommands => null;
+        }
+    }
+}
