@@ -12,9 +12,7 @@ using Common.Core.Interfaces.ImageView;
 using Common.GLImageView.Models;
 using Common.GLImageView.UserControls;
 using Common.GLImageView.Views;
-using Common.ImageView.Views;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.GlobalSettings;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.MVVM.Helper;
@@ -25,7 +23,6 @@ using Prism.Commands;
 using MouseButtonEventArgs = System.Windows.Input.MouseButtonEventArgs;
 using Size = System.Drawing.Size;
 using Common.Infrastructure.ApplicationEnvironment;
-using Prism.Regions;
 using Unity;
 
 namespace Common.GLImageView.ViewModels

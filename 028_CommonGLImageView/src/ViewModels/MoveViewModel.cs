@@ -61,8 +61,9 @@ namespace Common.GLImageView.ViewModels
                 return;
             }
 
-            // Dragging to pan starts only in Fit mode and only when the move model allows it.
-            if (zoomMode != ZoomModeEnum.Fit) return;
+            // Dragging to pan starts only in Zoom100 mode (zoomed in) and only when the move model
+            // allows it.
+            if (zoomMode != ZoomModeEnum.Zoom100) return;
 
             if (!_moveModel.IsCanMoveImage())
                 return;
@@ -89,9 +90,9 @@ namespace Common.GLImageView.ViewModels
 
         public void StopMove(ZoomModeEnum zoomMode, MouseButtonEventArgs args)
         {
-            // Only Fit mode starts a drag with capture, so in any other mode there is nothing to
+            // Only Zoom100 mode starts a drag with capture, so in any other mode there is nothing to
             // release.
-            if (zoomMode != ZoomModeEnum.Fit)
+            if (zoomMode != ZoomModeEnum.Zoom100)
                 return;
 
             if (args.Source is Control mainGrid)
@@ -176,18 +177,18 @@ namespace Common.GLImageView.ViewModels
         }
         
         /// <summary>
-        /// A double click switches modes: HandMover zooms back to Fit at the point, and Fit
-        /// switches to HandMover. Other modes are ignored.
+        /// A double click switches modes: Fit zooms in to Zoom100 at the point, and Zoom100
+        /// goes back to Fit. Other modes are ignored.
         /// </summary>
         private void RaiseZoomModeChangeEvent(ZoomModeEnum zoomMode, Point newPosition)
         {
             switch (zoomMode)
             {
-                case ZoomModeEnum.HandMover:
-                    _moveModel.ZoomToPointWithZoomModeChange(ZoomModeEnum.Fit, newPosition);
-                    break;
                 case ZoomModeEnum.Fit:
-                    _moveModel.ZoomModeChange(ZoomModeEnum.HandMover);
+                    _moveModel.ZoomToPointWithZoomModeChange(ZoomModeEnum.Zoom100, newPosition);
+                    break;
+                case ZoomModeEnum.Zoom100:
+                    _moveModel.ZoomModeChange(ZoomModeEnum.Fit);
                     break;
             }
         }

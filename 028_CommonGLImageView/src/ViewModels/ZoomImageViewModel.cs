@@ -537,7 +537,7 @@ namespace Common.GLImageView.ViewModels
 					break;
 				case NavigationToViewEnum.Marker:
 				case NavigationToViewEnum.Brush:
-				case NavigationToViewEnum.Eraser:
+				case NavigationToViewEnum.Erase:
 				case NavigationToViewEnum.Mark:
 				case NavigationToViewEnum.Message:
 				case NavigationToViewEnum.Blur:
@@ -571,7 +571,7 @@ namespace Common.GLImageView.ViewModels
 					break;
 				case NavigationToViewEnum.Marker:
 				case NavigationToViewEnum.Brush:
-				case NavigationToViewEnum.Eraser:
+				case NavigationToViewEnum.Erase:
 				case NavigationToViewEnum.Mark:
 				case NavigationToViewEnum.Message:
 				case NavigationToViewEnum.Blur:
@@ -745,7 +745,7 @@ namespace Common.GLImageView.ViewModels
 					_pickerViewModel.SelectPixel(args);
 					break;
 				case NavigationToViewEnum.Brush:
-				case NavigationToViewEnum.Eraser:
+				case NavigationToViewEnum.Erase:
 					_brushViewModel.StartBrush(ImageStateInfo.ZoomMode, args, _controlType);
 					break;
 				case NavigationToViewEnum.Marker:
@@ -783,7 +783,7 @@ namespace Common.GLImageView.ViewModels
 					_moveViewModel.StopMove(ImageStateInfo.ZoomMode, args);
 					break;
 				case NavigationToViewEnum.Brush:
-				case NavigationToViewEnum.Eraser:
+				case NavigationToViewEnum.Erase:
 					_brushViewModel.StopBrush(ImageStateInfo.ZoomMode, args);
 					break;
 				case NavigationToViewEnum.Marker:
@@ -820,7 +820,7 @@ namespace Common.GLImageView.ViewModels
 					_pickerViewModel.UpdatePickerPosition(args);
 					break;
 				case NavigationToViewEnum.Brush:
-				case NavigationToViewEnum.Eraser:
+				case NavigationToViewEnum.Erase:
 					_brushViewModel.MoveMouse(ImageStateInfo.Position, args);
 					break;
 				case NavigationToViewEnum.Marker:
@@ -1022,14 +1022,14 @@ namespace Common.GLImageView.ViewModels
 			switch (_controlType)
 			{
 				case NavigationToViewEnum.Move:
-					_moveViewModel.HandleManipulation(ImageStateInfo.Position, args, isFromFrameworkElement: false);
+					_moveViewModel.HandleManipulation(ImageStateInfo.Position, args, isPaintingMode: false);
 					break;
 				case NavigationToViewEnum.Picker:
 					// Two or more touch points pan or zoom the image. A single point only moves
 					// the picker.
 					if (args.Manipulators.Count() > 1)
 					{
-						_moveViewModel.HandleManipulation(ImageStateInfo.Position, args, isFromFrameworkElement: true);
+						_moveViewModel.HandleManipulation(ImageStateInfo.Position, args, isPaintingMode: true);
 					}
 					else
 					{
@@ -1041,7 +1041,7 @@ namespace Common.GLImageView.ViewModels
 				case NavigationToViewEnum.Message:
 					if (args.Manipulators.Count() > 1)
 					{
-						_moveViewModel.HandleManipulation(ImageStateInfo.Position, args, isFromFrameworkElement: true);
+						_moveViewModel.HandleManipulation(ImageStateInfo.Position, args, isPaintingMode: true);
 					}
 					else if (!_firstBrushStroke)
 					{

@@ -5,7 +5,6 @@ using Common.Core.Interfaces;
 using Common.GLImageView.UserControls;
 using Common.ImageView.UserControls;
 using Common.Styles.UserControls;
-using Prism.Regions;
 using Unity;
 
 namespace Common.GLImageView.Views

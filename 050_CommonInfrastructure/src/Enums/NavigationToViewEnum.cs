@@ -61,6 +61,13 @@ namespace Common.Infrastructure.Enums
         Effects = 51,
         Paint = 52,
         Mask = 53,
-        Webp = 54
+        Webp = 54,
+        Marker = 55,
+        Mark = 56,
+        Message = 57,
+        Blur = 58,
+        Retouch = 59,
+        Selection = 60,
+        FaceTune = 61
     }
 }
