@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Threading;
 using System.Windows.Threading;
 using Common.Core.Containers;
@@ -14,7 +16,6 @@ using Common.Core.Interfaces.Filters;
 using Common.Core.Interfaces.History;
 using Common.Core.Managers;
 using Common.Core.Managers.Layers;
-using Common.Core.Managers.SpecialProcessing;
 using Common.Core.MiplModels;
 using Common.Core.Models;
 using Common.Core.Models.Document;
@@ -24,6 +25,8 @@ using Common.Core.Models.Image;
 using Common.Core.Services;
 using Common.Core.Storages;
 using Common.Infrastructure.ApplicationEnvironment;
+using Common.Infrastructure.Common.Extensions;
+using Common.Infrastructure.Enums;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Logics;
 using Common.MVVM.Extensions;
@@ -102,14 +105,14 @@ namespace Sydalin4.Tests.Core
             };
         }
 
-        public PreviewImageDocument Open(string path)
+        public PreviewImageDocument Open(string path, bool isNewDocument = true)
         {
             var image = Container.Resolve<IImageLoader>().LoadImage(path, Size.Empty, CancellationToken.None, false);
             var imageStorage = new ImageStorage { ImageState = new ImageState(), ImageInfo = new ImageInfo { FileInfo = new FileInfo(path), ImageSize = image.GetSize() } };
             imageStorage.ImageState.SetImageLoadState(new ImageLoadState());
             imageStorage.UpdateImageSize();
             var cacheManager = new CacheManager(Container.Resolve<IPathsProvider>(), new FiltersPreviewCollection());
-            var document = new PreviewImageDocument(image, new SimpleProcessingManager(), cacheManager, imageStorage, CancellationToken.None);
+            var document = new PreviewImageDocument(image, new DocumentProcessingManager(), cacheManager, imageStorage, CancellationToken.None);
             var uiController = Container.Resolve<IUIController>();
             var analytics = Container.Resolve<IAnalyticsHelper>();
             var settings = AppStorages.AppSettings.ProcessingSettings;
@@ -124,9 +127,15 @@ namespace Sydalin4.Tests.Core
             document.CropManager = new CropManager(settings);
             document.CropService = new CropService(document.HistoryService, document.CropManager, analytics);
             document.ExportManager = new ExportManager(document.ProcessingManager, imageStorage, settings, document.NumberGeneratorService, Container.Resolve<IFiltersInfo>());
-            document.SerializeSpecific = new SerializeSpecific();
-            LayersManager.LoadImageWaitRenderAsync(document, path, Path.GetFileName(path), null, true, CancellationToken.None).Wait();
-            document.HistoryService.CreateFirstStep();
+            document.SerializeSpecific = new SerializeSpecific(path);
+            document.DocumentInfo = new DocumentInfo { CFBundleIdentifier = "com.sydalin.sydalin4", CFBundleName = "Sydalin 4", DocumentVersion = "1" };
+            // A new document copies its image into its cache; a loaded one finds it in the package.
+            var cachedImage = isNewDocument ? cacheManager.AddInitialImageFileToCache(path) : path;
+            LayersManager.LoadImageWaitRenderAsync(document, cachedImage, Path.GetFileName(path), null, true, CancellationToken.None).Wait();
+            if (isNewDocument)
+            {
+                document.HistoryService.CreateFirstStep();
+            }
             return document;
         }
 
@@ -177,10 +186,63 @@ namespace Sydalin4.Tests.Core
             }
             container.RegisterInstance<IWorkspacesList>(workspacesList);
             container.RegisterSingleton<ILayersManager, SydalinLayersManager>();
+            container.RegisterSingleton<IDocumentManager, DocumentManager>();
             return container;
         }
 
+        public IDeserializeSpecific<PreviewImageDocument> DeserializeSpecific => new DocumentDeserializeSpecific(this);
+
         // Doubles for the program's classes that are still missing from the whole code.
+
+        private class DocumentDeserializeSpecific : IDeserializeSpecific<PreviewImageDocument>
+        {
+            private readonly CoreDocument _core;
+
+            public DocumentDeserializeSpecific(CoreDocument core) => _core = core;
+
+            /// <summary>
+            /// The document was opened over its original image already (Open with isNewDocument
+            /// false); this checks that the saved original resolves to that image in the cache.
+            /// </summary>
+            public Task<ILoadDocumentResult<PreviewImageDocument>> LoadInitialAsync(DictionaryNode rootNode, PreviewImageDocument document, string documentName, IRenderManager renderManager, CancellationToken cancellationToken)
+            {
+                var original = document.CacheManager.GetPathFileByKey(((StringNode)rootNode["MPOriginalImagePath"]).Value);
+                var isSame = File.Exists(original) && File.ReadAllBytes(original).SequenceEqual(File.ReadAllBytes(_core.ImagePath));
+                return Task.FromResult<ILoadDocumentResult<PreviewImageDocument>>(new LoadDocumentResult(isSame, isSame ? DocumentErrorsEnum.OK : DocumentErrorsEnum.DocumentNotFound));
+            }
+
+            public Task<ILoadDocumentResult<PreviewImageDocument>> LoadInitialPluginSmartAsync(PreviewImageDocument document, IRenderManager renderManager, CancellationToken cancellationToken, string originalImagePath, string originalImageName)
+                => throw new NotSupportedException();
+
+            public IMiplImage LoadImage(string fileName, CancellationToken cancellationToken, long loaderId = -1)
+                => _core.Container.Resolve<IImageLoader>().LoadImage(fileName, Size.Empty, cancellationToken, false);
+
+            public Size GetCanvasSize() => _core.Document.ImageStorage.ImageInfo.ImageSize;
+
+            public FilterType DeserializeFilterIdentifier(string filterIdentifier)
+                => Enum.GetValues(typeof(FilterType)).Cast<FilterType>().FirstOrDefault(x => x.GetDescription() == filterIdentifier);
+
+            public DictionaryNode GetEffectsListNode(ArrayNode effectsNode, string effectName, bool isRawSpecificFilter)
+                => effectsNode?.OfType<DictionaryNode>().FirstOrDefault(x => x.ContainsKey(effectName));
+
+            public string DeserializeEffectOptionalData(ICacheManager cacheManager, string optionalData) => optionalData;
+        }
+
+        public class LoadDocumentResult : ILoadDocumentResult<PreviewImageDocument>, ILoadDocumentResultFactory<PreviewImageDocument>
+        {
+            public LoadDocumentResult(bool isSuccess, DocumentErrorsEnum errorCode)
+            {
+                IsSuccess = isSuccess;
+                ErrorCode = errorCode;
+            }
+
+            public bool IsSuccess { get; }
+
+            public DocumentErrorsEnum ErrorCode { get; }
+
+            public ILoadDocumentResult<PreviewImageDocument> CreateResult(bool isSuccess, DocumentErrorsEnum errorCode, string errorInfo, PreviewImageDocument document)
+                => new LoadDocumentResult(isSuccess, errorCode);
+        }
 
         private class ConvertImageHelper : IConvertImageHelper
         {
@@ -251,12 +313,36 @@ namespace Sydalin4.Tests.Core
             }
         }
 
+        private class DocumentInfo : IDocumentInfo
+        {
+            public string CFBundleIdentifier { get; set; }
+
+            public string CFBundleInfoDictionaryVersion { get; set; } = "6.0";
+
+            public string CFBundleName { get; set; }
+
+            public string CFBundlePackageType { get; set; } = "BNDL";
+
+            public string CFBundleShortVersionString { get; set; } = "4.0";
+
+            public string CFBundleVersion { get; set; } = "4.0";
+
+            public string MPMainBundleIdentifier { get; set; } = "com.sydalin.sydalin4";
+
+            public string DocumentVersion { get; set; }
+        }
+
         private class SerializeSpecific : ISerializeSpecific
         {
+            private readonly string _imagePath;
+
+            public SerializeSpecific(string imagePath) => _imagePath = imagePath;
+
             public List<string> CachedFilesNames { get; } = new List<string>();
 
             public void AdditionData(DictionaryNode rootNode, bool saveOriginalImage)
             {
+                rootNode.Add("MPOriginalImagePath", new StringNode(_imagePath));
             }
         }
     }
