@@ -65,7 +65,7 @@ namespace MiplWrapper
         private IResult<BitmapFrame> CreateFrame(PixelBuffer pixels)
         {
             var frame = BitmapFrame.Create(pixels.ToBitmapSource());
-            frame.Freeze();
+            if (frame.CanFreeze) frame.Freeze();
             return _resultFactory.CreateResult<BitmapFrame>().SetResult(frame);
         }
     }

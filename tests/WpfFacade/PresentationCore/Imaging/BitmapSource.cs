@@ -53,5 +53,11 @@ namespace System.Windows.Media.Imaging
         }
 
         protected override Freezable CreateInstanceCore() => (Freezable)MemberwiseClone();
+
+        /// <summary>
+        /// Mono's WindowsBase cannot freeze (Freeze throws), so these bitmaps say they cannot be
+        /// frozen; code that checks CanFreeze first then leaves them as they are.
+        /// </summary>
+        protected override bool FreezeCore(bool isChecking) => false;
     }
 }
