@@ -33,6 +33,7 @@ namespace Common.Settings
         private string _psElementsPath;
         private string _lightroomPath;
         private string _defaultWorkspaceId;
+        private string _customSkyTexture;
 
         public string SelectedBackgroundColor { get; set; } = BackgroundColorList.DefaultColor.ToString();
 
@@ -74,6 +75,25 @@ namespace Common.Settings
         {
             get => _defaultWorkspaceId;
             set => Set(ref _defaultWorkspaceId, value);
+        }
+
+        /// <summary>
+        /// The sky picture the user loaded last for the sky replacement filter.
+        /// </summary>
+        public string CustomSkyTexture
+        {
+            get => _customSkyTexture;
+            set => Set(ref _customSkyTexture, value);
+        }
+
+        public string GetCustomSkyTexture()
+        {
+            return CustomSkyTexture;
+        }
+
+        public void SetCustomSkyTexture(string path)
+        {
+            CustomSkyTexture = path;
         }
 
         /// <summary>

@@ -27,13 +27,13 @@ namespace Sydalin4.Filters.Factories
         {
             switch (effect.EffectType)
             {
-                case EffectType.SliderEffect:
+                case EffectType.Slider:
                     return CreateSliderModel(parent, effect, document);
 
-                case EffectType.ComboBox:
+                case EffectType.Combobox:
                     return new ComboBoxModel(parent, effect);
 
-                case EffectType.CheckBox:
+                case EffectType.Checkbox:
                     return new CheckBoxModel(parent, effect);
 
                 case EffectType.ToggleButton:

@@ -163,7 +163,7 @@ namespace Sydalin4.Filters.ViewModels
 		{
 			if (GetIsPickerMode())
 			{
-				NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.OutlineView);
+				NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
 			}
 			else
 			{

@@ -146,19 +146,19 @@ namespace Sydalin4.Filters.ViewModels
 			// An unlisted HistogramEnum value leaves the previous image in place.
 			switch (SelectedCurve.HistogramType)
 			{
-				case HistogramEnum.Value:
+				case HistogramEnum.HistogramTypeGray:
 					HistogramImage = histogramImages.HistogramCurvesGray;
 					break;
-				case HistogramEnum.Red:
+				case HistogramEnum.HistogramTypeRed:
 					HistogramImage = histogramImages.HistogramCurvesRed;
 					break;
-				case HistogramEnum.Green:
+				case HistogramEnum.HistogramTypeGreen:
 					HistogramImage = histogramImages.HistogramCurvesGreen;
 					break;
-				case HistogramEnum.Blue:
+				case HistogramEnum.HistogramTypeBlue:
 					HistogramImage = histogramImages.HistogramCurvesBlue;
 					break;
-				case HistogramEnum.All:
+				case HistogramEnum.HistogramTypeMix:
 					HistogramImage = histogramImages.HistogramMix;
 					break;
 			}
@@ -195,15 +195,15 @@ namespace Sydalin4.Filters.ViewModels
 			switch (paramName)
 			{
 				case "RGB":
-					return HistogramEnum.Value;
+					return HistogramEnum.HistogramTypeGray;
 				case "G":
-					return HistogramEnum.Green;
+					return HistogramEnum.HistogramTypeGreen;
 				case "R":
-					return HistogramEnum.Red;
+					return HistogramEnum.HistogramTypeRed;
 				case "B":
-					return HistogramEnum.Blue;
+					return HistogramEnum.HistogramTypeBlue;
 				default:
-					return HistogramEnum.Value;
+					return HistogramEnum.HistogramTypeGray;
 			}
 
 		}

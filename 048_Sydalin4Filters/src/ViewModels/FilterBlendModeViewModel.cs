@@ -3,6 +3,7 @@ using Common.Infrastructure.MenuItems;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Sydalin.Filters.Models;
 using MiplWrapper;
 using Prism.Commands;

@@ -47,7 +47,7 @@ namespace Sydalin4.Filters.ViewModels
 		public string AdvancedButtonCaption => "Advanced Settings".Translate();
 		public bool IsMaskingVisible => _filterModel.IsMaskingEnabled;
 		public bool IsMenuVisible => _filterModel.IsMenuVisible;
-		public bool IsLensIconVisible => _filterModel.FilterType == FilterType.ADLC;
+		public bool IsLensIconVisible => _filterModel.FilterType == FilterType.LensCorrection;
 		public bool IsAdvanced
 		{
 			get => _isAdvanced;

@@ -8,6 +8,7 @@ using Common.Infrastructure.Logics;
 using Common.Infrastructure.MenuItems;
 using Common.Localizer.Helpers;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Common.MVVM.DataModels.Abstract;
 using Common.Settings;
 using Sydalin.Filters.Models.Effects;

@@ -30,5 +30,10 @@ namespace Common.Infrastructure.Extensions
 
             return argument;
         }
+
+        public static bool EqualsIgnoreCase(this string source, string value)
+        {
+            return string.Equals(source, value, System.StringComparison.OrdinalIgnoreCase);
+        }
     }
 }

@@ -11,6 +11,10 @@ namespace Common.MVVM.DataModels.MenuItems
     /// </summary>
     public class MenuSelectableItem : CommonMenuItem
     {
+        public MenuSelectableItem()
+        {
+        }
+
         public MenuSelectableItem(string name)
             : base(name)
         {

@@ -7,6 +7,10 @@ namespace Common.MVVM.DataModels.MenuItems
     /// </summary>
     public class MenuSeparator : CommonMenuItem
     {
+        public MenuSeparator()
+        {
+        }
+
         public MenuSeparator(string name)
             : base(name)
         {

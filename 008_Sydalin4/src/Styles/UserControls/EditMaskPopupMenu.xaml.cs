@@ -12,8 +12,9 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.MenuItems;
-using Common.Infrastructure.Logics.EventContainer;
+using static Common.Infrastructure.Logics.EventContainer;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Common.MVVM.DataModels.Abstract;
 using Common.Localizer.Helpers;
 using Common.Core.Events.DocumentEvents;
@@ -161,7 +162,7 @@ namespace Sydalin4.Styles.UserControls
 
                 if (IsModeSelected && IsMaskMode())
                 {
-                    NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.MODE_DEFAULT);
+                    NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
                 }
             }
             else
@@ -301,19 +302,19 @@ namespace Sydalin4.Styles.UserControls
         private void Brush(object parameter)
         {
             ChangeSelectCommand?.Execute(DataContext);
-            MaskModesManager.Instance.NavigateToMode(NavigationToViewEnum.MODE_MASKING_BRUSH);
+            MaskModesManager.Instance.NavigateToMode(NavigationToViewEnum.Brush);
         }
 
         private void Gradient(object parameter)
         {
             ChangeSelectCommand?.Execute(DataContext);
-            MaskModesManager.Instance.NavigateToMode(NavigationToViewEnum.MODE_MASKING_GRADIENT);
+            MaskModesManager.Instance.NavigateToMode(NavigationToViewEnum.GradientMask);
         }
 
         private void Radial(object parameter)
         {
             ChangeSelectCommand?.Execute(DataContext);
-            MaskModesManager.Instance.NavigateToMode(NavigationToViewEnum.MODE_MASKING_RADIAL);
+            MaskModesManager.Instance.NavigateToMode(NavigationToViewEnum.RadialMask);
         }
 
         /// <summary>
@@ -378,7 +379,7 @@ namespace Sydalin4.Styles.UserControls
                 ImageHeight = 13,
                 Image = new BitmapImage(new Uri("pack://application:,,,/Common.UserControls;component/Resources/brush@2x.png", UriKind.Absolute))
             });
-            if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.DRAWER_MASKRADIAL))
+            if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.RadialGradientMask))
             {
                 PopupMenuList.Add(new MenuSelectableItem
                 {
@@ -389,7 +390,7 @@ namespace Sydalin4.Styles.UserControls
                     Image = new BitmapImage(new Uri("pack://application:,,,/Common.UserControls;component/Resources/radial@2x.png", UriKind.Absolute))
                 });
             }
-            if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.DRAWER_MASKGRADIENT))
+            if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.LinearGradientMask))
             {
                 PopupMenuList.Add(new MenuSelectableItem
                 {
@@ -400,7 +401,7 @@ namespace Sydalin4.Styles.UserControls
                     Image = new BitmapImage(new Uri("pack://application:,,,/Common.UserControls;component/Resources/gradient@2x.png", UriKind.Absolute))
                 });
             }
-            if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.DRAWER_MASKLUMINOSITY))
+            if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.LuminosityMask))
             {
                 // The separator is added only together with the luminosity entry, so it never ends
                 // the list.

@@ -20,6 +20,8 @@ namespace Common.Core.Interfaces.Filters
 
         OptionalDataTypes OptionalDataType { get; }
 
+        EffectType EffectType { get; }
+
         object OptionalData { get; set; }
 
         string OptionalDataInfo { get; set; }

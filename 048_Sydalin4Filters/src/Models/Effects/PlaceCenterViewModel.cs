@@ -15,7 +15,7 @@ namespace Sydalin4.Filters.Models.Effects
 	public class PlaceCenterViewModel : PaintButtonViewModel
 	{
 		public PlaceCenterViewModel(FilterModel model, Action<ILayout> layoutChanged)
-			: base(model, "Choose Subject".Translate(), NavigationToViewEnum.PlaceCenterFilterMap)
+			: base(model, "Choose Subject".Translate(), NavigationToViewEnum.PlaceCenter)
 		{
 		}
 

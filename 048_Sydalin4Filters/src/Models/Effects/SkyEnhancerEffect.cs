@@ -46,7 +46,7 @@ namespace Sydalin4.Filters.Models.Effects
 			{
 				// Each photo layer starts its own check, and every result is marshalled to the UI
 				// thread; the last one to finish sets the state.
-				if (layers[i].LayerType == Common.Infrastructure.Enums.LayerTypeEnum.Photo)
+				if (layers[i].LayerType == Common.Infrastructure.Enums.LayerTypeEnum.Image)
 				{
 					// ReSharper disable once PossibleNullReferenceException
 					document.LayersManager.GetLayerHasSkyAsync(document, layers[i].ID)

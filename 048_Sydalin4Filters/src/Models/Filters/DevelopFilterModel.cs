@@ -45,7 +45,7 @@ namespace Sydalin4.Filters.Models.Filters
         /// <summary>
         /// Masking is offered only when the current layer is a raw layer.
         /// </summary>
-        public override bool IsMaskingEnabled => _document?.CurrentLayer?.LayerType == LayerTypeEnum.Raw;
+        public override bool IsMaskingEnabled => _document?.CurrentLayer?.LayerType == LayerTypeEnum.Image;
 
         public DevelopFilterModel(FiltersGroupModel filtersGroup, IFilterDTO filter, IImageDocument document,
             IRenderManager renderManager, IEffectsFactory effectsFactory, IDispatcher dispatcher)

@@ -58,7 +58,7 @@ namespace Sydalin4.Filters.Models.Filters
 			// missing skips the loop.
 			for (var i = layers.FindIndex(x => x.ID == document.CurrentLayer.ID); i >= 0; i--)
 			{
-				if (layers[i].LayerType == Common.Infrastructure.Enums.LayerTypeEnum.Photo)
+				if (layers[i].LayerType == Common.Infrastructure.Enums.LayerTypeEnum.Image)
 				{
 					// Each photo layer runs its own check; results arrive on the UI thread in
 					// completion order, and the last one to finish sets the flag.

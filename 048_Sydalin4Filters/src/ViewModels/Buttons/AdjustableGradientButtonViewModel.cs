@@ -12,7 +12,7 @@ namespace Sydalin4.Filters.ViewModels.Buttons
 	internal class AdjustableGradientButtonViewModel : PaintButtonViewModel
 	{
 		public AdjustableGradientButtonViewModel(FilterModel model)
-			: base(model, "Set Orientation".Translate(), NavigationToViewEnum.AdjustableGradientOrientation)
+			: base(model, "Set Orientation".Translate(), NavigationToViewEnum.SetOrientation)
 		{
 		}
 

@@ -12,7 +12,7 @@ namespace Sydalin4.Filters.ViewModels.Buttons
 	internal class PaintDodgeBurnButtonViewModel : PaintButtonViewModel
 	{
 		public PaintDodgeBurnButtonViewModel(FilterModel filterModel)
-			: base(filterModel, "Start Painting".Translate(), NavigationToViewEnum.DodgeBurnFilterMap)
+			: base(filterModel, "Start Painting".Translate(), NavigationToViewEnum.DodgeBurn)
 		{
 		}
 

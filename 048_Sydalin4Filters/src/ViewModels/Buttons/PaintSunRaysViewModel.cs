@@ -12,7 +12,7 @@ namespace Sydalin4.Filters.ViewModels.Buttons
 	public class PaintSunRaysViewModel : PaintButtonViewModel
 	{
 		public PaintSunRaysViewModel(FilterModel filterModel)
-			: base(filterModel, "Place Sun Center".Translate(), NavigationToViewEnum.SunRaysFilterSunCenter)
+			: base(filterModel, "Place Sun Center".Translate(), NavigationToViewEnum.SunRays)
 		{
 		}
 

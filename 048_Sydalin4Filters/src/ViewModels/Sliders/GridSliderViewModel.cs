@@ -1,5 +1,5 @@
 using Common.Filters.Interfaces;
-using Common.Infrastructure.Events.UIEvents;
+using static Common.Infrastructure.Events.UIEvents;
 using Common.Infrastructure.Logics;
 using Sydalin.Filters.ViewModels.BaseEffects;
 using Prism.Commands;

@@ -65,6 +65,14 @@ namespace Common.MVVM.Extensions
             if (source != null && item != null) source.Add(item);
         }
 
+        public static void AddRange<T>(this ICollection<T> source, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                source.Add(item);
+            }
+        }
+
         /// <summary>
         /// Returns an empty sequence for null so a foreach over the result never throws.
         /// </summary>
