@@ -1,0 +1,52 @@
+using System.Threading.Tasks;
+using Common.Core.Interfaces;
+using Common.Infrastructure.ApplicationEnvironment;
+using Sydalin.Core.Containers;
+using Sydalin.Core.Documents;
+using Sydalin.DAM.Core.Interfaces;
+using Sydalin.DAM.Core.Interfaces.Managers;
+using Sydalin.DAM.Core.Managers;
+using Sydalin.DAM.Core.Storages;
+
+namespace Sydalin.DAM.Core.Containers
+{
+    /// <summary>
+    /// The editor's container with the catalog's managers; InitManagersAsync opens the catalog.
+    /// </summary>
+    public class DAMContainer : SydalinContainer
+    {
+        private readonly IDBManager _dbManager;
+
+        public DAMContainer(IRenderManager renderManager, IDispatcher uiDispatcher, ITaskManager taskManager, DAMStorage storage,
+            IImageLoader imageLoader, ILoadManager<SydalinImageDocument> loadManager, IDBManager dbManager, INodeManager nodeManager,
+            GalleryManager galleryManager, IImagesManager imagesManager, IFolderImporter folderImporter)
+            : base(renderManager, uiDispatcher, taskManager, storage, imageLoader, loadManager)
+        {
+            _dbManager = dbManager;
+            Storage = storage;
+            NodeManager = nodeManager;
+            GalleryManager = galleryManager;
+            ImagesManager = imagesManager;
+            FolderImporter = folderImporter;
+        }
+
+        public DAMStorage Storage { get; }
+
+        public INodeManager NodeManager { get; }
+
+        public GalleryManager GalleryManager { get; }
+
+        public IImagesManager ImagesManager { get; }
+
+        public IFolderImporter FolderImporter { get; }
+
+        /// <summary>
+        /// Opens the catalog at the path the creator decides.
+        /// </summary>
+        public async Task InitManagersAsync(ICatalogPathCreator pathCreator)
+        {
+            string catalogPath = await pathCreator.CreateCatalogPathAsync();
+            _dbManager.OpenCatalog(catalogPath);
+        }
+    }
+}
