@@ -7,9 +7,11 @@ using Common.Core.Events.DocumentEvents;
 using Common.Core.Events.HistoryEvents;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
+using Common.Infrastructure.Logics;
 using Common.Infrastructure.Models.FlipRotate;
 using MiplWrapper;
 using Prism.Events;
+using Unity;
 using static Common.Infrastructure.Events.FlipRotateEvents;
 
 namespace Common.Core.Controllers
@@ -20,6 +22,15 @@ namespace Common.Core.Controllers
     public class UIController : IUIController
     {
         private readonly IEventAggregator _eventAggregator;
+
+        /// <summary>
+        /// The program's own: it publishes to the aggregator every part subscribes to.
+        /// </summary>
+        [InjectionConstructor]
+        public UIController()
+            : this(EventContainer.EventInstance.EventAggregator)
+        {
+        }
 
         public UIController(IEventAggregator eventAggregator)
         {

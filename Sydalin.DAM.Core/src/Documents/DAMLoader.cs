@@ -188,11 +188,19 @@ namespace Sydalin.DAM.Core.Documents
             return document;
         }
 
+        /// <summary>
+        /// The processings of a new document.
+        /// </summary>
+        protected virtual IProcessingManager CreateProcessingManager()
+        {
+            return new ProcessingManager(AppStorages.AppSettings.ProcessingSettings);
+        }
+
         private SydalinImageDocument CreateDocument(IDAMImageModel imageModel)
         {
-            return new SydalinImageDocument(imageModel.Guid, new ProcessingManager(AppStorages.AppSettings.ProcessingSettings),
-                new CacheManager(_pathsProvider, _previewCollection), _layersManager, _historyManager, _container.RenderManager, _uiController,
-                _analyticsHelper, _stepNamesProvider, _filtersInfo, AppStorages.AppSettings.ProcessingSettings);
+            return new SydalinImageDocument(imageModel.Guid, CreateProcessingManager(), new CacheManager(_pathsProvider, _previewCollection),
+                _layersManager, _historyManager, _container.RenderManager, _uiController, _analyticsHelper, _stepNamesProvider, _filtersInfo,
+                AppStorages.AppSettings.ProcessingSettings);
         }
 
         /// <summary>

@@ -116,12 +116,18 @@ namespace Sydalin4.Tests.Catalog
         }
 
         /// <summary>
-        /// The catalog side as the program's container model registers it.
+        /// The catalog side as the program's container model registers it, once for the test run:
+        /// its singletons follow the program's events, so a second set would answer them too.
         /// </summary>
-        private static IUnityContainer RegisterCatalogSide()
+        internal static IUnityContainer RegisterCatalogSide()
         {
             TestEnvironment.EnsureInitialized();
             IUnityContainer container = IOContainer.Instance;
+            if (container.IsRegistered<IDBManager>())
+            {
+                return container;
+            }
+
             container.RegisterInstance<IDAMPathsProvider>(new TemporaryDAMPathsProvider());
             container.RegisterSingleton<IDAMSettings, DAMSettings>();
             container.RegisterSingleton<IDAMStateSettings, DAMStateSettings>();
