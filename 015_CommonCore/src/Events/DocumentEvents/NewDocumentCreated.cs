@@ -4,7 +4,7 @@ using Prism.Events;
 namespace Common.Core.Events.DocumentEvents
 {
     /// <summary>
-    /// A document was opened in the editor and is now the current one.
+    /// A document was opened in the editor.
     /// </summary>
     public class NewDocumentCreated : PubSubEvent<IImageDocument>
     {
