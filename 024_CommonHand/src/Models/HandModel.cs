@@ -1,6 +1,6 @@
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.ImageView;
-using Common.Infrastructure.Events.TopToolbarEnabledEvents;
+using static Common.Infrastructure.Events.TopToolbarEnabledEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Prism.Events;

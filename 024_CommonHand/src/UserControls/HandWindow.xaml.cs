@@ -25,8 +25,8 @@ namespace Common.Hand.UserControls
         }
 
         /// <summary>
-        /// Switches navigation to the Hand module before the window is built, and back to the quad
-        /// mode when it closes.
+        /// Switches navigation to the Hand (Move) module before the window is built, and back to it
+        /// when it closes.
         /// </summary>
         public HandWindow(HandView handView, Window parent, IImageDocument imageDocument)
         {
@@ -37,7 +37,7 @@ namespace Common.Hand.UserControls
             Owner = _parentWindow;
 
             _commandMediator = CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>();
-            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Hand);
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
             Loaded += OnLoaded;
             // Loaded is subscribed before InitializeComponent, and the view is placed only on
             // load, so the content is empty until then.
@@ -52,25 +52,25 @@ namespace Common.Hand.UserControls
         }
 
         /// <summary>
-        /// On close the view model leaves the mode, the quad mode is restored, focus goes back to
-        /// the owner and the image is fitted to the screen.
+        /// On close the view model leaves the mode, the editing (Move) mode is restored, focus goes
+        /// back to the owner and the image is fitted to the screen.
         /// </summary>
         private void OnClosed(object sender, EventArgs e)
         {
-            (hand.DataContext as HandViewModel)?.OnNavigateFrom();
-            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.QuadMode);
+            (_handView.DataContext as HandViewModel)?.OnNavigateFrom();
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
             _parentWindow.Focus();
 
             _commandMediator.ContentCommands.FitToScreen.Execute();
         }
 
         /// <summary>
-        /// Full-screen entry runs only if the content's DataContext is a HandViewModel; otherwise
+        /// Full-screen entry runs only if the hand view's DataContext is a HandViewModel; otherwise
         /// nothing is applied.
         /// </summary>
         private void OnSourceInitialized(object sender, EventArgs e)
         {
-            (hand.DataContext as HandViewModel)?.OnFullScreenNavigateTo(_imageDocument);
+            (_handView.DataContext as HandViewModel)?.OnFullScreenNavigateTo(_imageDocument);
         }
 
         /// <summary>

@@ -8,6 +8,9 @@ using Common.Infrastructure.Logics;
 using Common.Infrastructure.MenuItems;
 using Common.MVVM;
 using Common.Hand.Models;
+using Common.Hand.UserControls;
+using Common.Hand.Views;
+using Common.Infrastructure.Mediators;
 using System.Windows;
 using Common.ImageView.Models;
 
@@ -141,6 +144,9 @@ namespace Common.Hand.ViewModels
             // Runs after the view settings are loaded, so the layout and toolbar events follow the
             // new settings.
             _moveModel.NavigateTo(document);
+            // Full screen (menu, shortcut) shows this mode in a window of its own.
+            CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>().ContentCommands.FullScreen.ActionExecute =
+                () => new HandWindow(new HandView(this), Application.Current.MainWindow, document).ShowDialog();
         }
 
         /// <summary>

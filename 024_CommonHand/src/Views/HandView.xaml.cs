@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using Common.GLImageView.Views;
 using Common.Hand.ViewModels;
-using Common.Infrastructure;
+using ApplicationEnvironment = Common.Infrastructure.ApplicationEnvironment;
 using Unity;
 
 namespace Common.Hand.Views

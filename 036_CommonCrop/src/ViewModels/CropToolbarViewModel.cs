@@ -379,12 +379,12 @@ namespace Common.Crop.ViewModels
 
         private void CropCommandExecute()
         {
-            Infrastructure.Logics.NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
+            Infrastructure.Logics.NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
         }
 
         private void CancelCropCommandExecute()
         {
-            Infrastructure.Logics.NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
+            Infrastructure.Logics.NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
         }
 
         private void ResetCropCommandExecute()
