@@ -15,7 +15,7 @@ using Common.Core.Interfaces.Filters;
 using Common.Core.Models;
 using Common.Core.Models.Image;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Events.TopToolbarEnabledEvents;
+using static Common.Infrastructure.Events.TopToolbarEnabledEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Localizer.Helpers;
@@ -321,7 +321,7 @@ namespace Common.SetOrientation.Models
 
         private void OnCurrentLayoutChanged(ILayout layout)
         {
-            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.FilterSettings);
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
         }
 
         private void OnEffectUpdated(EffectUpdatedParameters parameters)

@@ -107,7 +107,7 @@ namespace Common.SetOrientation.ViewModels
             }
         }
 
-        public DelegateCommand<bool?> СhangedCommand
+        public DelegateCommand<bool?> ChangedCommand
         {
             get
             {
@@ -242,12 +242,12 @@ namespace Common.SetOrientation.ViewModels
             // assignment below then throws.
             switch (ApplicationHelper.Instance.AppInfo.ApplicationID)
             {
-                case ApplicationIDEnum.AuroraMedical:
+                case ApplicationIDEnum.Aurora2018:
                     ToolbarView = new ToolBarSetOrientationAuroraView();
                     break;
-                case ApplicationIDEnum.AuroraVet:
-                case ApplicationIDEnum.AuroraDent:
-                case ApplicationIDEnum.Torreto:
+                case ApplicationIDEnum.Sydalin3:
+                case ApplicationIDEnum.SydalinFlex:
+                case ApplicationIDEnum.Sydalin4:
                     ToolbarView = new ToolBarSetOrientationSydalinView();
                     break;
             }

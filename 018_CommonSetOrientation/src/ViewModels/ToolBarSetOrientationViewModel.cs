@@ -194,7 +194,7 @@ namespace Common.SetOrientation.ViewModels
         {
             // Leaves the tool for the main image view, and navigating away then runs the view
             // models' teardown.
-            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.ImageView);
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
         }
 
         private void ResetCommandExecute()

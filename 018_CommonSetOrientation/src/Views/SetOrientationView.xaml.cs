@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using Common.Core.Interfaces;
 using Common.GLImageView.Views;
-using Common.Infrastructure;
+using ApplicationEnvironment = Common.Infrastructure.ApplicationEnvironment;
 using Common.SetOrientation.ViewModels;
 using Unity;
 
