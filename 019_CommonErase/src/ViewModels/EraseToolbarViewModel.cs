@@ -2,7 +2,7 @@ using Common.Cursors.Enums;
 using Common.Erase.Models;
 using Common.Infrastructure;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Events.UIEvents;
+using static Common.Infrastructure.Events.UIEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
@@ -80,7 +80,7 @@ namespace Common.Erase.ViewModels
                 _isDrawMode = value;
                 if (value)
                 {
-                    SetBrushMode(BrushModeEnum.Draw);
+                    SetBrushMode(BrushModeEnum.PAINT);
                 }
                 RaisePropertyChanged(nameof(IsDrawMode));
             }
@@ -94,7 +94,7 @@ namespace Common.Erase.ViewModels
                 _isEraseMode = value;
                 if (value)
                 {
-                    SetBrushMode(BrushModeEnum.Erase);
+                    SetBrushMode(BrushModeEnum.ERASER);
                 }
                 RaisePropertyChanged(nameof(IsEraseMode));
             }
@@ -151,7 +151,7 @@ namespace Common.Erase.ViewModels
             _helper = new BrushSizeHelper(10, 200);
             // Setting Size here also sends the initial brush settings to the model.
             SelectBrushSize(20);
-            CursorHotspot = HotspotType.CenterCenter;
+            CursorHotspot = HotspotType.Plus;
 
             // Overwrites handlers on shared mediator commands, so the toolbar created last owns
             // them.
@@ -227,7 +227,7 @@ namespace Common.Erase.ViewModels
 
         private void DoneCommandExecute()
         {
-            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.InitView);
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
         }
 
         private void SetBrushMode(BrushModeEnum brushMode)
@@ -235,11 +235,11 @@ namespace Common.Erase.ViewModels
             _model.SetBrushMode(brushMode);
             switch (brushMode)
             {
-                case BrushModeEnum.Draw:
-                    CursorHotspot = HotspotType.CenterCenter;
+                case BrushModeEnum.PAINT:
+                    CursorHotspot = HotspotType.Plus;
                     break;
-                case BrushModeEnum.Erase:
-                    CursorHotspot = HotspotType.TopRight;
+                case BrushModeEnum.ERASER:
+                    CursorHotspot = HotspotType.Minus;
                     break;
             }
             RaisePropertyChanged(nameof(CursorHotspot));
@@ -253,10 +253,10 @@ namespace Common.Erase.ViewModels
         {
             switch (brushMode)
             {
-                case BrushModeEnum.Draw:
+                case BrushModeEnum.PAINT:
                     IsDrawMode = true;
                     break;
-                case BrushModeEnum.Erase:
+                case BrushModeEnum.ERASER:
                     IsEraseMode = true;
                     break;
             }

@@ -5,7 +5,7 @@ using Common.Core.Interfaces.ImageView;
 using Common.Erase.Models;
 using Common.ImageView.Models;
 using Common.Infrastructure;
-using Common.Infrastructure.Events.UIEvents;
+using static Common.Infrastructure.Events.UIEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
@@ -108,9 +108,9 @@ namespace Common.Erase.ViewModels
                 case Infrastructure.Enums.ApplicationIDEnum.BellerioAurora:
                     ToolbarView = new Views.ToolbarEraseAuroraView();
                     break;
-                case Infrastructure.Enums.ApplicationIDEnum.Sydalin:
-                case Infrastructure.Enums.ApplicationIDEnum.Aurora:
-                case Infrastructure.Enums.ApplicationIDEnum.SydalinAI:
+                case Infrastructure.Enums.ApplicationIDEnum.Sydalin3:
+                case Infrastructure.Enums.ApplicationIDEnum.Aurora2018:
+                case Infrastructure.Enums.ApplicationIDEnum.Sydalin4:
                     ToolbarView = new Views.ToolbarEraseSydalinView();
                     break;
             }

@@ -1,7 +1,7 @@
 using Common.Core.Interfaces;
 using Common.Erase.ViewModels;
 using Common.GLImageView.Views;
-using Common.Infrastructure;
+using ApplicationEnvironment = Common.Infrastructure.ApplicationEnvironment;
 using Common.MVVM;
 using System.Windows;
 using System.Windows.Controls;

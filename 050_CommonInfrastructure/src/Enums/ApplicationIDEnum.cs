@@ -13,5 +13,6 @@ namespace Common.Infrastructure.Enums
         Sydalin4 = 4,
         AdobePs = 5,
         WorkspaceEditor = 6,
+        BellerioAurora = 7,
     }
 }

@@ -21,6 +21,11 @@ namespace Common.Native.Models
         public static double DefaultDpi => 96d;
 
         /// <summary>
+        /// Device pixels per layout unit: 1 at 96 DPI, 2 at 192 DPI.
+        /// </summary>
+        public static double ScaleDpi => Dpi / DefaultDpi;
+
+        /// <summary>
         /// The DPI of the display; read from the system until a window reports its own.
         /// </summary>
         public static double Dpi
