@@ -3,6 +3,8 @@ using System.Windows.Media;
 
 namespace Common.MVVM.AttachedProperties
 {
+    using Brush = System.Windows.Media.Brush;
+
     /// <summary>
     /// Static holder of four attached Brush properties; it never reads them itself, so a style or
     /// template must bind to them and use them for hover and pressed states.

@@ -2,7 +2,7 @@ using Common.Core.DataModels;
 using Common.Core.Events.DocumentEvents;
 using Common.Core.Events.HistoryEvents;
 using Common.Core.Interfaces;
-using Common.Infrastructure.Events.TopToolbarEnabledEvents;
+using static Common.Infrastructure.Events.TopToolbarEnabledEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Logics.Loggers;

@@ -5,7 +5,7 @@ using Common.Core.Interfaces;
 using Common.Cursors.Enums;
 using Common.Infrastructure;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Events.TopToolbarEnabledEvents;
+using static Common.Infrastructure.Events.TopToolbarEnabledEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Modes;
@@ -163,10 +163,10 @@ namespace Common.Brush.ViewModels
             switch (brushMode)
             {
                 case BrushModeEnum.PAINT:
-                    CursorHotspot = HotspotType.DISC;
+                    CursorHotspot = HotspotType.Plus;
                     break;
                 case BrushModeEnum.ERASER:
-                    CursorHotspot = HotspotType.X;
+                    CursorHotspot = HotspotType.Minus;
                     break;
             }
             RaisePropertyChanged(nameof(CursorHotspot));
@@ -216,7 +216,7 @@ namespace Common.Brush.ViewModels
 
         public HotspotType CursorHotspot { get; private set; }
 
-        public bool IsFeatherDensityVisible => ApplicationHelper.Instance.IsEnabled(PermissionEnum.BrushDensityFeather);
+        public bool IsFeatherDensityVisible => ApplicationHelper.Instance.IsEnabled(PermissionEnum.FeatherDensity);
 
         /// <summary>
         /// A new command object is built on every read of this property.
@@ -299,7 +299,7 @@ namespace Common.Brush.ViewModels
             _helper = new BrushSizeHelper();
 
             SelectBrushPreset(new BrushPresetViewModel { Image = null, Opacity = 50, Size = 100, Softness = 100 });
-            CursorHotspot = HotspotType.DISC;
+            CursorHotspot = HotspotType.Plus;
             RaisePropertyChanged(nameof(IsFeatherDensityVisible));
             _mediatorContainer = CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>();
 
@@ -530,9 +530,9 @@ namespace Common.Brush.ViewModels
             }
 
             _document = document;
-            // Mode is set to Main and then to Brush so a change notification fires even when it
+            // Mode is set to Move and then to Brush so a change notification fires even when it
             // was already Brush.
-            CurrentMaskMode = NavigationToViewEnum.Main;
+            CurrentMaskMode = NavigationToViewEnum.Move;
             CurrentMaskMode = NavigationToViewEnum.Brush;
             _renderManager.ScaleChanged += OnScaleChanged;
             _eventTokenCurrentLayoutChanged = _eventAggregator.GetEvent<CurrentLayoutChanged>().Subscribe(OnLayoutChanged);
@@ -583,7 +583,7 @@ namespace Common.Brush.ViewModels
 
         private void DoneCommandExecute()
         {
-            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.MainView);
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
         }
 
         /// <summary>

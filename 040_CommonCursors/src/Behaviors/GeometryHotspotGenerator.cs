@@ -5,6 +5,8 @@ using Common.Cursors.Native.Types;
 
 namespace Common.Cursors.Behaviors
 {
+    using Brush = System.Windows.Media.Brush;
+
     /// <summary>
     /// Хелпер для создания иконок курсоров разных видов.
     /// </summary>
