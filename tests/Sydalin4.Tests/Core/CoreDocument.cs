@@ -14,6 +14,9 @@ using Common.Core.DataModels;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Interfaces.History;
+using Common.Core.Interfaces.Presets;
+using Common.Core.Models.Presets;
+using Common.Core.Processing.Presets;
 using Common.Core.Managers;
 using Common.Core.Managers.Layers;
 using Common.Core.MiplModels;
@@ -29,6 +32,7 @@ using Common.Infrastructure.Common.Extensions;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Logics;
+using Common.Infrastructure.Logics.Special;
 using Common.MVVM.Extensions;
 using Common.Web.Interfaces;
 using MiplWrapper;
@@ -187,6 +191,13 @@ namespace Sydalin4.Tests.Core
             container.RegisterInstance<IWorkspacesList>(workspacesList);
             container.RegisterSingleton<ILayersManager, SydalinLayersManager>();
             container.RegisterSingleton<IDocumentManager, DocumentManager>();
+            container.RegisterType<INumberGeneratorService, NumberGeneratorService>();
+            container.RegisterSingleton<IRuntimeInfoProvider, RuntimeInfo>();
+            container.RegisterSingleton<IGroupPresetNamesCollection, SydalinGroupPresetNamesCollection>();
+            container.RegisterSingleton<IPresetSerializer, PresetSerializer>();
+            container.RegisterSingleton<IPresetLoader, PresetLoader>();
+            container.RegisterSingleton<IPresetDeserializer, PresetDeserializer>();
+            container.RegisterSingleton<IPresetsStorage, PresetsStorage>();
             return container;
         }
 
@@ -244,6 +255,16 @@ namespace Sydalin4.Tests.Core
                 => new LoadDocumentResult(isSuccess, errorCode);
         }
 
+        /// <summary>
+        /// RuntimeInfoProvider reads the entry assembly, which under the test runner is the runner.
+        /// </summary>
+        private class RuntimeInfo : IRuntimeInfoProvider
+        {
+            public Version GetCurrentVersion() => ApplicationHelper.Instance.AppInfo.AppVersion;
+
+            public string GetAssemblyName() => "Sydalin4";
+        }
+
         private class ConvertImageHelper : IConvertImageHelper
         {
         }
@@ -270,12 +291,18 @@ namespace Sydalin4.Tests.Core
             }
         }
 
+        /// <summary>
+        /// A catalogue of one filter; the engine stand-in knows no effects, so it has none.
+        /// </summary>
         private class EffectsInfoParser : IEffectsInfoParser
         {
             public IReadOnlyCollection<AdjustmentLayerInfo> GetCategoriesInfo(DictionaryNode rootNode, out List<CategoryInfo> categoryInfoList)
             {
-                categoryInfoList = new List<CategoryInfo>();
-                return new List<AdjustmentLayerInfo>();
+                var none = new List<IEffectDTO>();
+                var brightness = new AdjustmentLayerInfo(string.Empty, string.Empty, FilterType.BrightnessContrast.GetDescription(), "Brightness / Contrast", "Brightness / Contrast",
+                    "Brightness / Contrast", "Brightness / Contrast", FilterType.BrightnessContrast, null, null, none, none, none, new List<EffectsGroup>(), null, 1);
+                categoryInfoList = new List<CategoryInfo> { new CategoryInfo("Basic", false, new List<AdjustmentLayerInfo> { brightness }) };
+                return new List<AdjustmentLayerInfo> { brightness };
             }
         }
 
