@@ -316,7 +316,10 @@ namespace Common.Core.Services
 
                 if (addResult == false && result != AddPresetsResultEnum.SomeOfPresetsAdded)
                 {
-                    result = AddPresetsResultEnum.NoneOfPresetsAdded;
+                    // A failure after a look of the group was added leaves some added, not none.
+                    result = result == AddPresetsResultEnum.AllOfPresetsAdded && GetPresetsGroup(idGroup).Any()
+                        ? AddPresetsResultEnum.SomeOfPresetsAdded
+                        : AddPresetsResultEnum.NoneOfPresetsAdded;
                 }
                 else if (result != AddPresetsResultEnum.AllOfPresetsAdded)
                 {
@@ -619,10 +622,8 @@ namespace Common.Core.Services
 
                 var directory = new DirectoryInfo(path);
 
-                foreach (var file in directory.GetFiles("*.*", SearchOption.AllDirectories))
-                {
-                    result = IsFileLocked(file);
-                }
+                // Any file in use makes the folder locked.
+                result = directory.GetFiles("*.*", SearchOption.AllDirectories).Any(IsFileLocked);
             }
 
             return result;

@@ -1,7 +1,11 @@
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using Common.Core.Enums;
 using Common.Core.Interfaces;
+using Common.Core.Interfaces.Presets;
 using Common.Infrastructure.Enums;
+using PListNet;
 using Unity;
 using Xunit;
 
@@ -25,6 +29,43 @@ namespace Sydalin4.Tests.Core
             Assert.Equal(saved.Uuid, read.Uuid);
             Assert.Equal(FilterType.BrightnessContrast, read.Filters.Single().FilterType);
             Assert.Equal(saved.Filters.Single().BlendMode.ToString(), read.Filters.Single().BlendMode.ToString());
+        }
+
+        [Fact]
+        public void PackWithOneBadLookKeepsItsGroupAndAFolderInUseIsNotDeleted()
+        {
+            var core = new CoreDocument();
+            var storage = core.Container.Resolve<IPresetsStorage>();
+            var look = core.Document.CurrentLayer.FiltersGroup.Clone();
+            look.Name = "Good";
+            look.Uuid = "6f1c";
+            look.GroupIdentifier = "Pack";
+            var pack = Path.Combine(core.Folder, "pack.mplumpack");
+            using (var zip = ZipFile.Open(pack, ZipArchiveMode.Create))
+            {
+                // Files at the top load before composite folders: a good look, then a bad one.
+                using (var stream = zip.CreateEntry("good.lmp").Open())
+                {
+                    PList.Save(core.Container.Resolve<IPresetSerializer>().Serialize(look, 1, core.Folder).Preset, stream, PListFormat.Xml);
+                }
+                using (var writer = new StreamWriter(zip.CreateEntry("bad.lmp/preset.lmp").Open()))
+                {
+                    writer.Write("not a look");
+                }
+            }
+
+            var result = storage.AddNewGroup(pack);
+
+            Assert.Equal(AddPresetsResultEnum.SomeOfPresetsAdded, result.AddPresetsResult);
+            Assert.Single(storage.GetPresetsGroup(result.GroupID));
+            var group = storage.GetGroups().Single(x => x.Id == result.GroupID);
+            // Files of the top folder are listed before those of its subfolders, so the file in
+            // use is not the last one looked at.
+            using (File.Open(Path.Combine(group.PathToPresetsGroup, "good.lmp"), FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                storage.DeleteGroup(group);
+            }
+            Assert.True(Directory.Exists(group.PathToPresetsGroup));
         }
     }
 }
