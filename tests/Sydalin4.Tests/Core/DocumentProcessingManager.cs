@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Common.Core.Containers;
 using Common.Core.Interfaces;
@@ -27,10 +28,19 @@ namespace Sydalin4.Tests.Core
 
         private static Task<IRenderResult> NoRender => Task.FromResult<IRenderResult>(null);
 
+        /// <summary>
+        /// Operations sent in batches to the main queue.
+        /// </summary>
+        public int BatchedOperationsCount { get; private set; }
+
         public void Dispose() => StopProcessings();
         public void StopProcessings() => _main.StopProcessing();
         public void EnqueueOperationAllMain(ProcessingOperation operation) => _main.EnqueueOperation(operation);
-        public void EnqueueOperationsAllMain(IEnumerable<ProcessingOperation> operations) => _main.EnqueueOperations(operations);
+        public void EnqueueOperationsAllMain(IEnumerable<ProcessingOperation> operations)
+        {
+            BatchedOperationsCount += operations?.Count() ?? 0;
+            _main.EnqueueOperations(operations);
+        }
         public void EnqueueOperationMain(ProcessingOperation operation) => _main.EnqueueOperation(operation);
         public void EnqueueMainOperation(ProcessingOperation operation) => _main.EnqueueOperation(operation);
         public void EnqueueOperationFitToScreen(ProcessingOperation operation) => _main.EnqueueOperation(operation);

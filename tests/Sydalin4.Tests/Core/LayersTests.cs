@@ -24,5 +24,18 @@ namespace Sydalin4.Tests.Core
             Assert.Equal(new[] { baseLayer.ID }, document.Layers.Select(x => x.ID));
             Assert.Equal(4, document.HistoryService.GetHistoryList().Count());
         }
+
+        [Fact]
+        public void ForcedRenderAfterABatchSendsTheBatchOnce()
+        {
+            // As a document load does: the image's batch is sent, then the state is forced to render.
+            var core = new CoreDocument();
+            var processing = (DocumentProcessingManager)core.Document.ProcessingManager;
+            var sent = processing.BatchedOperationsCount;
+
+            core.LayersManager.ForceRenderCurrentStateWaitRenderAsync(core.Document, CancellationToken.None).Wait();
+
+            Assert.Equal(sent, processing.BatchedOperationsCount);
+        }
     }
 }

@@ -105,7 +105,11 @@ namespace Common.Core.Managers.Layers
         internal Task<IRenderResult[]> EndUpdateWaitRenderAsync(IImageDocument document, CancellationToken cancellationToken)
         {
             _countBatchUpdateMode = 0;
-            return RaiseLayerBatchOperationRequestedWaitRender(document, _batchUpdateQueue, cancellationToken);
+            // The sent batch is taken out, so a later call without a new batch does not send it
+            // again.
+            var operations = _batchUpdateQueue ?? new ConcurrentQueue<ProcessingOperation>();
+            _batchUpdateQueue = new ConcurrentQueue<ProcessingOperation>();
+            return RaiseLayerBatchOperationRequestedWaitRender(document, operations, cancellationToken);
         }
 
         /// <summary>
