@@ -29,13 +29,19 @@ namespace Sydalin4.Tests.Core
         private static Task<IRenderResult> NoRender => Task.FromResult<IRenderResult>(null);
 
         /// <summary>
-        /// Operations sent in batches to the main queue.
+        /// Operations sent in batches to the main queue, and one by one.
         /// </summary>
         public int BatchedOperationsCount { get; private set; }
 
+        public int SingleOperationsCount { get; private set; }
+
         public void Dispose() => StopProcessings();
         public void StopProcessings() => _main.StopProcessing();
-        public void EnqueueOperationAllMain(ProcessingOperation operation) => _main.EnqueueOperation(operation);
+        public void EnqueueOperationAllMain(ProcessingOperation operation)
+        {
+            SingleOperationsCount++;
+            _main.EnqueueOperation(operation);
+        }
         public void EnqueueOperationsAllMain(IEnumerable<ProcessingOperation> operations)
         {
             BatchedOperationsCount += operations?.Count() ?? 0;

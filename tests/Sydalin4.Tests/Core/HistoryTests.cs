@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using Common.Core.DataModels.History;
 using System.Threading;
 using Xunit;
 
@@ -27,10 +29,29 @@ namespace Sydalin4.Tests.Core
 
             history.RedoAsync(document, core.DeserializeSpecific, token).Wait();
             Assert.Equal(2, document.Layers.Count);
-            var last = (Common.Core.DataModels.History.HistoryStepInfo)history.GetHistoryList().First();
+            var last = (HistoryStepInfo)history.GetHistoryList().First();
             history.ToStepAsync(document, core.DeserializeSpecific, last.Guid, token).Wait();
             Assert.Equal("Sky", document.Layers.Last().Name);
             Assert.False(history.GetCanRedo());
+        }
+
+        [Fact]
+        public void EditsGoOnReachingTheEngineAfterAStepFailsToLoad()
+        {
+            var core = new CoreDocument();
+            var document = core.Document;
+            var token = CancellationToken.None;
+            document.LayersService.AddAdjustmentLayerAfterCurrent(document, token);
+            var damaged = (HistoryStepInfo)document.HistoryService.GetHistoryList().First();
+            document.LayersService.SetLayerName(document, document.CurrentLayer.ID, "Sky", token);
+            File.WriteAllText(document.CacheManager.GetNameHistoryStepFile(damaged.Guid), "<plist version=\"1.0\"><array/></plist>");
+
+            document.HistoryService.UndoAsync(document, core.DeserializeSpecific, token).Wait();
+            var processing = (DocumentProcessingManager)document.ProcessingManager;
+            var sent = processing.SingleOperationsCount + processing.BatchedOperationsCount;
+            document.LayersService.AddAdjustmentLayerAfterCurrent(document, token);
+
+            Assert.True(processing.SingleOperationsCount + processing.BatchedOperationsCount > sent);
         }
     }
 }

@@ -58,9 +58,11 @@ namespace Common.Core.Models.History {
                     document.HistoryService.DefaultStep, cancellationToken);
             }
 
-            // On failure the method returns while the UI and layers manager are still in the
-            // loading state entered above, since SetDocumentToNormalState is skipped.
+            // On failure the loading state entered above is left too, so the UI and the layers
+            // manager do not stay in it.
             if (result != DocumentErrorsEnum.OK) {
+                _uiController.StopHistoryStepChange();
+                await _layersManager.ForceRenderCurrentStateWaitRenderAsync(document, document.CancellationToken);
                 return result;
             }
 
