@@ -84,17 +84,16 @@ namespace Common.Core.Extensions
 
         public static string ToHashString(this DataNode dataNode)
         {
-            return dataNode.Value.ToString();
+            return System.Convert.ToBase64String(dataNode.Value);
         }
 
         public static string ToHashString(this ArrayNode arrayNode)
         {
-            // Items are joined without separators, so ["ab","c"] and ["a","bc"] produce the same
-            // text.
+            // Each item is written with its length first, so ["ab","c"] and ["a","bc"] differ.
             var sb = new StringBuilder();
             foreach (PNode node in arrayNode)
             {
-                sb.Append(node.ToHashString());
+                AppendPart(sb, node.ToHashString());
             }
             return sb.ToString();
         }
@@ -118,11 +117,16 @@ namespace Common.Core.Extensions
                 if (kv.Key == IdentifierFieldName)
                     continue;
 
-                sb.Append(kv.Key);
-                sb.Append(kv.Value.ToHashString());
+                AppendPart(sb, kv.Key);
+                AppendPart(sb, kv.Value.ToHashString());
             }
             resultHash = sb.ToString();
             return resultHash;
+        }
+
+        private static void AppendPart(StringBuilder sb, string part)
+        {
+            sb.Append(part.Length).Append(':').Append(part);
         }
     }
 }
