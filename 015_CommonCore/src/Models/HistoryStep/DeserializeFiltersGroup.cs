@@ -477,16 +477,15 @@ namespace Common.Core.Models.HistoryStep
 
             if (raw?.SubFilters != null)
             {
-                // The search stops at the first sub-filter holding all three flags; otherwise the
-                // values from the last sub-filter examined remain, which can be null even when an
-                // earlier sub-filter had the flag.
+                // Each flag is taken from the first sub-filter holding it, and the search stops
+                // once all three are found.
                 foreach (var subLayers in raw.SubFilters)
                 {
-                    autoLensCorrectionOn =
+                    autoLensCorrectionOn = autoLensCorrectionOn ??
                         subLayers.Effects.FirstOrDefault(y => y.ParamName == "AutoLensCorrectionOn");
-                    chromaticAberrationOn =
+                    chromaticAberrationOn = chromaticAberrationOn ??
                         subLayers.Effects.FirstOrDefault(y => y.ParamName == "ChromaticAberrationOn");
-                    defringeOn = subLayers.Effects.FirstOrDefault(y => y.ParamName == "DefringeOn");
+                    defringeOn = defringeOn ?? subLayers.Effects.FirstOrDefault(y => y.ParamName == "DefringeOn");
 
                     if (autoLensCorrectionOn != null && chromaticAberrationOn != null && defringeOn != null)
                     {

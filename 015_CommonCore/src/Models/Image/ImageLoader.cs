@@ -59,10 +59,10 @@ namespace Common.Core.Models.Image
 			cancellationToken.ThrowIfCancellationRequested();
 			var flags = CreateImageOpenFlags(isRawDevelopApply, isPreview, isFastRawPreview);
 			var sizeToLoad = GetSizeToFitImageToRequestedSize(imagePath, requestedSize);
-			// When the file is missing, imageResult is null and GetData is called on null.
+			// A missing file gives no thumbnail.
 			var imageResult = File.Exists(imagePath) ? _previewLoader.OpenThumbnail(imagePath, sizeToLoad, flags) : null;
 			cancellationToken.ThrowIfCancellationRequested();
-			return imageResult.GetData();
+			return imageResult?.GetData();
 		}
 
 		public ImageInfo CreateImageInfo(IMiplImage image, string path, CancellationToken token)
