@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Common.Core.Interfaces;
+using Common.Core.MiplModels;
+using Common.Core.Models;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.DataModels.Abstract;
 using Common.Infrastructure.Enums.Migration;
@@ -21,6 +24,7 @@ using Sydalin.DAM.Infrastructure.Common;
 using Sydalin.DAM.Infrastructure.Enums;
 using Sydalin.DAM.Infrastructure.Interfaces;
 using Sydalin.DAM.Onboarding.Models;
+using MiplWrapper;
 using Unity;
 using Xunit;
 
@@ -112,17 +116,26 @@ namespace Sydalin4.Tests.Catalog
         }
 
         /// <summary>
-        /// The catalog side as the program's container model registers it.
+        /// The catalog side as the program's container model registers it, once for the test run:
+        /// its singletons follow the program's events, so a second set would answer them too.
         /// </summary>
-        private static IUnityContainer RegisterCatalogSide()
+        internal static IUnityContainer RegisterCatalogSide()
         {
             TestEnvironment.EnsureInitialized();
             IUnityContainer container = IOContainer.Instance;
+            if (container.IsRegistered<IDBManager>())
+            {
+                return container;
+            }
+
             container.RegisterInstance<IDAMPathsProvider>(new TemporaryDAMPathsProvider());
             container.RegisterSingleton<IDAMSettings, DAMSettings>();
             container.RegisterSingleton<IDAMStateSettings, DAMStateSettings>();
             container.RegisterSingleton<IMigrator, DAMMigrator>();
             container.RegisterSingleton<ICatalogDialog, CatalogDialog>();
+            container.RegisterType<IResultFactory, ResultFactory>();
+            container.RegisterType<IMiplExifReader, MiplExifReader>();
+            container.RegisterType<IExifLoader, ExifLoader>();
             container.RegisterSingleton<IDBManager, DBManager>();
             container.RegisterSingleton<DBContext>();
             container.RegisterSingleton<INodeManager, NodeManager>();
