@@ -22,9 +22,9 @@ namespace System.Windows.Media.Imaging
 
         public static BitmapSource Create(int pixelWidth, int pixelHeight, double dpiX, double dpiY, PixelFormat pixelFormat, BitmapPalette palette, Array pixels, int stride)
         {
-            if (pixelFormat.BitsPerPixel != 32)
+            if (pixelFormat != PixelFormats.Bgra32)
             {
-                throw new NotSupportedException("The WPF test facade holds 32-bit pixels only.");
+                throw new NotSupportedException("The WPF test facade holds Bgra32 pixels only.");
             }
             var copy = new byte[pixelWidth * 4 * pixelHeight];
             for (int y = 0; y < pixelHeight; y++)

@@ -1,21 +1,16 @@
-// Test-only stand-in for WPF (PresentationCore) under Mono: converts between the 32-bit BGR
-// layouts only (Bgr32 gets opaque alpha; premultiplied pixels are kept as they are).
+// Test-only stand-in for WPF (PresentationCore) under Mono: every facade bitmap is Bgra32, so the
+// conversion is a copy; another format is refused.
 namespace System.Windows.Media.Imaging
 {
     public sealed class FormatConvertedBitmap : BitmapSource
     {
         public FormatConvertedBitmap(BitmapSource source, PixelFormat destinationFormat, BitmapPalette destinationPalette, double alphaThreshold)
         {
-            CopyFrom(source);
-            if (source.Format == PixelFormats.Bgr32 && destinationFormat != PixelFormats.Bgr32)
+            if (source.Format != destinationFormat)
             {
-                Pixels = (byte[])source.Pixels.Clone();
-                for (int index = 3; index < Pixels.Length; index += 4)
-                {
-                    Pixels[index] = 255;
-                }
+                throw new NotSupportedException("The WPF test facade holds Bgra32 pixels only.");
             }
-            Format = destinationFormat;
+            CopyFrom(source);
         }
     }
 }
