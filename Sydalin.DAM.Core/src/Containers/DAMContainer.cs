@@ -19,7 +19,8 @@ namespace Sydalin.DAM.Core.Containers
 
         public DAMContainer(IRenderManager renderManager, IDispatcher uiDispatcher, ITaskManager taskManager, DAMStorage storage,
             IImageLoader imageLoader, ILoadManager<SydalinImageDocument> loadManager, IDBManager dbManager, INodeManager nodeManager,
-            GalleryManager galleryManager, IImagesManager imagesManager, IFolderImporter folderImporter)
+            GalleryManager galleryManager, IImagesManager imagesManager, IFolderImporter folderImporter, IFilePathsModel blackListManager,
+            PreferredItemHeightManager preferredItemHeightManager)
             : base(renderManager, uiDispatcher, taskManager, storage, imageLoader, loadManager)
         {
             _dbManager = dbManager;
@@ -28,6 +29,8 @@ namespace Sydalin.DAM.Core.Containers
             GalleryManager = galleryManager;
             ImagesManager = imagesManager;
             FolderImporter = folderImporter;
+            BlackListManager = blackListManager;
+            PreferredItemHeightManager = preferredItemHeightManager;
         }
 
         public DAMStorage Storage { get; }
@@ -39,6 +42,13 @@ namespace Sydalin.DAM.Core.Containers
         public IImagesManager ImagesManager { get; }
 
         public IFolderImporter FolderImporter { get; }
+
+        /// <summary>
+        /// The image files that stopped the program while they were being opened.
+        /// </summary>
+        public IFilePathsModel BlackListManager { get; }
+
+        public PreferredItemHeightManager PreferredItemHeightManager { get; }
 
         /// <summary>
         /// Opens the catalog at the path the creator decides.

@@ -15,7 +15,6 @@ using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Interfaces.History;
 using Common.Core.Managers;
-using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Logics;
 using Common.Web.Interfaces;
 using DBCoreWinWrapper;
@@ -26,9 +25,12 @@ using Sydalin.Core.Managers;
 using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.DataModels;
 using Sydalin.DAM.Core.EventArgs;
+using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Interfaces.Managers;
+using Sydalin.DAM.Core.Managers;
 using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Storages;
+using Sydalin.DAM.Infrastructure.Interfaces;
 
 namespace Sydalin.DAM.Core.Documents
 {
@@ -47,21 +49,22 @@ namespace Sydalin.DAM.Core.Documents
         private readonly IImageLoader _imageLoader;
         private readonly ILoadManager<SydalinImageDocument> _loadManager;
         private readonly IBindManager _bindManager;
+        private readonly IFilePathsModel _blackListManager;
         private readonly ILayersManager _layersManager;
         private readonly IUIController _uiController;
         private readonly IAnalyticsHelper _analyticsHelper;
         private readonly IHistoryStepNamesProvider _stepNamesProvider;
         private readonly IFiltersInfo _filtersInfo;
-        private readonly IPathsProvider _pathsProvider;
+        private readonly IDAMPathsProvider _pathsProvider;
         private readonly FiltersPreviewCollection _previewCollection;
         private readonly HistoryManager _historyManager;
         private readonly IEventAggregator _eventAggregator;
         private int _loadNumber;
 
         public DAMLoader(DAMContainer container, DAMStorage storage, IDBManager dbManager, IImageLoader imageLoader,
-            ILoadManager<SydalinImageDocument> loadManager, IBindManager bindManager, ILayersManager layersManager, IUIController uiController,
+            ILoadManager<SydalinImageDocument> loadManager, IBindManager bindManager, IFilePathsModel blackListManager, ILayersManager layersManager, IUIController uiController,
             IAnalyticsHelper analyticsHelper, IHistoryStepNamesProvider stepNamesProvider, IFiltersInfo filtersInfo,
-            IHistoryStateLoader historyStateLoader, IPathsProvider pathsProvider, FiltersPreviewCollection previewCollection)
+            IHistoryStateLoader historyStateLoader, IDAMPathsProvider pathsProvider, FiltersPreviewCollection previewCollection)
         {
             _container = container;
             _storage = storage;
@@ -69,6 +72,7 @@ namespace Sydalin.DAM.Core.Documents
             _imageLoader = imageLoader;
             _loadManager = loadManager;
             _bindManager = bindManager;
+            _blackListManager = blackListManager;
             _layersManager = layersManager;
             _uiController = uiController;
             _analyticsHelper = analyticsHelper;
@@ -198,18 +202,34 @@ namespace Sydalin.DAM.Core.Documents
 
         private SydalinImageDocument CreateDocument(IDAMImageModel imageModel)
         {
-            return new SydalinImageDocument(imageModel.Guid, CreateProcessingManager(), new CacheManager(_pathsProvider, _previewCollection),
+            return new SydalinImageDocument(imageModel.Guid, CreateProcessingManager(), new DAMCacheManager(_pathsProvider, _previewCollection),
                 _layersManager, _historyManager, _container.RenderManager, _uiController, _analyticsHelper, _stepNamesProvider, _filtersInfo,
                 AppStorages.AppSettings.ProcessingSettings);
         }
 
         /// <summary>
-        /// An image never edited starts its history with the original image.
+        /// An image never edited starts its history with the original image. A file on the black
+        /// list is not read: it stopped the program before.
         /// </summary>
         private async Task LoadImageAsync(SydalinImageDocument document, IDAMImageModel imageModel)
         {
             CancellationToken token = document.CancellationToken;
-            IMiplImage image = _imageLoader.LoadImage(imageModel.FilePath, Size.Empty, token, AppStorages.AppSettings.IsRawDevelopApplyInLoadImage);
+            if (_blackListManager.Contains(imageModel.FilePath))
+            {
+                throw new FileLoadException("The program stopped while it was opening the image.", imageModel.FilePath);
+            }
+
+            IMiplImage image;
+            _blackListManager.AddFilePath(imageModel.FilePath);
+            try
+            {
+                image = _imageLoader.LoadImage(imageModel.FilePath, Size.Empty, token, AppStorages.AppSettings.IsRawDevelopApplyInLoadImage);
+            }
+            finally
+            {
+                _blackListManager.RemoveFilePath(imageModel.FilePath);
+            }
+
             if (image == null)
             {
                 throw new FileLoadException("The image file cannot be read.", imageModel.FilePath);

@@ -52,7 +52,15 @@ namespace Sydalin.DAM.Core.Settings
 
         public bool IsHistogramVisible => _isHistogramVisible;
 
-        public PreferredItemHeightEnum SelectedGalleryItemHeight => _selectedGalleryItemHeight;
+        public PreferredItemHeightEnum SelectedGalleryItemHeight
+        {
+            get => _selectedGalleryItemHeight;
+            set
+            {
+                _selectedGalleryItemHeight = value;
+                Save();
+            }
+        }
 
         public void Load()
         {

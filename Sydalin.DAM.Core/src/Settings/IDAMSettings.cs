@@ -20,7 +20,10 @@ namespace Sydalin.DAM.Core.Settings
 
         bool IsHistogramVisible { get; }
 
-        PreferredItemHeightEnum SelectedGalleryItemHeight { get; }
+        /// <summary>
+        /// The height of the gallery's thumbnails.
+        /// </summary>
+        PreferredItemHeightEnum SelectedGalleryItemHeight { get; set; }
 
         /// <summary>
         /// Reads the saved settings; values not saved yet keep their defaults.

@@ -10,7 +10,6 @@ using Common.Core.Containers.Models;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Managers;
 using Common.Core.Managers.SpecialProcessing;
-using Common.Infrastructure.ApplicationEnvironment;
 using Common.Web.Interfaces;
 using Common.Infrastructure.Interfaces.Dialogs;
 using Common.Infrastructure.DataModels.Abstract;
@@ -23,6 +22,7 @@ using Sydalin.DAM.Core;
 using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.DataModels;
 using Sydalin.DAM.Core.Documents;
+using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Interfaces.Managers;
 using Sydalin.DAM.Core.Logics;
 using Sydalin.DAM.Core.Managers;
@@ -48,6 +48,7 @@ namespace Sydalin4.Tests.Catalog
             container.RegisterSingleton<IHistoryStepNamesProvider, HistoryStepNamesProvider>();
             container.RegisterSingleton<ILoadManager<SydalinImageDocument>, SydalinLoadManager>();
             container.RegisterSingleton<IImagesManager, ImagesManager>();
+            container.RegisterSingleton<IFilePathsModel, FilesBlackListManager>();
             container.RegisterInstance<ITaskManager>(new TaskManager());
             container.RegisterSingleton<DAMStorage>();
             container.RegisterSingleton<DAMContainer>();
@@ -142,10 +143,10 @@ namespace Sydalin4.Tests.Catalog
         private class RenderlessDAMLoader : DAMLoader
         {
             public RenderlessDAMLoader(DAMContainer container, DAMStorage storage, IDBManager dbManager, IImageLoader imageLoader,
-                ILoadManager<SydalinImageDocument> loadManager, IBindManager bindManager, ILayersManager layersManager, IUIController uiController,
+                ILoadManager<SydalinImageDocument> loadManager, IBindManager bindManager, IFilePathsModel blackListManager, ILayersManager layersManager, IUIController uiController,
                 IAnalyticsHelper analyticsHelper, IHistoryStepNamesProvider stepNamesProvider, IFiltersInfo filtersInfo,
-                IHistoryStateLoader historyStateLoader, IPathsProvider pathsProvider, FiltersPreviewCollection previewCollection)
-                : base(container, storage, dbManager, imageLoader, loadManager, bindManager, layersManager, uiController, analyticsHelper,
+                IHistoryStateLoader historyStateLoader, IDAMPathsProvider pathsProvider, FiltersPreviewCollection previewCollection)
+                : base(container, storage, dbManager, imageLoader, loadManager, bindManager, blackListManager, layersManager, uiController, analyticsHelper,
                     stepNamesProvider, filtersInfo, historyStateLoader, pathsProvider, previewCollection)
             {
             }
