@@ -255,7 +255,8 @@ namespace Sydalin.DAM.Core.Documents
             }
 
             document.HistoryService.CreateDefaultStep();
-            List<HistoryStepInfo> steps = states.Select(state => CreateStep(document, state)).ToList();
+            string resourcesFolder = _pathsProvider.GetAppResourcePath();
+            List<HistoryStepInfo> steps = states.Select(state => CreateStep(document, state, resourcesFolder)).ToList();
             document.HistoryService.CreateHistory(steps, (int)currentStateIndex);
             document.SetSaveCheckPoint();
             HistoryStepInfo currentStep = document.HistoryService.CurrentHistoryStep;
@@ -279,14 +280,31 @@ namespace Sydalin.DAM.Core.Documents
             }
         }
 
-        private static HistoryStepInfo CreateStep(SydalinImageDocument document, IDBImageStateData state)
+        /// <summary>
+        /// The files the state uses come back from the catalog's resources folder into the
+        /// document's cache.
+        /// </summary>
+        private static HistoryStepInfo CreateStep(SydalinImageDocument document, IDBImageStateData state, string resourcesFolder)
         {
             if (!state.IsOriginal)
             {
                 File.WriteAllText(document.CacheManager.GetNameHistoryStepFile(state.Guid), state.Data);
             }
 
-            ResourcesInfo resources = new ResourcesInfo(document.ImagePath, state.ResourcesNames?.Select(name => name.WinPath));
+            List<string> cachedFiles = new List<string>();
+            foreach (OSPath resourceName in state.ResourcesNames ?? new List<OSPath>())
+            {
+                string keptFile = Path.Combine(resourcesFolder, resourceName.WinPath);
+                string cachedFile = Path.Combine(document.CacheManager.ResourcesPath, resourceName.WinPath);
+                if (File.Exists(keptFile) && !File.Exists(cachedFile))
+                {
+                    File.Copy(keptFile, cachedFile);
+                }
+
+                cachedFiles.Add(cachedFile);
+            }
+
+            ResourcesInfo resources = new ResourcesInfo(document.ImagePath, cachedFiles);
             return new HistoryStepInfo(state.Guid, state.Name, string.Empty, resources, state.CropInfo, (ImageOrientationEnum)state.ImageOrientation,
                 state.Hash, state.IsOriginal);
         }

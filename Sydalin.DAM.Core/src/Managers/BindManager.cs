@@ -8,22 +8,26 @@ using Sydalin.Core.Documents;
 using Sydalin.DAM.Core.Interfaces.Managers;
 using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Storages;
+using Sydalin.DAM.Infrastructure.Interfaces;
 
 namespace Sydalin.DAM.Core.Managers
 {
     /// <summary>
     /// Writes the edit history of the document in the editor to the catalog, as the states of its
-    /// image: each history step with its saved state, oldest first, and the step in use.
+    /// image: each history step with its saved state, oldest first, and the step in use. The files
+    /// a state uses (masks, textures) are kept in the catalog's resources folder under their names.
     /// </summary>
     public class BindManager : IBindManager
     {
         private readonly DAMStorage _storage;
         private readonly IDBManager _dbManager;
+        private readonly IDAMPathsProvider _pathsProvider;
 
-        public BindManager(DAMStorage storage, IDBManager dbManager)
+        public BindManager(DAMStorage storage, IDBManager dbManager, IDAMPathsProvider pathsProvider)
         {
             _storage = storage;
             _dbManager = dbManager;
+            _pathsProvider = pathsProvider;
         }
 
         /// <summary>
@@ -49,7 +53,7 @@ namespace Sydalin.DAM.Core.Managers
             List<IDBImageStateData> states = document.HistoryService.GetHistoryList()
                 .Reverse()
                 .Cast<HistoryStepInfo>()
-                .Select(step => (IDBImageStateData)CreateState(document.CacheManager, step))
+                .Select(step => (IDBImageStateData)CreateState(document.CacheManager, step, _pathsProvider.GetAppResourcePath()))
                 .ToList();
             _dbManager.SetImageStates(image, states, document.HistoryService.GetIndexOfCurrentHistoryStep());
             document.SetSaveCheckPoint();
@@ -58,8 +62,18 @@ namespace Sydalin.DAM.Core.Managers
         /// <summary>
         /// The original image's step has no state file: its state is the document's default one.
         /// </summary>
-        private static DBImageStateData CreateState(ICacheManager cacheManager, HistoryStepInfo step)
+        private static DBImageStateData CreateState(ICacheManager cacheManager, HistoryStepInfo step, string resourcesFolder)
         {
+            Directory.CreateDirectory(resourcesFolder);
+            foreach (string cachedFile in step.Resources.CachedFilesNames.Where(File.Exists))
+            {
+                string keptFile = Path.Combine(resourcesFolder, Path.GetFileName(cachedFile));
+                if (!File.Exists(keptFile))
+                {
+                    File.Copy(cachedFile, keptFile);
+                }
+            }
+
             string stateFile = cacheManager.GetNameHistoryStepFile(step.Guid);
             return new DBImageStateData
             {
@@ -70,7 +84,7 @@ namespace Sydalin.DAM.Core.Managers
                 IsOriginal = step.IsOriginal,
                 CropInfo = step.SerializedCropNode ?? string.Empty,
                 ImageOrientation = (long)step.ImageOrientation,
-                ResourcesNames = step.Resources.CachedFilesNames.Select(name => new OSPath(name)).ToList()
+                ResourcesNames = step.Resources.CachedFilesNames.Select(name => new OSPath(Path.GetFileName(name))).ToList()
             };
         }
     }
