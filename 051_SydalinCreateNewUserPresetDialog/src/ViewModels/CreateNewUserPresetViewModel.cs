@@ -82,6 +82,8 @@ namespace Sydalin.CreateNewUserPresetDialog.ViewModels
                     _namePreset = value;
 
                     RaisePropertyChanged(nameof(NamePreset));
+                    // The OK button follows the name as it is typed.
+                    _createNewPresetCommand?.RaiseCanExecuteChanged();
                 }
             }
         }
@@ -210,8 +212,8 @@ namespace Sydalin.CreateNewUserPresetDialog.ViewModels
 
         /// <summary>
         /// This is the CanExecute check for the OK button. Empty or whitespace-only names are
-        /// rejected. WPF re-queries it only when RaiseCanExecuteChanged is called, which
-        /// UpdateNamePreset does.
+        /// rejected. WPF re-queries it only when RaiseCanExecuteChanged is called, which the
+        /// NamePreset setter does.
         /// </summary>
         private bool CanSaveNewUserPreset()
         {

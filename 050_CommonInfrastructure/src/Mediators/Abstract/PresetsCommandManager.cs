@@ -11,7 +11,7 @@ namespace Common.Infrastructure.Mediators.Abstract
         /// <summary>
         /// The parameter is a preset name and a favorite flag.
         /// </summary>
-        public abstract ParametricCommandMediator<(string name, bool isFavorite)> CreatePreset { get; protected set; }
+        public abstract ParametricCommandMediator<(string name, bool isSaveDcp)> CreatePreset { get; protected set; }
 
         public abstract CommandMediator SelectNext { get; protected set; }
 

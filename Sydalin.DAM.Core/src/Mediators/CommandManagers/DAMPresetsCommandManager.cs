@@ -13,7 +13,7 @@ namespace Sydalin.DAM.Core.Mediators.CommandManagers
 
         public override ParametricCommandMediator<int> SelectGroup { get; protected set; } = new ParametricCommandMediator<int>();
 
-        public override ParametricCommandMediator<(string name, bool isFavorite)> CreatePreset { get; protected set; } = new ParametricCommandMediator<(string name, bool isFavorite)>();
+        public override ParametricCommandMediator<(string name, bool isSaveDcp)> CreatePreset { get; protected set; } = new ParametricCommandMediator<(string name, bool isSaveDcp)>();
 
         public override CommandMediator SelectNext { get; protected set; } = new CommandMediator();
 
