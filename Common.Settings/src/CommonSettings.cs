@@ -34,6 +34,7 @@ namespace Common.Settings
         private string _lightroomPath;
         private string _defaultWorkspaceId;
         private string _customSkyTexture;
+        private int _lastSelectedGroupPresetId;
 
         public string SelectedBackgroundColor { get; set; } = BackgroundColorList.DefaultColor.ToString();
 
@@ -84,6 +85,26 @@ namespace Common.Settings
         {
             get => _customSkyTexture;
             set => Set(ref _customSkyTexture, value);
+        }
+
+        /// <summary>
+        /// The look group shown last; 0 until one is chosen, and then the edition's default group
+        /// is shown.
+        /// </summary>
+        public int LastSelectedGroupPresetId
+        {
+            get => _lastSelectedGroupPresetId;
+            set => Set(ref _lastSelectedGroupPresetId, value);
+        }
+
+        public int GetLastSelectedGroupPresetId()
+        {
+            return LastSelectedGroupPresetId > 0 ? LastSelectedGroupPresetId : ApplicationHelper.Instance.AppInfo.DefaultPresetGroupId;
+        }
+
+        public void SetLastSelectedGroupPresetId(int idGroup)
+        {
+            LastSelectedGroupPresetId = idGroup;
         }
 
         public string GetCustomSkyTexture()

@@ -14,7 +14,6 @@ using Unity;
 using Common.Core.Containers;
 using Common.Core.DataModels;
 using Common.Core.DataModels.Parameters;
-using Common.Core.DataModels.PresetPackages;
 using Common.Core.Enums;
 using Common.Core.Events.DocumentEvents;
 using Common.Core.Events.HistoryEvents;
@@ -24,7 +23,6 @@ using Common.Core.Interfaces.Filters;
 using Common.Core.Interfaces.Settings;
 using Common.Core.Models.Document;
 using Common.Core.Models.Presets;
-using Common.Core.Models.View;
 
 using Common.Files.Helpers;
 
@@ -46,7 +44,7 @@ using Common.PresetsList.ViewModels;
 using Common.Settings;
 
 using TranslatorExtension = Common.Localizer.Helpers.TranslatorExtension;
-using AppSettings = Common.Core.Containers.AppStorages.AppSettings;
+using static Common.Core.Containers.AppStorages;
 using IOContainer = Common.Infrastructure.ApplicationEnvironment.IOContainer;
 using Common.PresetsList.Models.Interfaces;
 
@@ -241,9 +239,9 @@ namespace Common.PresetsList.Models
                 }
             }
 
-            // Converts the fractional amount to a percentage and truncates it. For example, 0.75
-            // gives 75 and 0.999 gives 99.
-            return (int)(amount * 100);
+            // Converts the fractional amount to a percentage, rounded as the look item rounds it.
+            // For example, 0.75 gives 75 and 0.57 gives 57.
+            return (int)Math.Round(amount * 100);
         }
 
         public Task PresetSelectedAsync(IFiltersGroupDTO selectedItem)
@@ -258,9 +256,9 @@ namespace Common.PresetsList.Models
             }
             // Applying a preset from any other view first switches to the filters list. The
             // preview-image view is the exception and stays in place.
-            if (_currentView != NavigationToViewEnum.FiltersList && _currentView != NavigationToViewEnum.PreviewImage)
+            if (_currentView != NavigationToViewEnum.Preview && _currentView != NavigationToViewEnum.Preview)
             {
-                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.FiltersList);
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
             }
 
             try
@@ -345,7 +343,7 @@ namespace Common.PresetsList.Models
                 _isPresetsPanelVisible = isVisible;
                 if (isVisible)
                 {
-                    if (_currentView == NavigationToViewEnum.PreviewImage)
+                    if (_currentView == NavigationToViewEnum.Preview)
                     {
                         RaiseSetPreviewWithoutPresetAndUpdatePresetForPreview(_previewImageModel);
                     }
@@ -420,7 +418,7 @@ namespace Common.PresetsList.Models
                 return;
             }
 
-            if (_currentView == NavigationToViewEnum.PreviewImage)
+            if (_currentView == NavigationToViewEnum.Preview)
             {
                 // Nothing is built until the preview image has been decoded.
                 if (previewImageModel.PreviewMiplImage == null)
@@ -453,7 +451,7 @@ namespace Common.PresetsList.Models
             // The state may have changed during the delay.
             if (previewImageModel.PreviewCancellationToken.IsCancellationRequested 
                 || !previewImageModel.IsGeneratePresetsForPreview
-                || _currentView != NavigationToViewEnum.PreviewImage)
+                || _currentView != NavigationToViewEnum.Preview)
             {
                 return;
             }
@@ -555,7 +553,7 @@ namespace Common.PresetsList.Models
             }
             // The group list is refreshed and listeners are told only when the import actually
             // added something.
-            if (addPresetGroupResult.AddPresetsResult != AddPresetsResultEnum.Nothing)
+            if (addPresetGroupResult.AddPresetsResult != AddPresetsResultEnum.None)
             {
                 PresetsGroupChangedParameters parameters = new PresetsGroupChangedParameters(addPresetGroupResult.GroupID, addPresetGroupResult.AddPresetsResult, GetGroups(), filePath);
                 RaiseGroupPresetChanged(parameters);
@@ -590,7 +588,7 @@ namespace Common.PresetsList.Models
             // group. Otherwise the selection is kept.
             PresetsGroupChangedParameters parameters = new PresetsGroupChangedParameters(
                 group.Id == _idGroupSelected ? ApplicationHelper.Instance.AppInfo.DefaultPresetGroupId : _idGroupSelected,
-                AddPresetsResultEnum.Nothing,
+                AddPresetsResultEnum.None,
                 GetGroups(),
                 string.Empty);
             RaiseGroupPresetChanged(parameters);

@@ -126,7 +126,7 @@ namespace Common.PresetsList.ViewModels
         private void OnPresetAdded()
         {
             // A newly added look is in the user group, so that group is selected and announced.
-            if (SelectGroupInUi((int)GroupPresets.UserPresets))
+            if (SelectGroupInUi((int)GroupPresets.User))
             {
                 RaiseSelectedGroupChanged(SelectedGroup.IdGroup);
             }
@@ -149,7 +149,7 @@ namespace Common.PresetsList.ViewModels
 					SelectGroup(GroupPresets.WildAurora);
 					break;
 				case (int)LoupedeckParameter.Favorites:
-					SelectGroup(GroupPresets.UserPresets);
+					SelectGroup(GroupPresets.User);
 					break;
 				default:
 					// Any other value is taken as a zero-based position in the list; out-of-range
@@ -200,7 +200,7 @@ namespace Common.PresetsList.ViewModels
 
 		private void RaiseSelectedGroupChanged(int idGroup)
 		{
-			if (idGroup == (int)GroupPresets.CustomerPresets)
+			if (idGroup == (int)GroupPresets.More)
 			{
 				// The "get more" entry is not a real group: it opens the web page and the
 				// selection goes back to the previous group.
@@ -245,7 +245,7 @@ namespace Common.PresetsList.ViewModels
 			else
 			{
 				// With no earlier selection, the Favorites group is the default.
-				SelectGroupInUi((int)GroupPresets.Favorites);
+				SelectGroupInUi((int)GroupPresets.Favorite);
 			}
 
 			// The restored or default selection becomes the fallback for the "get more" entry.

@@ -5,6 +5,7 @@ using Common.Infrastructure.MenuItems;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Common.PresetsList.Models.Interfaces;
 using Common.PresetsList.Views;
 using Prism.Commands;

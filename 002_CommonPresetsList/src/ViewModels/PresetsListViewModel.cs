@@ -13,6 +13,7 @@ using Common.Infrastructure.Mediators.Abstract;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Common.PresetsList.Models.Interfaces;
 using Common.PresetsList.Views;
 using Common.Settings;
@@ -194,7 +195,7 @@ public class PresetsListViewModel : ObservableItem
 
     // Characters that are illegal in a file name are replaced before the model renames the file,
     // and the cleaned name is what the item shows.
-    var newName = renameViewModel.Name.ReplaceIllegalChartersInPresetName();
+    var newName = NamingHelper.ReplaceIllegalChartersInPresetName(renameViewModel.Name);
     var renamed = _presetsListModel.RenamePreset(itemViewModel.Model, newName);
     if (renamed)
     {
@@ -376,8 +377,8 @@ public class PresetsListViewModel : ObservableItem
     if (parameters != null && SelectedItem != null)
     {
       // The filters report the amount as a fraction and the item keeps a percentage: 0.75 becomes
-      // 75, and the cast drops any remainder.
-      SelectedItem.Amount = (int)(parameters.Amount * 100);
+      // 75, rounded as the item rounds it (0.57 becomes 57).
+      SelectedItem.Amount = (int)Math.Round(parameters.Amount * 100);
     }
   }
 
@@ -519,11 +520,11 @@ public class PresetsListViewModel : ObservableItem
     {
       switch (param.AddPresetsResult)
       {
-        case AddPresetsResultEnum.IncompatibleSydalin:
+        case AddPresetsResultEnum.NoneOfPresetsAdded:
           message = TranslatorExtension.Translate("We’re sorry, but these Looks are not compatible with <AppName>");
           break;
 
-        case AddPresetsResultEnum.PartiallyIncompatibleSydalin:
+        case AddPresetsResultEnum.SomeOfPresetsAdded:
           message = TranslatorExtension.Translate("We’re sorry, but some of these Looks are not compatible with <AppName>");
           break;
 

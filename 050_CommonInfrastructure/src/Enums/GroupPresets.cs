@@ -23,6 +23,11 @@ namespace Common.Infrastructure.Enums
         /// <summary>
         /// Mirrors EPG_MORE_PRESETS
         /// </summary>
-        More
+        More,
+
+        /// <summary>
+        /// A built-in group of the Aurora HDR edition; no group of this program has the id.
+        /// </summary>
+        WildAurora = 100
 	}
 }

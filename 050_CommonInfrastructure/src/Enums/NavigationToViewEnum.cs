@@ -61,6 +61,7 @@ namespace Common.Infrastructure.Enums
         Effects = 51,
         Paint = 52,
         Mask = 53,
-        Webp = 54
+        Webp = 54,
+        WeatherEnhancer = 62
     }
 }

@@ -3,7 +3,6 @@ using Common.Core.Interfaces.Filters;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics.Loggers;
 using Common.Plugin;
-using Common.Plugin.Extensions;
 using Common.PresetsList.Models.Interfaces;
 using Common.PresetsList.ViewModels;
 

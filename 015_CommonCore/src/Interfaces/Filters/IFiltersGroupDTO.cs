@@ -46,5 +46,7 @@ namespace Common.Core.Interfaces.Filters
         IFilterDTO FindFilter(uint filterID);
 
         IFilterDTO FindFilter(FilterType filterType);
+
+        bool GetIsAnyFilterChanged();
     }
 }
