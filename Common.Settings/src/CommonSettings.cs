@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Media;
 using System.Xml.Serialization;
+using Common.Files.Export;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Events;
 using Common.Infrastructure.Logics;
@@ -105,6 +106,17 @@ namespace Common.Settings
         public void SetLastSelectedGroupPresetId(int idGroup)
         {
             LastSelectedGroupPresetId = idGroup;
+        }
+
+        /// <summary>
+        /// The parameters of the last export, the start of the next one.
+        /// </summary>
+        public ExportParameters ExportParameters { get; set; } = new ExportParameters();
+
+        public void SaveExportParameters(ExportParameters parameters)
+        {
+            ExportParameters = parameters;
+            Save();
         }
 
         public string GetCustomSkyTexture()

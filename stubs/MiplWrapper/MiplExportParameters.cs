@@ -1,5 +1,5 @@
 // Stand-in for the native image engine's export parameters; the file format follows the extension
-// of FileName.
+// of FileName, Quality (1 to 100) is the JPEG quality.
 namespace MiplWrapper
 {
     public class MiplExportParameters
@@ -7,5 +7,7 @@ namespace MiplWrapper
         public string FileName { get; set; }
 
         public string OriginalFileName { get; set; }
+
+        public int Quality { get; set; } = 100;
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the native image engine's file writer: System.Drawing writes the format that the
-// file extension names (jpg, png, tif, bmp, gif); layers go into one multi-page TIFF.
+// file extension names (jpg at the parameters' quality, png, tif, bmp, gif); layers go into one
+// multi-page TIFF.
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -42,7 +43,11 @@ namespace MiplWrapper
                 .ToList();
             try
             {
-                if (bitmaps.Count == 1)
+                if (bitmaps.Count == 1 && format.Equals(ImageFormat.Jpeg))
+                {
+                    SaveJpeg(bitmaps[0], parameters.FileName, parameters.Quality);
+                }
+                else if (bitmaps.Count == 1)
                 {
                     bitmaps[0].Save(parameters.FileName, format);
                 }
@@ -76,6 +81,16 @@ namespace MiplWrapper
                     return ImageFormat.Gif;
                 default:
                     return null;
+            }
+        }
+
+        private static void SaveJpeg(Bitmap bitmap, string fileName, int quality)
+        {
+            var encoder = ImageCodecInfo.GetImageEncoders().First(codec => codec.FormatID == ImageFormat.Jpeg.Guid);
+            using (var parameters = new EncoderParameters(1))
+            {
+                parameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)quality);
+                bitmap.Save(fileName, encoder, parameters);
             }
         }
 

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
+using MiplWrapper;
 
 namespace Common.Core.Interfaces
 {
@@ -8,5 +11,11 @@ namespace Common.Core.Interfaces
     public interface IExportManager
     {
         event Action ExportProsessingFinished;
+
+        /// <summary>
+        /// Writes the document's picture at the given size, with a sharpening filter of the given
+        /// values added to the layer (none when null); blocks until the file is written.
+        /// </summary>
+        void ExportImage(MiplExportParameters parameters, Size size, ILayer layer, List<KeyValuePair<string, double>> effectsForSharpen);
     }
 }

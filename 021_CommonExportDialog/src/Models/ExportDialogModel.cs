@@ -17,8 +17,8 @@ using Common.Infrastructure.DataModels;
 using Common.Plugin;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
-using Common.Infrastructure.Events.ExportEvents;
-using Common.Infrastructure.Events.UIEvents;
+using static Common.Infrastructure.Events.ExportEvents;
+using static Common.Infrastructure.Events.UIEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Logics.Loggers;
@@ -116,7 +116,7 @@ namespace Common.ExportDialog.Models
 
         public void CloseDialog()
         {
-            RaiseExportFinished(ExportResultEnum.Cancelled);
+            RaiseExportFinished(ExportResultEnum.CancelledByUser);
         }
 
         public async Task ExportImage(IExportInformationProvider infoProvider, ExportParameters parameters, bool isPluginMode)
@@ -234,6 +234,14 @@ namespace Common.ExportDialog.Models
             // The settings saved are those of the first file, not the last.
             ExportParameters lastParam = fileExportParameters.First().Parameters;
             CommonSettings.Instance.SaveExportParameters(lastParam);
+
+            // A batch the user cancelled is reported as cancelled, not as done.
+            if (token.IsCancellationRequested)
+            {
+                RaiseHideProgress();
+                RaiseExportFinished(ExportResultEnum.CancelledByUser);
+                return;
+            }
 
             RaiseExportFinishedEvents();
         }
@@ -359,7 +367,7 @@ namespace Common.ExportDialog.Models
         private void RaiseExportFinishedEvents()
         {
             RaiseHideProgress();
-            RaiseExportFinished(ExportResultEnum.Success);
+            RaiseExportFinished(ExportResultEnum.Ok);
         }
 
         private void RaiseExportFinished(ExportResultEnum exportResult)

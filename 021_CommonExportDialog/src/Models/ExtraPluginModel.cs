@@ -2,8 +2,11 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Common.Core.Interfaces;
+using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Extensions;
 using Common.Plugin;
+using Unity;
+using Size = System.Drawing.Size;
 
 namespace Common.ExportDialog.Models
 {
@@ -77,8 +80,20 @@ namespace Common.ExportDialog.Models
             return true;
         }
 
+        /// <summary>
+        /// The plugin's result comes back as a new image layer named after the plugin, above the
+        /// current one.
+        /// </summary>
         private void AddImageLayerAfterCurrent(string path, string pluginTitle, CancellationToken cancellationToken)
         {
+            var document = _infoProvider.Document;
+            if (document == null)
+            {
+                return;
+            }
+
+            var image = IOContainer.Instance.Resolve<IImageLoader>().LoadImage(path, Size.Empty, cancellationToken, false);
+            document.LayersService.AddImageLayerAfterCurrent(document, image, pluginTitle, path, cancellationToken);
         }
 
     }

@@ -72,9 +72,9 @@ namespace Common.ExportDialog.ViewModels
         /// These three are read from permissions on every get and never raise PropertyChanged, so a
         /// permission change shows only after the view reads them again.
         /// </summary>
-        public bool IsColorSpaceVisible => ApplicationHelper.Instance.IsEnabled(PermissionEnum.ExportColorSpace);
-        public bool IsResizeVisible => ApplicationHelper.Instance.IsEnabled(PermissionEnum.ExportResize);
-        public bool IsSharpenVisible => ApplicationHelper.Instance.IsEnabled(PermissionEnum.ExportSharpen);
+        public bool IsColorSpaceVisible => ApplicationHelper.Instance.IsEnabled(PermissionEnum.ExportNotOnlysRGB);
+        public bool IsResizeVisible => ApplicationHelper.Instance.IsEnabled(PermissionEnum.ResizeOnExport);
+        public bool IsSharpenVisible => ApplicationHelper.Instance.IsEnabled(PermissionEnum.SharpenOnExport);
 
         /// <summary>
         /// Maps a format to the quality, TIFF-options and resolution flags; PNG and any unlisted
@@ -84,14 +84,14 @@ namespace Common.ExportDialog.ViewModels
         {
             switch (fileFormat)
             {
-                case FileFormats.Jpg:
-                case FileFormats.Pdf:
+                case FileFormats.JPEG:
+                case FileFormats.PDF:
                     SetValues(true, false, true);
                     break;
-                case FileFormats.Png:
+                case FileFormats.PNG:
                     SetValues(false, false, false);
                     break;
-                case FileFormats.Tiff:
+                case FileFormats.TIFF:
                     SetValues(false, true, true);
                     break;
                 default:

@@ -207,16 +207,16 @@ namespace Common.ExportDialog.ViewModels
 
             switch (_resizeType)
             {
-                case ResizeTypes.None:
+                case ResizeTypes.ActualSize:
                     SetActualSize();
                     break;
-                case ResizeTypes.Long:
+                case ResizeTypes.LongEdge:
                     SetLongEdge();
                     break;
-                case ResizeTypes.Short:
+                case ResizeTypes.ShortEdge:
                     SetShortEdge();
                     break;
-                case ResizeTypes.Dimensions:
+                case ResizeTypes.ExplicitDimensions:
                     SetDimensions();
                     break;
             }
@@ -295,8 +295,8 @@ namespace Common.ExportDialog.ViewModels
             bool isWidthMore = _widthOriginal > _heightOriginal;
 
             // Long on a wide image, or Short on a tall or square one, means EdgeSize is the width.
-            if (_resizeType == ResizeTypes.Long && isWidthMore ||
-                _resizeType == ResizeTypes.Short && !isWidthMore)
+            if (_resizeType == ResizeTypes.LongEdge && isWidthMore ||
+                _resizeType == ResizeTypes.ShortEdge && !isWidthMore)
             {
                 size = CalculateSizeByWidth(_edgeSize);
             }
@@ -316,14 +316,13 @@ namespace Common.ExportDialog.ViewModels
 
         /// <summary>
         /// Width follows from height and is capped at MaxEdgeSize; with ratio 1.333 a height of
-        /// 3000 gives a width of 4000.
+        /// 3000 gives a width of 4000. A capped width brings the height down with it: 4000x2000
+        /// with a height of 10000 gives 15000x7500.
         /// </summary>
         private Size CalculateSizeByHeight(int height)
         {
             int calculatedWidth = Math.Min(Convert.ToInt32(height * _ratio), MaxEdgeSize);
-            // The clamp checks the current _width, not calculatedWidth, so it applies only once
-            // the width already equals MaxEdgeSize.
-            int calculatedHeight = _width == MaxEdgeSize ? Convert.ToInt32(_width / _ratio) : height;
+            int calculatedHeight = calculatedWidth == MaxEdgeSize ? Convert.ToInt32(calculatedWidth / _ratio) : height;
 
             return new Size(calculatedWidth, calculatedHeight);
         }
@@ -331,7 +330,8 @@ namespace Common.ExportDialog.ViewModels
         private Size CalculateSizeByWidth(int width)
         {
             int calculatedWidth = Math.Min(Convert.ToInt32(width / _ratio), MaxEdgeSize);
-            int calculatedHeight = _height == MaxEdgeSize ? Convert.ToInt32(_height * _ratio) : width;
+            // A capped height brings the width down with it, as in CalculateSizeByHeight.
+            int calculatedHeight = calculatedWidth == MaxEdgeSize ? Convert.ToInt32(calculatedWidth * _ratio) : width;
 
             // The arguments are passed in swapped order, so Width receives the value built from
             // `width` and Height the value built from `width / _ratio`.
