@@ -69,5 +69,6 @@ namespace Common.Infrastructure.Enums
         Retouch = 59,
         Selection = 60,
         FaceTune = 61
+        WeatherEnhancer = 62
     }
 }
