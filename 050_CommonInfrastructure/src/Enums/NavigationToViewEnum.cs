@@ -68,7 +68,7 @@ namespace Common.Infrastructure.Enums
         Blur = 58,
         Retouch = 59,
         Selection = 60,
-        FaceTune = 61
+        FaceTune = 61,
         WeatherEnhancer = 62
     }
 }
