@@ -136,9 +136,9 @@ namespace Sydalin4.Tests.Catalog
         }
 
         /// <summary>
-        /// Mono's WindowsBase has no Freezable, so the engine's renders (bitmaps frozen for the UI
-        /// thread) cannot run here: the documents get the processing manager of preset previews,
-        /// which renders nothing.
+        /// The renders draw histograms and bitmaps with WPF, which Mono has only the test facade's
+        /// few types of: the documents get the processing manager of preset previews, which
+        /// renders nothing.
         /// </summary>
         private class RenderlessDAMLoader : DAMLoader
         {
