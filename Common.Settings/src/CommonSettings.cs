@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Media;
 using System.Xml.Serialization;
+using Common.Files.Export;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Events;
 using Common.Infrastructure.Logics;
@@ -34,6 +35,7 @@ namespace Common.Settings
         private string _lightroomPath;
         private string _defaultWorkspaceId;
         private string _customSkyTexture;
+        private int _lastSelectedGroupPresetId;
 
         public string SelectedBackgroundColor { get; set; } = BackgroundColorList.DefaultColor.ToString();
 
@@ -84,6 +86,37 @@ namespace Common.Settings
         {
             get => _customSkyTexture;
             set => Set(ref _customSkyTexture, value);
+        }
+
+        /// <summary>
+        /// The look group shown last; 0 until one is chosen, and then the edition's default group
+        /// is shown.
+        /// </summary>
+        public int LastSelectedGroupPresetId
+        {
+            get => _lastSelectedGroupPresetId;
+            set => Set(ref _lastSelectedGroupPresetId, value);
+        }
+
+        public int GetLastSelectedGroupPresetId()
+        {
+            return LastSelectedGroupPresetId > 0 ? LastSelectedGroupPresetId : ApplicationHelper.Instance.AppInfo.DefaultPresetGroupId;
+        }
+
+        public void SetLastSelectedGroupPresetId(int idGroup)
+        {
+            LastSelectedGroupPresetId = idGroup;
+        }
+
+        /// <summary>
+        /// The parameters of the last export, the start of the next one.
+        /// </summary>
+        public ExportParameters ExportParameters { get; set; } = new ExportParameters();
+
+        public void SaveExportParameters(ExportParameters parameters)
+        {
+            ExportParameters = parameters;
+            Save();
         }
 
         public string GetCustomSkyTexture()

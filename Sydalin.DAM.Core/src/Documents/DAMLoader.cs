@@ -15,7 +15,6 @@ using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Interfaces.History;
 using Common.Core.Managers;
-using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Logics;
 using Common.Web.Interfaces;
 using DBCoreWinWrapper;
@@ -26,9 +25,12 @@ using Sydalin.Core.Managers;
 using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.DataModels;
 using Sydalin.DAM.Core.EventArgs;
+using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Interfaces.Managers;
+using Sydalin.DAM.Core.Managers;
 using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Storages;
+using Sydalin.DAM.Infrastructure.Interfaces;
 
 namespace Sydalin.DAM.Core.Documents
 {
@@ -47,21 +49,22 @@ namespace Sydalin.DAM.Core.Documents
         private readonly IImageLoader _imageLoader;
         private readonly ILoadManager<SydalinImageDocument> _loadManager;
         private readonly IBindManager _bindManager;
+        private readonly IFilePathsModel _blackListManager;
         private readonly ILayersManager _layersManager;
         private readonly IUIController _uiController;
         private readonly IAnalyticsHelper _analyticsHelper;
         private readonly IHistoryStepNamesProvider _stepNamesProvider;
         private readonly IFiltersInfo _filtersInfo;
-        private readonly IPathsProvider _pathsProvider;
+        private readonly IDAMPathsProvider _pathsProvider;
         private readonly FiltersPreviewCollection _previewCollection;
         private readonly HistoryManager _historyManager;
         private readonly IEventAggregator _eventAggregator;
         private int _loadNumber;
 
         public DAMLoader(DAMContainer container, DAMStorage storage, IDBManager dbManager, IImageLoader imageLoader,
-            ILoadManager<SydalinImageDocument> loadManager, IBindManager bindManager, ILayersManager layersManager, IUIController uiController,
+            ILoadManager<SydalinImageDocument> loadManager, IBindManager bindManager, IFilePathsModel blackListManager, ILayersManager layersManager, IUIController uiController,
             IAnalyticsHelper analyticsHelper, IHistoryStepNamesProvider stepNamesProvider, IFiltersInfo filtersInfo,
-            IHistoryStateLoader historyStateLoader, IPathsProvider pathsProvider, FiltersPreviewCollection previewCollection)
+            IHistoryStateLoader historyStateLoader, IDAMPathsProvider pathsProvider, FiltersPreviewCollection previewCollection)
         {
             _container = container;
             _storage = storage;
@@ -69,6 +72,7 @@ namespace Sydalin.DAM.Core.Documents
             _imageLoader = imageLoader;
             _loadManager = loadManager;
             _bindManager = bindManager;
+            _blackListManager = blackListManager;
             _layersManager = layersManager;
             _uiController = uiController;
             _analyticsHelper = analyticsHelper;
@@ -198,18 +202,34 @@ namespace Sydalin.DAM.Core.Documents
 
         private SydalinImageDocument CreateDocument(IDAMImageModel imageModel)
         {
-            return new SydalinImageDocument(imageModel.Guid, CreateProcessingManager(), new CacheManager(_pathsProvider, _previewCollection),
+            return new SydalinImageDocument(imageModel.Guid, CreateProcessingManager(), new DAMCacheManager(_pathsProvider, _previewCollection),
                 _layersManager, _historyManager, _container.RenderManager, _uiController, _analyticsHelper, _stepNamesProvider, _filtersInfo,
                 AppStorages.AppSettings.ProcessingSettings);
         }
 
         /// <summary>
-        /// An image never edited starts its history with the original image.
+        /// An image never edited starts its history with the original image. A file on the black
+        /// list is not read: it stopped the program before.
         /// </summary>
         private async Task LoadImageAsync(SydalinImageDocument document, IDAMImageModel imageModel)
         {
             CancellationToken token = document.CancellationToken;
-            IMiplImage image = _imageLoader.LoadImage(imageModel.FilePath, Size.Empty, token, AppStorages.AppSettings.IsRawDevelopApplyInLoadImage);
+            if (_blackListManager.Contains(imageModel.FilePath))
+            {
+                throw new FileLoadException("The program stopped while it was opening the image.", imageModel.FilePath);
+            }
+
+            IMiplImage image;
+            _blackListManager.AddFilePath(imageModel.FilePath);
+            try
+            {
+                image = _imageLoader.LoadImage(imageModel.FilePath, Size.Empty, token, AppStorages.AppSettings.IsRawDevelopApplyInLoadImage);
+            }
+            finally
+            {
+                _blackListManager.RemoveFilePath(imageModel.FilePath);
+            }
+
             if (image == null)
             {
                 throw new FileLoadException("The image file cannot be read.", imageModel.FilePath);
@@ -235,7 +255,8 @@ namespace Sydalin.DAM.Core.Documents
             }
 
             document.HistoryService.CreateDefaultStep();
-            List<HistoryStepInfo> steps = states.Select(state => CreateStep(document, state)).ToList();
+            string resourcesFolder = _pathsProvider.GetAppResourcePath();
+            List<HistoryStepInfo> steps = states.Select(state => CreateStep(document, state, resourcesFolder)).ToList();
             document.HistoryService.CreateHistory(steps, (int)currentStateIndex);
             document.SetSaveCheckPoint();
             HistoryStepInfo currentStep = document.HistoryService.CurrentHistoryStep;
@@ -259,14 +280,31 @@ namespace Sydalin.DAM.Core.Documents
             }
         }
 
-        private static HistoryStepInfo CreateStep(SydalinImageDocument document, IDBImageStateData state)
+        /// <summary>
+        /// The files the state uses come back from the catalog's resources folder into the
+        /// document's cache.
+        /// </summary>
+        private static HistoryStepInfo CreateStep(SydalinImageDocument document, IDBImageStateData state, string resourcesFolder)
         {
             if (!state.IsOriginal)
             {
                 File.WriteAllText(document.CacheManager.GetNameHistoryStepFile(state.Guid), state.Data);
             }
 
-            ResourcesInfo resources = new ResourcesInfo(document.ImagePath, state.ResourcesNames?.Select(name => name.WinPath));
+            List<string> cachedFiles = new List<string>();
+            foreach (OSPath resourceName in state.ResourcesNames ?? new List<OSPath>())
+            {
+                string keptFile = Path.Combine(resourcesFolder, resourceName.WinPath);
+                string cachedFile = Path.Combine(document.CacheManager.ResourcesPath, resourceName.WinPath);
+                if (File.Exists(keptFile) && !File.Exists(cachedFile))
+                {
+                    File.Copy(keptFile, cachedFile);
+                }
+
+                cachedFiles.Add(cachedFile);
+            }
+
+            ResourcesInfo resources = new ResourcesInfo(document.ImagePath, cachedFiles);
             return new HistoryStepInfo(state.Guid, state.Name, string.Empty, resources, state.CropInfo, (ImageOrientationEnum)state.ImageOrientation,
                 state.Hash, state.IsOriginal);
         }

@@ -1,0 +1,71 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using Common.Core.Enums;
+using Common.Core.Interfaces;
+using Common.Core.Interfaces.Presets;
+using Common.Infrastructure.Enums;
+using PListNet;
+using Unity;
+using Xunit;
+
+namespace Sydalin4.Tests.Core
+{
+    public class PresetTests
+    {
+        [Fact]
+        public void LookIsSavedAndReadBackWithItsFilters()
+        {
+            var core = new CoreDocument();
+            var document = core.Document;
+            core.LayersManager.AddFilter(document, document.CurrentLayer.ID, FilterType.BrightnessContrast);
+            var storage = core.Container.Resolve<IPresetsStorage>();
+
+            var saved = storage.AddNewPreset("Warm {evening}", document.CurrentLayer.FiltersGroup.Clone(), 0.8);
+
+            Assert.NotNull(saved);
+            Assert.True(File.Exists(saved.PresetFilePath));
+            var read = storage.GetPresetFromFile(saved.PresetFilePath, saved.Name, 2);
+            Assert.Equal(saved.Uuid, read.Uuid);
+            Assert.Equal(FilterType.BrightnessContrast, read.Filters.Single().FilterType);
+            Assert.Equal(saved.Filters.Single().BlendMode.ToString(), read.Filters.Single().BlendMode.ToString());
+        }
+
+        [Fact]
+        public void PackWithOneBadLookKeepsItsGroupAndAFolderInUseIsNotDeleted()
+        {
+            var core = new CoreDocument();
+            var storage = core.Container.Resolve<IPresetsStorage>();
+            var look = core.Document.CurrentLayer.FiltersGroup.Clone();
+            look.Name = "Good";
+            look.Uuid = "6f1c";
+            look.GroupIdentifier = "Pack";
+            var pack = Path.Combine(core.Folder, "pack.mplumpack");
+            using (var zip = ZipFile.Open(pack, ZipArchiveMode.Create))
+            {
+                // Files at the top load before composite folders: a good look, then a bad one.
+                using (var stream = zip.CreateEntry("good.lmp").Open())
+                {
+                    PList.Save(core.Container.Resolve<IPresetSerializer>().Serialize(look, 1, core.Folder).Preset, stream, PListFormat.Xml);
+                }
+                using (var writer = new StreamWriter(zip.CreateEntry("bad.lmp/preset.lmp").Open()))
+                {
+                    writer.Write("not a look");
+                }
+            }
+
+            var result = storage.AddNewGroup(pack);
+
+            Assert.Equal(AddPresetsResultEnum.SomeOfPresetsAdded, result.AddPresetsResult);
+            Assert.Single(storage.GetPresetsGroup(result.GroupID));
+            var group = storage.GetGroups().Single(x => x.Id == result.GroupID);
+            // Files of the top folder are listed before those of its subfolders, so the file in
+            // use is not the last one looked at.
+            using (File.Open(Path.Combine(group.PathToPresetsGroup, "good.lmp"), FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                storage.DeleteGroup(group);
+            }
+            Assert.True(Directory.Exists(group.PathToPresetsGroup));
+        }
+    }
+}
