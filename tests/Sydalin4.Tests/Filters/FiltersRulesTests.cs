@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Windows;
+using Common.ExportDialog.Helpers;
+using Common.ExportDialog.ViewModels;
+using Common.Filters.Helpers;
+using Common.OverwriteDialog.Enums;
+using Sydalin4.Tests.Core;
+using Xunit;
+
+namespace Sydalin4.Tests.Filters
+{
+    public class FiltersRulesTests
+    {
+        /// <summary>
+        /// The curve reaches its last knot also when that knot sits on the last sample but one,
+        /// and a single knot gives a flat curve.
+        /// </summary>
+        [Fact]
+        public void TheSplineCurveHoldsItsEndKnotsAndASingleKnotIsFlat()
+        {
+            var curve = SplineHelper.CreateSplineCurve(new List<Point> { new Point(0, 0), new Point(9, 9) }, 10);
+            Assert.Equal(0.9, curve[9], 6);
+            Assert.Equal(0.9, curve[10], 6);
+            Assert.Equal(0.5, curve[5], 6);
+
+            var flat = SplineHelper.CreateSplineCurve(new List<Point> { new Point(5, 4) }, 10);
+            Assert.All(flat, value => Assert.Equal(0.4, value, 6));
+        }
+
+        /// <summary>
+        /// An export size over the cap is brought down along both edges, keeping the proportions.
+        /// </summary>
+        [Fact]
+        public void AResizePastTheCapKeepsTheProportions()
+        {
+            var wide = new ResizeParametersViewModel(4000, 2000) { Height = 10000 };
+            Assert.Equal(15000, wide.Width);
+            Assert.Equal(7500, wide.Height);
+            Assert.True(wide.CanExport());
+
+            var tall = new ResizeParametersViewModel(2000, 4000) { Width = 10000 };
+            Assert.Equal(7500, tall.Width);
+            Assert.Equal(15000, tall.Height);
+
+            var small = new ResizeParametersViewModel(4000, 3000) { Height = 1500 };
+            Assert.Equal(2000, small.Width);
+        }
+
+        /// <summary>
+        /// An export path: a missing folder is made; an existing file is overwritten, kept beside
+        /// or skipped as the user's standing answer says.
+        /// </summary>
+        [Fact]
+        public void TheExportPathFollowsTheOverwriteAnswer()
+        {
+            CoreDocument.InitAppStorages();
+            var folder = Path.Combine(TestEnvironment.AppDataFolder, "export-paths");
+            var path = Path.Combine(folder, "photo.jpg");
+
+            Assert.True(new ExportPathValidator(FileOverwriteEnum.Ask).ValidateExportPath(path, out var created));
+            Assert.Equal(path, created);
+            Assert.True(Directory.Exists(folder));
+            File.WriteAllText(path, string.Empty);
+
+            Assert.True(new ExportPathValidator(FileOverwriteEnum.AlwaysOverwrite).ValidateExportPath(path, out var overwritten));
+            Assert.Equal(path, overwritten);
+            Assert.True(new ExportPathValidator(FileOverwriteEnum.KeepBothAlways).ValidateExportPath(path, out var beside));
+            Assert.NotEqual(path, beside);
+            Assert.Equal(folder, Path.GetDirectoryName(beside));
+            Assert.False(File.Exists(beside));
+            Assert.False(new ExportPathValidator(FileOverwriteEnum.SkipAll).ValidateExportPath(path, out var skipped));
+            Assert.Null(skipped);
+        }
+    }
+}
