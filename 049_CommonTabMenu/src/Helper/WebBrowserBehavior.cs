@@ -6,6 +6,8 @@ using System.Windows.Interactivity;
 
 namespace Common.TabMenu.Helper
 {
+    using WebBrowser = System.Windows.Controls.WebBrowser;
+
     public class WebBrowserBehavior : Behavior<WebBrowser>
     {
         protected override void OnAttached()

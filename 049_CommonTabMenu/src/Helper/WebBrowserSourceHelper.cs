@@ -4,6 +4,8 @@ using System.Windows.Controls;
 
 namespace Common.TabMenu.Helper
 {
+    using WebBrowser = System.Windows.Controls.WebBrowser;
+
     public class WebBrowserSourceHelper
     {
         public static readonly DependencyProperty LinkSourceProperty =

@@ -2,8 +2,8 @@ using Common.Core.Interfaces;
 using Common.Files.Export;
 using Common.Infrastructure.DataModels;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Events.ExportEvents;
-using Common.Infrastructure.Events.UIEvents;
+using static Common.Infrastructure.Events.ExportEvents;
+using static Common.Infrastructure.Events.UIEvents;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Logics.Loggers;
 using Common.Localizer.Helpers;
@@ -110,7 +110,7 @@ namespace Common.TabMenu.Models
                     ExportParameters.GetDefaultParameters(CommonSettings.Instance.ExportParameters,
                         document.ImageStorage.ImageInfo.CurrentImageSize);
                 parameters.FlipRotateInfo = document.FlipRotateImageManager.FlipRotateInfo;
-                parameters.FileFormat = Infrastructure.DataModels.Export.Enums.FileFormats.Jpeg;
+                parameters.FileFormat = Infrastructure.DataModels.Export.Enums.FileFormats.JPEG;
                 parameters.ExportFilePath = _tempFilePath;
 
                 exportResult = await SaveImageJpgAsync(document, parameters, document.LayersManager,
@@ -121,7 +121,7 @@ namespace Common.TabMenu.Models
                 var parameters = ExportParameters.GetDefaultParameters(CommonSettings.Instance.ExportParameters,
                     new System.Drawing.Size(provider.OriginalImageWidth, provider.OriginalImageHeight));
                 parameters.FlipRotateInfo = provider.FlipRotateInfo;
-                parameters.FileFormat = Infrastructure.DataModels.Export.Enums.FileFormats.Jpeg;
+                parameters.FileFormat = Infrastructure.DataModels.Export.Enums.FileFormats.JPEG;
                 parameters.ExportFilePath = _tempFilePath;
                 var layersManager = provider.GetLayersManager();
                 var exportManager = provider.GetExportManager();

@@ -214,7 +214,7 @@ namespace Common.TabMenu.Models
         {
             switch (ApplicationHelper.Instance.AppInfo.ApplicationID)
             {
-                case ApplicationIDEnum.Sydalin:
+                case ApplicationIDEnum.Sydalin3:
                     _appId = "YOUR_TWITTER_APP_ID";
                     _appSecret = "YOUR_TWITTER_APP_SECRET";
                     break;

@@ -5,7 +5,6 @@ using System.Windows.Media.Imaging;
 using Common.Core.Interfaces;
 using Common.Infrastructure.Common;
 using Common.Infrastructure.Extensions;
-using Common.Infrastructure.Settings;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.TabMenu.Models;

@@ -1,6 +1,5 @@
 using Common.Core.Interfaces;
 using Common.Infrastructure.Extensions;
-using Common.Infrastructure.Managers;
 using Common.MVVM;
 using Common.TabMenu.Models;
 using Common.TabMenu.Views;

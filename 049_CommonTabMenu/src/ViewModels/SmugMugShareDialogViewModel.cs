@@ -10,6 +10,7 @@ using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics.Loggers;
 using Common.Localizer.Helpers;
 using Common.MVVM;
+using Common.MVVM.Extensions;
 using Common.TabMenu.DataModels;
 using Common.TabMenu.Models;
 using Common.TabMenu.Views;

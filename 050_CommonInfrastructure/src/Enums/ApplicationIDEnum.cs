@@ -13,5 +13,7 @@ namespace Common.Infrastructure.Enums
         Sydalin4 = 4,
         AdobePs = 5,
         WorkspaceEditor = 6,
+        SydalinBusiness = 7,
+        SydalinPhotoshopPlugin = 8,
     }
 }
