@@ -1,5 +1,5 @@
 using System;
-using Sydalin.DAM.Core.DAMEvents;
+using static Sydalin.DAM.Core.DAMEvents;
 using Sydalin.DAM.Core.DataModels;
 using Common.Infrastructure.Logics;
 using Prism.Events;

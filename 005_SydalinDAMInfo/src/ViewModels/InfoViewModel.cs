@@ -427,17 +427,16 @@ namespace Sydalin.DAM.Info.ViewModels
         }
 
         /// <summary>
-        /// A lifted comparison with null gives false. With no selected image every flag is
-        /// therefore false ("not empty"), and the formatters print zero-based values such as "ISO
-        /// 0" instead of "-".
+        /// A lifted comparison with null gives false, so the test is "not above zero": with no
+        /// selected image every flag is true ("empty") and the formatters print "-".
         /// </summary>
         private void SetIsAttributesEmpty()
         {
-            ISOIsEmpty = SelectedImage?.ImageAttributesModel.ISO <= 0;
-            ApertureIsEmpty = SelectedImage?.ImageAttributesModel.Aperture <= 0;
-            ExposureValueIsEmpty = SelectedImage?.ImageAttributesModel.ExposureValue <= 0;
-            FocalLengthIsEmpty = SelectedImage?.ImageAttributesModel.FocalLength <= 0;
-            ShutterSpeedIsEmpty = SelectedImage?.ImageAttributesModel.ShutterSpeed <= 0;
+            ISOIsEmpty = !(SelectedImage?.ImageAttributesModel.ISO > 0);
+            ApertureIsEmpty = !(SelectedImage?.ImageAttributesModel.Aperture > 0);
+            ExposureValueIsEmpty = !(SelectedImage?.ImageAttributesModel.ExposureValue > 0);
+            FocalLengthIsEmpty = !(SelectedImage?.ImageAttributesModel.FocalLength > 0);
+            ShutterSpeedIsEmpty = !(SelectedImage?.ImageAttributesModel.ShutterSpeed > 0);
         }
 
         /// <summary>
