@@ -14,7 +14,7 @@ namespace Common.Infrastructure.Enums
         AdobePs = 5,
         WorkspaceEditor = 6,
         BellerioAurora = 7,
-        SydalinBusiness = 7,
-        SydalinPhotoshopPlugin = 8,
+        SydalinBusiness = 8,
+        SydalinPhotoshopPlugin = 9,
     }
 }
