@@ -34,13 +34,13 @@ using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Logics;
 using Sydalin.DAM.Core.Migration;
+using Sydalin.DAM.Core.Mediators;
 using Sydalin.DAM.Infrastructure.Interfaces;
-using Sydalin.WebView.Helpers;
 using MiplWrapper;
 using SharpGL.WPF;
 using Unity;
 using CommandMediatorContainer = Common.Infrastructure.Mediators.CommandMediatorContainer;
-using DAMSettings = Sydalin.DAM.Core.Settings.SettingsProvider.DAMSettings;
+using static Sydalin.DAM.Core.Settings.SettingsProvider;
 using Common.Infrastructure.Interfaces.Migration;
 using Common.Infrastructure.DataModels.Migration;
 using Common.Update;
@@ -132,7 +132,7 @@ namespace Common.App
 
                 // ConfigureAwait(true) keeps the continuation on the UI thread for the log call
                 // that follows.
-                await _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.AppBitness, LicenseChecker.Instance.IsTrial, Translator.Instance.GetCurrentCulture().Name, "").ConfigureAwait(true);
+                await _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LanguageOnStartup, LicenseChecker.Instance.IsTrial, Translator.Instance.GetCurrentCulture().Name, "").ConfigureAwait(true);
 
                 Log.Info($"{applicationName ?? "Application"} started.");
             }
@@ -274,7 +274,7 @@ namespace Common.App
             {
                 // The crash is tagged as an image-loading crash only when a document path is
                 // known.
-                tag = new ExceptionTag(CrashType.LoadingImage, path);
+                tag = new ExceptionTag(CrashType.ErrorTypeImageLoad, path);
             }
 
             SentryLogger.CaptureUnhandledException(exc, tag);
@@ -301,7 +301,7 @@ namespace Common.App
             var timeTillStartDuration = DateTime.UtcNow - _appStartUtc;
             // This is not awaited. The duration runs from field initialisation to first load, e.g.
             // 3.2 s.
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.Timing_Performance_Time_to_completely_lo, LicenseChecker.Instance.IsTrial, timeTillStartDuration, "");
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.UILoadedTime, LicenseChecker.Instance.IsTrial, timeTillStartDuration, "");
 
             CloseSplashScreen();
         }
@@ -326,10 +326,10 @@ namespace Common.App
             AppStorages.AppSettings = new AppSettings()
             {
                 ProcessingSettings = new ProcessingSettings(
-                    primaryColor: System.Drawing.Color.FromArgb(0x212121),
-                    imageExtension: ".lmp",
-                    imagePackageExtension: ".mplumpack",
-                    selectColor: System.Drawing.Color.FromArgb(0x454545)),
+                    histogramBackground: System.Drawing.Color.FromArgb(0x212121),
+                    presetFileExtension: ".lmp",
+                    presetGroupFileExtension: ".mplumpack",
+                    curvesBackground: System.Drawing.Color.FromArgb(0x454545)),
                 IsRawDevelopApplyInLoadImage = false,
                 IsRightPanelNavigationExtended = true,
                 IsBackgroundSelectionDisabled = true,

@@ -14,6 +14,7 @@ using Common.Core.Models.Filters;
 using Common.Core.Models.History;
 using Common.Core.Models.Image;
 using Common.Core.Models.Presets;
+using Common.Core.Processing.Presets;
 using Common.Core.MiplModels;
 using Common.Core.Services;
 using Common.Core.Storages;

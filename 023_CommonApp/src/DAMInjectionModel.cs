@@ -24,7 +24,7 @@ using Sydalin.DAM.Gallery.Interfaces;
 using Sydalin.DAM.Gallery.MenuItems.Image;
 using Sydalin.DAM.Infrastructure.Interfaces;
 using Sydalin.DAM.TopMenu.ViewModels;
-using Sydalin.Filters.Models.Factories;
+using Sydalin4.Filters.Factories;
 using Common.Core.Interfaces.Settings;
 using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Logics;

@@ -37,7 +37,7 @@ using Sydalin.DAM.Gallery.Menu.Images;
 using Sydalin.DAM.Gallery.MenuItems;
 using Sydalin.DAM.Gallery.MenuItems.GalleryHeader.Filtering;
 using Sydalin.DAM.Gallery.MenuItems.Providers;
-using Sydalin.DAM.Gallery.VIewModels;
+using Sydalin.DAM.Gallery.ViewModels;
 using Sydalin.DAM.Infrastructure.Common;
 using Sydalin.DAM.Infrastructure.Interfaces;
 using Sydalin.DAM.Library.ViewModels;

@@ -7,7 +7,7 @@ using Common.App.Helpers;
 using Common.App.ViewModels;
 using Common.Infrastructure.DataModels.Migration;
 using Common.Native.Helpers;
-using DAMSettings = Sydalin.DAM.Core.Settings.SettingsProvider.DAMSettings;
+using static Sydalin.DAM.Core.Settings.SettingsProvider;
 using Point = System.Windows.Point;
 
 namespace Common.App

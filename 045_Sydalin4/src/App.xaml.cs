@@ -41,7 +41,7 @@ namespace Sydalin4
         {
             const int productCatalogVersion = 5;
             // The version comes from the entry assembly and is null when there is none.
-            return new ApplicationInfo(ResourceAssembly.GetName().Name, "Sydalin4", ApplicationIDEnum.Sydalin4, ApplicationTypeEnum.StandAlone, BundleIdEnum.SYDALIN_REFINE, Assembly.GetEntryAssembly()?.GetName().Version, productCatalogVersion);
+            return new ApplicationInfo(ResourceAssembly.GetName().Name, "Sydalin4", ApplicationIDEnum.Sydalin4, ApplicationTypeEnum.Normal, BundleIdEnum.Sydalin4, Assembly.GetEntryAssembly()?.GetName().Version, productCatalogVersion);
         }
 
         protected override void InitUrls() => UrlManager.Init(new Sydalin4OnlineUrls());

@@ -47,7 +47,7 @@ namespace Sydalin4.TopToolBar.Models
             // Only the menu flag is turned back on here; once cleared, the three action flags stay
             // false after leaving these screens.
             this.IsMenuEnabled = true;
-            if (model == NavigationToViewEnum.Image || 
+            if (model == NavigationToViewEnum.Preview || 
                 model == NavigationToViewEnum.OrganizeSingleImage || 
                 model == NavigationToViewEnum.MonitorSingleImage||
                 model == NavigationToViewEnum.VirtualFolderEditor)

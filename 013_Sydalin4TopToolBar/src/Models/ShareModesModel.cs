@@ -1,7 +1,7 @@
 using System;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events.Navigation;
-using Common.Infrastructure.Events.ShareEvents;
+using static Common.Infrastructure.Events.ShareEvents;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Prism.Events;

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Sydalin.DAM.Core.DAMEvents;
+using static Sydalin.DAM.Core.DAMEvents;
 using Sydalin.DAM.Core.DataModels;
 using Sydalin.DAM.Core.EventArgs;
 using Sydalin.DAM.Core.Interfaces;
@@ -9,8 +9,8 @@ using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Events.PanelsVisibility;
-using Common.Infrastructure.Events.TopToolbarEnabledEvents;
-using Common.Infrastructure.Events.ZoomEvents;
+using static Common.Infrastructure.Events.TopToolbarEnabledEvents;
+using static Common.Infrastructure.Events.ZoomEvents;
 using Common.Infrastructure.Common.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Logics.Special;
@@ -113,7 +113,7 @@ namespace Sydalin4.TopToolBar.Models
         public void PresetsPanelVisibilityChange(bool? isChecked)
         {
             _mediatorContainer.PanelsVisibilityCommands.PresetsPanelVisibilityChange.Execute();
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetsPanelTopToolBarButtonPressed, LicenseChecker.Instance.IsTrial, isChecked.GetValueOrDefault()).DontAwait();
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.PresetsPanelStateChanged, LicenseChecker.Instance.IsTrial, isChecked.GetValueOrDefault()).DontAwait();
         }
 
         public void LibraryIsCheckedChanged(bool isChecked)
@@ -203,11 +203,11 @@ namespace Sydalin4.TopToolBar.Models
             var currentView = NavigationManager.Instance.GetCurrentModule();
             switch (currentView)
             {
-                case NavigationToViewEnum.Library:
+                case NavigationToViewEnum.Gallery:
                 case NavigationToViewEnum.Crop:
                 case NavigationToViewEnum.Adjust:
                 case NavigationToViewEnum.Export:
-                case NavigationToViewEnum.Masking:
+                case NavigationToViewEnum.Mask:
                 case NavigationToViewEnum.DAMImport:
                 case NavigationToViewEnum.Preferences:
                 case NavigationToViewEnum.Print:
@@ -215,7 +215,7 @@ namespace Sydalin4.TopToolBar.Models
                 case NavigationToViewEnum.AddMaskFromFilter:
                     return false;
                 default:
-                    return ApplicationHelper.Instance.IsEnabled(PermissionEnum.Presets);
+                    return ApplicationHelper.Instance.IsEnabled(PermissionEnum.HidePresetsList);
             }
         }
 
@@ -229,11 +229,11 @@ namespace Sydalin4.TopToolBar.Models
 
             switch (currentView)
             {
-                case NavigationToViewEnum.Library:
+                case NavigationToViewEnum.Gallery:
                 case NavigationToViewEnum.Crop:
                 case NavigationToViewEnum.Adjust:
                 case NavigationToViewEnum.Export:
-                case NavigationToViewEnum.Masking:
+                case NavigationToViewEnum.Mask:
                 case NavigationToViewEnum.DAMImport:
                 case NavigationToViewEnum.Preferences:
                 case NavigationToViewEnum.Print:
@@ -241,7 +241,7 @@ namespace Sydalin4.TopToolBar.Models
                 case NavigationToViewEnum.AddMaskFromFilter:
                     return false;
                 default:
-                    return ApplicationHelper.Instance.IsEnabled(PermissionEnum.AdvancedAdjustments);
+                    return ApplicationHelper.Instance.IsEnabled(PermissionEnum.ShowRightPanel);
             }
         }
 
@@ -474,7 +474,7 @@ namespace Sydalin4.TopToolBar.Models
                         _isEnabledShare = true;
                         _isCropButtonVisible = false;
                         break;
-                    case NavigationToViewEnum.Library:
+                    case NavigationToViewEnum.Gallery:
                         _isEnabledShare = false;
                         break;
                     case NavigationToViewEnum.Export:
@@ -488,11 +488,11 @@ namespace Sydalin4.TopToolBar.Models
                         _isAllButtonEnabled = false;
                         _isEnabledShare = false;
                         break;
-                    case NavigationToViewEnum.Edit:
+                    case NavigationToViewEnum.Preview:
                         ImageCompareVisibilityChangedAction?.Invoke(true);
                         QuickPreviewVisibilityChangedAction?.Invoke(true);
                         _isPanelsViewButtonVisible = true;
-                        _isPresetsPanelButtonVisible = ApplicationHelper.Instance.IsEnabled(PermissionEnum.Presets);
+                        _isPresetsPanelButtonVisible = ApplicationHelper.Instance.IsEnabled(PermissionEnum.HidePresetsList);
                         _isFullScreenEnabled = true;
                         _isAllButtonEnabled = true;
                         // Cropping is never enabled for images in the trash folder.
@@ -504,7 +504,7 @@ namespace Sydalin4.TopToolBar.Models
                         _isAllButtonEnabled = true;
                         _isEnabledCrop = isCurrentNodeTrash == false;
                         _isPanelsViewButtonVisible = true;
-                        _isPresetsPanelButtonVisible = ApplicationHelper.Instance.IsEnabled(PermissionEnum.Presets);
+                        _isPresetsPanelButtonVisible = ApplicationHelper.Instance.IsEnabled(PermissionEnum.HidePresetsList);
                         _isCatalogNavigationEnabled = false;
                         _isRightPanelModuleChangeEnabled = false;
                         _isLibraryPanelChangeEnabled = false;
@@ -517,7 +517,7 @@ namespace Sydalin4.TopToolBar.Models
                         _isAllButtonEnabled = true;
                         _isEnabledCrop = isCurrentNodeTrash == false;
                         _isPanelsViewButtonVisible = true;
-                        _isPresetsPanelButtonVisible = ApplicationHelper.Instance.IsEnabled(PermissionEnum.Presets);
+                        _isPresetsPanelButtonVisible = ApplicationHelper.Instance.IsEnabled(PermissionEnum.HidePresetsList);
                         _isCatalogNavigationEnabled = false;
                         _isRightPanelModuleChangeEnabled = false;
                         _isLibraryPanelChangeEnabled = false;
@@ -529,13 +529,13 @@ namespace Sydalin4.TopToolBar.Models
                         _isAllButtonEnabled = true;
                         _isEnabledCrop = isCurrentNodeTrash == false;
                         _isPanelsViewButtonVisible = true;
-                        _isPresetsPanelButtonVisible = ApplicationHelper.Instance.IsEnabled(PermissionEnum.Presets);
+                        _isPresetsPanelButtonVisible = ApplicationHelper.Instance.IsEnabled(PermissionEnum.HidePresetsList);
                         _isCatalogNavigationEnabled = false;
                         _isRightPanelModuleChangeEnabled = false;
                         _isLibraryPanelChangeEnabled = false;
                         _isEnabledShare = false;
                         break;
-                    case NavigationToViewEnum.Masking:
+                    case NavigationToViewEnum.Mask:
                         _isEnabledCompare = false;
                         _isLeftPanelVisible = false;
                         _isEnabledCrop = isCurrentNodeTrash == false;

@@ -2,8 +2,8 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Mediators;
 using Common.Infrastructure.Events;
-using Common.Infrastructure.Events.PopupEvents;
-using Common.Infrastructure.Events.ExportEvents;
+using static Common.Infrastructure.Events.PopupEvents;
+using static Common.Infrastructure.Events.ExportEvents;
 using Sydalin.DAM.Core.Containers;
 using System;
 using Common.Infrastructure.Logics;
@@ -75,11 +75,11 @@ namespace Sydalin4.TopToolBar.Models
 
         public void FitToScreen()
         {
-            _container.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.FitToScreen);
+            _container.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.Fit);
         }
         public void Zoom100()
         {
-            _container.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.OneHundredPercent);
+            _container.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.Zoom100);
         }
 
         public void ZoomValueChange(double value)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using Common.Infrastructure;
+using ApplicationEnvironment = Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.MenuItems;
 using Common.Infrastructure.Mediators;
 using Common.Infrastructure.Logics.Special;
@@ -8,6 +9,7 @@ using Common.Licensing.Models;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Common.MVVM.DataModels.Abstract;
 using Common.Web.Interfaces;
 using Sydalin.DAM.Core.Mediators;
@@ -164,7 +166,7 @@ namespace Sydalin4.TopToolBar.ViewModels
         {
             var command = _damMediatorContainer.NodeCommands.AddRefFolder;
             command.Execute(null as FolderNodeModel);
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.LR_AddReferenceFolder, LicenseChecker.Instance.IsTrial);
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.ToolbarAddRefFolder, LicenseChecker.Instance.IsTrial);
         }
 
         private bool AddReferencedFolderCommandCanExecute()

@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using Common.Infrastructure.Enums;
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Common.MVVM.DataModels.Abstract;
 using Common.Infrastructure.MenuItems;
 using Common.Localizer.Helpers;
@@ -139,7 +140,7 @@ namespace Sydalin4.TopToolBar.ViewModels
         /// </summary>
         private void OnModuleChanged(NavigationToViewEnum view)
         {
-            if(view == NavigationToViewEnum.Library)
+            if(view == NavigationToViewEnum.Gallery)
             {
                 PanelsList = GetGalleryPanelsVisibilityMenu();
             }

@@ -5,6 +5,7 @@ using Common.Infrastructure.MenuItems;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Common.MVVM.DataModels.Abstract;
 using Sydalin4.TopToolBar.Models;
 using Prism.Commands;

@@ -1,28 +1,18 @@
 using System;
 using Unity;
 using Sydalin.Core.Containers;
-using Sydalin.Core.Extensions;
 using Sydalin.DAM.Core.Containers;
-using Sydalin.DAM.Core.DAMEvents;
+using static Sydalin.DAM.Core.DAMEvents;
 using Sydalin.DAM.Core.DataModels;
 using Sydalin.DAM.Core.Enums;
 using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Managers;
 using Sydalin.DAM.Core.Mediators;
-using Sydalin.DAM.Core.Mediators.Commands;
 using Sydalin4.TopToolBar.Models;
 using Common.Core.Interfaces;
-using Common.Core.Mediators.Commands;
-using Common.Core.Mediators.Commands.Base;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Events.GridEvents;
 using Common.Infrastructure.Events.Navigation;
-using Common.Infrastructure.Events.RightPanelVisibility;
-using Common.Infrastructure.Events.SidePanel;
-using Common.Infrastructure.EventsExtensions;
-using Common.Infrastructure.Events.SplitViewVisibilityEvents;
-using Common.Infrastructure.Events.LicenseEvents;
-using Common.Infrastructure.Events.ViewMode;
+using static Common.Infrastructure.Events.LicenseEvents;
 using Common.Infrastructure.Interfaces.ViewModels;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
@@ -31,13 +21,10 @@ using Common.Licensing.Models;
 using Common.MVVM;
 using Common.Plugin;
 using Common.Settings;
-using Common.UI.Behaviors.Slider;
 using Common.UI.Interfaces;
 using Common.UI.ViewModels;
 using Prism.Commands;
 using Prism.Events;
-using Sydalin.DAM.Core.DataModels.Scanner;
-using Sydalin.DAM.Core.Enums.Scanner;
 
 namespace Sydalin4.TopToolBar.ViewModels {
     /// <summary>
@@ -574,7 +561,7 @@ namespace Sydalin4.TopToolBar.ViewModels {
                 case NavigationToViewEnum.Gallery:
                     ZoomMenuViewModel = _zoomGalleryMenuValuesViewModel;
                     break;
-                case NavigationToViewEnum.Develop:
+                case NavigationToViewEnum.Preview:
                     ZoomMenuViewModel = _zoomDevelopMenuValuesViewModel;
                     break;
                 // Every view other than Gallery uses the develop zoom menu.
@@ -661,9 +648,9 @@ namespace Sydalin4.TopToolBar.ViewModels {
         /// </summary>
         private void CheckForDisableGallerySingleButtons(NavigationToViewEnum navigationToViewEnum) {
             switch (navigationToViewEnum) {
-                case NavigationToViewEnum.Main:
+                case NavigationToViewEnum.Move:
                 case NavigationToViewEnum.Gallery:
-                case NavigationToViewEnum.Develop:
+                case NavigationToViewEnum.Preview:
                     IsGallerySingleButtonsEnabled = true;
                     break;
                 default:
@@ -681,7 +668,7 @@ namespace Sydalin4.TopToolBar.ViewModels {
                 return;
             }
 
-            if (_selectedView == NavigationToViewEnum.Develop && navigationToViewEnum == NavigationToViewEnum.Main) {
+            if (_selectedView == NavigationToViewEnum.Preview && navigationToViewEnum == NavigationToViewEnum.Move) {
                 return;
             }
 
@@ -779,8 +766,8 @@ namespace Sydalin4.TopToolBar.ViewModels {
             }
 
             IsLibraryModeChecked = _selectedRightPanelView == NavigationToViewRightPanelEnum.Library;
-            IsDevelopModeChecked = _selectedRightPanelView == NavigationToViewRightPanelEnum.Adjustments;
-            IsInfoModeChecked = _selectedRightPanelView == NavigationToViewRightPanelEnum.Metadata;
+            IsDevelopModeChecked = _selectedRightPanelView == NavigationToViewRightPanelEnum.Develop;
+            IsInfoModeChecked = _selectedRightPanelView == NavigationToViewRightPanelEnum.Info;
         }
         
         /// <summary>

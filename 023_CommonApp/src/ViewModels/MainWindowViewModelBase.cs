@@ -8,7 +8,7 @@ using Common.MVVM;
 using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Settings;
-using Sydalin.DAM.Hellpers;
+using Sydalin.DAM.Core.Helpers;
 using Sydalin.DAM.TopMenu.ViewModels;
 using Unity;
 

@@ -5,13 +5,12 @@ using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.DataModels;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
-using Common.Infrastructure.Events.UIEvents;
+using static Common.Infrastructure.Events.UIEvents;
 using Common.Infrastructure.Interfaces.ViewModels;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Logics.Special;
 using Common.Infrastructure.Mediators;
 using Common.Infrastructure.Mediators.Abstract;
-using Common.Infrastructure.Mediators.HelperClasses;
 using Common.Licensing.Models;
 using Common.MVVM;
 using Common.Web.Interfaces;
@@ -264,8 +263,8 @@ namespace Common.App.ViewModels
             SetBlueLabel = _attributeCommands.SetColor.ToDelegateCommand(ImageColorType.Blue);
             SetFlagged = _attributeCommands.SetFlag.ToDelegateCommand(ImageFlagType.Flagged);
             RejectOrSubtractCommand = _attributeCommands.RejectOrSubtractCommand.ToDelegateCommand();
-            SetUnflagged = _attributeCommands.SetFlag.ToDelegateCommand(ImageFlagType.NonFlagged);
-            SetColorLabelNoneCommand = _attributeCommands.SetColor.ToDelegateCommand(ImageColorType.None);
+            SetUnflagged = _attributeCommands.SetFlag.ToDelegateCommand(ImageFlagType.Unmarked);
+            SetColorLabelNoneCommand = _attributeCommands.SetColor.ToDelegateCommand(ImageColorType.UnColored);
             MoveToTrashCommand = _attributeCommands.MoveToTrash.ToDelegateCommand();
             ShowInExplorerCommand = _attributeCommands.ShowInExplorer.ToDelegateCommand();
 
@@ -413,7 +412,7 @@ namespace Common.App.ViewModels
         {
             _nodeCommandManager.AddRefFolder.Execute(null);
 
-            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.ADD_FOLDER, LicenseChecker.Instance.IsTrial);
+            _analyticsHelper.SendAnalyticsAsync(AnalyticsEventsEnum.HotKeyAddRefFolder, LicenseChecker.Instance.IsTrial);
         }
 
         private bool AddReferencedFolderCommandCanExecute()
@@ -428,12 +427,12 @@ namespace Common.App.ViewModels
         {
             switch (NavigationManager.Instance.GetCurrentModule())
             {
-                case NavigationToViewEnum.Content:
+                case NavigationToViewEnum.Brush:
                     {
                         _modesCommandManager.DecreaseBrushSoftness.Execute();
                         break;
                     }
-                case NavigationToViewEnum.CnSContent:
+                case NavigationToViewEnum.Clone:
                     {
                         _modesCommandManager.DecreaseBrushSoftnessCnS.Execute();
                         break;
@@ -445,12 +444,12 @@ namespace Common.App.ViewModels
         {
             switch (NavigationManager.Instance.GetCurrentModule())
             {
-                case NavigationToViewEnum.Content:
+                case NavigationToViewEnum.Brush:
                     {                        
                         _modesCommandManager.IncreaseBrushSoftness.Execute();
                         break;
                     }
-                case NavigationToViewEnum.CnSContent:
+                case NavigationToViewEnum.Clone:
                     {
                         _modesCommandManager.IncreaseBrushSoftnessCnS.Execute();
                         break;
@@ -621,7 +620,7 @@ namespace Common.App.ViewModels
 
             DelegateCommand delegateCommand = null;
 
-            var isWorkspaceMain = NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.WorkspacesMain);
+            var isWorkspaceMain = NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.Gallery);
 
             switch (key)
             {
@@ -664,7 +663,7 @@ namespace Common.App.ViewModels
 
             DelegateCommand delegateCommand = null;
 
-            var isWorkspaceMain = NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.WorkspacesMain);
+            var isWorkspaceMain = NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.Gallery);
 
             if (isWorkspaceMain)
             {

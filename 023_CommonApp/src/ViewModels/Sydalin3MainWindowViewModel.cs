@@ -22,11 +22,9 @@ using Sydalin.DAM.Onboarding.Progresses;
 using Sydalin.DAM.Onboarding.ViewModels;
 using Unity;
 using Common.Infrastructure.Interfaces.Dialogs;
-using Sydalin.WebView.Constants;
 using Common.Infrastructure.DataModels.Abstract;
 using Common.MVVM;
-using Sydalin.DAM.Hellpers;
-using Common.Infrastructure.Events.Mixpanel.EventData;
+using Sydalin.DAM.Core.Helpers;
 
 namespace Common.App.ViewModels
 {

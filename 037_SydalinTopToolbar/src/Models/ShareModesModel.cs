@@ -1,9 +1,9 @@
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
-using Common.Infrastructure.Events.ExportEvents;
+using static Common.Infrastructure.Events.ExportEvents;
 using Common.Infrastructure.Events.Navigation;
-using Common.Infrastructure.Events.PopupEvents;
-using Common.Infrastructure.Events.ShareEvents;
+using static Common.Infrastructure.Events.PopupEvents;
+using static Common.Infrastructure.Events.ShareEvents;
 using Common.Infrastructure.Logics;
 using Prism.Events;
 using System;

@@ -2,8 +2,8 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Events.PanelsVisibility;
-using Common.Infrastructure.Events.TopToolbarEnabledEvents;
-using Common.Infrastructure.Events.ZoomEvents;
+using static Common.Infrastructure.Events.TopToolbarEnabledEvents;
+using static Common.Infrastructure.Events.ZoomEvents;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.Plugin;
@@ -330,7 +330,7 @@ namespace Sydalin.TopToolbar.Models
         {
             switch (NavigationManager.Instance.GetCurrentModule())
             {
-                case NavigationToViewEnum.Undefined:
+                case NavigationToViewEnum.None:
                 case NavigationToViewEnum.MetaData:
                 case NavigationToViewEnum.FinishImport:
                 case NavigationToViewEnum.Import:
@@ -345,7 +345,7 @@ namespace Sydalin.TopToolbar.Models
                     }
                 default:
                     {
-                        return ApplicationHelper.Instance.IsEnabled(PermissionEnum.Presets);
+                        return ApplicationHelper.Instance.IsEnabled(PermissionEnum.HidePresetsList);
                     }
             }
         }
@@ -358,7 +358,7 @@ namespace Sydalin.TopToolbar.Models
         {
             switch (NavigationManager.Instance.GetCurrentModule())
             {
-                case NavigationToViewEnum.Undefined:
+                case NavigationToViewEnum.None:
                 case NavigationToViewEnum.MetaData:
                 case NavigationToViewEnum.FinishImport:
                 case NavigationToViewEnum.Import:
@@ -373,7 +373,7 @@ namespace Sydalin.TopToolbar.Models
                     }
                 default:
                     {
-                        return ApplicationHelper.Instance.IsEnabled(PermissionEnum.Adjusters);
+                        return ApplicationHelper.Instance.IsEnabled(PermissionEnum.ShowRightPanel);
                     }
             }
         }
@@ -482,7 +482,7 @@ namespace Sydalin.TopToolbar.Models
 
             switch (view)
             {
-                case NavigationToViewEnum.Undefined:
+                case NavigationToViewEnum.None:
                     _isEnabledOpen = false;
                     _isEnabledExport = false;
                     _isEnabledTools = false;
@@ -515,37 +515,37 @@ namespace Sydalin.TopToolbar.Models
                 case NavigationToViewEnum.Magic:
                     // Visibility follows the permissions on editing screens; Magic alone also
                     // turns full screen on.
-                    PresetsVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.Presets));
-                    AdjustersVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.Adjusters));
+                    PresetsVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.HidePresetsList));
+                    AdjustersVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.ShowRightPanel));
                     _isFullScreenEnabled = true;
                     _isEnabledOpen = true;
                     _isAllButtonEnabled = true;
                     _isEnabledCrop = true;
                     break;
-                case NavigationToViewEnum.Develop:
-                    PresetsVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.Presets));
-                    AdjustersVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.Adjusters));
+                case NavigationToViewEnum.Preview:
+                    PresetsVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.HidePresetsList));
+                    AdjustersVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.ShowRightPanel));
                     _isEnabledOpen = true;
                     _isAllButtonEnabled = true;
                     _isEnabledCrop = true;
                     break;
                 case NavigationToViewEnum.Creative:
-                    PresetsVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.Presets));
-                    AdjustersVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.Adjusters));
+                    PresetsVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.HidePresetsList));
+                    AdjustersVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.ShowRightPanel));
                     _isEnabledOpen = true;
                     _isAllButtonEnabled = true;
                     _isEnabledCrop = true;
                     break;
                 case NavigationToViewEnum.People:
-                    PresetsVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.Presets));
-                    AdjustersVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.Adjusters));
+                    PresetsVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.HidePresetsList));
+                    AdjustersVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.ShowRightPanel));
                     _isEnabledOpen = true;
                     _isAllButtonEnabled = true;
                     _isEnabledCrop = true;
                     break;
                 case NavigationToViewEnum.Travel:
-                    PresetsVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.Presets));
-                    AdjustersVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.Adjusters));
+                    PresetsVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.HidePresetsList));
+                    AdjustersVisibilityChangedAction?.Invoke(ApplicationHelper.Instance.IsEnabled(PermissionEnum.ShowRightPanel));
                     _isEnabledOpen = true;
                     _isAllButtonEnabled = true;
                     _isEnabledCrop = true;

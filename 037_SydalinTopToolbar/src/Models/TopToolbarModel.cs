@@ -1,9 +1,9 @@
 using Common.Core.Models.Image;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
-using Common.Infrastructure.Events.ExportEvents;
-using Common.Infrastructure.Events.LicenseEvents;
-using Common.Infrastructure.Events.PopupEvents;
+using static Common.Infrastructure.Events.ExportEvents;
+using static Common.Infrastructure.Events.LicenseEvents;
+using static Common.Infrastructure.Events.PopupEvents;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
@@ -207,7 +207,7 @@ namespace Sydalin.TopToolbar.Models
         /// </summary>
         public void FitToScreen()
         {
-            _sydalinManager.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.FitToScreen);
+            _sydalinManager.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.Fit);
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace Sydalin.TopToolbar.Models
         /// </summary>
         public void Zoom100()
         {
-            _sydalinManager.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.Zoom1_1);
+            _sydalinManager.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.Zoom100);
         }
 
         /// <summary>

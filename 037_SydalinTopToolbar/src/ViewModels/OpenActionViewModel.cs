@@ -4,6 +4,7 @@ using Common.Infrastructure.MenuItems;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Sydalin.TopToolbar.Models;
 using Prism.Commands;
 using System.Collections.ObjectModel;
@@ -78,15 +79,15 @@ namespace Sydalin.TopToolbar.ViewModels
 
             BitmapImage open = new BitmapImage(new System.Uri("pack://application:,,,/Sydalin.TopToolbar;component/Resources/open@2x.png", System.UriKind.Absolute));
 
-            OpenActionMenuItems.Add(new MenuSelectableItem(NavigationToViewEnum.Default, "Open Image...".Translate(), OpenCommand, open, 14, 11));
+            OpenActionMenuItems.Add(new MenuSelectableItem(NavigationToViewEnum.None, "Open Image...".Translate(), OpenCommand, open, 14, 11));
 
             // The batch entry is added only when the licence permission is enabled at construction
             // time; a later permission change does not add or remove it.
-            if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.Sydalin_Cmd_BatchProcessing))
+            if (ApplicationHelper.Instance.IsEnabled(PermissionEnum.BatchProcessing))
             {
                 BitmapImage batch = new BitmapImage(new System.Uri("pack://application:,,,/Sydalin.TopToolbar;component/Resources/batch@2x.png", System.UriKind.Absolute));
 
-                OpenActionMenuItems.Add(new MenuSelectableItem(NavigationToViewEnum.Default, "Batch Processing...".Translate(), BatchCommand, batch, 14, 13));
+                OpenActionMenuItems.Add(new MenuSelectableItem(NavigationToViewEnum.None, "Batch Processing...".Translate(), BatchCommand, batch, 14, 13));
             }
         }
 

@@ -8,6 +8,7 @@ using System.Windows.Media.Imaging;
 using Common.Localizer.Helpers;
 using System;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 
 namespace Sydalin.TopToolbar.ViewModels
 {
@@ -122,7 +123,7 @@ namespace Sydalin.TopToolbar.ViewModels
             ShareModesPopupMenu = new ObservableCollection<ICommonMenuItem>();
 
             // Export carries no icon, unlike the mail entry.
-            var exportToImageMenuItem = new MenuSelectableItem(NavigationToViewEnum.Default, "Export to Image...".Translate(), ExportImageCommand);
+            var exportToImageMenuItem = new MenuSelectableItem(NavigationToViewEnum.None, "Export to Image...".Translate(), ExportImageCommand);
 
             ShareModesPopupMenu.Add(exportToImageMenuItem);
 
@@ -133,7 +134,7 @@ namespace Sydalin.TopToolbar.ViewModels
 
             var mailIcon = new BitmapImage(new Uri("pack://application:,,,/Sydalin.TopToolbar;component/Resources/mail_icon@2x.png", UriKind.Absolute));
 
-            var mailMenuItem = new MenuSelectableItem(NavigationToViewEnum.Default, "Mail".Translate(), ShareMailCommand, mailIcon, 14, 15);
+            var mailMenuItem = new MenuSelectableItem(NavigationToViewEnum.None, "Mail".Translate(), ShareMailCommand, mailIcon, 14, 15);
 
             ShareModesPopupMenu.Add(mailMenuItem);
         }

@@ -6,9 +6,8 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.MVVM;
-using Common.MVVM.Helpers;
+using Common.MVVM.Helper;
 using Common.Plugin;
-using Common.PluginInterface.Services;
 using Common.UI.Interfaces;
 using Common.UI.ViewModels;
 using Common.UserControls.Controls.History.Models;
@@ -84,7 +83,7 @@ namespace Sydalin.TopToolbar.ViewModels
         /// </summary>
         public bool IsToolsBesidesCropEnabled
         {
-            get { return ApplicationHelper.Instance.IsEnabled(PermissionEnum.ManualCrop); }    
+            get { return ApplicationHelper.Instance.IsEnabled(PermissionEnum.ToolsBesidesCrop); }    
         }
         
         public bool IsBatchProcessingEnabled

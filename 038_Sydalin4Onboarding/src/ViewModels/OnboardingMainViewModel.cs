@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Input;
 using Common.Core.Interfaces;
 using Common.Infrastructure.ApplicationEnvironment;
-using Common.Infrastructure.Events.LicenseEvents;
+using static Common.Infrastructure.Events.LicenseEvents;
 using Common.Infrastructure.Interfaces.Models;
 using Common.Infrastructure.Interfaces.ViewModels;
 using Common.Infrastructure.Logics;

@@ -2,13 +2,12 @@ using System;
 using Common.Core.Events.HistoryEvents;
 using Common.Core.Models;
 using Common.Core.Models.Files;
-using Common.Infrastructure.Events.ExportEvents;
+using static Common.Infrastructure.Events.ExportEvents;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Logics;
 using Sydalin.Core.Containers;
 using Prism.Events;
 using Common.Infrastructure.Enums;
-using Common.Core.Models.HistoryPar;
 using Sydalin.Core.Documents;
 
 namespace Sydalin.TopMenu.Models
@@ -65,7 +64,7 @@ namespace Sydalin.TopMenu.Models
                     return;
                 // The document's own token is passed so the undo is cancelled along with that
                 // document.
-                await currentDocument.HistoryService.UndoAsync(currentDocument, _container.DeserializeSpecific, token: currentDocument.CancellationToken);
+                await currentDocument.HistoryService.UndoAsync(currentDocument, _container.DeserializeSpecific, cancellationToken: currentDocument.CancellationToken);
             }
             catch (OperationCanceledException)
             {
@@ -91,7 +90,7 @@ namespace Sydalin.TopMenu.Models
                 var currentDocument = _container.CurrentImageDocument;
                 if (currentDocument == null)
                     return;
-                await currentDocument.HistoryService.RedoAsync(currentDocument, _container.DeserializeSpecific, token: currentDocument.CancellationToken);
+                await currentDocument.HistoryService.RedoAsync(currentDocument, _container.DeserializeSpecific, cancellationToken: currentDocument.CancellationToken);
             }
             catch (OperationCanceledException)
             {
@@ -125,8 +124,8 @@ namespace Sydalin.TopMenu.Models
             _canStepInHistory = false;
             switch (mode)
             {
-                case NavigationToViewEnum.Library:
-                case NavigationToViewEnum.Edit:
+                case NavigationToViewEnum.Gallery:
+                case NavigationToViewEnum.Preview:
                 case NavigationToViewEnum.Layers:
                 case NavigationToViewEnum.Mask:
                 case NavigationToViewEnum.Filters:

@@ -1,22 +1,15 @@
 using System;
 using Common.Core;
-using Common.Core.Events.BatchEvents;
 using Common.Core.Events.DocumentEvents;
 using Common.Core.Interfaces;
-using Common.Core.Logics.Licensing;
-using Common.Core.Logics.Presets;
-using Common.Core.Logics.Settings;
-using Common.Core.Logics.UpdateSettings.UpdateBase;
-using Common.Infrastructure.Files;
 using Common.Infrastructure.Interfaces;
-using Common.Infrastructure.Events.ExportEvents;
+using static Common.Infrastructure.Events.ExportEvents;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Enums;
 using Common.Plugin;
 using Common.Localizer;
 using Common.Infrastructure.Mediators;
-using Common.Infrastructure.ViewModels;
 using Prism.Events;
 
 namespace Sydalin.TopMenu.Models
@@ -213,14 +206,14 @@ namespace Sydalin.TopMenu.Models
 
             switch (mode)
             {
-                case NavigationToViewEnum.Edit:
+                case NavigationToViewEnum.Preview:
                 case NavigationToViewEnum.Layers:
                 case NavigationToViewEnum.Mask:
                 case NavigationToViewEnum.Filters:
                 case NavigationToViewEnum.Geometry:
                 case NavigationToViewEnum.PreviousFile:
                 case NavigationToViewEnum.NextFile:
-                case NavigationToViewEnum.Library:
+                case NavigationToViewEnum.Gallery:
                 case NavigationToViewEnum.Raw:
                 case NavigationToViewEnum.Erase:
                 case NavigationToViewEnum.Texture:

@@ -1,7 +1,7 @@
 using Common.Core.DataModels.Filters;
 using Common.Core.Events.DocumentEvents;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Events.FiltersCommandEvents;
+using static Common.Infrastructure.Events.FiltersCommandEvents;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Logics;
 using Sydalin.Core.Containers;
@@ -85,17 +85,17 @@ namespace Sydalin.TopMenu.Models
             _isCanExecuteFiltersCommand = false;
             switch (mode)
             {
-                case NavigationToViewEnum.Edit:
+                case NavigationToViewEnum.Preview:
                 case NavigationToViewEnum.Layers:
                 case NavigationToViewEnum.Mask:
                 case NavigationToViewEnum.Filters:
                 case NavigationToViewEnum.Geometry:
                 case NavigationToViewEnum.PreviousFile:
                 case NavigationToViewEnum.NextFile:
-                case NavigationToViewEnum.Library:
+                case NavigationToViewEnum.Gallery:
                 case NavigationToViewEnum.Raw:
                 case NavigationToViewEnum.Erase:
-                    _isCanExecuteFiltersCommand = ApplicationHelper.Instance.IsEnabled(PermissionEnum.PermissionProject);
+                    _isCanExecuteFiltersCommand = ApplicationHelper.Instance.IsEnabled(PermissionEnum.Layers);
                     break;
                 default:
                     break;

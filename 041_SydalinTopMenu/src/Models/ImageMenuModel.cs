@@ -1,8 +1,7 @@
 using Common.Core;
 using Common.Core.Events.DocumentEvents;
 using Common.Core.Interfaces;
-using Common.Core.Logics.Licensing;
-using Common.Infrastructure.Events.ExportEvents;
+using static Common.Infrastructure.Events.ExportEvents;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Enums;
@@ -11,7 +10,6 @@ using Common.Plugin;
 using Prism.Events;
 using System;
 using Common.Infrastructure.Mediators;
-using Common.Infrastructure.ViewModels;
 
 namespace Sydalin.TopMenu.Models
 {

@@ -1,9 +1,6 @@
 using Common.Core.Events.DocumentEvents;
-using Common.Core.Events.ToggleEvents;
 using Common.Core.Interfaces;
-using Common.Core.Logics.Licensing;
 using Common.Infrastructure.Events.Navigation;
-using Common.Infrastructure.Events.ToggleCommandEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Enums;
@@ -16,7 +13,6 @@ using System.Threading.Tasks;
 using MiplWrapper;
 using Common.Core;
 using Common.Infrastructure.Mediators;
-using Common.Infrastructure.ViewModels;
 
 namespace Sydalin.TopMenu.Models
 {
@@ -95,7 +91,7 @@ namespace Sydalin.TopMenu.Models
                         // Reads _document inside the task, so a new document arriving meanwhile
                         // changes which document is used.
                         IMiplImage texture = loader.LoadImage(imageReader, pathToFile,
-                            remallocingAlpha: true, splitImageDependingOnOrientation: false, _document.CancellationToken);
+                            generateMipmaps: true, opaque: false, _document.CancellationToken);
 
                         // A failed load adds no layer.
                         if (texture == null)
@@ -197,7 +193,7 @@ namespace Sydalin.TopMenu.Models
             _isEnabledAddLayers = false;
             switch (module)
             {
-                case NavigationToViewEnum.Edit:
+                case NavigationToViewEnum.Preview:
                 case NavigationToViewEnum.Layers:
                 case NavigationToViewEnum.Filters:
                 case NavigationToViewEnum.Mask:
@@ -205,7 +201,7 @@ namespace Sydalin.TopMenu.Models
                 case NavigationToViewEnum.PreviousFile:
                 case NavigationToViewEnum.NextFile:
                 case NavigationToViewEnum.Geometry:
-                    _isEnabledAddLayers = ApplicationHelper.Instance.IsEnabled(PermissionEnum.PermissionProject);
+                    _isEnabledAddLayers = ApplicationHelper.Instance.IsEnabled(PermissionEnum.Layers);
                     break;
                 default:
                     break;

@@ -1,14 +1,11 @@
 using Common.Core;
 using Common.Core.Events.DocumentEvents;
-using Common.Core.Events.MaskCommandEvents;
 using Common.Core.Interfaces;
-using Common.Core.Logics.Licensing;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Mediators;
-using Common.Infrastructure.ViewModels;
 using Prism.Events;
 using System;
 
@@ -109,17 +106,17 @@ namespace Sydalin.TopMenu.Models
             _isEnabledMask = false;
             switch (module)
             {
-                case NavigationToViewEnum.Edit:
+                case NavigationToViewEnum.Preview:
                 case NavigationToViewEnum.Layers:
                 case NavigationToViewEnum.Mask:
                 case NavigationToViewEnum.Filters:
                 case NavigationToViewEnum.Geometry:
                 case NavigationToViewEnum.PreviousFile:
                 case NavigationToViewEnum.NextFile:
-                case NavigationToViewEnum.Library:
+                case NavigationToViewEnum.Gallery:
                 case NavigationToViewEnum.Raw:
                 case NavigationToViewEnum.Erase:
-                    _isEnabledMask = ApplicationHelper.Instance.IsEnabled(PermissionEnum.PermissionProject);
+                    _isEnabledMask = ApplicationHelper.Instance.IsEnabled(PermissionEnum.Layers);
                     break;
                 default:
                     break;

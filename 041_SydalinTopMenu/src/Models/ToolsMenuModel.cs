@@ -23,7 +23,7 @@ namespace Sydalin.TopMenu.Models
         {
             // Read on every access, so a permission change takes effect at the next availability
             // check without rebuilding this model.
-            get { return ApplicationHelper.Instance.IsEnabled(Common.Infrastructure.Enums.PermissionEnum.ALLOW_BESIDESCROP_TOOLS_FOR_FREE); }
+            get { return ApplicationHelper.Instance.IsEnabled(Common.Infrastructure.Enums.PermissionEnum.ToolsBesidesCrop); }
         }
 
         public ToolsMenuModel()

@@ -4,11 +4,10 @@ using Common.Core.Interfaces;
 using Common.Infrastructure.DataModels;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
-using Common.Infrastructure.Events.LicenseEvents;
+using static Common.Infrastructure.Events.LicenseEvents;
 using Common.Infrastructure.Events.PanelsVisibility;
-using Common.Infrastructure.Events.UIEvents;
+using static Common.Infrastructure.Events.UIEvents;
 using Common.Infrastructure.Logics;
-using Common.Infrastructure.Models.AppInfo;
 using Common.Licensing.Models;
 using Common.Localizer;
 using Common.Localizer.Helpers;
@@ -1446,21 +1445,21 @@ namespace Sydalin.TopMenu.ViewModels
         {
             // Batch processing is always disabled in plugin mode, even when the permission is
             // granted.
-            get { return ApplicationHelper.Instance.IsEnabled(PermissionEnum.BatchPanel) && !IsPluginMode; }
+            get { return ApplicationHelper.Instance.IsEnabled(PermissionEnum.BatchProcessing) && !IsPluginMode; }
         }
         public bool RightPanelEnabled
         {
-            get { return ApplicationHelper.Instance.IsEnabled(PermissionEnum.RightPanel); }
+            get { return ApplicationHelper.Instance.IsEnabled(PermissionEnum.ShowRightPanel); }
         }
         public bool ToolsBesidesCropEnabled
         {
-            get { return ApplicationHelper.Instance.IsEnabled(PermissionEnum.ToolsExceptCrop); }
+            get { return ApplicationHelper.Instance.IsEnabled(PermissionEnum.ToolsBesidesCrop); }
         }
         public bool SaveDocumentEnabled
         {
             // Saving is disabled when running as a Photoshop or BridgeStudio plugin, even when the
             // save permission is granted.
-            get { return ApplicationHelper.Instance.IsEnabled(PermissionEnum.CanUseSaveFunction) && !IsPhotoshopMode; }
+            get { return ApplicationHelper.Instance.IsEnabled(PermissionEnum.SaveDocument) && !IsPhotoshopMode; }
         }
         public bool IsShowFoldersVisible
         {
@@ -1470,7 +1469,7 @@ namespace Sydalin.TopMenu.ViewModels
         public bool IsInstallPluginsVisible
         {
             // Either preset import permission is enough, but plugin mode always hides the item.
-            get { return (ApplicationHelper.Instance.IsEnabled(PermissionEnum.ImportPreset) || ApplicationHelper.Instance.IsEnabled(PermissionEnum.ImportPresetPack)) && !IsPluginMode; }
+            get { return (ApplicationHelper.Instance.IsEnabled(PermissionEnum.UserPresets) || ApplicationHelper.Instance.IsEnabled(PermissionEnum.UserPresets)) && !IsPluginMode; }
         }
 
         public bool IsPhotoshopMode
@@ -1587,7 +1586,7 @@ namespace Sydalin.TopMenu.ViewModels
         /// </summary>
         private void ActivateApp()
         {
-            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Trial);
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Login);
         }
 
         /// <summary>
@@ -1655,12 +1654,12 @@ namespace Sydalin.TopMenu.ViewModels
             // Any other parameter type is ignored and leaves the check marks unchanged.
             switch (parameters.Type)
             {
-                case DevelopParametersEnum.FixLens:
+                case DevelopParametersEnum.FixLensDistortion:
                     // Any positive value counts as on. For example, 0.3 checks the item, while 0
                     // or a negative value clears it.
                     FixLensDistortionChecked = parameters.Value > 0;
                     break;
-                case DevelopParametersEnum.ChromaticAberrations:
+                case DevelopParametersEnum.RemoveChromaticAberration:
                     RemoveChromaticAberrationChecked = parameters.Value > 0;
                     break;
                 case DevelopParametersEnum.Defringe:

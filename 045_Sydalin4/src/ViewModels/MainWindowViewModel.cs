@@ -85,7 +85,7 @@ namespace Sydalin4.ViewModels
             ICatalogPathCreator pathCreator;
             // Only a successful migration supplies the catalog path. Any other status falls back
             // to the usual path lookup, which can show the catalog dialog.
-            if (migrationResult.Status == MigrationStatus.Succeeded)
+            if (migrationResult.Status == MigrationStatus.MigratedOk)
             {
                 pathCreator = new MigrationCatalogPathCreator(migrationResult.NewCatalogPath);
             }
@@ -137,7 +137,7 @@ namespace Sydalin4.ViewModels
             // We can write it even before all actual loading begins.
             var imagesCount = container.ImagesManager.GetTotalImagesCount();
             IOContainer.Instance.Resolve<IAnalyticsHelper>().SendAnalyticsAsync(
-                AnalyticsEventsEnum.AppStart,
+                AnalyticsEventsEnum.StartupImagesCount,
                 Common.Licensing.Models.LicenseChecker.Instance.IsTrial,
                 imagesCount).DontAwait();
 

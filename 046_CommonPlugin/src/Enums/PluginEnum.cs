@@ -8,6 +8,11 @@ namespace Common.Plugin.Enums
         NoPlugin,
         Photoshop,
         Lightroom,
-        PsElements
+        PsElements,
+
+        /// <summary>
+        /// Another host that runs the program as a Photoshop-style plugin.
+        /// </summary>
+        BridgeStudio
     }
 }

@@ -9,5 +9,19 @@ namespace Common.Localizer.Helpers
         {
             return Translator.Instance.Translate(text);
         }
+
+        /// <summary>
+        /// The text with its first letter in upper case in the current language, as language names
+        /// are listed ("français" -> "Français").
+        /// </summary>
+        public static string ToFirstLetterUppercaseString(this string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return text;
+            }
+
+            return char.ToUpper(text[0], Translator.Instance.GetCurrentCulture()) + text.Substring(1);
+        }
     }
 }

@@ -12,13 +12,16 @@ namespace Sydalin.DAM.Core.Settings
     {
         private readonly string _filePath;
         private string _selectedFolderPath;
+        private string _selectedImagePath;
 
         public DAMStateSettings(IDAMPathsProvider pathsProvider)
         {
             _filePath = pathsProvider.GetStateSettingsFilePath();
             if (File.Exists(_filePath))
             {
-                _selectedFolderPath = (string)XElement.Load(_filePath).Element(nameof(SelectedFolderPath));
+                XElement settings = XElement.Load(_filePath);
+                _selectedFolderPath = (string)settings.Element(nameof(SelectedFolderPath));
+                _selectedImagePath = (string)settings.Element(nameof(SelectedImagePath));
             }
         }
 
@@ -28,9 +31,26 @@ namespace Sydalin.DAM.Core.Settings
             set
             {
                 _selectedFolderPath = value;
-                Directory.CreateDirectory(Path.GetDirectoryName(_filePath));
-                new XElement("StateSettings", new XElement(nameof(SelectedFolderPath), _selectedFolderPath)).Save(_filePath);
+                Save();
             }
+        }
+
+        public string SelectedImagePath
+        {
+            get => _selectedImagePath;
+            set
+            {
+                _selectedImagePath = value;
+                Save();
+            }
+        }
+
+        private void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(_filePath));
+            new XElement("StateSettings",
+                new XElement(nameof(SelectedFolderPath), _selectedFolderPath),
+                new XElement(nameof(SelectedImagePath), _selectedImagePath)).Save(_filePath);
         }
     }
 }

@@ -9,5 +9,10 @@ namespace Sydalin.DAM.Core.Settings
         /// The folder path of the node selected last; null when All Photos or no folder was.
         /// </summary>
         string SelectedFolderPath { get; set; }
+
+        /// <summary>
+        /// The file path of the image selected last; null until an image has been selected.
+        /// </summary>
+        string SelectedImagePath { get; set; }
     }
 }

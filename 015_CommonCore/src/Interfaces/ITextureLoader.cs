@@ -1,0 +1,13 @@
+using System.Threading;
+using MiplWrapper;
+
+namespace Common.Core.Interfaces
+{
+    /// <summary>
+    /// Loads a picture file whole as the image of a layer or texture.
+    /// </summary>
+    public interface ITextureLoader
+    {
+        IMiplImage LoadImage(IImageReaderWrapper imageReader, string path, bool generateMipmaps, bool opaque, CancellationToken cancellationToken);
+    }
+}

@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Common.Core.Interfaces;
+using Common.Infrastructure.ApplicationEnvironment;
+using Common.Infrastructure.Enums;
+using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
+using Common.Licensing.Models;
+using Common.Plugin;
+using Prism.Events;
+using Sydalin.DAM.Core;
+using Sydalin.DAM.Core.Containers;
+using Sydalin.DAM.Core.DataModels;
+using Sydalin.DAM.Core.Mediators;
+using Sydalin.DAM.Core.Models;
+using Sydalin.DAM.Core.Settings;
+
+namespace Sydalin4.MainContent.Models
+{
+    /// <summary>
+    /// The main content's work below the view: the licence check at start, the catalog commands
+    /// that act on the gallery's selection, the switch between the gallery and the single image,
+    /// and the image selected last, kept in the state settings.
+    /// </summary>
+    public class MainContentModel
+    {
+        private readonly DAMContainer _container;
+        private readonly IDAMStateSettings _stateSettings;
+        private readonly IDAMCommandMediatorContainer _commands;
+
+        public MainContentModel(IImageLoader imageLoader, IPathsProvider pathsProvider, DAMContainer container, IDAMStateSettings stateSettings)
+        {
+            _container = container;
+            _stateSettings = stateSettings;
+            _commands = CommandMediatorContainer.Instance.GetMediator<IDAMCommandMediatorContainer>();
+            InitCommands();
+            EventContainer.EventInstance.EventAggregator.GetEvent<DAMEvents.SelectedImageModelChanged>().Subscribe(OnSelectedImageModelChanged, ThreadOption.PublisherThread, true);
+        }
+
+        /// <summary>
+        /// Runs LicenseChecker's check; true only for a licence the check accepted. A trial, an
+        /// expired trial or a refused licence give false and leave navigation locked.
+        /// </summary>
+        public Task<bool> CheckLicenseAsync()
+        {
+            return LicenseChecker.Instance.CheckAsync(OnOnlineReCheckFailed);
+        }
+
+        /// <summary>
+        /// Onboarding is for a start outside plugin mode with an empty catalog: no images, folders
+        /// or albums.
+        /// </summary>
+        public bool IsOnboardingNeeded()
+        {
+            bool hasNodes = _container.NodeManager.HasNodes() || _container.NodeManager.HasCollections();
+            return !PluginHelper.Instance.IsPluginMode && !hasNodes && !_container.ImagesManager.HasImages();
+        }
+
+        /// <summary>
+        /// Selects the image selected last when the gallery shows it; true when it did.
+        /// </summary>
+        public bool SelectImageFromSettings()
+        {
+            return SelectImage(_stateSettings.SelectedImagePath);
+        }
+
+        /// <summary>
+        /// The picture the program was started with (a path among the arguments) is selected and
+        /// opened in the single image view when the gallery shows it.
+        /// </summary>
+        public bool OpenImageFromArgs(string[] args)
+        {
+            string imagePath = args.Skip(1).FirstOrDefault(File.Exists);
+            if (imagePath != null && SelectImage(imagePath))
+            {
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
+                return true;
+            }
+
+            return false;
+        }
+
+        private bool SelectImage(string imagePath)
+        {
+            if (string.IsNullOrEmpty(imagePath))
+            {
+                return false;
+            }
+
+            IDAMImageModel image = _container.GalleryManager.Images
+                .FirstOrDefault(model => string.Equals(model.FilePath, imagePath, StringComparison.OrdinalIgnoreCase));
+            if (image == null)
+            {
+                return false;
+            }
+
+            _container.GalleryManager.SelectImage(image);
+            return true;
+        }
+
+        private void InitCommands()
+        {
+            var attributes = _commands.AttributesCommands;
+            attributes.SetRating.ActionExecute = _container.GalleryManager.SetRating;
+            attributes.SetColor.ActionExecute = _container.GalleryManager.SetColor;
+            attributes.SetFlag.ActionExecute = _container.GalleryManager.SetFlag;
+            attributes.MoveToTrash.ActionExecute = _container.GalleryManager.MoveToTrash;
+
+            var gallery = _commands.GalleryCommands;
+            gallery.NavigateToGalleryView.ActionExecute = () => NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Gallery);
+            gallery.NavigateToSingleImageView.ActionExecute = () => NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
+            gallery.SwitchView.ActionExecute = SwitchView;
+
+            _commands.FilesCommands.Close.ActionExecute = () => ApplicationHelper.CloseApplication(_container.UIDispatcher);
+        }
+
+        /// <summary>
+        /// Space and the toolbar toggle between the gallery and the selected image.
+        /// </summary>
+        private void SwitchView()
+        {
+            if (NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.Gallery))
+            {
+                if (_container.GalleryManager.CurrentSelectedModel != null)
+                {
+                    NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
+                }
+            }
+            else if (NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.Preview))
+            {
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Gallery);
+            }
+        }
+
+        private void OnSelectedImageModelChanged(SelectedImageChangedParameters parameters)
+        {
+            if (parameters.SelectedModel != null)
+            {
+                _stateSettings.SelectedImagePath = parameters.SelectedModel.FilePath;
+            }
+        }
+
+        /// <summary>
+        /// The licence the server refused on the start's re-check: the licence screen again.
+        /// </summary>
+        private void OnOnlineReCheckFailed()
+        {
+            _container.UIDispatcher.InvokeAsync(() => NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Login));
+        }
+    }
+}

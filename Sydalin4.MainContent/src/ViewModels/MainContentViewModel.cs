@@ -1,0 +1,128 @@
+using System;
+using System.Threading.Tasks;
+using Common.App.ViewModels;
+using Common.Core.Interfaces;
+using Common.Infrastructure.ApplicationEnvironment;
+using Common.Infrastructure.Interfaces.Models;
+using Common.Infrastructure.Interfaces.ViewModels;
+using Common.Infrastructure.Logics;
+using Common.MVVM;
+using Sydalin.DAM.Core.Containers;
+using Sydalin.DAM.Core.Settings;
+using Sydalin.DAM.TopMenu.ViewModels;
+using Sydalin4.MainContent.Models;
+using Unity;
+
+namespace Sydalin4.MainContent.ViewModels
+{
+    /// <summary>
+    /// The main window's content once the catalog is open: menu, toolbar, the module shown and the
+    /// right panel. The start passes the licence screen first, then goes to the onboarding or to
+    /// the first view.
+    /// </summary>
+    public class MainContentViewModel : ObservableItem
+    {
+        private readonly MainContentModel _model;
+        private readonly NavigationModel _navigationModel;
+        private readonly RightPanelNavigationModel _rightPanelNavigationModel;
+        private object _currentView;
+        private object _currentRightPanelView;
+
+        public MainContentViewModel(IImageLoader loader, IPathsProvider pathsProvider, DAMContainer container)
+        {
+            _model = new MainContentModel(loader, pathsProvider, container, IOContainer.Instance.Resolve<IDAMStateSettings>());
+
+            TopMenuViewModel = IOContainer.Instance.Resolve<TopMenuViewModel>();
+            TopToolbarViewModel = IOContainer.Instance.Resolve<ITopToolbarViewModel>();
+            ShortcutsViewModel = IOContainer.Instance.Resolve<ShortcutsViewModel>();
+
+            _navigationModel = (NavigationModel)IOContainer.Instance.Resolve<INavigationModel>();
+            _navigationModel.CheckActivationSuccess = OnCheckActivationSuccess;
+            _navigationModel.CurrentViewChanged += view => CurrentView = view;
+
+            _rightPanelNavigationModel = (RightPanelNavigationModel)IOContainer.Instance.Resolve<IRightPanelNavigationModel>();
+            _rightPanelNavigationModel.CurrentViewChanged += view => CurrentRightPanelView = view;
+        }
+
+        public TopMenuViewModel TopMenuViewModel { get; }
+
+        public ITopToolbarViewModel TopToolbarViewModel { get; }
+
+        public ShortcutsViewModel ShortcutsViewModel { get; }
+
+        /// <summary>
+        /// The view of the module shown (gallery, single image, a tool, licence, onboarding).
+        /// </summary>
+        public object CurrentView
+        {
+            get => _currentView;
+            private set
+            {
+                if (_currentView != value)
+                {
+                    _currentView = value;
+                    RaisePropertyChanged(nameof(CurrentView));
+                }
+            }
+        }
+
+        public object CurrentRightPanelView
+        {
+            get => _currentRightPanelView;
+            private set
+            {
+                if (_currentRightPanelView != value)
+                {
+                    _currentRightPanelView = value;
+                    RaisePropertyChanged(nameof(CurrentRightPanelView));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs the licence check; anything but an accepted licence shows the licence screen, and
+        /// navigation stays locked until that screen is passed.
+        /// </summary>
+        public async Task SetFirstViewLicenseAsync()
+        {
+            bool isLicensed = await _model.CheckLicenseAsync().ConfigureAwait(true);
+            if (!isLicensed)
+            {
+                await _navigationModel.ShowTrialViewAsync().ConfigureAwait(true);
+            }
+        }
+
+        public void SetFirstActivatedView()
+        {
+            _navigationModel.SetFirstActivatedView();
+            _rightPanelNavigationModel.SetFirstView();
+        }
+
+        public void CheckAppArgs()
+        {
+            _model.OpenImageFromArgs(Environment.GetCommandLineArgs());
+        }
+
+        public void LoadImageFromSettings()
+        {
+            _model.SelectImageFromSettings();
+        }
+
+        /// <summary>
+        /// The licence screen passed: the onboarding for an empty catalog, else the first view.
+        /// </summary>
+        private void OnCheckActivationSuccess()
+        {
+            if (_model.IsOnboardingNeeded())
+            {
+                NavigationManager.Instance.NavigateToModule(Common.Infrastructure.Enums.NavigationToViewEnum.Onboarding);
+            }
+            else
+            {
+                TopMenuViewModel.SetContentDisabled(false);
+                SetFirstActivatedView();
+                ShortcutsViewModel.InitShortcuts();
+            }
+        }
+    }
+}
