@@ -107,7 +107,7 @@ namespace Common.App
             }
         }
 
-        private void Close_Click(object sender, RoutedEventArgs e)
+        protected void Close_Click(object sender, RoutedEventArgs e)
         {
             Close();
         }

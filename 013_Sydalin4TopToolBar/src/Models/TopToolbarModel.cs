@@ -187,10 +187,6 @@ namespace Sydalin4.TopToolBar.Models
             _container.RenderManager.ScaleChanged += OnZoomScaleChanged;
             _container.RenderManager.FitToScreenScaleChanged += OnFitToScreenScaleChanged;
             _container.RenderManager.IsCompareVisibleChanged += OnIsCompareVisibleChanged;
-
-            // Pushes current fit scale, scale and zoom mode through the same handlers, so
-            // listeners already attached get starting values.
-            InitToolbar();
         }
 
         private void OnExportFinished(ExportResultEnum exportResult)
@@ -198,7 +194,11 @@ namespace Sydalin4.TopToolBar.Models
             RaiseExportFinished();
         }
 
-        private void InitToolbar()
+        /// <summary>
+        /// Pushes current fit scale, scale and zoom mode through the same handlers; the view model
+        /// calls it once its callbacks are set, so they get the starting values.
+        /// </summary>
+        public void InitToolbar()
         {
             Common.Core.Models.Image.ImageStateInfo imageStateInfo = _container.RenderManager.ImageState.ImageStateInfo;
 

@@ -532,6 +532,9 @@ namespace Sydalin4.TopToolBar.ViewModels {
             // Init ends with _selectedView at None. CheckForDisableCompare reads it as the
             // previous view on the first module change.
             _selectedView = NavigationToViewEnum.None;
+
+            // The starting zoom goes out once the callbacks and the zoom menus exist.
+            _topToolbarModel.InitToolbar();
         }
 
         private void OnDevelopButtonEnabledChanged(bool isEnabled) {

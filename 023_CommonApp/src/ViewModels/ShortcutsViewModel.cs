@@ -294,6 +294,7 @@ namespace Common.App.ViewModels
             NavigateToNextLook = _presetsCommandManager.SelectNext.ToDelegateCommand();
             NavigateToPrevLook = _presetsCommandManager.SelectPrevious.ToDelegateCommand();
             OpenImageCommand = _damFilesCommandManager.OpenImages.ToDelegateCommand();
+            ShowPreferencesCommand = _damFilesCommandManager.ShowPreferences.ToDelegateCommand();
             ExportCommand = _fileCommands.Export.ToDelegateCommand();
             PrintImageCommand = _fileCommands.Print.ToDelegateCommand();
             SyncAdjustmentCommand = _galleryCommands.SyncAdjustment.ToDelegateCommand();

@@ -152,11 +152,6 @@ namespace Sydalin.TopToolbar.Models
             _sydalinManager.RenderManager.ScaleChanged += OnZoomScaleChanged;
             _sydalinManager.RenderManager.FitToScreenScaleChanged += OnFitToScreenScaleChanged;
             _sydalinManager.RenderManager.IsCompareVisibleChanged += OnIsCompareVisibleChanged;
-
-            // Must run last: it pushes the current scale and mode through the Action fields, which
-            // are reached only if the view hooked them before construction ended; otherwise the
-            // initial values are lost.
-            InitToolbar();
         }
         
         /// <summary>
@@ -296,9 +291,10 @@ namespace Sydalin.TopToolbar.Models
         }
 
         /// <summary>
-        /// Init toolbar
+        /// Pushes the current scale and mode through the Action fields; the view model calls it
+        /// once it has hooked them, so the starting values reach it.
         /// </summary>
-        private void InitToolbar()
+        public void InitToolbar()
         {
             ImageStateInfo info = _sydalinManager.RenderManager.ImageState.ImageStateInfo;
 

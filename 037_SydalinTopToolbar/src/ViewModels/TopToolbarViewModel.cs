@@ -613,6 +613,9 @@ namespace Sydalin.TopToolbar.ViewModels
             _mediatorContainer.PanelsVisibilityCommands.PresetsPanelVisibilityChange.FunctionCanExecute = PresetsCommandCanExecute;
             // Read once at construction; a later change in plugin mode is not observed.
             IsPluginMode = PluginHelper.Instance.IsPluginMode;
+
+            // The starting zoom goes out once the callbacks and the zoom menu exist.
+            _topToolbarModel.InitToolbar();
         }
 
         /// <summary>

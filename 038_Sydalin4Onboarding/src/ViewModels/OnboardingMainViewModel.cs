@@ -11,6 +11,7 @@ using Common.MVVM;
 using Common.MVVM.DataModels;
 using Common.Localizer.Helpers;
 using Common.CustomMessageBox;
+using Common.Licensing.Models;
 using Sydalin.DAM.Core.Managers;
 using Sydalin.DAM.Core.Settings;
 using Sydalin.DAM.TopMenu.ViewModels;
@@ -100,7 +101,9 @@ namespace Sydalin4.Onboarding.ViewModels
             // gallery loading and the right panel are started in this order.
             _navigationModel.SetLoadAfterOnboardingState(true);
             _navigationModel.SetFirstActivatedView();
-            NavigationManager.Instance.UnLockByLicense();
+            // The unlock goes through the licence checker, which unlocks only for a licence or a
+            // trial it accepted; leaving for the licence screen keeps its lock.
+            LicenseChecker.Instance.OnContinueTrial();
             _shortcutsViewModel.InitShortcuts();
             _galleryManager.RaiseReadyForImagesLoading();
             _rightPanelNavigationModel.SetFirstView();

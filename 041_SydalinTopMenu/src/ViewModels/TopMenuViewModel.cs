@@ -1569,7 +1569,7 @@ namespace Sydalin.TopMenu.ViewModels
             // The visibility is computed on every read, so the view only re-reads it when this
             // notification is raised.
             RaisePropertyChanged(nameof(IsActivateVisible));
-            _activateCommand.RaiseCanExecuteChanged();
+            _activateCommand?.RaiseCanExecuteChanged();
         }
 
         /// <summary>
@@ -1747,7 +1747,7 @@ namespace Sydalin.TopMenu.ViewModels
             {
                 BackgroundColors.Add(new MenuItem()
                 {
-                    Header = color.Name,
+                    Header = color.Name.Translate(),
                     IsChecked = color.Color.Color == selectedColor.Color,
                     Command = ChangeBackgroundCommand,
                     CommandParameter = color.Color

@@ -113,11 +113,11 @@ namespace Sydalin4.ViewModels
             var initNodesTask = container.NodeManager.InitNodesAsync();
 
             // If trial expired, no existing nodes are displayed and some options are not active.
-            await MainContentViewModel.SetFirstViewLicenseAsync().ConfigureAwait(false);
+            await MainContentViewModel.SetFirstViewLicenseAsync().ConfigureAwait(true);
 
             // When we have trial expired state, then we need to wait for node init
             // otherwise in first node screen we would not see data.
-            await initNodesTask.ConfigureAwait(false);
+            await initNodesTask.ConfigureAwait(true);
 
             // Runs after node init completes, so the onboarding check sees loaded nodes and
             // collections.

@@ -14,6 +14,8 @@ using Common.Login.Views;
 using Common.Transform.Views;
 using Prism.Events;
 using Sydalin.DAM.Core.Containers;
+using Sydalin.DAM.Gallery.ViewModels;
+using Sydalin.DAM.Gallery.Views;
 using Sydalin4.Onboarding.ViewModels;
 using Sydalin4.Onboarding.Views;
 using Unity;
@@ -141,6 +143,8 @@ namespace Sydalin4.MainContent.Models
         {
             switch (module)
             {
+                case NavigationToViewEnum.Gallery:
+                    return new GalleryView(IOContainer.Instance.Resolve<GalleryViewModel>());
                 case NavigationToViewEnum.Login:
                     return new TrialView(() => CheckActivationSuccess?.Invoke());
                 case NavigationToViewEnum.Onboarding:
