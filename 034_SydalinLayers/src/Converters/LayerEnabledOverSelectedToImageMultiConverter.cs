@@ -25,7 +25,7 @@ namespace Sydalin.Layers.Converters
             Uri url = null;
             switch (isEnabled)
             {
-                case LayerEnabledEnum.ENABLED_UNSELECTED:
+                case LayerEnabledEnum.Enable:
                     {
                         // An enabled layer shows its icon only while hovered, in preview or with a
                         // mask; otherwise no icon is shown.
@@ -36,8 +36,8 @@ namespace Sydalin.Layers.Converters
                         break;
                     }
                 // The selected-enabled state shows the same off icon as a disabled layer.
-                case LayerEnabledEnum.ENABLED_SELECTED:
-                case LayerEnabledEnum.DISABLED:
+                case LayerEnabledEnum.DisableInHierarchy:
+                case LayerEnabledEnum.DisableByUser:
                     url = new Uri(@"pack://application:,,,/Sydalin.Layers;component/Resources/layer_off@2x.png", UriKind.Absolute);
                     break;
             }

@@ -11,7 +11,7 @@ namespace Sydalin.Layers.Converters
         {
             // Only the locked state turns hit testing off, so every other layer state stays
             // clickable; a value that is not this enum throws on the cast.
-            return (LayerEnabledEnum)value != LayerEnabledEnum.locked;
+            return (LayerEnabledEnum)value != LayerEnabledEnum.Locked;
         }
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {

@@ -7,7 +7,7 @@ using Common.Infrastructure.DataModels;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
 using Common.Infrastructure.Events.Navigation;
-using Common.Infrastructure.Events.UIEvents;
+using static Common.Infrastructure.Events.UIEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
@@ -247,7 +247,7 @@ namespace Sydalin.Layers.Models
                         Path.GetFileName(pathToFile), 
                         pathToFile, 
                         cancellationToken: _document.CancellationToken, 
-                        isMarkModified: true);
+                        writeHistory: true);
                 });
             }
             catch (OperationCanceledException) { }
@@ -267,11 +267,11 @@ namespace Sydalin.Layers.Models
                         {
                             // The copy is loaded again from the layer's cached image file.
                             IMiplImage miplImage = _textureLoader.LoadImage(_imageReader, _document.CurrentLayer.CacheNameImageFile, generateMipmaps: false, opaque: false, _document.CancellationToken);
-                            _document.LayersService.AddCopyImageLayerAfter(_document, _document.CurrentLayer, miplImage, _document.CancellationToken, isMarkModified: true);
+                            _document.LayersService.AddCopyImageLayerAfter(_document, _document.CurrentLayer, miplImage, _document.CancellationToken, writeHistory: true);
                             break;
                         }
                     case LayerTypeEnum.Adjustment:
-                        _document.LayersService.AddCopyAdjustmentLayerAfter(_document, _document.CurrentLayer, _document.CancellationToken, isMarkModified: true);
+                        _document.LayersService.AddCopyAdjustmentLayerAfter(_document, _document.CurrentLayer, _document.CancellationToken, writeHistory: true);
                         break;
                 }
             }
@@ -324,8 +324,8 @@ namespace Sydalin.Layers.Models
         public void DeleteAllFilters()
         {
             // Switches to the filters module first so the delete request reaches the filters view.
-            if (!NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.Filters))
-                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Filters);
+            if (!NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.Move))
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
 
             _eventAggregator.GetEvent<FiltersCommandEvents.DeleteAll>().Publish();
         }
@@ -360,7 +360,7 @@ namespace Sydalin.Layers.Models
                 if (_document is null || _layersService is null)
                     return;
 
-                await _layersService.MergeLayersAsync(_document, isOnlyVisible: false, _document.CancellationToken).ConfigureAwait(true);
+                await _layersService.MergeLayersAsync(_document, onlyVisible: false, _document.CancellationToken).ConfigureAwait(true);
             }
             catch (OperationCanceledException) { }
             RaiseHideProgress();
@@ -374,7 +374,7 @@ namespace Sydalin.Layers.Models
                 if (_document is null || _layersService is null)
                     return;
 
-                await _layersService.MergeLayersAsync(_document, isOnlyVisible: true, _document.CancellationToken).ConfigureAwait(true);
+                await _layersService.MergeLayersAsync(_document, onlyVisible: true, _document.CancellationToken).ConfigureAwait(true);
             }
             catch (OperationCanceledException) { }
             RaiseHideProgress();
@@ -391,7 +391,7 @@ namespace Sydalin.Layers.Models
         public bool CanMergeVisibleLayers()
         {
             // Counts only layers in the ENABLED_UNSELECTED state; at least two are needed.
-            return (_document?.Layers?.Count(x => x.LayerEnabled == LayerEnabledEnum.ENABLED_UNSELECTED) ?? 0) > 1;
+            return (_document?.Layers?.Count(x => x.LayerEnabled == LayerEnabledEnum.Enable) ?? 0) > 1;
         }
 
         public bool CanAddNewLayer()
@@ -406,7 +406,7 @@ namespace Sydalin.Layers.Models
             NavigationToViewEnum currentView = NavigationManager.Instance.GetCurrentModule();
 
             // Brush mode covers exactly the three brush modules: clone stamp, mixer and mask.
-            IsBrushMode = currentView is NavigationToViewEnum.BrushCloneStamp or NavigationToViewEnum.BrushMixer or NavigationToViewEnum.BrushMask;
+            IsBrushMode = currentView is NavigationToViewEnum.Clone or NavigationToViewEnum.BrushMixer or NavigationToViewEnum.Brush;
 
             // Every handler runs on the UI thread, so the panel events raised from them are safe
             // to bind to.
@@ -472,7 +472,7 @@ namespace Sydalin.Layers.Models
             // mode.
             if (IsBrushMode && layer.IsBaseLayer)
             {
-                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Filters);
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
             }
         }
 
@@ -492,7 +492,7 @@ namespace Sydalin.Layers.Models
 
             // Any layer removal leaves brush mode, because the brushed layer may be gone.
             if (IsBrushMode)
-                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Filters);
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
         }
 
         private void OnLayerMoved(LayerMovedParameters parameters)
@@ -527,7 +527,7 @@ namespace Sydalin.Layers.Models
 
         private void OnNavigationToModule(NavigationToViewEnum currentView)
         {
-            IsBrushMode = currentView is NavigationToViewEnum.BrushCloneStamp or NavigationToViewEnum.BrushMixer or NavigationToViewEnum.BrushMask;
+            IsBrushMode = currentView is NavigationToViewEnum.Clone or NavigationToViewEnum.BrushMixer or NavigationToViewEnum.Brush;
             RaiseIsBrushModeChanged();
         }
 

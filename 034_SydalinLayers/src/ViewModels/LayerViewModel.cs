@@ -1,18 +1,9 @@
 using System.Collections.ObjectModel;
-using Common.Core.Config;
 using Common.Core.Enums;
 using Common.Core.Interfaces;
 using Common.Infrastructure.MenuItems;
-using Common.Infrastructure.MenuItems.AdjustmentMenuItem;
-using Common.Infrastructure.MenuItems.BlendModeMenuItem;
-using Common.Infrastructure.MenuItems.DetailMenuItem;
-using Common.Infrastructure.MenuItems.EffectsMenuItem;
-using Common.Infrastructure.MenuItems.EraseMenuItem;
-using Common.Infrastructure.MenuItems.LTextureMenuItem;
-using Common.Infrastructure.MenuItems.StyleMenuItem;
 using Common.Localizer;
 using Sydalin.Core.Documents;
-using Sydalin.Core.Utilities;
 using Sydalin.Layers.VIewModels;
 
 namespace Sydalin.Layers.ViewModels

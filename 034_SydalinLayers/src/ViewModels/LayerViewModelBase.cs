@@ -18,6 +18,7 @@ using Common.Infrastructure.Models.FlipRotate;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Common.MVVM.DataModels.Abstract;
 using Common.Native.Models;
 using Sydalin.Core.Documents;
@@ -69,7 +70,7 @@ namespace Sydalin.Layers.VIewModels
         /// The label is computed each time it is read, so it follows the current _layerEnabled
         /// value. Any state other than Enabled counts as hidden and offers "Show Layer".
         /// </summary>
-        private string _showHideLayerCommandName => _layerEnabled != LayerEnabledEnum.Enabled ? TranslatorExtension.Translate("Show Layer") : TranslatorExtension.Translate("Hide Layer");
+        private string _showHideLayerCommandName => _layerEnabled != LayerEnabledEnum.Enable ? TranslatorExtension.Translate("Show Layer") : TranslatorExtension.Translate("Hide Layer");
         private DelegateCommand _changeLayerEnabledCommand;
         private DelegateCommand _removeLayerCommand;
         private DelegateCommand<object> _setBlendModeCommand;
@@ -495,7 +496,7 @@ namespace Sydalin.Layers.VIewModels
 
             // Only background layers get a selectable Image Mapping submenu. Other layers show it
             // as not selectable, and SetImageMappingCommandCanExecute applies the same rule.
-            if (_layer.LayerType == LayerTypeEnum.BackgroundLayer)
+            if (_layer.LayerType == LayerTypeEnum.Image)
             {
                 PopupMenuLayer.Add(new MenuSelectableItem(null,
                     TranslatorExtension.Translate("Image Mapping"), null)
@@ -691,7 +692,7 @@ namespace Sydalin.Layers.VIewModels
 
         private bool SetImageMappingCommandCanExecute(object arg)
         {
-            return _layer.LayerType == LayerTypeEnum.BackgroundLayer;
+            return _layer.LayerType == LayerTypeEnum.Image;
         }
 
         /// <summary>
@@ -735,7 +736,7 @@ namespace Sydalin.Layers.VIewModels
 
             // The check uses the cached _layerType, so the thumbnail logic does not follow a type
             // change made directly on the layer.
-            if(_layerType == LayerTypeEnum.BackgroundLayer)
+            if(_layerType == LayerTypeEnum.Image)
                 ImagePreview = _layer?.GetThumbnail(newSize, flipRotateInfo);
         }
 

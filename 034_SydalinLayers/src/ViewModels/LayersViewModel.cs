@@ -7,6 +7,7 @@ using Common.Infrastructure.Mediators.Abstract;
 using Common.Infrastructure.MenuItems;
 using Common.Localizer.Helpers;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Common.Plugin;
 using Sydalin.Core.Containers;
 using Sydalin.Layers.Models;
@@ -148,7 +149,7 @@ namespace Sydalin.Layers.ViewModels
             PopupMenuLayerSettings.Add(new MenuSelectableItem(TranslatorExtension.Translate("Rename Layer…"), RenameLayerCommand));
             PopupMenuLayerSettings.Add(new MenuSelectableItem(TranslatorExtension.Translate("Duplicate Layer"), AddCopyLayerCommand));
             PopupMenuLayerSettings.Add(new MenuSeparator());
-            PopupMenuLayerSettings.Add(new MenuSelectableItem(name: TranslatorExtension.Translate("Blend"), command: null, commandGotFocus: null, commandLostFocus: BlendMouseLeaveCommand)
+            PopupMenuLayerSettings.Add(new MenuSelectableItem(itemData: null, name: TranslatorExtension.Translate("Blend"), command: null, onMouseEnterCommand: null, onMouseLeaveCommand: BlendMouseLeaveCommand)
             {
                 Children = BlendModeList.ToList()
             });
@@ -177,19 +178,19 @@ namespace Sydalin.Layers.ViewModels
             {
                 new MenuSelectableItem
                 (
-                    ImageMappingModes.FILL,
+                    ImageMappingModes.Fill,
                     TranslatorExtension.Translate("Fill"),
                     SetImageMappingCommand
                 ),
                 new MenuSelectableItem
                 (
-                    ImageMappingModes.SCALE,
+                    ImageMappingModes.ScaleToFit,
                     TranslatorExtension.Translate("Scale to fit"),
                     SetImageMappingCommand
                 ),
                 new MenuSelectableItem
                 (
-                    ImageMappingModes.FIT,
+                    ImageMappingModes.Fit,
                     TranslatorExtension.Translate("Fit"),
                     SetImageMappingCommand
                 )
@@ -197,7 +198,7 @@ namespace Sydalin.Layers.ViewModels
 
             // Only raster layers get a selectable Image Mapping entry. Any other layer type, or no
             // current layer, gets a non-selectable one with the same children.
-            if (CurrentLayer?.LayerType == LayerTypeEnum.RASTER)
+            if (CurrentLayer?.LayerType == LayerTypeEnum.Image)
             {
                 _imageMappingMenuItem = new MenuSelectableItem
                 (
@@ -247,8 +248,14 @@ namespace Sydalin.Layers.ViewModels
         
         private void UpdateMenuItemType()
         {
+            // The entries shown now are kept, so that the rebuilt ones can take their places in
+            // the menus.
+            var imageMappingMenuItem = _imageMappingMenuItem;
+            var mergeAllVisibleMenuItem = _mergeAllVisibleMenuItem;
+            var mergeAllLayersMenuItem = _mergeAllLayersMenuItem;
+
             // Блок переключателей самих дейтсвий, которые связаны с определённым типом слоя
-            if (CurrentLayer?.LayerType == LayerTypeEnum.RASTER)
+            if (CurrentLayer?.LayerType == LayerTypeEnum.Image)
             {
                 _imageMappingMenuItem = new MenuSelectableItem
                 (
@@ -287,13 +294,27 @@ namespace Sydalin.Layers.ViewModels
                 // В противном случае отображаем пункты меню как некликабельные
                 _mergeAllLayersMenuItem = new MenuNotSelectableItem(TranslatorExtension.Translate("Merge All Layers"), null);
             }
+
+            _imageMappingMenuItem.Children = _imageMappingMenuItems;
+            ReplaceMenuItem(PopupMenuLayerSettings, imageMappingMenuItem, _imageMappingMenuItem);
+            ReplaceMenuItem(PopupMenuLayer, mergeAllVisibleMenuItem, _mergeAllVisibleMenuItem);
+            ReplaceMenuItem(PopupMenuLayer, mergeAllLayersMenuItem, _mergeAllLayersMenuItem);
+        }
+
+        private static void ReplaceMenuItem(ObservableCollection<ICommonMenuItem> menu, ICommonMenuItem oldItem, ICommonMenuItem newItem)
+        {
+            var index = menu?.IndexOf(oldItem) ?? -1;
+            if (index >= 0)
+            {
+                menu[index] = newItem;
+            }
         }
 
         private void SetImageMapping(ImageMappingModes imageMapping)
         {
             if (CurrentLayer == null || CurrentLayer.ImageMapping == imageMapping)
             {
-                _layersModel.ReturnBlendModeAfterPreview(CurrentLayer.ID, BlendModeSelected);
+                return;
             }
 
             _layersModel.SetImageMappingMode(CurrentLayer.ID, imageMapping);
@@ -328,29 +349,29 @@ namespace Sydalin.Layers.ViewModels
         {
             _blendModeItems = new List<ICommonMenuItem>
                 {
-                   new MenuSelectableItem(MiplBlendMode.Normal,     TranslatorExtension.Translate(MiplBlendMode.Normal.ToString()),     command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
-                   new MenuSelectableItem(MiplBlendMode.Darken,     TranslatorExtension.Translate(MiplBlendMode.Darken.ToString()),     command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
-                   new MenuSelectableItem(MiplBlendMode.Multiply,   TranslatorExtension.Translate(MiplBlendMode.Multiply.ToString()),   command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
-                   new MenuSelectableItem(MiplBlendMode.ColorBurn, TranslatorExtension.Translate(MiplBlendMode.ColorBurn.ToString()), command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.Normal,     TranslatorExtension.Translate(MiplBlendMode.Normal.ToString()),     command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.Darken,     TranslatorExtension.Translate(MiplBlendMode.Darken.ToString()),     command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.Multiply,   TranslatorExtension.Translate(MiplBlendMode.Multiply.ToString()),   command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.ColorBurn, TranslatorExtension.Translate(MiplBlendMode.ColorBurn.ToString()), command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
 
 
                    new MenuSeparator{},
-                   new MenuSelectableItem(MiplBlendMode.Lighten, TranslatorExtension.Translate(MiplBlendMode.Lighten.ToString()),   command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
-                   new MenuSelectableItem(MiplBlendMode.Screen, TranslatorExtension.Translate(MiplBlendMode.Screen.ToString()),     command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.Lighten, TranslatorExtension.Translate(MiplBlendMode.Lighten.ToString()),   command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.Screen, TranslatorExtension.Translate(MiplBlendMode.Screen.ToString()),     command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
 
                    new MenuSeparator{},
-                   new MenuSelectableItem(MiplBlendMode.Overlay, TranslatorExtension.Translate(MiplBlendMode.Overlay.ToString()),   command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
-                   new MenuSelectableItem(MiplBlendMode.SoftLight, TranslatorExtension.Translate(MiplBlendMode.SoftLight.ToString()), command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
-                   new MenuSelectableItem(MiplBlendMode.HardLight, TranslatorExtension.Translate(MiplBlendMode.HardLight.ToString()), command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.Overlay, TranslatorExtension.Translate(MiplBlendMode.Overlay.ToString()),   command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.SoftLight, TranslatorExtension.Translate(MiplBlendMode.SoftLight.ToString()), command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.HardLight, TranslatorExtension.Translate(MiplBlendMode.HardLight.ToString()), command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
 
                    new MenuSeparator{},
-                   new MenuSelectableItem(MiplBlendMode.Difference, TranslatorExtension.Translate(MiplBlendMode.Difference.ToString()), command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
-                   new MenuSelectableItem(MiplBlendMode.Subtract, TranslatorExtension.Translate(MiplBlendMode.Subtract.ToString()),    command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.Difference, TranslatorExtension.Translate(MiplBlendMode.Difference.ToString()), command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.Subtract, TranslatorExtension.Translate(MiplBlendMode.Subtract.ToString()),    command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
 
                    new MenuSeparator{},
-                   new MenuSelectableItem(MiplBlendMode.Hue, TranslatorExtension.Translate(MiplBlendMode.Hue.ToString()),           command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
-                   new MenuSelectableItem(MiplBlendMode.Color, TranslatorExtension.Translate(MiplBlendMode.Color.ToString()),       command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
-                   new MenuSelectableItem(MiplBlendMode.Luminosity, TranslatorExtension.Translate(MiplBlendMode.Luminosity.ToString()), command: BlendModeChangedCommand, commandGotFocus: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.Hue, TranslatorExtension.Translate(MiplBlendMode.Hue.ToString()),           command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.Color, TranslatorExtension.Translate(MiplBlendMode.Color.ToString()),       command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
+                   new MenuSelectableItem(MiplBlendMode.Luminosity, TranslatorExtension.Translate(MiplBlendMode.Luminosity.ToString()), command: BlendModeChangedCommand, onMouseEnterCommand: PreviewBlendCommand),
                };
 
             // BlendModeList is a new collection built from the same item instances, so an item's
@@ -502,7 +523,7 @@ namespace Sydalin.Layers.ViewModels
 
             // Image mapping is offered for raster layers only. With no current layer it is always
             // disabled.
-            return CurrentLayer.LayerType == LayerTypeEnum.RASTER;
+            return CurrentLayer.LayerType == LayerTypeEnum.Image;
         }
 
         private void BlendMouseLeaveExecute(object sender)

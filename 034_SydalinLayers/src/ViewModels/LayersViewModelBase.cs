@@ -1,5 +1,6 @@
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Sydalin.Core.Containers;
 using Sydalin.Layers.Models;
 using MiplWrapper;
@@ -9,15 +10,11 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using Common.Infrastructure.Enums;
-using Common.Local;
 using Common.Localizer.Helpers;
-using Common.Native.Plugins;
 using Sydalin.Layers.DataModels;
-using Common.Plugin.HostSpecific;
 using Prism.Commands;
 using Common.Infrastructure.DataModels;
 using Common.Infrastructure.MenuItems;
-using Common.Base.Helpers;
 using System.Windows.Forms;
 using Common.Files.Helpers;
 using Common.Core.Interfaces;
@@ -718,7 +715,7 @@ namespace Sydalin.Layers.VIewModels
             // The label names the action, not the state: an enabled layer offers "Hide Layer", and
             // any other state offers "Show Layer".
             if (CurrentLayer != null)
-                _showHideLayerMenuItem.Name = CurrentLayer.LayerEnabled == LayerEnabledEnum.Enabled ? TranslatorExtension.Translate("Hide Layer") : TranslatorExtension.Translate("Show Layer");
+                _showHideLayerMenuItem.Name = CurrentLayer.LayerEnabled == LayerEnabledEnum.Enable ? TranslatorExtension.Translate("Hide Layer") : TranslatorExtension.Translate("Show Layer");
         }
         #endregion
     }

@@ -3,6 +3,7 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.MenuItems;
 using Common.Localizer.Helpers;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Sydalin.Core.Documents;
 using MiplWrapper;
 using Prism.Commands;

@@ -10,6 +10,7 @@ namespace Common.Infrastructure.Enums
         /// </summary>
         Enable,
         DisableInHierarchy,
-        DisableByUser
+        DisableByUser,
+        Locked
     }
 }

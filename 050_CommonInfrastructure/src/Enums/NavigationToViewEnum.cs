@@ -69,6 +69,7 @@ namespace Common.Infrastructure.Enums
         Retouch = 59,
         Selection = 60,
         FaceTune = 61,
-        WeatherEnhancer = 62
+        WeatherEnhancer = 62,
+        BrushMixer = 63
     }
 }

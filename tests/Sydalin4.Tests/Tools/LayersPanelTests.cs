@@ -1,0 +1,69 @@
+using System.Linq;
+using System.Threading;
+using Common.Core.Events.DocumentEvents;
+using Common.Core.Interfaces;
+using Common.Core.Models.Image;
+using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
+using Common.Infrastructure.Mediators.Abstract;
+using Sydalin.DAM.Core.Mediators.CommandManagers;
+using Sydalin.Layers.Models;
+using Sydalin4.Tests.Core;
+using Unity;
+using Xunit;
+
+namespace Sydalin4.Tests.Tools
+{
+    public class LayersPanelTests
+    {
+        /// <summary>
+        /// The panel's model lists the document's layers bottom first, moves a layer over another
+        /// and sets a layer's opacity, each through the layers service.
+        /// </summary>
+        [Fact]
+        public void ThePanelAddsMovesAndFadesLayers()
+        {
+            var core = new CoreDocument();
+            var document = core.Document;
+            // The panel's events are handled on the UI thread: the test thread takes that part.
+            SynchronizationContext.SetSynchronizationContext(EventContainer.EventInstance.EventAggregator.GetEvent<LayerOpacityChanged>().SynchronizationContext);
+            CommandMediatorContainer.Instance.RegisterMediatorContainer<ICommonCommandMediatorContainer>(new LayersMediators());
+            var model = new LayersModel(core.Container.Resolve<IImageReaderWrapper>(), new TextureLoader());
+            model.SetDocument(document);
+            var baseLayer = model.GetLayers().Single();
+
+            model.AddAdjustmentLayer();
+            var added = document.CurrentLayer;
+            Assert.Equal(new[] { baseLayer.ID, added.ID }, model.GetLayers().Select(x => x.ID));
+
+            model.MoveLayer(added.ID, baseLayer.ID);
+            Assert.Equal(new[] { added.ID, baseLayer.ID }, model.GetLayers().Select(x => x.ID));
+
+            uint fadedLayer = 0;
+            double fadedTo = 1;
+            model.LayerOpacityChanged += (id, opacity) => { fadedLayer = id; fadedTo = opacity; };
+            model.SetOpacity(added.ID, 0.4);
+            Assert.Equal(0.4, added.Opacity, 3);
+            Assert.Equal((added.ID, 0.4), (fadedLayer, fadedTo));
+        }
+
+        /// <summary>
+        /// The program's mediator container (DAMCommandMediatorContainer) holds WPF brushes Mono
+        /// cannot load; the layers panel uses the layers commands.
+        /// </summary>
+        private class LayersMediators : ICommonCommandMediatorContainer
+        {
+            public BatchCommandManager BatchCommands => null;
+            public ContentCommandManager ContentCommands => null;
+            public FilesCommandManager FilesCommands => null;
+            public HistoryCommandManager HistoryCommands => null;
+            public ModesCommandManager ModesCommands => null;
+            public ToolsCommandManager ToolsCommands => null;
+            public LayersCommandManager LayersCommands { get; } = new DAMLayersCommandManager();
+            public MaskCommandManager MaskCommands => null;
+            public ImageCommandManager ImageCommands => null;
+            public PanelsVisibiltyCommandManager PanelsVisibilityCommands => null;
+            public PresetsCommandManager PresetsCommands => null;
+        }
+    }
+}
