@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Threading;
+using System.Threading.Tasks;
 using Common.Core.DataModels;
 using Common.Core.Interfaces;
 using Common.Crop.Models;
@@ -24,7 +25,7 @@ namespace Sydalin4.Tests.Tools
         /// the crop the frame reports is set on the document.
         /// </summary>
         [Fact]
-        public void ToolbarRatioSizeAndStraightenReachTheCropAndTheCropIsApplied()
+        public async Task ToolbarRatioSizeAndStraightenReachTheCropAndTheCropIsApplied()
         {
             var core = new CoreDocument();
             // The crop events are handled on the UI thread: the test thread takes that part.
@@ -58,10 +59,8 @@ namespace Sydalin4.Tests.Tools
             mediator.ModesCommands.CropRotate.Execute(10);
             Assert.Equal(45, angle);
 
-            // The crop is set on the document before its renders are queued; the fixture's simple
-            // processing manager renders no zoom, so the task is not awaited.
             model.NavigateTo(core.Document);
-            _ = model.CropImage();
+            await model.CropImage();
             Assert.Equal(adjustment.CropSize, core.Document.ImageStorage.CropAdjustment.CropSize);
             Assert.Equal(new Size(40, 30), core.Document.ImageStorage.ImageInfo.CurrentImageSize);
         }
