@@ -4,7 +4,7 @@ using MiplWrapper;
 namespace Common.Core.Interfaces
 {
     /// <summary>
-    /// Loads a picture file whole as the image of a layer or texture.
+    /// Loads an image file (a picture or a cached layer image) for use as a layer's texture.
     /// </summary>
     public interface ITextureLoader
     {
