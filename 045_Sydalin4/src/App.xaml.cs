@@ -39,9 +39,10 @@ namespace Sydalin4
 
         protected override ApplicationInfo GetAppInfo()
         {
-            const int productCatalogVersion = 5;
+            // The looks group shown before the user picks one (5, Essentials).
+            const int defaultPresetsGroupId = (int)SydalinGroupPresets.Essentials;
             // The version comes from the entry assembly and is null when there is none.
-            return new ApplicationInfo(ResourceAssembly.GetName().Name, "Sydalin4", ApplicationIDEnum.Sydalin4, ApplicationTypeEnum.Normal, BundleIdEnum.Sydalin4, Assembly.GetEntryAssembly()?.GetName().Version, productCatalogVersion);
+            return new ApplicationInfo(ResourceAssembly.GetName().Name, "Sydalin4", ApplicationIDEnum.Sydalin4, ApplicationTypeEnum.Normal, BundleIdEnum.Sydalin4, Assembly.GetEntryAssembly()?.GetName().Version, defaultPresetsGroupId);
         }
 
         protected override void InitUrls() => UrlManager.Init(new Sydalin4OnlineUrls());
