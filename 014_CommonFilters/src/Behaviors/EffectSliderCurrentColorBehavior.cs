@@ -7,6 +7,8 @@ using Common.Filters.UserControls;
 
 namespace Common.Filters.Behaviors
 {
+    using Brush = System.Windows.Media.Brush;
+
     /// <summary>
     /// Exposes the slider's colour at its current value. A solid background passes straight
     /// through, a linear gradient is interpolated, and anything else gives transparent.

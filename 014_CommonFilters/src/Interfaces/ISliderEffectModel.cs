@@ -5,6 +5,8 @@ using MiplWrapper;
 
 namespace Common.Filters.Interfaces
 {
+    using Brush = System.Windows.Media.Brush;
+
     /// <summary>
     /// Slider effect whose displayed value (ValueUI) and applied value (ValueModel) are separate,
     /// each raising its own event when changed. MinValue and MaxValue bound the slider.

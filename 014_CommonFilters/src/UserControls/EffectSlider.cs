@@ -11,6 +11,8 @@ using Common.MVVM.Helper;
 
 namespace Common.Filters.UserControls
 {
+    using Brush = System.Windows.Media.Brush;
+
     /// <summary>
     /// Slider that keeps a pending value in _valueNext, clamped to Minimum..Maximum, and reports it
     /// through commands; the template supplies the track, thumb, selection range and value text
