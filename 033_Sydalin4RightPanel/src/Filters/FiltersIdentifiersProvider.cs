@@ -17,19 +17,23 @@ namespace Sydalin4.RightPanel.Filters
         /// The indexer throws KeyNotFoundException for a group type not registered below. The same
         /// list instance is returned on every call, so callers that change it change the catalog.
         /// </summary>
-        public List<FilterType> GetFilterIdentifiers(FilterGroupType groupType) => _filtersGroups[groupType];
+        /// <summary>
+        /// A tab the table names no filters for (RawFilters, PhotoStyles, Favorites) shows none.
+        /// </summary>
+        public List<FilterType> GetFilterIdentifiers(FilterGroupType groupType) =>
+            _filtersGroups.TryGetValue(groupType, out var identifiers) ? identifiers : new List<FilterType>();
 
         /// <summary>
         /// Built once per provider instance, in the constructor.
         /// </summary>
         private static Dictionary<FilterGroupType, List<FilterType>> GetFiltersGroups() => new Dictionary<FilterGroupType, List<FilterType>>()
         {
-            { FilterGroupType.Tools, GetToolsFilterIdentifiers() },
+            { FilterGroupType.Canvas, GetToolsFilterIdentifiers() },
             { FilterGroupType.Portrait, GetPortraitIdentifiers() },
             { FilterGroupType.Essentials, GetEssentialsFilterIdentifiers()  },
             { FilterGroupType.Creative, GetCreativeFilterIdentifiers()  },
             { FilterGroupType.Pro, GetProFilterIdentifiers()  },
-            { FilterGroupType.LegacyModifiedRaw, GetModifiedFilterIdentifiers()  }
+            { FilterGroupType.Deprecated, GetModifiedFilterIdentifiers()  }
         };
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace Sydalin4.RightPanel.Filters
             if (layer != null)
             {
                 System.Collections.Generic.List<FilterType> legacyFilterIdentifiers =
-                    IdentifiersProvider.GetFilterIdentifiers(FilterGroupType.LegacyModifiedRaw);
+                    IdentifiersProvider.GetFilterIdentifiers(FilterGroupType.Deprecated);
                 // Keeps the layer's filter order, and a filter type found twice on the layer
                 // yields two entries.
                 toReturn = layer.FiltersGroup.Filters.Where(y =>

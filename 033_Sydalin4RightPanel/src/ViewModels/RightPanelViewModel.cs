@@ -92,7 +92,7 @@ namespace Sydalin4.RightPanel.ViewModels
 		/// These lookups return null until Init has filled TabButtons, and also when the factory
 		/// made no button of that type.
 		/// </summary>
-		public ITabButtonViewModel ToolsButton => GetButton(FilterGroupType.Tools);
+		public ITabButtonViewModel ToolsButton => GetButton(FilterGroupType.Canvas);
 		public ITabButtonViewModel EssentialsButton => GetButton(FilterGroupType.Essentials);
 		public ITabButtonViewModel CreativeButton => GetButton(FilterGroupType.Creative);
 		public ITabButtonViewModel HistoryButton => GetButton(FilterGroupType.History);

@@ -15,6 +15,9 @@ namespace Common.Infrastructure.Enums
         Overlays,
         More,
         Layers,
-        History
+        History,
+        RawFilters,
+        PhotoStyles,
+        Favorites
     }
 }

@@ -3,7 +3,9 @@ using System.Linq;
 using Common.Core.DataModels;
 using Common.Core.DTO;
 using Common.Core.Interfaces.Filters;
+using Common.Core.Models.Filters;
 using Common.Core.Services;
+using Common.Core.Storages;
 using Common.Infrastructure.Enums;
 using Common.Web.Interfaces;
 using Sydalin.Core.Providers;
@@ -33,27 +35,66 @@ namespace Sydalin4.Tests.Filters
 
         public static void EnsureExposure(CoreDocument core)
         {
+            Ensure(core, FilterType.Exposure, "ExposureAdjustmentLayer", "Exposure", Slider("MIPLExposureEffect", ExposureParam, -5, 5, 0));
+        }
+
+        /// <summary>
+        /// The white balance filter: temperature and tint, and its presets (the "As Shot" one
+        /// brings the defaults back).
+        /// </summary>
+        public static void EnsureWhiteBalance(CoreDocument core)
+        {
+            Ensure(core, FilterType.ColorTemperature, "WhiteBalanceAdjustmentLayer", "White Balance",
+                Slider("MIPLWhiteBalanceEffect", "Temperature", 2000, 50000, 6500), Slider("MIPLWhiteBalanceEffect", "Tint", -100, 100, 0));
+            var presets = new Dictionary<string, Dictionary<string, double?>>
+            {
+                { "As Shot", new Dictionary<string, double?> { { "Temperature", null }, { "Tint", null } } },
+                { "Daylight", new Dictionary<string, double?> { { "Temperature", 5500 }, { "Tint", 10 } } },
+            };
+            FilterExpandedCollection.AddFilterExpandedData(FilterType.ColorTemperature,
+                new Dictionary<string, object> { { "Presets", presets } }, EffectInfoTypeEnum.Normal);
+        }
+
+        private static EffectDTO Slider(string effectName, string paramName, double min, double max, double value)
+        {
+            return new EffectDTO
+            {
+                EffectName = effectName,
+                ParamName = paramName,
+                Name = paramName,
+                MinValue = min,
+                MaxValue = max,
+                Value = value,
+                Default = value,
+                EffectType = EffectType.Slider,
+                ConverterToMipl = x => (float)x.Value,
+                ConverterToModel = (miplValue, x) => miplValue,
+            };
+        }
+
+        private static void Ensure(CoreDocument core, FilterType filterType, string identifier, string name, params IEffectDTO[] effects)
+        {
             var filtersInfo = core.Container.Resolve<IFiltersInfo>();
-            if (filtersInfo.GetAdjustmentLayerInfo(FilterType.Exposure) != null)
+            if (filtersInfo.GetAdjustmentLayerInfo(filterType) != null)
             {
                 return;
             }
 
-            var effect = new EffectDTO
-            {
-                EffectName = "MIPLExposureEffect",
-                ParamName = ExposureParam,
-                Name = ExposureParam,
-                MinValue = -5,
-                MaxValue = 5,
-                EffectType = EffectType.Slider,
-                ConverterToMipl = x => (float)x.Value,
-                ConverterToModel = (value, x) => value,
-            };
-            var info = new AdjustmentLayerInfo(null, null, "ExposureAdjustmentLayer", "Exposure", null, "Exposure", null,
-                FilterType.Exposure, null, null, new List<IEffectDTO> { effect }, new List<IEffectDTO>(), new List<IEffectDTO>(),
-                new List<EffectsGroup>(), null, 0);
+            var info = new AdjustmentLayerInfo(null, null, identifier, name, null, name, null, filterType, null, null,
+                effects.ToList(), new List<IEffectDTO>(), new List<IEffectDTO>(), new List<EffectsGroup>(), null, 0);
             ((List<AdjustmentLayerInfo>)filtersInfo.AllLayerInfos).Add(info);
+        }
+
+        /// <summary>
+        /// A filter of the panel as the tab's factory makes it: the catalogue's, not on the layer.
+        /// </summary>
+        public static FilterDTO CreateFresh(CoreDocument core, FilterType filterType)
+        {
+            var layer = core.Document.CurrentLayer;
+            var info = core.Container.Resolve<IFiltersInfo>().GetAdjustmentLayerInfo(filterType);
+            var fresh = new FilterDTO(info.FilterType, info.Name, info.NameOriginal, info.Order, info.EffectsGroups, 0, 0, false, layer.ID);
+            fresh.Effects.AddRange(info.GetEffects(layer.LayerType).Select(x => new NormalizedEffectDTO((EffectDTO)x.Clone())));
+            return fresh;
         }
     }
 }

@@ -1,16 +1,15 @@
 using System.Linq;
-using Common.Core.DTO;
-using Common.Core.Interfaces;
-using Common.Core.Interfaces.Filters;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
-using FiltersGroupModel = Sydalin.Filters.Models.FiltersGroupModel;
+using Sydalin.Filters.Models.Factories;
 using Sydalin.Filters.ViewModels.BaseEffects;
 using Sydalin4.Filters.Factories;
 using Sydalin4.Filters.Models.Filters;
+using Sydalin4.Filters.ViewModels;
 using Sydalin4.Tests.Core;
 using Unity;
 using Xunit;
+using FiltersGroupModel = Sydalin.Filters.Models.FiltersGroupModel;
 
 namespace Sydalin4.Tests.Filters
 {
@@ -27,12 +26,7 @@ namespace Sydalin4.Tests.Filters
             FilterCatalog.EnsureExposure(core);
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
-            var info = core.Container.Resolve<IFiltersInfo>().GetAdjustmentLayerInfo(FilterType.Exposure);
-            // A filter of the panel as the tab's factory makes it: the catalogue's, not on the layer.
-            var fresh = new FilterDTO(info.FilterType, info.Name, info.NameOriginal, info.Order, info.EffectsGroups, 0, 0, false, document.CurrentLayer.ID);
-            fresh.Effects.AddRange(info.GetEffects(document.CurrentLayer.LayerType).Select(x => new NormalizedEffectDTO((EffectDTO)x.Clone())));
-            var model = new FilterModel(new FiltersGroupModel(), fresh, document, core.RenderManager,
-                new EffectsFactory(core.Container.Resolve<IDispatcher>()));
+            var model = CreateModel(core, FilterType.Exposure);
             var slider = model.GetFilterItems().OfType<SliderViewModel>().Single();
             var steps = document.HistoryService.GetHistoryList().Count();
 
@@ -43,6 +37,38 @@ namespace Sydalin4.Tests.Filters
             Assert.Equal(1.5, filter.Effects.Single(x => x.ParamName == FilterCatalog.ExposureParam).Value);
             Assert.Equal(1.5, slider.Value);
             Assert.Equal(steps + 2, document.HistoryService.GetHistoryList().Count());
+        }
+
+        /// <summary>
+        /// The white balance filter's preset list sets temperature and tint on the document in one
+        /// step, and the list then names the preset; "As Shot" brings the defaults back.
+        /// </summary>
+        [Fact]
+        public void AWhiteBalancePresetSetsTemperatureAndTint()
+        {
+            var core = new CoreDocument();
+            FilterCatalog.EnsureWhiteBalance(core);
+            FilterCatalog.AddFiltersService(core);
+            var document = core.Document;
+            var model = (DevelopFilterModel)CreateModel(core, FilterType.ColorTemperature);
+            var picker = model.GetFilterItems().OfType<ColorPickerViewModel>().Single();
+            Assert.Equal("As Shot", picker.CurrentPresetName);
+
+            picker.ApplyPresetCommand.Execute("Daylight");
+
+            var filter = document.CurrentLayer.FiltersGroup.Filters.Single(x => x.FilterType == FilterType.ColorTemperature);
+            Assert.Equal(5500, filter.Effects.Single(x => x.ParamName == "Temperature").Value);
+            Assert.Equal(10, filter.Effects.Single(x => x.ParamName == "Tint").Value);
+
+            picker.ApplyPresetCommand.Execute("As Shot");
+            Assert.Equal(6500, filter.Effects.Single(x => x.ParamName == "Temperature").Value);
+        }
+
+        private static FilterModel CreateModel(CoreDocument core, FilterType filterType)
+        {
+            var dispatcher = core.Container.Resolve<IDispatcher>();
+            return new FiltersFactory(core.RenderManager, dispatcher).CreateFilterModel(FilterCatalog.CreateFresh(core, filterType),
+                new FiltersGroupModel(), core.Document, new EffectsFactory(dispatcher));
         }
     }
 }

@@ -7,6 +7,7 @@ using Common.Infrastructure.Mediators;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Common.Plugin;
 using Sydalin.DAM.Core.Mediators;
 using Sydalin.DAM.Core.Settings;

@@ -203,7 +203,7 @@ namespace Sydalin4.RightPanel.ViewModels.Tabs
 			{
 				case FilterGroupType.None:
 					return string.Empty;
-				case FilterGroupType.Tools:
+				case FilterGroupType.Canvas:
 					result = "Canvas";
 					break;
 				case FilterGroupType.Essentials:

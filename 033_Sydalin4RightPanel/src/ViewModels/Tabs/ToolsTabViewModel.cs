@@ -27,7 +27,7 @@ namespace Sydalin4.RightPanel.ViewModels.Tabs
                                  IFiltersDTOFactory filtersDTOFactory,
                                  IFiltersFactory filtersFactory,
                                  IEffectsFactory effectsFactory)
-               : base(container, filtersDTOFactory, filtersFactory, effectsFactory, FilterGroupType.Tools)
+               : base(container, filtersDTOFactory, filtersFactory, effectsFactory, FilterGroupType.Canvas)
         {
             // Created once per tab and kept for its whole life.
             ToolsViewModel = new ToolsViewModel();
