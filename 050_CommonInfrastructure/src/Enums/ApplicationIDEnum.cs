@@ -13,7 +13,8 @@ namespace Common.Infrastructure.Enums
         Sydalin4 = 4,
         AdobePs = 5,
         WorkspaceEditor = 6,
-        SydalinBusiness = 7,
-        SydalinPhotoshopPlugin = 8,
+        BellerioAurora = 7,
+        SydalinBusiness = 8,
+        SydalinPhotoshopPlugin = 9,
     }
 }
