@@ -119,6 +119,11 @@ namespace Common.Settings
             Save();
         }
 
+        /// <summary>
+        /// Which panels the user keeps shown.
+        /// </summary>
+        public VisibilitySettings VisibilitySettings { get; set; } = new VisibilitySettings();
+
         public string GetCustomSkyTexture()
         {
             return CustomSkyTexture;

@@ -6,10 +6,10 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
-using Common.Infrastructure.Logics.EventContainer;
+using static Common.Infrastructure.Logics.EventContainer;
 using Common.Localizer.Helpers;
 using Sydalin.DAM.Core.DataModels;
-using Sydalin.DAM.Core.DAMEvents;
+using static Sydalin.DAM.Core.DAMEvents;
 using Sydalin.DAM.Core.Documents;
 using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Models;
@@ -102,7 +102,7 @@ namespace Sydalin.DAM.TopToolBar.Models
         private void NavigateToFolder(CatalogNodeModel nodeModel)
         {
             // Switches to the gallery first, so the folder change lands in the gallery view.
-            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.GalleryView);
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Gallery);
 
             // A null or root node falls back to All Photos, which has no parent to go up to.
             if (nodeModel != null && !nodeModel.IsRootNode)
@@ -216,7 +216,7 @@ namespace Sydalin.DAM.TopToolBar.Models
 
         private static bool IsInGalleryMode()
         {
-            return NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.GalleryView);
+            return NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.Gallery);
         }
         #endregion
     }

@@ -1,8 +1,8 @@
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events.Navigation;
-using Common.Infrastructure.Events.ShareEvents;
+using static Common.Infrastructure.Events.ShareEvents;
 using Common.Infrastructure.Logics;
-using Common.Infrastructure.Logics.EventContainer;
+using static Common.Infrastructure.Logics.EventContainer;
 using Common.Infrastructure.Mediators;
 using Prism.Events;
 using System;

@@ -3,8 +3,8 @@ using System.Linq;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Events.PanelsVisibility;
-using Common.Infrastructure.Events.TopToolbarEnabledEvents;
-using Common.Infrastructure.Events.ZoomEvents;
+using static Common.Infrastructure.Events.TopToolbarEnabledEvents;
+using static Common.Infrastructure.Events.ZoomEvents;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.Plugin;
@@ -253,13 +253,13 @@ namespace Sydalin.DAM.TopToolBar.Models
 
             var tile = NavigationManager.Instance.GetCurrentModule();
 
-            return tile == NavigationToViewEnum.Empty
+            return tile == NavigationToViewEnum.None
                    || tile == NavigationToViewEnum.ContentCatalog
                    || tile == NavigationToViewEnum.Import
                    || tile == NavigationToViewEnum.Export
                    || tile == NavigationToViewEnum.Share
                    || tile == NavigationToViewEnum.Print
-                   || tile == NavigationToViewEnum.Тrashcan
+                   || tile == NavigationToViewEnum.Trashcan
                    || tile == NavigationToViewEnum.NotExists
                    || tile == NavigationToViewEnum.PrintPreview
                    || tile == NavigationToViewEnum.ImageAttributesControl
@@ -275,18 +275,18 @@ namespace Sydalin.DAM.TopToolBar.Models
         {
             var view = NavigationManager.Instance.GetCurrentModule();
 
-            return view == NavigationToViewEnum.Empty
+            return view == NavigationToViewEnum.None
                    || view == NavigationToViewEnum.ContentCatalog
                    || view == NavigationToViewEnum.Import
                    || view == NavigationToViewEnum.Export
                    || view == NavigationToViewEnum.Share
                    || view == NavigationToViewEnum.Print
-                   || view == NavigationToViewEnum.Тrashcan
+                   || view == NavigationToViewEnum.Trashcan
                    || view == NavigationToViewEnum.NotExists
                    || view == NavigationToViewEnum.PrintPreview
                    || view == NavigationToViewEnum.ImageAttributesControl
                        ? false
-                       : ApplicationHelper.Instance.IsEnabled(PermissionEnum.AdjustersForAll);
+                       : ApplicationHelper.Instance.IsEnabled(PermissionEnum.ShowRightPanel);
         }
 
         public bool GetIsCancelCommandCanExecute()
@@ -491,7 +491,7 @@ namespace Sydalin.DAM.TopToolBar.Models
                     _isEnabledShare = true;
                     break;
 
-                case NavigationToViewEnum.Empty:
+                case NavigationToViewEnum.None:
                     _isEnabledOpen = false;
                     _isEnabledShare = false;
                     _isEnabledTools = false;
@@ -534,7 +534,7 @@ namespace Sydalin.DAM.TopToolBar.Models
                     _isCatalogNavigationEnabled = true;
                     break;
 
-                case NavigationToViewEnum.Develop:
+                case NavigationToViewEnum.Preview:
                     _isLeftPanelVisible = false;
                     _isEnabledOpen = true;
                     _isAllButtonEnabled = true;
@@ -633,7 +633,7 @@ namespace Sydalin.DAM.TopToolBar.Models
 
                     break;
 
-                case NavigationToViewEnum.Тrashcan:
+                case NavigationToViewEnum.Trashcan:
                     _isEnabledOpen = true;
                     _isEnabledShare = false;
                     break;

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
-using Common.Core.Commands.Contracts;
 using Common.Core.Enums;
 using Common.Core.Interfaces;
 using Common.Core.Models.Image;
@@ -10,9 +9,8 @@ using Common.ExportDialog.Models;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
-using Common.Infrastructure.Events.ExportEvents;
-using Common.Infrastructure.Events.PopupEvents;
-using Common.Infrastructure.Exceptions;
+using static Common.Infrastructure.Events.ExportEvents;
+using static Common.Infrastructure.Events.PopupEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Logics;
@@ -24,7 +22,6 @@ using Sydalin.DAM.Core.Models.Export;
 using Sydalin.DAM.Infrastructure.Interfaces;
 using Prism.Events;
 using Unity;
-using ICommand = Common.Core.Commands.Contracts.ICommand;
 
 namespace Sydalin.DAM.TopToolBar.Models
 {
@@ -99,7 +96,7 @@ namespace Sydalin.DAM.TopToolBar.Models
 
         public void FitToScreen()
         {
-            _container.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.ZoomToFit);
+            _container.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.Fit);
         }
 
         public void Zoom100()

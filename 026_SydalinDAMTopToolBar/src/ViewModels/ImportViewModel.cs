@@ -3,6 +3,7 @@ using Common.Infrastructure.Mediators;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Sydalin.DAM.Core.Mediators;
 using Sydalin.DAM.TopToolBar.Models;
 using Prism.Commands;
@@ -74,8 +75,8 @@ namespace Sydalin.DAM.TopToolBar.ViewModels
             _damMediatorContainer = CommandMediatorContainer.Instance.GetMediator<IDAMCommandMediatorContainer>();
 
             OpenImagesCommand = _damMediatorContainer.DamFilesCommands.OpenImages.ToDelegateCommand();
-            AddReferencedFolderCommand = _damMediatorContainer.NodeCommands.AddRefFolder.ToDelegateCommand();
-            ImportImagesCommand = _damMediatorContainer.NodeCommands.ImportImages.ToDelegateCommand();
+            AddReferencedFolderCommand = _damMediatorContainer.NodeCommands.AddRefFolder.ToDelegateCommand(null);
+            ImportImagesCommand = _damMediatorContainer.NodeCommands.ImportImages.ToDelegateCommand(null);
 
             // The menu starts enabled until the model reports otherwise.
             IsMenuEnabled = true;

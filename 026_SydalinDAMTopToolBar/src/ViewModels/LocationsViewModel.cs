@@ -2,6 +2,7 @@ using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.MenuItems;
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Sydalin.DAM.Core.Documents;
 using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.TopToolBar.DataModels;

@@ -6,6 +6,7 @@ using Prism.Commands;
 using Sydalin.DAM.TopToolBar.Models;
 using System.Collections.ObjectModel;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 
 namespace Sydalin.DAM.TopToolBar.ViewModels
 {

@@ -3,6 +3,7 @@ using Common.Infrastructure.MenuItems;
 using Common.MVVM;
 using Sydalin.DAM.TopToolBar.Models;
 using Common.MVVM.DataModels;
+using Common.MVVM.DataModels.MenuItems;
 using Prism.Commands;
 using System;
 using System.Collections.ObjectModel;

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.ObjectModel;
-using Common.Core.Documents;
 using Common.Core.Events.DocumentEvents;
 using Common.Core.Interfaces;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
-using Common.Infrastructure.Events.LicenseEvents;
+using static Common.Infrastructure.Events.LicenseEvents;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
@@ -18,12 +17,11 @@ using Common.UI.ViewModels;
 using Sydalin.Core.Containers;
 using Sydalin.DAM.Core;
 using Sydalin.DAM.Core.Containers;
-using Sydalin.DAM.Core.DAMEvents;
+using static Sydalin.DAM.Core.DAMEvents;
 using Sydalin.DAM.Core.DataModels;
 using Sydalin.DAM.Core.Documents;
 using Sydalin.DAM.Core.Enums;
 using Sydalin.DAM.Core.Mediators;
-using Sydalin.DAM.Infrastructure.Events;
 using Sydalin.DAM.TopToolBar.Models;
 using Prism.Commands;
 using Prism.Events;
@@ -689,7 +687,7 @@ namespace Sydalin.DAM.TopToolBar.ViewModels
                         ZoomMenuViewModel = _zoomGalleryMenuValuesViewModel;
                         break;
                     }
-                case NavigationToViewEnum.GeometryForDAM:
+                case NavigationToViewEnum.Crop:
                     {
                         // GeometryForDAM and every non-gallery view use the develop zoom menu.
                         // Only Gallery uses the gallery one.
@@ -799,7 +797,7 @@ namespace Sydalin.DAM.TopToolBar.ViewModels
             // The compare mode is kept only when the view moves from GeometryForDAM to Develop.
             // Any other transition, including Develop to Develop, turns compare off and tells the
             // model.
-            if(IsImageCompare && (_selectedView != NavigationToViewEnum.GeometryForDAM || navigationToViewEnum != NavigationToViewEnum.Develop))
+            if(IsImageCompare && (_selectedView != NavigationToViewEnum.Crop || navigationToViewEnum != NavigationToViewEnum.Preview))
             {
                 IsImageCompare = false;
                 // This passes false explicitly. OnCompareCommand would toggle against the flag
@@ -812,9 +810,9 @@ namespace Sydalin.DAM.TopToolBar.ViewModels
         {
             switch (navigationToViewEnum)
             {
-                case NavigationToViewEnum.Develop:
+                case NavigationToViewEnum.Preview:
                 case NavigationToViewEnum.Gallery:
-                case NavigationToViewEnum.GeometryForDAM:
+                case NavigationToViewEnum.Crop:
                 {
                     IsGallerySingleButtonsEnabled = true;
                     break;
@@ -829,7 +827,7 @@ namespace Sydalin.DAM.TopToolBar.ViewModels
 
         private void CheckForDisableToolsButton(NavigationToViewEnum navigationToViewEnum)
         {
-            if(navigationToViewEnum == NavigationToViewEnum.Develop || navigationToViewEnum == NavigationToViewEnum.GeometryForDAM)
+            if(navigationToViewEnum == NavigationToViewEnum.Preview || navigationToViewEnum == NavigationToViewEnum.Crop)
             {
                 // Tools stay disabled for trash and lost-edits nodes, even in the editing views.
                 ToolsButtonIsEnabled = !_topToolbarEnableModel.IsCurrentNodeTrash && !_topToolbarEnableModel.IsCurrentNodeLostEdits;
@@ -933,9 +931,9 @@ namespace Sydalin.DAM.TopToolBar.ViewModels
             // OnRightPanelVisibilityChanged clearing them.
             if (CommonSettings.Instance.VisibilitySettings.RightPanelVisibility)
             {
-                IsLibraryModeChecked = _selectedRightPanelView == NavigationToViewRightPanelEnum.Libraries;
+                IsLibraryModeChecked = _selectedRightPanelView == NavigationToViewRightPanelEnum.Library;
                 IsDevelopModeChecked = _selectedRightPanelView == NavigationToViewRightPanelEnum.Develop;
-                IsInfoModeChecked = _selectedRightPanelView == NavigationToViewRightPanelEnum.Information;
+                IsInfoModeChecked = _selectedRightPanelView == NavigationToViewRightPanelEnum.Info;
             }
         }
 

@@ -191,7 +191,7 @@ namespace Sydalin.DAM.TopToolBar.ViewModels
 
         private static bool IsInGalleryMode()
         {
-            return NavigationManager.Instance.IsCurrentModule(Common.Infrastructure.Enums.NavigationToViewEnum.GalleryView);
+            return NavigationManager.Instance.IsCurrentModule(Common.Infrastructure.Enums.NavigationToViewEnum.Gallery);
         }
         #endregion
     }

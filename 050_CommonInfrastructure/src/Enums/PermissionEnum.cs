@@ -46,6 +46,7 @@ namespace Common.Infrastructure.Enums
         /// Last value, 30; new permissions go after it.
         /// </summary>
         LoadHDRImageFormats, // Permission to open EXR / HDRi / HDRi RAW files
-        LuminanceContrast // Permission to use the Luminance Contrast layer
+        LuminanceContrast, // Permission to use the Luminance Contrast layer
+        PresetsForAll // Permission to show the presets panel (026 top toolbar)
     }
 }
