@@ -36,6 +36,7 @@ namespace Common.Settings
         private string _defaultWorkspaceId;
         private string _customSkyTexture;
         private int _lastSelectedGroupPresetId;
+        private string _mainWindowPlacement;
 
         public string SelectedBackgroundColor { get; set; } = BackgroundColorList.DefaultColor.ToString();
 
@@ -98,6 +99,15 @@ namespace Common.Settings
             set => Set(ref _lastSelectedGroupPresetId, value);
         }
 
+        /// <summary>
+        /// The main window's state and normal bounds when it was closed last: "showCmd,left,top,right,bottom".
+        /// </summary>
+        public string MainWindowPlacement
+        {
+            get => _mainWindowPlacement;
+            set => Set(ref _mainWindowPlacement, value);
+        }
+
         public int GetLastSelectedGroupPresetId()
         {
             return LastSelectedGroupPresetId > 0 ? LastSelectedGroupPresetId : ApplicationHelper.Instance.AppInfo.DefaultPresetGroupId;
@@ -119,11 +129,6 @@ namespace Common.Settings
             Save();
         }
 
-        /// <summary>
-        /// Which panels the user keeps shown.
-        /// </summary>
-        public VisibilitySettings VisibilitySettings { get; set; } = new VisibilitySettings();
-
         public string GetCustomSkyTexture()
         {
             return CustomSkyTexture;
@@ -139,6 +144,17 @@ namespace Common.Settings
         /// changing the list.
         /// </summary>
         public List<string> FavoritePresets { get; set; } = new List<string>();
+
+        /// <summary>
+        /// Which panels were shown when the program was left; call SaveVisibilitySettings after a
+        /// change.
+        /// </summary>
+        public VisibilitySettings VisibilitySettings { get; set; } = new VisibilitySettings();
+
+        public void SaveVisibilitySettings()
+        {
+            Save();
+        }
 
         public void SaveFavoritePresets()
         {

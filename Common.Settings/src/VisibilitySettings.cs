@@ -1,8 +1,7 @@
 namespace Common.Settings
 {
     /// <summary>
-    /// The panels the user has shown or hidden, kept with the common settings. The right panel is
-    /// shown until it is hidden.
+    /// The panels' visibility kept in CommonSettings.
     /// </summary>
     public class VisibilitySettings
     {

@@ -4,13 +4,12 @@ using Common.ExportDialog.Views;
 using Common.Core.Interfaces;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
-using Common.Infrastructure.Events.ExportEvents;
-using Common.Infrastructure.Events.PopupEvents;
-using Common.Infrastructure.Events.ShareEvents;
+using static Common.Infrastructure.Events.ExportEvents;
+using static Common.Infrastructure.Events.PopupEvents;
+using static Common.Infrastructure.Events.ShareEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Logics.Loggers;
-using Common.Infrastructure.Logics.MVVMMediators;
 using Common.MVVM;
 using Common.MVVM.DataModels;
 using Common.MVVM.Extensions;
@@ -108,6 +107,7 @@ internal class ActionUserModel
         _eventAggregator.GetEvent<ShareToTwitter>().Subscribe(OnShareTwitterExecuteEvent);
         _eventAggregator.GetEvent<ShareToSmugMug>().Subscribe(OnShareSmugMugExecuteEvent);
         _eventAggregator.GetEvent<ShareByEmail>().Subscribe(OnShareEmailExecuteEvent);
+        _eventAggregator.GetEvent<OpenExportDialog>().Subscribe(OnOpenExportDialog);
         _eventAggregator.GetEvent<CloseExportDialog>().Subscribe(OnCloseExportDialog);
     }
 
@@ -267,6 +267,14 @@ internal class ActionUserModel
     }
 
     /// <summary>
+    /// Opens the export dialog.
+    /// </summary>
+    private void OnOpenExportDialog()
+    {
+        DisplayExportDialog();
+    }
+
+    /// <summary>
     /// Closes the export dialog.
     /// </summary>
     private void OnCloseExportDialog()
@@ -288,6 +296,23 @@ internal class ActionUserModel
         };
 
         dialog.Show();
+    }
+
+    /// <summary>
+    /// Displays the export dialog, kept so that CloseExportDialog can close it; one already open
+    /// is brought forward.
+    /// </summary>
+    private void DisplayExportDialog()
+    {
+        if (_exportDialogView != null)
+        {
+            _exportDialogView.Activate();
+            return;
+        }
+
+        _exportDialogView = new ExportDialogView { Owner = Application.Current?.MainWindow };
+        _exportDialogView.Closed += (sender, args) => _exportDialogView = null;
+        _exportDialogView.Show();
     }
 
     /// <summary>

@@ -30,7 +30,7 @@ using Sydalin.Core.Containers;
 using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.Documents;
 using Sydalin.DAM.Core.Interfaces;
-using Sydalin.DAM.Gallery.VIewModels;
+using Sydalin.DAM.Gallery.ViewModels;
 using Sydalin.DAM.Gallery.Views;
 using Sydalin.DAM.Info.ViewModels;
 using Sydalin.DAM.Info.Views;
@@ -165,10 +165,10 @@ namespace Sydalin.DAM.MainContent.Models.Factories
 
             switch (mode)
             {
-                case NavigationToViewEnum.TrialView:
+                case NavigationToViewEnum.Login:
                     res = GetTrialView();
                     break;
-                case NavigationToViewEnum.Hand:
+                case NavigationToViewEnum.Move:
                     res = GetSingleImageViewModule();
                     break;
                 case NavigationToViewEnum.Picker:
@@ -180,11 +180,11 @@ namespace Sydalin.DAM.MainContent.Models.Factories
                     _brushModule = new BrushView(GetGLImageView());
                     res = _brushModule;
                     break;
-                case NavigationToViewEnum.LinearGradient:
+                case NavigationToViewEnum.GradientMask:
                     _gradientMask = new LinearGradientView(GetGLImageView());
                     res = _gradientMask;
                     break;
-                case NavigationToViewEnum.RadialGradient:
+                case NavigationToViewEnum.RadialMask:
                     _radialMask = new RadialGradientView(GetGLImageView());
                     res = _radialMask;
                     break;
@@ -200,7 +200,7 @@ namespace Sydalin.DAM.MainContent.Models.Factories
                     _erase = new EraseView(GetGLImageView());
                     res = _erase;
                     break;
-                case NavigationToViewEnum.CloneAndStamp:
+                case NavigationToViewEnum.Clone:
                     _cloneAndStamp = new CloneAndStampView(GetGLImageView());
                     res = _cloneAndStamp;
                     break;
@@ -223,10 +223,10 @@ namespace Sydalin.DAM.MainContent.Models.Factories
                 case NavigationToViewEnum.Gallery:
                     res = GetGalleryView();
                     break;
-                case NavigationToViewEnum.PreviewImage:
+                case NavigationToViewEnum.Preview:
                     res = GetPreviewImageView();
                     break;
-                case NavigationToViewEnum.NoElement:
+                case NavigationToViewEnum.None:
                     break;
 
             }
