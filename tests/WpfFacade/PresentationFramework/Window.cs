@@ -1,0 +1,21 @@
+// Test-only stand-in for WPF (PresentationFramework) under Mono: there is no screen, so a dialog
+// is handed to Showing, where a test plays the user, and returns as closed.
+namespace System.Windows
+{
+    public class Window : FrameworkElement
+    {
+        public static Action<Window> Showing;
+
+        public bool? DialogResult { get; set; }
+
+        public bool? ShowDialog()
+        {
+            Showing?.Invoke(this);
+            return DialogResult;
+        }
+
+        public void Close()
+        {
+        }
+    }
+}
