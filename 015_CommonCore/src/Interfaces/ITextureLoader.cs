@@ -5,7 +5,6 @@ namespace Common.Core.Interfaces
 {
     /// <summary>
     /// Loads an image file (a picture or a cached layer image) for use as a layer's texture.
-    /// Loads a picture file whole as the image of a layer or texture.
     /// </summary>
     public interface ITextureLoader
     {

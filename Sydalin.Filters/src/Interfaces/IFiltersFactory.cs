@@ -12,6 +12,5 @@ namespace Sydalin.Filters.Interfaces
     public interface IFiltersFactory
     {
         IFilterView CreateFilterView(IFilterDTO filter, FiltersGroupModel filtersGroup, IImageDocument document, IEffectsFactory effectsFactory);
-    /// Makes the filter models the right panel's tabs show; no member of it is called yet.
     }
 }

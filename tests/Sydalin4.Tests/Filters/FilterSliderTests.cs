@@ -1,7 +1,7 @@
 using System.Linq;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
-using Sydalin.Filters.Models.Factories;
+using Sydalin4.Filters.Factories;
 using Sydalin.Filters.ViewModels.BaseEffects;
 using Sydalin4.Filters.Factories;
 using Sydalin4.Filters.Models.Filters;

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Threading;
 using Common.Core.Events.DocumentEvents;
 using Common.Core.Interfaces;
-using Common.Core.Models.Image;
+using Common.LoadImage.Models;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.Infrastructure.Mediators.Abstract;
