@@ -4,6 +4,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using Common.Core.Interfaces;
 using Common.Crop.Views;
+using Common.GLImageView.Views;
+using Common.Hand.Views;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events.Navigation;
@@ -11,6 +13,7 @@ using Common.Infrastructure.Events.PanelsVisibility;
 using Common.Infrastructure.Interfaces.Models;
 using Common.Infrastructure.Logics;
 using Common.Login.Views;
+using Common.SetOrientation.Views;
 using Common.Transform.Views;
 using Prism.Events;
 using Sydalin.DAM.Core.Containers;
@@ -33,6 +36,7 @@ namespace Sydalin4.MainContent.Models
         private readonly IEventAggregator _eventAggregator;
         private readonly Dictionary<NavigationToViewEnum, FrameworkElement> _views = new Dictionary<NavigationToViewEnum, FrameworkElement>();
         private FrameworkElement _currentView;
+        private GLImageView _imageView;
         private bool _isLoadAfterOnboarding;
 
         public NavigationModel(DAMContainer container)
@@ -139,6 +143,14 @@ namespace Sydalin4.MainContent.Models
             return view;
         }
 
+        /// <summary>
+        /// The editing views show the image through one GL view, made with the first of them.
+        /// </summary>
+        private GLImageView GetImageView()
+        {
+            return _imageView ?? (_imageView = new GLImageView(_container.RenderManager));
+        }
+
         private FrameworkElement CreateView(NavigationToViewEnum module)
         {
             switch (module)
@@ -149,6 +161,10 @@ namespace Sydalin4.MainContent.Models
                     return new TrialView(() => CheckActivationSuccess?.Invoke());
                 case NavigationToViewEnum.Onboarding:
                     return new OnboardingMainView(IOContainer.Instance.Resolve<OnboardingMainViewModel>());
+                case NavigationToViewEnum.Move:
+                    return new HandView(GetImageView());
+                case NavigationToViewEnum.SetOrientation:
+                    return new SetOrientationView(GetImageView());
                 case NavigationToViewEnum.Crop:
                     return new CropImageView();
                 case NavigationToViewEnum.Transform:

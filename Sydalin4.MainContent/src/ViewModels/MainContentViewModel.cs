@@ -1,14 +1,18 @@
 using System;
 using System.Threading.Tasks;
+using System.Windows;
 using Common.App.ViewModels;
 using Common.Core.Interfaces;
 using Common.Infrastructure.ApplicationEnvironment;
+using Common.Infrastructure.Enums;
 using Common.Infrastructure.Interfaces.Models;
 using Common.Infrastructure.Interfaces.ViewModels;
 using Common.Infrastructure.Logics;
 using Common.MVVM;
 using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.Settings;
+using Sydalin.DAM.Info.ViewModels;
+using Sydalin.DAM.Info.Views;
 using Sydalin.DAM.TopMenu.ViewModels;
 using Sydalin4.MainContent.Models;
 using Unity;
@@ -41,6 +45,7 @@ namespace Sydalin4.MainContent.ViewModels
             _navigationModel.CurrentViewChanged += view => CurrentView = view;
 
             _rightPanelNavigationModel = (RightPanelNavigationModel)IOContainer.Instance.Resolve<IRightPanelNavigationModel>();
+            _rightPanelNavigationModel.ViewFactory = page => CreateRightPanelView(page, container);
             _rightPanelNavigationModel.CurrentViewChanged += view => CurrentRightPanelView = view;
         }
 
@@ -109,13 +114,24 @@ namespace Sydalin4.MainContent.ViewModels
         }
 
         /// <summary>
+        /// The Info page shows the selected image's details; the Library and Develop pages have no
+        /// view in the build yet.
+        /// </summary>
+        private static FrameworkElement CreateRightPanelView(NavigationToViewRightPanelEnum page, DAMContainer container)
+        {
+            return page == NavigationToViewRightPanelEnum.Info
+                ? new InfoView(new InfoViewModel(container.RenderManager, container.GalleryManager))
+                : null;
+        }
+
+        /// <summary>
         /// The licence screen passed: the onboarding for an empty catalog, else the first view.
         /// </summary>
         private void OnCheckActivationSuccess()
         {
             if (_model.IsOnboardingNeeded())
             {
-                NavigationManager.Instance.NavigateToModule(Common.Infrastructure.Enums.NavigationToViewEnum.Onboarding);
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Onboarding);
             }
             else
             {
