@@ -2,6 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Forms;
+using Common.Core.Models.Export;
+using Common.Infrastructure.DataModels;
+using Common.Localizer.Helpers;
 using Common.Core.Interfaces;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
@@ -15,6 +19,7 @@ using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.DataModels;
 using Sydalin.DAM.Core.Mediators;
 using Sydalin.DAM.Core.Models;
+using Sydalin.DAM.Core.Models.Nodes;
 using Sydalin.DAM.Core.Settings;
 
 namespace Sydalin4.MainContent.Models
@@ -114,6 +119,38 @@ namespace Sydalin4.MainContent.Models
             gallery.SwitchView.ActionExecute = SwitchView;
 
             _commands.FilesCommands.Close.ActionExecute = () => ApplicationHelper.CloseApplication(_container.UIDispatcher);
+
+            var nodes = _commands.NodeCommands;
+            nodes.AddRefFolder.ActionExecute = parent => AddFolder(parent, AskFolderPath());
+            nodes.AddRefFolderByPath.ActionExecute = folderPath => AddFolder(null, folderPath);
+        }
+
+        /// <summary>
+        /// Catalogs the folder with its subfolders under the folder node given (All Photos for
+        /// none), selects it and shows the gallery; this is also how the onboarding is left.
+        /// </summary>
+        private async void AddFolder(FolderNodeModel parentFolder, string folderPath)
+        {
+            if (string.IsNullOrEmpty(folderPath))
+            {
+                return;
+            }
+
+            var folder = new AddFolderParameters(folderPath, parentFolder ?? _container.NodeManager.RootFolder, true, true, false, true);
+            var progress = new ExportProgressReporter(new ProgressInfo("Adding Folder...".Translate(), true));
+            await _container.FolderImporter.AddNewFolderAsync(new[] { folder }, progress).ConfigureAwait(true);
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Gallery);
+        }
+
+        /// <summary>
+        /// Null when the dialog is cancelled.
+        /// </summary>
+        private static string AskFolderPath()
+        {
+            using (var dialog = new FolderBrowserDialog())
+            {
+                return dialog.ShowDialog() == DialogResult.OK ? dialog.SelectedPath : null;
+            }
         }
 
         /// <summary>
