@@ -48,14 +48,14 @@ namespace Sydalin4.RightPanel.Filters
         private static List<FilterType> GetEssentialsFilterIdentifiers() =>
             new List<FilterType>
             {
-                FilterType.Enhance,
+                FilterType.AIEnhanceAdjustmentLayer,
                 FilterType.ImageRefinement,
                 FilterType.Looks,
                 FilterType.BWAestethics,
                 FilterType.SunTreatment,
                 FilterType.Accentuate,
                 FilterType.ColorToneAdjustment,
-                FilterType.Landscape,
+                FilterType.LandscapeEnhancerAdjustmentLayer,
                 FilterType.Insightful
             };
 
@@ -73,7 +73,7 @@ namespace Sydalin4.RightPanel.Filters
                 FilterType.Midnight,
                 FilterType.CreativePack18,
                 FilterType.LuxeLook,
-                FilterType.SunRays,
+                FilterType.SunLightRaysEffect,
                 FilterType.ADPShadows,
                 FilterType.PostcardLook
             };
@@ -81,7 +81,7 @@ namespace Sydalin4.RightPanel.Filters
         private static List<FilterType> GetPortraitIdentifiers() =>
             new List<FilterType>
             {
-                FilterType.Face,
+                FilterType.FaceEnhancerEffect,
                 FilterType.EyeEnhance,
                 FilterType.SkinEnhance,
                 FilterType.TeethWhitening
@@ -91,9 +91,9 @@ namespace Sydalin4.RightPanel.Filters
         private static List<FilterType> GetProFilterIdentifiers() =>
             new List<FilterType>
             {
-                FilterType.Sharpen,
+                FilterType.Sharpening,
                 FilterType.Denoise,
-                FilterType.GradientTint,
+                FilterType.AdjustableGradient,
                 FilterType.RGB_Levels,
                 FilterType.AdvancedSL,
                 FilterType.CurveTuner
@@ -110,8 +110,8 @@ namespace Sydalin4.RightPanel.Filters
                 FilterType.Levels,
                 FilterType.LensblurFocus,
                 FilterType.AdjustmentBlend,
-                FilterType.CropImage,
-                FilterType.SkyEnhance,
+                FilterType.CropAndRotate,
+                FilterType.SkyEnhancerAdjustmentLayer,
                 FilterType.NoriseByPixelmator,
                 FilterType.ColorBalanceByPixelmator,
                 FilterType.DeHazeByPixelmator,
@@ -127,7 +127,7 @@ namespace Sydalin4.RightPanel.Filters
                 FilterType.ACR_PresenceSharp,
                 FilterType.ACR_PresenceTone,
                 FilterType.Curves,
-                FilterType.Brightness_Contrast,
+                FilterType.BrightnessContrast,
                 FilterType.Vignette,
                 FilterType.BasicTone,
                 FilterType.ACR_HSL,

@@ -39,6 +39,14 @@ namespace Sydalin4.Tests.Filters
         }
 
         /// <summary>
+        /// A filter that the panel counts among the legacy ones.
+        /// </summary>
+        public static void EnsureVignette(CoreDocument core)
+        {
+            Ensure(core, FilterType.Vignette, "VignetteAdjustmentLayer", "Vignette", Slider("MIPLVignetteEffect", "Amount", -100, 100, 0));
+        }
+
+        /// <summary>
         /// The white balance filter: temperature and tint, and its presets (the "As Shot" one
         /// brings the defaults back).
         /// </summary>

@@ -1,11 +1,16 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
+using System.Linq;
+using Common.Core.Interfaces.Filters;
 using Common.ExportDialog.Helpers;
 using Common.ExportDialog.ViewModels;
 using Common.Filters.Helpers;
+using Common.Infrastructure.Enums;
 using Common.OverwriteDialog.Enums;
+using Sydalin4.RightPanel.Filters;
 using Sydalin4.Tests.Core;
+using Unity;
 using Xunit;
 
 namespace Sydalin4.Tests.Filters
@@ -45,6 +50,35 @@ namespace Sydalin4.Tests.Filters
 
             var small = new ResizeParametersViewModel(4000, 3000) { Height = 1500 };
             Assert.Equal(2000, small.Width);
+        }
+
+        /// <summary>
+        /// Every tab of the panel finds its filters (none for the raw, photo styles and favourites
+        /// tabs), and the modified tab finds the layer's legacy filters under its own key.
+        /// </summary>
+        [Fact]
+        public void EveryTabHasItsFiltersAndTheModifiedTabFindsTheLayersLegacyFilters()
+        {
+            var provider = new FiltersIdentifiersProvider();
+            foreach (var tab in new[] { FilterGroupType.Canvas, FilterGroupType.Essentials, FilterGroupType.Creative, FilterGroupType.Portrait,
+                FilterGroupType.Pro, FilterGroupType.RawFilters, FilterGroupType.PhotoStyles, FilterGroupType.Favorites, FilterGroupType.Deprecated })
+            {
+                Assert.NotNull(provider.GetFilterIdentifiers(tab));
+            }
+            Assert.Empty(provider.GetFilterIdentifiers(FilterGroupType.Favorites));
+
+            var core = new CoreDocument();
+            FilterCatalog.EnsureExposure(core);
+            FilterCatalog.EnsureVignette(core);
+            FilterCatalog.AddFiltersService(core);
+            var document = core.Document;
+            document.FiltersService.AddFilter(document, FilterType.Exposure, "Exposure");
+            document.FiltersService.AddFilter(document, FilterType.Vignette, "Vignette");
+
+            var legacy = new ModifiedFiltersDTOFactory(provider, core.Container.Resolve<IFiltersInfo>())
+                .CreateFilters(FilterGroupType.Deprecated, document.CurrentLayer);
+
+            Assert.Equal(FilterType.Vignette, legacy.Single().FilterType);
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace Sydalin4.RightPanel.ViewModels.Tabs
 			if(IsSelected)
 			{
 				// Only a white balance filter counts, and only while this tab is selected.
-				return (dataContext as BaseFilterViewModel)?.GetModel().FilterType == FilterType.WhiteBalance;
+				return (dataContext as BaseFilterViewModel)?.GetModel().FilterType == FilterType.ColorTemperature;
 			}
 
 			return false;

@@ -59,6 +59,8 @@ namespace Sydalin.Filters.Models.Factories
                     return new PortraitEnhancerFilterModel(filtersGroup, filter, document, _renderManager, effectsFactory, _dispatcher);
                 case FilterType.RemoveColorCast:
                     return new RemoveColorCastModel(filtersGroup, filter, document, _renderManager, effectsFactory);
+                case FilterType.SkinEnhance:
+                    return new SkinEnhancerFilterModel(filtersGroup, filter, document, _renderManager, effectsFactory, _dispatcher);
                 case FilterType.SkinSoftenerNNEffect:
                     return new SkinSoftenerFilterModel(filtersGroup, filter, document, _renderManager, effectsFactory);
                 case FilterType.SkyReplacementAdjustmentLayer:
