@@ -5,7 +5,6 @@ using Sydalin.Filters.Models.Factories;
 using Sydalin.Filters.ViewModels.BaseEffects;
 using Sydalin4.Filters.Factories;
 using Sydalin4.Filters.Models.Filters;
-using Sydalin4.Filters.ViewModels;
 using Sydalin4.Tests.Core;
 using Unity;
 using Xunit;
@@ -40,8 +39,8 @@ namespace Sydalin4.Tests.Filters
         }
 
         /// <summary>
-        /// The white balance filter's preset list sets temperature and tint on the document in one
-        /// step, and the list then names the preset; "As Shot" brings the defaults back.
+        /// The white balance filter's presets (what its picker's preset list applies) set
+        /// temperature and tint on the document in one step; "As Shot" brings the defaults back.
         /// </summary>
         [Fact]
         public void AWhiteBalancePresetSetsTemperatureAndTint()
@@ -51,16 +50,16 @@ namespace Sydalin4.Tests.Filters
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
             var model = (DevelopFilterModel)CreateModel(core, FilterType.ColorTemperature);
-            var picker = model.GetFilterItems().OfType<ColorPickerViewModel>().Single();
-            Assert.Equal("As Shot", picker.CurrentPresetName);
+            Assert.Equal("As Shot", model.CurrentPresetName);
 
-            picker.ApplyPresetCommand.Execute("Daylight");
+            model.AddToDocumentIfNeed();
+            model.ApplyPreset("Daylight", "Daylight");
 
             var filter = document.CurrentLayer.FiltersGroup.Filters.Single(x => x.FilterType == FilterType.ColorTemperature);
             Assert.Equal(5500, filter.Effects.Single(x => x.ParamName == "Temperature").Value);
             Assert.Equal(10, filter.Effects.Single(x => x.ParamName == "Tint").Value);
 
-            picker.ApplyPresetCommand.Execute("As Shot");
+            model.ApplyPreset("As Shot", "As Shot");
             Assert.Equal(6500, filter.Effects.Single(x => x.ParamName == "Temperature").Value);
         }
 

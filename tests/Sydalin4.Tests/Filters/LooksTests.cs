@@ -56,6 +56,29 @@ namespace Sydalin4.Tests.Filters
         }
 
         /// <summary>
+        /// A user look is made from the layer's filters as the new-look dialog asks (its name and
+        /// whether to keep the camera profile), stored, and listed among the user's looks.
+        /// </summary>
+        [Fact]
+        public void AUserLookIsCreatedFromTheLayerAndListed()
+        {
+            var core = new CoreDocument();
+            FilterCatalog.EnsureExposure(core);
+            FilterCatalog.AddFiltersService(core);
+            var document = core.Document;
+            var filter = document.FiltersService.AddFilter(document, FilterType.Exposure, "Exposure");
+            document.FiltersService.SetEffectParameter(document, filter.Name, filter.NameOriginal, filter.Effects.Single(), 2);
+            var presets = CreatePresetsService(core);
+            var name = "Bright " + System.Guid.NewGuid().ToString("N");
+
+            var look = presets.SavePreset(document, name, false);
+
+            Assert.True(presets.IsUserPresetExist(name));
+            Assert.Contains(presets.GetGroupPreset((int)GroupPresets.User), x => x.Uuid == look.Uuid);
+            Assert.Equal(FilterType.Exposure, look.Filters.Single().FilterType);
+        }
+
+        /// <summary>
         /// The looks services as the program's container registers them (023's injection models).
         /// </summary>
         private static IPresetsService CreatePresetsService(CoreDocument core)
@@ -67,12 +90,23 @@ namespace Sydalin4.Tests.Filters
             container.RegisterSingleton<IPresetSerializer, PresetSerializer>();
             container.RegisterSingleton<IPresetLoader, PresetLoader>();
             container.RegisterSingleton<IPresetDeserializer, PresetDeserializer>();
-            container.RegisterSingleton<IRuntimeInfoProvider, RuntimeInfoProvider>();
+            container.RegisterInstance<IRuntimeInfoProvider>(new ProgramRuntimeInfo());
             container.RegisterSingleton<IPresetProcessingModel, PresetProcessingModel>();
             container.RegisterSingleton<IPresetsStorage, PresetsStorage>();
             container.RegisterSingleton<IPresetsManager, PresetsManager>();
             container.RegisterSingleton<IPresetsService, PresetsService>();
             return container.Resolve<IPresetsService>();
+        }
+
+        /// <summary>
+        /// The program runs as Sydalin4.exe of the application's version (under the test runner the
+        /// entry assembly is the runner's); the looks it stores carry that version.
+        /// </summary>
+        private class ProgramRuntimeInfo : IRuntimeInfoProvider
+        {
+            public System.Version GetCurrentVersion() => ApplicationHelper.Instance.AppInfo.AppVersion;
+
+            public string GetAssemblyName() => "Sydalin4";
         }
     }
 }
