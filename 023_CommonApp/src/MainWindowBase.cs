@@ -7,7 +7,7 @@ using Common.App.Helpers;
 using Common.App.ViewModels;
 using Common.Infrastructure.DataModels.Migration;
 using Common.Native.Helpers;
-using DAMSettings = Sydalin.DAM.Core.Settings.SettingsProvider.DAMSettings;
+using static Sydalin.DAM.Core.Settings.SettingsProvider;
 using Point = System.Windows.Point;
 
 namespace Common.App
@@ -107,7 +107,7 @@ namespace Common.App
             }
         }
 
-        private void Close_Click(object sender, RoutedEventArgs e)
+        protected void Close_Click(object sender, RoutedEventArgs e)
         {
             Close();
         }

@@ -2,8 +2,8 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Mediators;
 using Common.Infrastructure.Events;
-using Common.Infrastructure.Events.PopupEvents;
-using Common.Infrastructure.Events.ExportEvents;
+using static Common.Infrastructure.Events.PopupEvents;
+using static Common.Infrastructure.Events.ExportEvents;
 using Sydalin.DAM.Core.Containers;
 using System;
 using Common.Infrastructure.Logics;
@@ -75,11 +75,11 @@ namespace Sydalin4.TopToolBar.Models
 
         public void FitToScreen()
         {
-            _container.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.FitToScreen);
+            _container.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.Fit);
         }
         public void Zoom100()
         {
-            _container.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.OneHundredPercent);
+            _container.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.Zoom100);
         }
 
         public void ZoomValueChange(double value)
@@ -187,10 +187,6 @@ namespace Sydalin4.TopToolBar.Models
             _container.RenderManager.ScaleChanged += OnZoomScaleChanged;
             _container.RenderManager.FitToScreenScaleChanged += OnFitToScreenScaleChanged;
             _container.RenderManager.IsCompareVisibleChanged += OnIsCompareVisibleChanged;
-
-            // Pushes current fit scale, scale and zoom mode through the same handlers, so
-            // listeners already attached get starting values.
-            InitToolbar();
         }
 
         private void OnExportFinished(ExportResultEnum exportResult)
@@ -198,7 +194,11 @@ namespace Sydalin4.TopToolBar.Models
             RaiseExportFinished();
         }
 
-        private void InitToolbar()
+        /// <summary>
+        /// Pushes current fit scale, scale and zoom mode through the same handlers; the view model
+        /// calls it once its callbacks are set, so they get the starting values.
+        /// </summary>
+        public void InitToolbar()
         {
             Common.Core.Models.Image.ImageStateInfo imageStateInfo = _container.RenderManager.ImageState.ImageStateInfo;
 

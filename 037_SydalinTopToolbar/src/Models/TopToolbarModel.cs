@@ -1,9 +1,9 @@
 using Common.Core.Models.Image;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
-using Common.Infrastructure.Events.ExportEvents;
-using Common.Infrastructure.Events.LicenseEvents;
-using Common.Infrastructure.Events.PopupEvents;
+using static Common.Infrastructure.Events.ExportEvents;
+using static Common.Infrastructure.Events.LicenseEvents;
+using static Common.Infrastructure.Events.PopupEvents;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
@@ -152,11 +152,6 @@ namespace Sydalin.TopToolbar.Models
             _sydalinManager.RenderManager.ScaleChanged += OnZoomScaleChanged;
             _sydalinManager.RenderManager.FitToScreenScaleChanged += OnFitToScreenScaleChanged;
             _sydalinManager.RenderManager.IsCompareVisibleChanged += OnIsCompareVisibleChanged;
-
-            // Must run last: it pushes the current scale and mode through the Action fields, which
-            // are reached only if the view hooked them before construction ended; otherwise the
-            // initial values are lost.
-            InitToolbar();
         }
         
         /// <summary>
@@ -207,7 +202,7 @@ namespace Sydalin.TopToolbar.Models
         /// </summary>
         public void FitToScreen()
         {
-            _sydalinManager.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.FitToScreen);
+            _sydalinManager.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.Fit);
         }
 
         /// <summary>
@@ -215,7 +210,7 @@ namespace Sydalin.TopToolbar.Models
         /// </summary>
         public void Zoom100()
         {
-            _sydalinManager.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.Zoom1_1);
+            _sydalinManager.RenderManager.ImageState.ZoomModeChange(ZoomModeEnum.Zoom100);
         }
 
         /// <summary>
@@ -296,9 +291,10 @@ namespace Sydalin.TopToolbar.Models
         }
 
         /// <summary>
-        /// Init toolbar
+        /// Pushes the current scale and mode through the Action fields; the view model calls it
+        /// once it has hooked them, so the starting values reach it.
         /// </summary>
-        private void InitToolbar()
+        public void InitToolbar()
         {
             ImageStateInfo info = _sydalinManager.RenderManager.ImageState.ImageStateInfo;
 

@@ -6,9 +6,8 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.MVVM;
-using Common.MVVM.Helpers;
+using Common.MVVM.Helper;
 using Common.Plugin;
-using Common.PluginInterface.Services;
 using Common.UI.Interfaces;
 using Common.UI.ViewModels;
 using Common.UserControls.Controls.History.Models;
@@ -84,7 +83,7 @@ namespace Sydalin.TopToolbar.ViewModels
         /// </summary>
         public bool IsToolsBesidesCropEnabled
         {
-            get { return ApplicationHelper.Instance.IsEnabled(PermissionEnum.ManualCrop); }    
+            get { return ApplicationHelper.Instance.IsEnabled(PermissionEnum.ToolsBesidesCrop); }    
         }
         
         public bool IsBatchProcessingEnabled
@@ -614,6 +613,9 @@ namespace Sydalin.TopToolbar.ViewModels
             _mediatorContainer.PanelsVisibilityCommands.PresetsPanelVisibilityChange.FunctionCanExecute = PresetsCommandCanExecute;
             // Read once at construction; a later change in plugin mode is not observed.
             IsPluginMode = PluginHelper.Instance.IsPluginMode;
+
+            // The starting zoom goes out once the callbacks and the zoom menu exist.
+            _topToolbarModel.InitToolbar();
         }
 
         /// <summary>

@@ -85,7 +85,7 @@ namespace Sydalin4.ViewModels
             ICatalogPathCreator pathCreator;
             // Only a successful migration supplies the catalog path. Any other status falls back
             // to the usual path lookup, which can show the catalog dialog.
-            if (migrationResult.Status == MigrationStatus.Succeeded)
+            if (migrationResult.Status == MigrationStatus.MigratedOk)
             {
                 pathCreator = new MigrationCatalogPathCreator(migrationResult.NewCatalogPath);
             }
@@ -113,11 +113,11 @@ namespace Sydalin4.ViewModels
             var initNodesTask = container.NodeManager.InitNodesAsync();
 
             // If trial expired, no existing nodes are displayed and some options are not active.
-            await MainContentViewModel.SetFirstViewLicenseAsync().ConfigureAwait(false);
+            await MainContentViewModel.SetFirstViewLicenseAsync().ConfigureAwait(true);
 
             // When we have trial expired state, then we need to wait for node init
             // otherwise in first node screen we would not see data.
-            await initNodesTask.ConfigureAwait(false);
+            await initNodesTask.ConfigureAwait(true);
 
             // Runs after node init completes, so the onboarding check sees loaded nodes and
             // collections.
@@ -137,7 +137,7 @@ namespace Sydalin4.ViewModels
             // We can write it even before all actual loading begins.
             var imagesCount = container.ImagesManager.GetTotalImagesCount();
             IOContainer.Instance.Resolve<IAnalyticsHelper>().SendAnalyticsAsync(
-                AnalyticsEventsEnum.AppStart,
+                AnalyticsEventsEnum.StartupImagesCount,
                 Common.Licensing.Models.LicenseChecker.Instance.IsTrial,
                 imagesCount).DontAwait();
 

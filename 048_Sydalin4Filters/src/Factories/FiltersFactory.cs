@@ -4,12 +4,12 @@ using Common.Filters.Interfaces;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Sydalin.Filters.Interfaces;
-using Sydalin4.Filters.Factories;
+using Sydalin.Filters.Models;
 using Sydalin4.Filters.Interfaces;
 using Sydalin4.Filters.Models.Filters;
 using Sydalin4.Filters.ViewModels;
 
-namespace Sydalin.Filters.Models.Factories
+namespace Sydalin4.Filters.Factories
 {
     /// <summary>
     /// Makes each filter of the panel with the model its type needs (white balance presets and
