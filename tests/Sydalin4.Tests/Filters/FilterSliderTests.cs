@@ -1,7 +1,7 @@
+using System;
 using System.Linq;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
-using Sydalin4.Filters.Factories;
 using Sydalin.Filters.ViewModels.BaseEffects;
 using Sydalin4.Filters.Factories;
 using Sydalin4.Filters.Models.Filters;
@@ -12,8 +12,19 @@ using FiltersGroupModel = Sydalin.Filters.Models.FiltersGroupModel;
 
 namespace Sydalin4.Tests.Filters
 {
-    public class FilterSliderTests
+    public class FilterSliderTests : IDisposable
     {
+        /// <summary>
+        /// The filter models' pickers listen to the shared event aggregator through weak
+        /// subscriptions; collecting them here keeps them from reacting to later tests' events.
+        /// </summary>
+        public void Dispose()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+        }
+
         /// <summary>
         /// A filter of the panel that the layer does not have yet: moving its slider adds it to the
         /// layer and sets the value there, with a history step each.
