@@ -55,10 +55,10 @@ namespace Sydalin.PreviewImage.Models
       // runs afterwards.
       if (args.ClickCount == 2)
       {
-        NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.CropView);
+        NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Crop);
       }
 
-      if (zoomMode != ZoomModeEnum.Open)
+      if (zoomMode != ZoomModeEnum.Zoom100)
       {
         return;
       }
@@ -83,7 +83,7 @@ namespace Sydalin.PreviewImage.Models
 
     public void StopMove(ZoomModeEnum zoomMode, MouseButtonEventArgs args)
     {
-      if (zoomMode != ZoomModeEnum.Open)
+      if (zoomMode != ZoomModeEnum.Zoom100)
       {
         return;
       }
@@ -181,9 +181,9 @@ namespace Sydalin.PreviewImage.Models
       switch (zoomMode)
       {
         case ZoomModeEnum.Fit:
-          ZoomToPointWithZoomModeChange(ZoomModeEnum.Open, newPosition);
+          ZoomToPointWithZoomModeChange(ZoomModeEnum.Zoom100, newPosition);
           break;
-        case ZoomModeEnum.Open:
+        case ZoomModeEnum.Zoom100:
           ZoomModeChange(ZoomModeEnum.Fit);
           break;
       }

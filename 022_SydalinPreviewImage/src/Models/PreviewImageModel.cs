@@ -13,7 +13,7 @@ using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Models.FlipRotate;
 using Common.Native.Models;
-using Sydalin.DAM.Core.DAMEvents;
+using static Sydalin.DAM.Core.DAMEvents;
 using Sydalin.DAM.Core.DataModels;
 using Sydalin.DAM.Core.Enums;
 using Sydalin.DAM.Core.Extensions;
@@ -98,7 +98,7 @@ namespace Sydalin.PreviewImage.Models
 
       // The preview is refreshed only while the gallery view is current, but the mipl preview
       // below is requested in any view.
-      if (NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.GalleryView))
+      if (NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.Gallery))
       {
         LoadModel();
         if (imageChangedParameters?.CurrentPreview != null)
@@ -134,7 +134,7 @@ namespace Sydalin.PreviewImage.Models
         if (preview.ColorContexts?.FirstOrDefault() != MonitorInfo.ColorContext)
         {
           var previewManager = _previewManager;
-          _taskManager.Schedule(() => previewManager.UpdateColorContext(preview, OnUpdateColorContext), PriorityEnum.High, SubPriorityEnum.Low);
+          _taskManager.Schedule(() => previewManager.UpdateColorContext(preview, OnUpdateColorContext), PriorityEnum.HighestPriority, SubPriorityEnum.LowPriority);
         }
       }
 
@@ -224,7 +224,7 @@ namespace Sydalin.PreviewImage.Models
 
           ImagePreviewLoadedArgs imagePreviewLoadedArgs = new ImagePreviewLoadedArgs(imageModel.Guid, miplImage, cancellationTokenSource.Token);
           _eventAggregator.GetEvent<ImagePreviewLoaded>().Publish(imagePreviewLoadedArgs);
-        }, PriorityEnum.High, SubPriorityEnum.Low);
+        }, PriorityEnum.HighestPriority, SubPriorityEnum.LowPriority);
       }
     }
   }

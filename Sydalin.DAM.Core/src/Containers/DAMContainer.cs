@@ -6,6 +6,7 @@ using Sydalin.Core.Documents;
 using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Interfaces.Managers;
 using Sydalin.DAM.Core.Managers;
+using Sydalin.DAM.Core.Services;
 using Sydalin.DAM.Core.Storages;
 
 namespace Sydalin.DAM.Core.Containers
@@ -20,7 +21,7 @@ namespace Sydalin.DAM.Core.Containers
         public DAMContainer(IRenderManager renderManager, IDispatcher uiDispatcher, ITaskManager taskManager, DAMStorage storage,
             IImageLoader imageLoader, ILoadManager<SydalinImageDocument> loadManager, IDBManager dbManager, INodeManager nodeManager,
             GalleryManager galleryManager, IImagesManager imagesManager, IFolderImporter folderImporter, IFilePathsModel blackListManager,
-            PreferredItemHeightManager preferredItemHeightManager)
+            PreferredItemHeightManager preferredItemHeightManager, IPreviewManager previewManager, PreviewPredictionService previewPredictionService)
             : base(renderManager, uiDispatcher, taskManager, storage, imageLoader, loadManager)
         {
             _dbManager = dbManager;
@@ -31,6 +32,8 @@ namespace Sydalin.DAM.Core.Containers
             FolderImporter = folderImporter;
             BlackListManager = blackListManager;
             PreferredItemHeightManager = preferredItemHeightManager;
+            PreviewManager = previewManager;
+            PreviewPredictionService = previewPredictionService;
         }
 
         public DAMStorage Storage { get; }
@@ -49,6 +52,10 @@ namespace Sydalin.DAM.Core.Containers
         public IFilePathsModel BlackListManager { get; }
 
         public PreferredItemHeightManager PreferredItemHeightManager { get; }
+
+        public IPreviewManager PreviewManager { get; }
+
+        public PreviewPredictionService PreviewPredictionService { get; }
 
         /// <summary>
         /// Opens the catalog at the path the creator decides.

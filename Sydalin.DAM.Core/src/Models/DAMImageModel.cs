@@ -60,6 +60,11 @@ namespace Sydalin.DAM.Core.Models
             return File.Exists(FilePath);
         }
 
+        public bool GetIsPathAccessible()
+        {
+            return Directory.Exists(Path.GetDirectoryName(FilePath));
+        }
+
         public string GetFileName()
         {
             return FileName;

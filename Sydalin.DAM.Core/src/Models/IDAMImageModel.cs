@@ -46,6 +46,11 @@ namespace Sydalin.DAM.Core.Models
 
         bool GetIsImageExist();
 
+        /// <summary>
+        /// False when the folder of the image file cannot be reached (a disk or share not there).
+        /// </summary>
+        bool GetIsPathAccessible();
+
         string GetFileName();
 
         ImagePathModel GetPath();

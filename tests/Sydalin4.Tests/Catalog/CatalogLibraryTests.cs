@@ -17,6 +17,7 @@ using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Interfaces.Managers;
 using Sydalin.DAM.Core.Logics;
 using Sydalin.DAM.Core.Managers;
+using Sydalin.DAM.Core.Models.Preview;
 using Sydalin.DAM.Core.Migration;
 using Sydalin.DAM.Core.Models.Nodes;
 using Sydalin.DAM.Core.Settings;
@@ -141,6 +142,10 @@ namespace Sydalin4.Tests.Catalog
             container.RegisterSingleton<INodeManager, NodeManager>();
             container.RegisterSingleton<IFolderImporter, FolderImporter>();
             container.RegisterSingleton<GalleryManager>();
+            container.RegisterSingleton<IPreviewMemoryCache, PreviewMemoryCache>();
+            container.RegisterSingleton<IPreviewDiskCacheManager, DAMPreviewDiskCacheManager>();
+            container.RegisterSingleton<IPreviewGetter, PreviewGetter>();
+            container.RegisterSingleton<IPreviewManager, PreviewManager>();
             return container;
         }
 

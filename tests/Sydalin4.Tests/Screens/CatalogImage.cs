@@ -33,6 +33,7 @@ namespace Sydalin4.Tests.Screens
         public long Size => ImageAttributesModel.Size;
         public ImageAttributesModel ImageAttributesModel { get; } = new ImageAttributesModel();
         public bool GetIsImageExist() => File.Exists(FilePath);
+        public bool GetIsPathAccessible() => Directory.Exists(Path.GetDirectoryName(FilePath));
         public string GetFileName() => FileName;
         public ImagePathModel GetPath() => new ImagePathModel(FilePath);
         public void FillImageMetadata() => _fill(ImageAttributesModel);
