@@ -13,7 +13,7 @@ namespace Sydalin.DAM.MainContent.Helpers
         {
             return new ControlSettings
             {
-                ControlType = NavigationToViewEnum.Hand,
+                ControlType = NavigationToViewEnum.Move,
                 IsCanCompare = true,
                 IsCanQuickCompare = true,
                 DoubleClickAction = doubleClickAction,

@@ -84,7 +84,7 @@ namespace Sydalin.DAM.MainContent.Mediators
             switch (currentModule)
             {
                 case NavigationToViewEnum.Transform:
-                case NavigationToViewEnum.CloneAndStamp:
+                case NavigationToViewEnum.Clone:
                 case NavigationToViewEnum.Erase:
                 case NavigationToViewEnum.Crop:
                 {

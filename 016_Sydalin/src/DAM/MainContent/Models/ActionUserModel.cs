@@ -207,7 +207,7 @@ internal class ActionUserModel
         // The isShow argument is not checked here, so any publish of ShareToSmugMug starts an
         // upload. In the gallery the selected model is uploaded; otherwise the image open in the
         // editor is uploaded.
-        if (NavigationManager.Instance.GetCurrentModule() == NavigationToViewEnum.GalleryDAMView)
+        if (NavigationManager.Instance.GetCurrentModule() == NavigationToViewEnum.Gallery)
         {
             ShareToSmugMugGalleryExecute();
             return;
@@ -362,7 +362,7 @@ internal class ActionUserModel
     /// </summary>
     private void RaiseExportFinished()
     {
-        _eventAggregator.GetEvent<ExportFinished>().Publish(ExportResultEnum.Finished);
+        _eventAggregator.GetEvent<ExportFinished>().Publish(ExportResultEnum.Ok);
     }
 
     #endregion

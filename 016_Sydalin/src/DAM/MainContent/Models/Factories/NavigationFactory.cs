@@ -14,6 +14,7 @@ using Common.Hand.ViewModels;
 using Common.Hand.Views;
 using Common.ImageView.Models;
 using Common.Infrastructure;
+using ApplicationEnvironment = Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
