@@ -45,20 +45,21 @@ namespace MiplWrapper
         }
 
         /// <summary>
-        /// Reads from the image header only; fallback is given when the file is missing or not an
-        /// image.
+        /// Reads the image's header and tags, its pixels are decoded only on demand; fallback is
+        /// given when the file is missing or not an image. Opened by path, as libgdiplus (Mono)
+        /// reads the EXIF tags of a file but not of a stream; GDI+ tells of a file that is not an
+        /// image as out of memory.
         /// </summary>
         internal static T ReadHeader<T>(string path, Func<Image, T> read, T fallback)
         {
             try
             {
-                using (var stream = File.OpenRead(path))
-                using (var image = Image.FromStream(stream, false, false))
+                using (var image = Image.FromFile(path))
                 {
                     return read(image);
                 }
             }
-            catch (Exception e) when (e is IOException || e is ArgumentException || e is UnauthorizedAccessException)
+            catch (Exception e) when (e is IOException || e is ArgumentException || e is UnauthorizedAccessException || e is OutOfMemoryException)
             {
                 return fallback;
             }

@@ -1,6 +1,7 @@
 using System.IO;
 using Common.Core.Interfaces;
 using DBCoreWinWrapper;
+using MiplWrapper;
 using Sydalin.DAM.Infrastructure.Enums;
 
 namespace Sydalin.DAM.Core.Models
@@ -83,7 +84,12 @@ namespace Sydalin.DAM.Core.Models
             }
 
             System.Drawing.Size size = _exifLoader.GetImageSize(FilePath);
-            ImageAttributesModel.Fill(size.Width, size.Height, fileInfo.Length, fileInfo.LastWriteTime, _exifLoader.ReadMetadata(FilePath)?.CameraModel);
+            ExifDataWrapper exif = _exifLoader.ReadMetadata(FilePath);
+            ImageAttributesModel.Fill(size.Width, size.Height, fileInfo.Length, fileInfo.LastWriteTime, exif?.CameraModel);
+            if (exif != null)
+            {
+                ImageAttributesModel.FillExposure(exif.LensModel, exif.IsoSpeed, exif.FNumber, exif.ExposureBias, exif.FocalLength, exif.ExposureTime);
+            }
         }
 
         public void SetUserAttribute<T>(IAttributeValue<T> value)

@@ -62,5 +62,19 @@ namespace Sydalin.DAM.Core.Models
             CameraModel = cameraModel;
             IsFullFilled = true;
         }
+
+        /// <summary>
+        /// The lens and the exposure: aperture as the f-number, exposure value as the exposure
+        /// compensation in EV, focal length in millimetres, shutter speed in seconds.
+        /// </summary>
+        public void FillExposure(string lensPrettyName, int iso, float aperture, float exposureValue, float focalLength, float shutterSpeed)
+        {
+            LensPrettyName = lensPrettyName;
+            ISO = iso;
+            Aperture = aperture;
+            ExposureValue = exposureValue;
+            FocalLength = focalLength;
+            ShutterSpeed = shutterSpeed;
+        }
     }
 }
