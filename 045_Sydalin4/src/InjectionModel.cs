@@ -1,6 +1,7 @@
 using System.Windows.Threading;
 using Common.App;
 using Common.App.ViewModels;
+using Common.Core.Interfaces.Filters;
 using Common.Infrastructure.Interfaces.Models;
 using Common.Infrastructure.Interfaces.ViewModels;
 using Sydalin.DAM.Core.Containers;
@@ -9,6 +10,7 @@ using Sydalin.DAM.Core.Managers;
 using Sydalin.DAM.TopMenu.ViewModels;
 using Sydalin4.MainContent.Models;
 using Sydalin4.Onboarding.ViewModels;
+using Sydalin4.RightPanel.Filters;
 using Sydalin4.TopToolBar.ViewModels;
 using Unity;
 using Unity.Lifetime;
@@ -42,6 +44,9 @@ namespace Sydalin4
             container.RegisterSingleton<INavigationModel, NavigationModel>();
             container.RegisterSingleton<IRightPanelNavigationModel, RightPanelNavigationModel>();
             container.RegisterType<OnboardingMainViewModel>();
+            // The right panel's filter tabs (033).
+            container.RegisterSingleton<IFiltersIdentifiersProvider, FiltersIdentifiersProvider>();
+            container.RegisterSingleton<IFiltersDTOFactory, FiltersDTOFactory>();
         }
     }
 }

@@ -19,6 +19,7 @@ using Prism.Events;
 using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Gallery.ViewModels;
 using Sydalin.DAM.Gallery.Views;
+using Sydalin.DAM.MainContent.Models.Factories;
 using Sydalin4.Onboarding.ViewModels;
 using Sydalin4.Onboarding.Views;
 using Unity;
@@ -137,6 +138,11 @@ namespace Sydalin4.MainContent.Models
                 if (view != null)
                 {
                     _views[module] = view;
+                }
+                else
+                {
+                    // 016's factory: the preview (022) and the other tools, kept or made anew by it.
+                    view = NavigationFactory.Instance.GetImageModeView(module);
                 }
             }
 

@@ -8,12 +8,17 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Interfaces.Models;
 using Common.Infrastructure.Interfaces.ViewModels;
 using Common.Infrastructure.Logics;
+using Common.Localizer.Helpers;
 using Common.MVVM;
+using Common.MVVM.DataModels;
 using Sydalin.DAM.Core.Containers;
+using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Settings;
-using Sydalin.DAM.Info.ViewModels;
-using Sydalin.DAM.Info.Views;
+using Sydalin.DAM.MainContent.Models.Factories;
 using Sydalin.DAM.TopMenu.ViewModels;
+using Sydalin4.RightPanel.Factories;
+using Sydalin4.RightPanel.ViewModels;
+using Sydalin4.RightPanel.Views;
 using Sydalin4.MainContent.Models;
 using Unity;
 
@@ -27,6 +32,7 @@ namespace Sydalin4.MainContent.ViewModels
     public class MainContentViewModel : ObservableItem
     {
         private readonly MainContentModel _model;
+        private readonly Sydalin.DAM.MainContent.Models.MainContentModel _catalogContentModel;
         private readonly NavigationModel _navigationModel;
         private readonly RightPanelNavigationModel _rightPanelNavigationModel;
         private object _currentView;
@@ -35,6 +41,16 @@ namespace Sydalin4.MainContent.ViewModels
         public MainContentViewModel(IImageLoader loader, IPathsProvider pathsProvider, DAMContainer container)
         {
             _model = new MainContentModel(loader, pathsProvider, container, IOContainer.Instance.Resolve<IDAMStateSettings>());
+
+            // 016's main content: the loader that opens the selected image, the open, export, print,
+            // share, import and preferences commands, and the load failures; its factory builds the
+            // views this edition has none of its own for (the preview, the mask and retouch tools,
+            // the library).
+            _catalogContentModel = new Sydalin.DAM.MainContent.Models.MainContentModel(loader, pathsProvider, container);
+            _catalogContentModel.HistoryLoadFailed += args => container.UIDispatcher.InvokeAsync(() => AskRemoveEditsAndReload(args));
+            _catalogContentModel.ImageProcessingOperationFailed += AskRemoveEditsAndReload;
+            NavigationFactory.Instance.Initialize(container, _catalogContentModel.Loader, OnCheckActivationSuccess,
+                IOContainer.Instance.Resolve<IImageReaderWrapper>(), loader);
 
             TopMenuViewModel = IOContainer.Instance.Resolve<TopMenuViewModel>();
             TopToolbarViewModel = IOContainer.Instance.Resolve<ITopToolbarViewModel>();
@@ -114,14 +130,43 @@ namespace Sydalin4.MainContent.ViewModels
         }
 
         /// <summary>
-        /// The Info page shows the selected image's details; the Library and Develop pages have no
-        /// view in the build yet.
+        /// The Develop page is this edition's right panel (033); the Library and Info pages come
+        /// from 016's factory.
         /// </summary>
         private static FrameworkElement CreateRightPanelView(NavigationToViewRightPanelEnum page, DAMContainer container)
         {
-            return page == NavigationToViewRightPanelEnum.Info
-                ? new InfoView(new InfoViewModel(container.RenderManager, container.GalleryManager))
-                : null;
+            if (page != NavigationToViewRightPanelEnum.Develop)
+            {
+                return NavigationFactory.Instance.GetRightPanelView(page);
+            }
+
+            var rightPanelViewModel = new RightPanelViewModel(container.RenderManager, IOContainer.Instance.Resolve<FiltersTabsFactory>(),
+                IOContainer.Instance.Resolve<IDAMSettings>(), container);
+            rightPanelViewModel.Init();
+            return new RightPanelView(rightPanelViewModel);
+        }
+
+        /// <summary>
+        /// The edits of the image cannot be applied: the last one or all of them are taken away and
+        /// the image is opened again, or it stays as it is.
+        /// </summary>
+        private void AskRemoveEditsAndReload(IPropagateExceptionEventArgs<IDAMImageModel> args)
+        {
+            var info = new MessageBoxInfo(string.Format("The edits of {0} cannot be applied.".Translate(), args.Model?.FileName), "Sydalin",
+                MessageBoxButton.YesNoCancel)
+            {
+                YesButtonText = "Remove last step".Translate(),
+                NoButtonText = "Remove all edits".Translate()
+            };
+            switch (Common.CustomMessageBox.CustomMessageBox.ShowDialog(info))
+            {
+                case MessageBoxResult.Yes:
+                    _catalogContentModel.RemoveLastStepAndReload(args.Model);
+                    break;
+                case MessageBoxResult.No:
+                    _catalogContentModel.RemoveAllImageHistoryAndReload(args.Model);
+                    break;
+            }
         }
 
         /// <summary>

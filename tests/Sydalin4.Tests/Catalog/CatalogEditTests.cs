@@ -40,19 +40,7 @@ namespace Sydalin4.Tests.Catalog
         [Fact]
         public async Task SelectedCatalogImageOpensAsADocumentAndItsEditIsThereAfterReopening()
         {
-            // The editor's registrations as in CoreDocument, then the catalog side and the DAM core's.
-            new CoreDocument();
-            IUnityContainer container = CatalogLibraryTests.RegisterCatalogSide();
-            container.RegisterType<IBindManager, BindManager>();
-            container.RegisterSingleton<IHistoryStateLoader, HistoryStateLoader>();
-            container.RegisterSingleton<IHistoryStepNamesProvider, HistoryStepNamesProvider>();
-            container.RegisterSingleton<ILoadManager<SydalinImageDocument>, SydalinLoadManager>();
-            container.RegisterSingleton<IImagesManager, ImagesManager>();
-            container.RegisterSingleton<IFilePathsModel, FilesBlackListManager>();
-            container.RegisterInstance<ITaskManager>(new TaskManager());
-            container.RegisterSingleton<DAMStorage>();
-            container.RegisterSingleton<DAMContainer>();
-            container.RegisterSingleton<DAMLoader, RenderlessDAMLoader>();
+            IUnityContainer container = RegisterCatalogEditing();
 
             string root = Path.Combine(TestEnvironment.AppDataFolder, "Edit");
             string photos = Path.Combine(root, "Photos");
@@ -71,6 +59,32 @@ namespace Sydalin4.Tests.Catalog
                 container.Resolve<IDBManager>().CloseCatalog();
                 File.Delete(SettingsProvider.DAMSettings.LastCatalogPath);
             }
+        }
+
+        /// <summary>
+        /// The editor's registrations as in CoreDocument, then the catalog side and the DAM core's,
+        /// once: one loader follows the gallery's selection.
+        /// </summary>
+        internal static IUnityContainer RegisterCatalogEditing()
+        {
+            new CoreDocument();
+            IUnityContainer container = CatalogLibraryTests.RegisterCatalogSide();
+            if (container.IsRegistered<DAMLoader>())
+            {
+                return container;
+            }
+
+            container.RegisterType<IBindManager, BindManager>();
+            container.RegisterSingleton<IHistoryStateLoader, HistoryStateLoader>();
+            container.RegisterSingleton<IHistoryStepNamesProvider, HistoryStepNamesProvider>();
+            container.RegisterSingleton<ILoadManager<SydalinImageDocument>, SydalinLoadManager>();
+            container.RegisterSingleton<IImagesManager, ImagesManager>();
+            container.RegisterSingleton<IFilePathsModel, FilesBlackListManager>();
+            container.RegisterInstance<ITaskManager>(new TaskManager());
+            container.RegisterSingleton<DAMStorage>();
+            container.RegisterSingleton<DAMContainer>();
+            container.RegisterSingleton<DAMLoader, RenderlessDAMLoader>();
+            return container;
         }
 
         private static async Task OpenEditAndReopenAsync(IUnityContainer container, DAMContainer damContainer, string photos)
@@ -112,7 +126,7 @@ namespace Sydalin4.Tests.Catalog
         /// <summary>
         /// The next document the editor opens; a load failure fails the task with its exception.
         /// </summary>
-        private static Task<IImageDocument> NextDocument()
+        internal static Task<IImageDocument> NextDocument()
         {
             TaskCompletionSource<IImageDocument> opened = new TaskCompletionSource<IImageDocument>(TaskCreationOptions.RunContinuationsAsynchronously);
             IEventAggregator eventAggregator = EventContainer.EventInstance.EventAggregator;
@@ -157,7 +171,7 @@ namespace Sydalin4.Tests.Catalog
             }
         }
 
-        private class NullProgressReporter : ProgressReporter
+        internal class NullProgressReporter : ProgressReporter
         {
             protected override void ReportProgress(double progressPercentage)
             {
