@@ -13,6 +13,7 @@ using Common.Core.Containers.Interfaces;
 using Common.Core.Containers.Models;
 using Common.Core.DataModels;
 using Common.Core.Interfaces;
+using Common.Core.Interfaces.Filters;
 using Common.Core.Interfaces.Settings;
 using Common.Core.MiplModels;
 using Common.Infrastructure;
@@ -335,6 +336,11 @@ namespace Common.App
                 IsBackgroundSelectionDisabled = true,
                 AppIconUri = new Uri("pack://application:,,,/sydalin_icon.ico")
             };
+
+            // The filter catalogue and the workspaces ship beside the program; every document
+            // opened takes its filters from them.
+            IOContainer.Instance.Resolve<IFiltersInfo>().Load();
+            IOContainer.Instance.Resolve<IWorkspacesList>().LoadWorkspaces();
 
             string appDataPath = IOContainer.Instance.Resolve<IPathsProvider>().GetAppSettingsFolder();
             // An engine init failure does not throw. It only leaves the flag false.

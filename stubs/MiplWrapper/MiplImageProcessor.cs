@@ -199,7 +199,7 @@ namespace MiplWrapper
         }
 
         /// <summary>
-        /// The stand-in knows no effect, so an effect has no parameters to describe.
+        /// The parameters the effect catalogue describes for the effect added under the id.
         /// </summary>
         public List<IMiplParameter> GetEffectParameters(uint layerId, uint effectId)
         {

@@ -13,9 +13,13 @@ namespace Common.Core.Operations
 
         public Task<T> Task => _taskCompletionSource.Task;
 
+        /// <summary>
+        /// The same operation goes to every processing of a document, and each one runs it; the
+        /// first result completes the task. A cancelled operation runs nowhere.
+        /// </summary>
         public override void Execute(IProcessingExtended processingManager)
         {
-            if (_taskCompletionSource.Task.IsCompleted)
+            if (_taskCompletionSource.Task.IsCanceled)
             {
                 return;
             }

@@ -9,6 +9,7 @@ using System.Threading;
 using System.Windows.Threading;
 using Common.Core.Containers;
 using Common.Core.Containers.Models;
+using Common.Core.DTO;
 using Common.Core.Controllers;
 using Common.Core.DataModels;
 using Common.Core.Interfaces;
@@ -33,12 +34,15 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Logics.Special;
+using Common.LoadImage.Models;
 using Common.MVVM.Extensions;
 using Common.Web.Interfaces;
 using MiplWrapper;
 using PListNet;
 using PListNet.Nodes;
 using Prism.Events;
+using Sydalin.Core.Providers;
+using Sydalin.DAM.Core.Logics;
 using Unity;
 
 namespace Sydalin4.Tests.Core
@@ -173,22 +177,14 @@ namespace Sydalin4.Tests.Core
             container.RegisterSingleton<IFiltersInfoProvider, FiltersInfoProvider>();
             container.RegisterSingleton<IEffectsInfoParser, EffectsInfoParser>();
             container.RegisterSingleton<IFiltersInfo, FiltersInfo>();
-            container.RegisterSingleton<IFiltersGroupFactory, FiltersGroupFactory>();
+            container.RegisterSingleton<IFiltersGroupFactory, FiltersGroupFactory<FiltersGroupDTO>>();
             container.RegisterType<IBindManager, BindManager>();
             container.RegisterSingleton<IHistoryStateLoader, HistoryStateLoader>();
+            container.RegisterInstance<IWorkspacesList>(new WorkspacesList(container.Resolve<IPathsProvider>(), "quick_awesome", container.Resolve<IFiltersInfo>(), container.Resolve<IFiltersGroupFactory>()));
+            // As ApplicationBase.Init does: the catalogue and the workspaces that ship beside the
+            // program.
             container.Resolve<IFiltersInfo>().Load();
-            var workspacesList = new WorkspacesList(container.Resolve<IPathsProvider>(), "quick_awesome", container.Resolve<IFiltersInfo>(), container.Resolve<IFiltersGroupFactory>());
-            // The program ships its built-in workspaces as files; the clear one and the default one
-            // are all a document needs.
-            foreach (var id in new[] { WorkspacesList.WsClearId, "quick_awesome" })
-            {
-                using (var stream = new MemoryStream())
-                {
-                    PList.Save(new DictionaryNode { { "Identifier", new StringNode(id) }, { "Name", new StringNode(id) }, { "IdentifierLayers", new ArrayNode() } }, stream, PListFormat.Xml);
-                    workspacesList.Load(stream.ToArray(), true);
-                }
-            }
-            container.RegisterInstance<IWorkspacesList>(workspacesList);
+            container.Resolve<IWorkspacesList>().LoadWorkspaces();
             container.RegisterSingleton<ILayersManager, SydalinLayersManager>();
             container.RegisterSingleton<IDocumentManager, DocumentManager>();
             container.RegisterType<INumberGeneratorService, NumberGeneratorService>();
@@ -265,78 +261,10 @@ namespace Sydalin4.Tests.Core
             public string GetAssemblyName() => "Sydalin4";
         }
 
-        private class ConvertImageHelper : IConvertImageHelper
-        {
-        }
-
-        private class ImageReaderWrapper : IImageReaderWrapper
-        {
-            private readonly IImageReader _reader;
-
-            public ImageReaderWrapper(IImageReader reader) => _reader = reader;
-
-            public IResult<MiplImageLoadResult> OpenImage(string path, Size size, ImageOpenFlagWrapper flags, CancellationToken cancellationToken = default(CancellationToken), long loaderId = -1)
-                => _reader.OpenImage(path, size, flags, cancellationToken);
-        }
-
-        private class FiltersInfoProvider : IFiltersInfoProvider
-        {
-            public byte[] GetFiltersInfo()
-            {
-                using (var stream = new MemoryStream())
-                {
-                    PList.Save(new DictionaryNode(), stream, PListFormat.Xml);
-                    return stream.ToArray();
-                }
-            }
-        }
-
-        /// <summary>
-        /// A catalogue of one filter; the engine stand-in knows no effects, so it has none.
-        /// </summary>
-        private class EffectsInfoParser : IEffectsInfoParser
-        {
-            public IReadOnlyCollection<AdjustmentLayerInfo> GetCategoriesInfo(DictionaryNode rootNode, out List<CategoryInfo> categoryInfoList)
-            {
-                var none = new List<IEffectDTO>();
-                var brightness = new AdjustmentLayerInfo(string.Empty, string.Empty, FilterType.BrightnessContrast.GetDescription(), "Brightness / Contrast", "Brightness / Contrast",
-                    "Brightness / Contrast", "Brightness / Contrast", FilterType.BrightnessContrast, null, null, none, none, none, new List<EffectsGroup>(), null, 1);
-                categoryInfoList = new List<CategoryInfo> { new CategoryInfo("Basic", false, new List<AdjustmentLayerInfo> { brightness }) };
-                return new List<AdjustmentLayerInfo> { brightness };
-            }
-        }
-
-        private class FiltersGroupFactory : IFiltersGroupFactory
-        {
-            public IFiltersGroupDTO CreateFiltersGroupDTO() => new FiltersGroup(0);
-
-            public IFiltersGroupDTO CreateFiltersGroupDTO(uint id) => new FiltersGroup(id);
-        }
-
-        private class FiltersGroup : Common.Core.DataModels.Filters.BaseFiltersGroupDTO
-        {
-            public FiltersGroup(uint id)
-            {
-                ID = id;
-                Filters = new List<IFilterDTO>().ToExtendedReadOnly();
-            }
-        }
-
         private class BindManager : IBindManager
         {
             public void DocumentUpdated(string documentGuid)
             {
-            }
-        }
-
-        private class HistoryStateLoader : IHistoryStateLoader
-        {
-            public DictionaryNode Load(string pathToState, bool isSync)
-            {
-                using (var stream = File.OpenRead(pathToState))
-                {
-                    return PList.Load(stream) as DictionaryNode;
-                }
             }
         }
 

@@ -33,7 +33,6 @@ namespace Sydalin4.Tests.Filters
         public void MovingASliderAddsTheFilterToTheLayerAndSetsItsValue()
         {
             var core = new CoreDocument();
-            FilterCatalog.EnsureExposure(core);
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
             var model = CreateModel(core, FilterType.Exposure);
@@ -57,7 +56,7 @@ namespace Sydalin4.Tests.Filters
         public void AWhiteBalancePresetSetsTemperatureAndTint()
         {
             var core = new CoreDocument();
-            FilterCatalog.EnsureWhiteBalance(core);
+            FilterCatalog.AddWhiteBalancePresets();
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
             var model = (DevelopFilterModel)CreateModel(core, FilterType.ColorTemperature);

@@ -68,8 +68,6 @@ namespace Sydalin4.Tests.Filters
             Assert.Empty(provider.GetFilterIdentifiers(FilterGroupType.Favorites));
 
             var core = new CoreDocument();
-            FilterCatalog.EnsureExposure(core);
-            FilterCatalog.EnsureVignette(core);
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
             document.FiltersService.AddFilter(document, FilterType.Exposure, "Exposure");

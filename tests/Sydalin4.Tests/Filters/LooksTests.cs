@@ -23,14 +23,13 @@ namespace Sydalin4.Tests.Filters
     {
         /// <summary>
         /// A look (made from the layer's filters as a user look is; storing it writes a file through
-        /// code that needs WPF) is applied from its list item to a layer without filters, with its
-        /// history step, and its strength is set through the item.
+        /// code that needs WPF) is applied from its list item to a layer with only its hidden initial
+        /// filter, with its history step, and its strength is set through the item.
         /// </summary>
         [Fact]
         public void ALookIsAppliedToTheLayerAndItsStrengthSet()
         {
             var core = new CoreDocument();
-            FilterCatalog.EnsureExposure(core);
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
             var token = CancellationToken.None;
@@ -41,7 +40,7 @@ namespace Sydalin4.Tests.Filters
             look.Uuid = "bright";
             var presets = CreatePresetsService(core);
             document.FiltersService.DeleteFilter(document, filter, token);
-            Assert.Empty(document.CurrentLayer.FiltersGroup.Filters);
+            Assert.Equal(FilterType.DEVELOP, Assert.Single(document.CurrentLayer.FiltersGroup.Filters).FilterType);
 
             var item = new PresetItemModel(presets, look);
             presets.SetPreset(document, core.LayersManager, item.DTO.Clone(), document.HistoryService, "Look Bright: Activated");
@@ -63,7 +62,6 @@ namespace Sydalin4.Tests.Filters
         public void AUserLookIsCreatedFromTheLayerAndListed()
         {
             var core = new CoreDocument();
-            FilterCatalog.EnsureExposure(core);
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
             var filter = document.FiltersService.AddFilter(document, FilterType.Exposure, "Exposure");
