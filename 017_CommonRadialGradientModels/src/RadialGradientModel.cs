@@ -319,10 +319,11 @@ namespace Common.RadialGradient.Models
         {
             try
             {
-                // Nothing is finished or saved unless SetGradientChanged(true) was called. This
-                // method never resets that flag.
+                // Nothing is finished or saved unless SetGradientChanged(true) was called since the
+                // last save.
                 if (!_isGradientChanged)
                     return;
+                _isGradientChanged = false;
 
                 var brushService = _imageDocument?.BrushService;
                 if (brushService != null)

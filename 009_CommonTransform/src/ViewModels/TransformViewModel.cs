@@ -2,6 +2,9 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Common.Core.Interfaces;
+using Common.Infrastructure.Enums;
+using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
 using Common.MVVM;
 using Common.Transform.Models;
 using Prism.Commands;
@@ -39,6 +42,9 @@ namespace Common.Transform.ViewModels
             _model.IsLockChanged += isLocked => IsLockSize = isLocked;
             _model.FlipHorizontal += () => Flip(-1, 1);
             _model.FlipVertical += () => Flip(1, -1);
+            // Done leaves the step for the main view; leaving applies the matrix.
+            CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>().ModesCommands.TransformDone.ActionExecute =
+                () => NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
         }
 
         public ZoomImageViewModel ZoomImageViewModel { get; }

@@ -6,6 +6,7 @@ using Common.ImageView.Models;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
 using Common.MVVM;
 using Common.RadialGradient.Models;
 using Prism.Commands;
@@ -42,6 +43,7 @@ namespace Common.RadialGradient.ViewModels
             ImageView = imageView.OrThrowIfNull(nameof(imageView));
             _imageViewModel = (IImageViewModel)imageView.DataContext;
             _model = new RadialGradientModel(renderManager, layersManager);
+            CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>().ModesCommands.RadialDone.ActionExecute = DoneCommand.Execute;
         }
 
         public GLImageView.Views.GLImageView ImageView { get; }

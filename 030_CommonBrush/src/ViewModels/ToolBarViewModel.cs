@@ -234,7 +234,7 @@ namespace Common.Brush.ViewModels
                 _brushModel.ClearMask(_document.CurrentLayout.ID);
                 RedrawMask();
             },
-            _mediatorContainer.MaskCommands.ClearMask.FunctionCanExecute));
+            _mediatorContainer.MaskCommands.ClearMask.CanExecute));
 
         private DelegateCommand _invertMaskCommand;
         public DelegateCommand InvertMaskCommand => _invertMaskCommand ?? (_invertMaskCommand = new DelegateCommand(
@@ -242,7 +242,7 @@ namespace Common.Brush.ViewModels
             {
                 _brushModel.InvertMask(_document.CurrentLayout.ID);
                 RedrawMask();
-            }, _mediatorContainer.MaskCommands.InvertMask.FunctionCanExecute));
+            }, _mediatorContainer.MaskCommands.InvertMask.CanExecute));
 
         private DelegateCommand _fillMaskCommand;
         public DelegateCommand FillMaskCommand => _fillMaskCommand ?? (_fillMaskCommand = new DelegateCommand(
@@ -250,7 +250,7 @@ namespace Common.Brush.ViewModels
             {
                 _brushModel.FillMask(_document.CurrentLayout.ID);
                 RedrawMask();
-            }, _mediatorContainer.MaskCommands.FillMask.FunctionCanExecute));
+            }, _mediatorContainer.MaskCommands.FillMask.CanExecute));
 
         private DelegateCommand _copyMaskCommand;
         /// <summary>

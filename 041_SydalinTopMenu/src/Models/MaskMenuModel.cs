@@ -59,22 +59,21 @@ namespace Sydalin.TopMenu.Models
         }
 
         /// <summary>
-        /// Calls the command's FunctionCanExecute delegate directly, so it must be assigned before
-        /// the menu queries it.
+        /// Asks the command, which can run while no predicate is set.
         /// </summary>
         public bool GetCanFillMask()
         {
-            return _isEnabledMask && _mediatorContainer.MaskCommands.FillMask.FunctionCanExecute();
+            return _isEnabledMask && _mediatorContainer.MaskCommands.FillMask.CanExecute();
         }
 
         public bool GetCanCopyMask()
         {
-            return _isEnabledMask && _mediatorContainer.MaskCommands.CopyMask.FunctionCanExecute();
+            return _isEnabledMask && _mediatorContainer.MaskCommands.CopyMask.CanExecute();
         }
 
         public bool GetCanPasteMask()
         {
-            return _isEnabledMask && _mediatorContainer.MaskCommands.PasteMask.FunctionCanExecute();
+            return _isEnabledMask && _mediatorContainer.MaskCommands.PasteMask.CanExecute();
         }
 
         #endregion //Public Methods

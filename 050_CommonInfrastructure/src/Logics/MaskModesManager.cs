@@ -43,6 +43,9 @@ namespace Common.Infrastructure.Logics
         {
             switch (mode)
             {
+                case NavigationToViewEnum.Brush:
+                case NavigationToViewEnum.GradientMask:
+                case NavigationToViewEnum.RadialMask:
                 case NavigationToViewEnum.DodgeBurn:
                 case NavigationToViewEnum.SetOrientation:
                 case NavigationToViewEnum.SunRays:

@@ -9,7 +9,6 @@ using Common.Core.Interfaces.Settings;
 using Common.Core.Managers;
 using Common.Core.Models;
 using Common.Core.Models.History;
-using Common.Core.Models.Image;
 using Common.Core.Services;
 using Common.Web.Interfaces;
 using MiplWrapper;
@@ -37,7 +36,7 @@ namespace Sydalin.Core.Documents
             CacheManager = cacheManager;
             LayersManager = layersManager;
             HistoryManager = historyManager;
-            ImageStorage imageStorage = new ImageStorage { ImageState = new ImageState() };
+            ImageStorage imageStorage = new ImageStorage { ImageState = renderManager.ImageState };
             ImageStorage = imageStorage;
             NumberGeneratorService = new NumberGeneratorService();
             Layers = new List<ILayer>();

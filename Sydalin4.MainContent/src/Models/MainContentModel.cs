@@ -11,6 +11,7 @@ using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
+using Common.Infrastructure.Mediators.Base;
 using Common.Licensing.Models;
 using Common.Plugin;
 using Prism.Events;
@@ -27,7 +28,8 @@ namespace Sydalin4.MainContent.Models
     /// <summary>
     /// The main content's work below the view: the licence check at start, the catalog commands
     /// that act on the gallery's selection, the switch between the gallery and the single image,
-    /// and the image selected last, kept in the state settings.
+    /// the tools that open on the document shown, and the image selected last, kept in the state
+    /// settings.
     /// </summary>
     public class MainContentModel
     {
@@ -120,9 +122,27 @@ namespace Sydalin4.MainContent.Models
 
             _commands.FilesCommands.Close.ActionExecute = () => ApplicationHelper.CloseApplication(_container.UIDispatcher);
 
+            // The tools open on the document shown; the mask tools through the mask modes, which
+            // remember the last one.
+            var tools = _commands.ToolsCommands;
+            SetTool(tools.Move, () => NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move));
+            SetTool(tools.Crop, () => NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Crop));
+            SetTool(tools.Transform, () => NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Transform));
+            SetTool(tools.Erase, () => NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Erase));
+            SetTool(tools.CloneNStamp, () => NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Clone));
+            SetTool(tools.Brush, () => MaskModesManager.Instance.NavigateToMode(NavigationToViewEnum.Brush));
+            SetTool(tools.Gradient, () => MaskModesManager.Instance.NavigateToMode(NavigationToViewEnum.GradientMask));
+            SetTool(tools.Radial, () => MaskModesManager.Instance.NavigateToMode(NavigationToViewEnum.RadialMask));
+
             var nodes = _commands.NodeCommands;
             nodes.AddRefFolder.ActionExecute = parent => AddFolder(parent, AskFolderPath());
             nodes.AddRefFolderByPath.ActionExecute = folderPath => AddFolder(null, folderPath);
+        }
+
+        private void SetTool(CommandMediator tool, Action navigate)
+        {
+            tool.ActionExecute = navigate;
+            tool.FunctionCanExecute = () => _container.CurrentImageDocument != null;
         }
 
         /// <summary>

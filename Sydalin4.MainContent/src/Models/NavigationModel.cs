@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using Common.Core.Interfaces;
 using Common.Crop.Views;
+using Common.GLImageView.ViewModels;
 using Common.GLImageView.Views;
 using Common.Hand.Views;
 using Common.Infrastructure.ApplicationEnvironment;
@@ -28,7 +29,7 @@ namespace Sydalin4.MainContent.Models
 {
     /// <summary>
     /// Shows the module that NavigationManager publishes: builds its view once, tells the view
-    /// model left (INavigateAware.OnNavigateFrom) and the one shown (OnNavigateTo). A module with
+    /// model left (OnNavigateFrom, or OnNavigateFromAsync awaited) and the one shown (OnNavigateTo). A module with
     /// no view in this edition leaves the current view in place.
     /// </summary>
     public class NavigationModel : INavigationModel
@@ -110,7 +111,11 @@ namespace Sydalin4.MainContent.Models
             _eventAggregator.GetEvent<LeftPanelVisibilityChanged>().Publish(!isFullWindow);
         }
 
-        private void OnNavigationToModule(NavigationToViewEnum module)
+        /// <summary>
+        /// A tool that applies its work on leaving (crop, transform, erase) is awaited before the
+        /// next view model gets the document.
+        /// </summary>
+        private async void OnNavigationToModule(NavigationToViewEnum module)
         {
             FrameworkElement view = GetView(module);
             if (view == null || view == _currentView)
@@ -118,9 +123,16 @@ namespace Sydalin4.MainContent.Models
                 return;
             }
 
-            (_currentView?.DataContext as INavigateAware)?.OnNavigateFrom();
+            object left = _currentView?.DataContext;
+            (left as INavigateAware)?.OnNavigateFrom();
+            if (left is INavigateAwareAsync leftAsync)
+            {
+                await leftAsync.OnNavigateFromAsync();
+            }
+
             SetCurrentView(view);
             (view.DataContext as INavigateAware)?.OnNavigateTo(_container.CurrentImageDocument);
+            (view.DataContext as INavigateAwareAsync)?.OnNavigateTo(_container.CurrentImageDocument);
             ChangePanelVisibilityOnModuleChanged();
         }
 
@@ -154,7 +166,7 @@ namespace Sydalin4.MainContent.Models
         /// </summary>
         private GLImageView GetImageView()
         {
-            return _imageView ?? (_imageView = new GLImageView(_container.RenderManager));
+            return _imageView ?? (_imageView = new GLImageView(_container.RenderManager) { DataContext = new GLImageViewModel(_container.RenderManager, _container.UIDispatcher) });
         }
 
         private FrameworkElement CreateView(NavigationToViewEnum module)

@@ -166,7 +166,7 @@ namespace Sydalin4.Tests.Core
             container.RegisterType<IImageWriterWrapper, ImageWriterWrapper>();
             container.RegisterType<IPreviewLoader, PreviewLoader>();
             container.RegisterType<IImageLoader, ImageLoader>();
-            container.RegisterInstance<IDispatcher>(new ApplicationDispatcher(Dispatcher.CurrentDispatcher));
+            container.RegisterInstance<IDispatcher>(new UIThread());
             container.RegisterSingleton<IEventAggregator, EventAggregator>();
             container.RegisterSingleton<IUIController, UIController>();
             container.RegisterSingleton<IRenderManager, RenderManager>();
@@ -202,6 +202,21 @@ namespace Sydalin4.Tests.Core
         }
 
         public IDeserializeSpecific<PreviewImageDocument> DeserializeSpecific => new DocumentDeserializeSpecific(this);
+
+        /// <summary>
+        /// Every thread as the UI thread: Mono's WindowsBase has no Dispatcher.Invoke(Action, ...)
+        /// and the test's thread runs no dispatcher loop.
+        /// </summary>
+        internal class UIThread : IDispatcher
+        {
+            public TResult Invoke<TResult>(Func<TResult> func) => func();
+            public void Invoke(Action action, DispatcherPriority priority) => action();
+            public void Invoke(Action action) => action();
+            public Task InvokeAsync(Action action, DispatcherPriority priority) => Task.Run(action);
+            public Task InvokeAsync(Action action) => Task.Run(action);
+            public DispatcherTimer CreateDispatcherTimer(DispatcherPriority dispatcherPriority) => null;
+            public Task<TResult> InvokeAsync<TResult>(Func<TResult> func, DispatcherPriority priority) => Task.Run(func);
+        }
 
         // Doubles for the program's classes that are still missing from the whole code.
 

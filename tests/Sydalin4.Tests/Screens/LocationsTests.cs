@@ -18,6 +18,7 @@ using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Models.Nodes;
 using Sydalin.DAM.TopToolBar.DataModels;
 using Sydalin.DAM.TopToolBar.Models;
+using Sydalin4.Tests.Core;
 using Xunit;
 
 namespace Sydalin4.Tests.Screens
@@ -55,7 +56,7 @@ namespace Sydalin4.Tests.Screens
 
             // The loader is only held by the breadcrumb, never called.
             var loader = (DAMLoader)FormatterServices.GetUninitializedObject(typeof(DAMLoader));
-            var model = new CurrentLocationModel(new UIThread(), nodes, loader);
+            var model = new CurrentLocationModel(new CoreDocument.UIThread(), nodes, loader);
             IReadOnlyList<LocationDataModel> locations = null;
             model.LocationsListChanged = list => locations = list;
 
@@ -76,20 +77,6 @@ namespace Sydalin4.Tests.Screens
             Assert.Equal(NavigationToViewEnum.Gallery, NavigationManager.Instance.GetCurrentModule());
             Assert.Same(photos, nodes.CurrentNode);
             EventContainer.EventInstance.EventAggregator.GetEvent<DAMEvents.SelectedImageModelChanged>().Publish(new SelectedImageChangedParameters(null));
-        }
-
-        /// <summary>
-        /// The test's thread as the UI thread: Mono's WindowsBase has no Dispatcher.Invoke.
-        /// </summary>
-        private class UIThread : IDispatcher
-        {
-            public TResult Invoke<TResult>(Func<TResult> func) => func();
-            public void Invoke(Action action, DispatcherPriority priority) => action();
-            public void Invoke(Action action) => action();
-            public Task InvokeAsync(Action action, DispatcherPriority priority) => Task.Run(action);
-            public Task InvokeAsync(Action action) => Task.Run(action);
-            public DispatcherTimer CreateDispatcherTimer(DispatcherPriority dispatcherPriority) => null;
-            public Task<TResult> InvokeAsync<TResult>(Func<TResult> func, DispatcherPriority priority) => Task.Run(func);
         }
 
         /// <summary>
