@@ -519,7 +519,8 @@ namespace MiplWrapper
 
         private List<uint> GetSiblings(uint id)
         {
-            return _nodes.TryGetValue(id, out var node) && _nodes.TryGetValue(node.ParentId, out var parent) ? parent.Children : _layers;
+            // A top-level layer's parent id is 0, which is also the first layer's own id.
+            return !_layers.Contains(id) && _nodes.TryGetValue(id, out var node) && _nodes.TryGetValue(node.ParentId, out var parent) ? parent.Children : _layers;
         }
 
         private void Change(uint id, Action<Node> change)

@@ -128,6 +128,21 @@ namespace Sydalin4.TopToolBar.Models
             }
         }
 
+        public async void HistoryStepChange(string historyStepId)
+        {
+            try
+            {
+                SydalinImageDocument imageDocument = _container.CurrentImageDocument;
+                if (imageDocument != null)
+                {
+                    await imageDocument.HistoryService.ToStepAsync(imageDocument, _container.DeserializeSpecific, historyStepId, imageDocument.CancellationToken);
+                }
+            }
+            catch (OperationCanceledException)
+            {
+            }
+        }
+
         public void ShowPopup(bool isShow)
         {
             _eventAggregator.GetEvent<PopupShareExecuteEvent>().Publish(isShow);
@@ -177,6 +192,7 @@ namespace Sydalin4.TopToolBar.Models
             // by these assignments.
             _mediatorContainer.HistoryCommands.Undo.ActionExecute = UndoInHistory;
             _mediatorContainer.HistoryCommands.Redo.ActionExecute = RedoInHistory;
+            _mediatorContainer.HistoryCommands.HistoryStep.ActionExecute = HistoryStepChange;
 
             _mediatorContainer.ContentCommands.FitToScreen.ActionExecute = FitToScreen;
             _mediatorContainer.ContentCommands.Zoom100.ActionExecute = Zoom100;

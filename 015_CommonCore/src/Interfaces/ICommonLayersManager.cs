@@ -27,6 +27,8 @@ namespace Common.Core.Interfaces
 
         void SetLayerOpacity(IImageDocument document, uint layerID, double opacity);
 
+        void ChangeLayerEnabled(IImageDocument document, uint layerID);
+
         void SetLayerBlendMode(IImageDocument document, uint layerID, MiplBlendMode blendMode);
 
         void SetMask(IImageDocument document, ILayout layout, List<byte> mask);

@@ -5,6 +5,7 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Extensions;
+using Common.Infrastructure.Logics;
 using static Common.Infrastructure.Logics.EventContainer;
 using Common.Localizer.Helpers;
 using Common.Plugin;
@@ -44,6 +45,8 @@ namespace Common.Core.Services
     {
       _eventAggregator.GetEvent<NavigationToModuleEvent>().Subscribe(OnNavigationToModuleChanged, ThreadOption.UIThread);
       _eventAggregator.GetEvent<RotateAbilityChangeEvent>().Subscribe(OnRotateAbilityChanged, ThreadOption.UIThread);
+      // A document opened while its view is shown starts with that view's rule.
+      OnNavigationToModuleChanged(NavigationManager.Instance.GetCurrentModule());
     }
 
     private void OnRotateAbilityChanged(bool isRotationBlocked)

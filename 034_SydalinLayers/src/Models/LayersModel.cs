@@ -436,6 +436,31 @@ namespace Sydalin.Layers.Models
             mediator.MergeAll.FunctionCanExecute = CanMergeAllLayers;
             mediator.MergeVisible.FunctionCanExecute = CanMergeVisibleLayers;
             mediator.AddStamped.FunctionCanExecute = CanAddStampedLayer;
+
+            mediator.Add.ActionExecute = AddAdjustmentLayer;
+            mediator.Add.FunctionCanExecute = CanAddNewLayer;
+            mediator.AddImage.FunctionCanExecute = CanAddNewLayer;
+
+            // The mask commands act on the mask of the current layer, or of its filter when one
+            // is selected.
+            MaskCommandManager maskCommands = CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>().MaskCommands;
+            maskCommands.ClearMask.ActionExecute = () => ChangeCurrentMask(service => service.ClearMask);
+            maskCommands.InvertMask.ActionExecute = () => ChangeCurrentMask(service => service.InvertMask);
+            maskCommands.FillMask.ActionExecute = () => ChangeCurrentMask(service => service.FillMask);
+            maskCommands.CopyMask.ActionExecute = () => ChangeCurrentMask(service => service.CopyMask);
+            maskCommands.PasteMask.ActionExecute = () => ChangeCurrentMask(service => service.PasteMask);
+            maskCommands.ShowMask.ActionExecute = () => _document?.MasksService.ShowMask(true);
+            maskCommands.HideMask.ActionExecute = () => _document?.MasksService.ShowMask(false);
+        }
+
+        private void ChangeCurrentMask(Func<IMasksService, Action<IImageDocument, uint>> maskAction)
+        {
+            try
+            {
+                if (_document?.CurrentLayout != null)
+                    maskAction(_document.MasksService)(_document, _document.CurrentLayout.ID);
+            }
+            catch (OperationCanceledException) { }
         }
 
         private void OnFiltersGroupChanged(FiltersGroupChangedParameters e)

@@ -17,6 +17,7 @@ using Common.Infrastructure.DataModels;
 using Common.Infrastructure.MenuItems;
 using System.Windows.Forms;
 using Common.Files.Helpers;
+using Common.Infrastructure.Mediators;
 using Common.Core.Interfaces;
 
 namespace Sydalin.Layers.VIewModels
@@ -350,6 +351,7 @@ namespace Sydalin.Layers.VIewModels
             _layersModel.LayerPreviewImageChanged += OnLayerPreviewImageChanged;
             _layersModel.CreateLuminosityMask += OnCreateLiminosityMask;
             _layersModel.LayerEnabledChanged += OnLayerEnabledChanged;
+            CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>().LayersCommands.AddImage.ActionExecute = AddImageLayerCommandExecute;
 
             InitPopupMenuAddLayer();
         }

@@ -97,6 +97,30 @@ namespace Sydalin.DAM.Core.Documents
         }
 
         /// <summary>
+        /// Closes the document open now, written to the catalog first, and opens a saved document
+        /// package in its place: its original image, layers and history. Null when it cannot be
+        /// read.
+        /// </summary>
+        public async Task<SydalinImageDocument> LoadDocumentAsync(string path, IDocumentManager documentManager)
+        {
+            UnloadCurrentDocument(true);
+            SydalinImageDocument document = CreateDocument(Guid.NewGuid().ToString());
+            _storage.CurrentImageDocument = document;
+            ILoadDocumentResult<SydalinImageDocument> result = await Task.Run(() => _loadManager.LoadDocument(path, documentManager, document,
+                _container.DeserializeSpecific, _container.RenderManager, _layersManager, _uiController)).ConfigureAwait(false);
+            if (!result.IsSuccess)
+            {
+                _storage.CurrentImageDocument = null;
+                document.Dispose();
+                return null;
+            }
+
+            _eventAggregator.GetEvent<NewDocumentCreated>().Publish(document);
+            _eventAggregator.GetEvent<DAMEvents.EditingEnabledChanged>().Publish(true);
+            return document;
+        }
+
+        /// <summary>
         /// Takes the state in use out of the image's history, the one before it becomes the state
         /// in use, and opens the image again; false when the image has no edit to take away.
         /// </summary>
@@ -158,7 +182,7 @@ namespace Sydalin.DAM.Core.Documents
                 return null;
             }
 
-            SydalinImageDocument document = CreateDocument(imageModel);
+            SydalinImageDocument document = CreateDocument(imageModel.Guid);
             try
             {
                 await Task.Run(() => LoadImageAsync(document, imageModel), document.CancellationToken).ConfigureAwait(false);
@@ -200,9 +224,9 @@ namespace Sydalin.DAM.Core.Documents
             return new ProcessingManager(AppStorages.AppSettings.ProcessingSettings);
         }
 
-        private SydalinImageDocument CreateDocument(IDAMImageModel imageModel)
+        private SydalinImageDocument CreateDocument(string guid)
         {
-            return new SydalinImageDocument(imageModel.Guid, CreateProcessingManager(), new DAMCacheManager(_pathsProvider, _previewCollection),
+            return new SydalinImageDocument(guid, CreateProcessingManager(), new DAMCacheManager(_pathsProvider, _previewCollection),
                 _layersManager, _historyManager, _container.RenderManager, _uiController, _analyticsHelper, _stepNamesProvider, _filtersInfo,
                 AppStorages.AppSettings.ProcessingSettings);
         }

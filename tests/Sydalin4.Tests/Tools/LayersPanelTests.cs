@@ -5,8 +5,7 @@ using Common.Core.Interfaces;
 using Common.LoadImage.Models;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
-using Common.Infrastructure.Mediators.Abstract;
-using Sydalin.DAM.Core.Mediators.CommandManagers;
+using Sydalin.DAM.Core.Mediators;
 using Sydalin.Layers.Models;
 using Sydalin4.Tests.Core;
 using Unity;
@@ -27,7 +26,7 @@ namespace Sydalin4.Tests.Tools
             var document = core.Document;
             // The panel's events are handled on the UI thread: the test thread takes that part.
             SynchronizationContext.SetSynchronizationContext(EventContainer.EventInstance.EventAggregator.GetEvent<LayerOpacityChanged>().SynchronizationContext);
-            CommandMediatorContainer.Instance.RegisterMediatorContainer<ICommonCommandMediatorContainer>(new LayersMediators());
+            CommandMediatorContainer.Instance.RegisterMediatorContainer<ICommonCommandMediatorContainer>(new DAMCommandMediatorContainer());
             var model = new LayersModel(core.Container.Resolve<IImageReaderWrapper>(), new TextureLoader());
             model.SetDocument(document);
             var baseLayer = model.GetLayers().Single();
@@ -45,25 +44,6 @@ namespace Sydalin4.Tests.Tools
             model.SetOpacity(added.ID, 0.4);
             Assert.Equal(0.4, added.Opacity, 3);
             Assert.Equal((added.ID, 0.4), (fadedLayer, fadedTo));
-        }
-
-        /// <summary>
-        /// The program's mediator container (DAMCommandMediatorContainer) holds WPF brushes Mono
-        /// cannot load; the layers panel uses the layers commands.
-        /// </summary>
-        private class LayersMediators : ICommonCommandMediatorContainer
-        {
-            public BatchCommandManager BatchCommands => null;
-            public ContentCommandManager ContentCommands => null;
-            public FilesCommandManager FilesCommands => null;
-            public HistoryCommandManager HistoryCommands => null;
-            public ModesCommandManager ModesCommands => null;
-            public ToolsCommandManager ToolsCommands => null;
-            public LayersCommandManager LayersCommands { get; } = new DAMLayersCommandManager();
-            public MaskCommandManager MaskCommands => null;
-            public ImageCommandManager ImageCommands => null;
-            public PanelsVisibiltyCommandManager PanelsVisibilityCommands => null;
-            public PresetsCommandManager PresetsCommands => null;
         }
     }
 }

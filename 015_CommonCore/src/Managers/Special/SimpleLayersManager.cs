@@ -227,6 +227,11 @@ namespace Common.Core.Managers.Special
             ChangeLayersEnabled(document, document.CurrentLayer);
         }
 
+        public void ChangeLayerEnabled(IImageDocument document, uint layerID)
+        {
+            ChangeLayerEnabledBase(document, layerID);
+        }
+
         /// <summary>
         /// Добавляет слой-эффект после указанного слоя
         /// </summary>

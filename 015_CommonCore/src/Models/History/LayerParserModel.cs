@@ -318,14 +318,11 @@ namespace Common.Core.Models.History
                     case "Enabled":
                         bool enabled = ((BooleanNode)keyValuePair.Value).Value;
 
-                        if (enabled && layer.LayerEnabled != LayerEnabledEnum.Enable)
+                        // The step stores "off by the user"; the manager switches it and queues
+                        // the engine operation.
+                        if (enabled == (layer.LayerEnabled == LayerEnabledEnum.DisableByUser))
                         {
-                            layer.LayerEnabled = LayerEnabledEnum.Enable;
-                        }
-
-                        if (!enabled && layer.LayerEnabled != LayerEnabledEnum.DisableByUser)
-                        {
-                            layer.LayerEnabled = LayerEnabledEnum.DisableByUser;
+                            this._layersManager.ChangeLayerEnabled(document, layer.ID);
                         }
 
                         break;

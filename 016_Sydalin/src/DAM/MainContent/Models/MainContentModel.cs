@@ -297,7 +297,7 @@ public class MainContentModel
         // CommandManager takes OpenImagesModel, MenuModel, ExportModel and PrintModel, so all four
         // must already exist when it is constructed.
         ExportModel = new ExportModel(_container);
-        CommandManager = new DAMMediatorCommandManager(_container, OpenImagesModel, MenuModel, ExportModel, PrintModel);
+        CommandManager = new DAMMediatorCommandManager(_container, OpenImagesModel, MenuModel, ExportModel, PrintModel, Loader);
         DialogCommandManager = new DialogMediatorCommandManager(_container.NodeManager, _container.FolderImporter);
     }
 
