@@ -5,6 +5,7 @@ using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Logics.Special;
+using Common.Native.Models;
 using Common.Web.Helpers;
 using Common.Web.Interfaces;
 using Unity;
@@ -42,6 +43,8 @@ namespace Sydalin4.Tests
                 container.RegisterSingleton<IAnalyticsHelper, AnalyticsHelper>();
                 IOContainer.Init(container);
                 LocalOnlineUrls.EnsureInitialized();
+                // There is no display to read the DPI from; a window would report this one.
+                MonitorInfo.Dpi = MonitorInfo.DefaultDpi;
             }
         }
 

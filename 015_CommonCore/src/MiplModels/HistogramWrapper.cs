@@ -120,7 +120,7 @@ namespace Common.Core.MiplModels
             }
 
             var bitmap = BitmapSource.Create(HistogramWidth, HistogramHeight, 96, 96, PixelFormats.Bgra32, null, pixels, stride);
-            bitmap.Freeze();
+            if (bitmap.CanFreeze) bitmap.Freeze();
             return bitmap;
         }
     }

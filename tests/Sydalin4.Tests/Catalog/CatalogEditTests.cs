@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -9,7 +10,8 @@ using Common.Core.Interfaces.History;
 using Common.Core.Containers.Models;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Managers;
-using Common.Core.Managers.SpecialProcessing;
+using Common.Core.Operations;
+using Common.Infrastructure.Enums;
 using Common.Web.Interfaces;
 using Common.Infrastructure.Interfaces.Dialogs;
 using Common.Infrastructure.DataModels.Abstract;
@@ -24,6 +26,7 @@ using Sydalin.DAM.Core.DataModels;
 using Sydalin.DAM.Core.Documents;
 using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Interfaces.Managers;
+using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Logics;
 using Sydalin.DAM.Core.Managers;
 using Sydalin.DAM.Core.Settings;
@@ -47,23 +50,57 @@ namespace Sydalin4.Tests.Catalog
             Directory.CreateDirectory(photos);
             CoreDocument.WriteImage(Path.Combine(photos, "harbour.png"), 80, 60);
 
-            DAMContainer damContainer = container.Resolve<DAMContainer>();
-            await damContainer.InitManagersAsync(new CatalogPathCreator(container.Resolve<IDAMPathsProvider>(), container.Resolve<ICatalogDialog>(), root));
             try
             {
-                await OpenEditAndReopenAsync(container, damContainer, photos);
+                await OpenEditAndReopenAsync(container, await OpenCatalogAsync(container, root, photos));
             }
             finally
             {
-                // The next start finds no catalog of the last session, as the other catalog tests expect.
-                container.Resolve<IDBManager>().CloseCatalog();
-                File.Delete(SettingsProvider.DAMSettings.LastCatalogPath);
+                CloseCatalog(container);
+            }
+        }
+
+        /// <summary>
+        /// Two photos of the catalog opened one after the other as the gallery opens them: each
+        /// document has its image's size and its initial layer, with the hidden filter every image
+        /// gets, in each of its processings (main, fit to screen, zoom and low resolution).
+        /// </summary>
+        [Fact]
+        public async Task EachCatalogImageOpensWithItsSizeAndItsLayerInEveryProcessing()
+        {
+            IUnityContainer container = RegisterCatalogEditing();
+            string root = Path.Combine(TestEnvironment.AppDataFolder, "Open");
+            string photos = Path.Combine(root, "Photos");
+            Directory.CreateDirectory(photos);
+            CoreDocument.WriteImage(Path.Combine(photos, "dune.jpg"), 120, 80);
+            CoreDocument.WriteImage(Path.Combine(photos, "reef.jpg"), 64, 96);
+            try
+            {
+                DAMContainer damContainer = await OpenCatalogAsync(container, root, photos);
+                foreach ((string name, Size size) in new[] { ("dune.jpg", new Size(120, 80)), ("reef.jpg", new Size(64, 96)) })
+                {
+                    IImageDocument document = await SelectAsync(damContainer, damContainer.GalleryManager.Images.Single(image => image.FileName == name));
+                    Assert.Equal(size, document.ImageStorage.ImageInfo.ImageSize);
+                    ILayer layer = Assert.Single(document.Layers);
+                    IFilterDTO initialFilter = Assert.Single(layer.FiltersGroup.Filters);
+                    Assert.Equal(FilterType.DEVELOP, initialFilter.FilterType);
+                    IProcessingManager processings = document.ProcessingManager;
+                    foreach (Func<ProcessingOperationWaitable<int[]>, Task<int[]>> enqueue in new Func<ProcessingOperationWaitable<int[]>, Task<int[]>>[]
+                        { processings.EnqueueOperationMainAsync, processings.EnqueueOperationFitToScreenAsync, processings.EnqueueOperationZoomAsync, processings.EnqueueOperationLowAsync })
+                    {
+                        Assert.Equal(new[] { 0, 0 }, await enqueue(new PauseOperation<int[]>(processing => new[] { processing.GetLayerPosition(layer.ID), processing.GetLayerPosition(initialFilter.ID) })));
+                    }
+                }
+            }
+            finally
+            {
+                CloseCatalog(container);
             }
         }
 
         /// <summary>
         /// The editor's registrations as in CoreDocument, then the catalog side and the DAM core's,
-        /// once: one loader follows the gallery's selection.
+        /// once: one loader, the program's, follows the gallery's selection.
         /// </summary>
         internal static IUnityContainer RegisterCatalogEditing()
         {
@@ -83,23 +120,49 @@ namespace Sydalin4.Tests.Catalog
             container.RegisterInstance<ITaskManager>(new TaskManager());
             container.RegisterSingleton<DAMStorage>();
             container.RegisterSingleton<DAMContainer>();
-            container.RegisterSingleton<DAMLoader, RenderlessDAMLoader>();
+            container.RegisterSingleton<DAMLoader>();
             return container;
         }
 
-        private static async Task OpenEditAndReopenAsync(IUnityContainer container, DAMContainer damContainer, string photos)
+        /// <summary>
+        /// A new catalog in the root folder with the photos folder added and all its photos in the
+        /// gallery, as after the onboarding; the loader follows the gallery's selection. The test
+        /// closes it with CloseCatalog.
+        /// </summary>
+        internal static async Task<DAMContainer> OpenCatalogAsync(IUnityContainer container, string root, string photos)
         {
-            // The loader follows the gallery's selection from here on.
+            DAMContainer damContainer = container.Resolve<DAMContainer>();
+            await damContainer.InitManagersAsync(new CatalogPathCreator(container.Resolve<IDAMPathsProvider>(), container.Resolve<ICatalogDialog>(), root));
             container.Resolve<DAMLoader>();
             await damContainer.NodeManager.InitNodesAsync();
             await damContainer.FolderImporter.AddNewFolderAsync(new[] { new AddFolderParameters(photos, damContainer.NodeManager.RootFolder, true, false, false, false) }, new NullProgressReporter());
             damContainer.NodeManager.NodeNavigator.SetAllPhotosAsCurrentNode();
             damContainer.GalleryManager.RaiseReadyForImagesLoading();
+            return damContainer;
+        }
 
-            // Selecting the image in the gallery opens it in the editor.
+        /// <summary>
+        /// The document of the image selected in the gallery, opened as the editor opens it.
+        /// </summary>
+        internal static Task<IImageDocument> SelectAsync(DAMContainer damContainer, IDAMImageModel image)
+        {
             Task<IImageDocument> opened = NextDocument();
-            damContainer.GalleryManager.SelectImage(damContainer.GalleryManager.Images.Single());
-            SydalinImageDocument document = Assert.IsType<SydalinImageDocument>(await opened);
+            damContainer.GalleryManager.SelectImage(image);
+            return opened;
+        }
+
+        /// <summary>
+        /// The next start finds no catalog of the last session, as the other catalog tests expect.
+        /// </summary>
+        internal static void CloseCatalog(IUnityContainer container)
+        {
+            container.Resolve<IDBManager>().CloseCatalog();
+            File.Delete(SettingsProvider.DAMSettings.LastCatalogPath);
+        }
+
+        private static async Task OpenEditAndReopenAsync(IUnityContainer container, DAMContainer damContainer)
+        {
+            SydalinImageDocument document = Assert.IsType<SydalinImageDocument>(await SelectAsync(damContainer, damContainer.GalleryManager.Images.Single()));
             Assert.Same(document, damContainer.CurrentImageDocument);
             Assert.Equal(new System.Drawing.Size(80, 60), document.ImageStorage.ImageInfo.ImageSize);
             Assert.Equal(new System.Drawing.Size(80, 60), document.Original.GetSize());
@@ -147,28 +210,6 @@ namespace Sydalin4.Tests.Catalog
                 opened.TrySetException(failure.Exception);
             }, true);
             return Task.WhenAny(opened.Task, Task.Delay(TimeSpan.FromSeconds(30))).ContinueWith(done => opened.Task.IsCompleted ? opened.Task : throw new TimeoutException()).Unwrap();
-        }
-
-        /// <summary>
-        /// The renders draw histograms and bitmaps with WPF, which Mono has only the test facade's
-        /// few types of: the documents get the processing manager of preset previews, which
-        /// renders nothing.
-        /// </summary>
-        private class RenderlessDAMLoader : DAMLoader
-        {
-            public RenderlessDAMLoader(DAMContainer container, DAMStorage storage, IDBManager dbManager, IImageLoader imageLoader,
-                ILoadManager<SydalinImageDocument> loadManager, IBindManager bindManager, IFilePathsModel blackListManager, ILayersManager layersManager, IUIController uiController,
-                IAnalyticsHelper analyticsHelper, IHistoryStepNamesProvider stepNamesProvider, IFiltersInfo filtersInfo,
-                IHistoryStateLoader historyStateLoader, IDAMPathsProvider pathsProvider, FiltersPreviewCollection previewCollection)
-                : base(container, storage, dbManager, imageLoader, loadManager, bindManager, blackListManager, layersManager, uiController, analyticsHelper,
-                    stepNamesProvider, filtersInfo, historyStateLoader, pathsProvider, previewCollection)
-            {
-            }
-
-            protected override IProcessingManager CreateProcessingManager()
-            {
-                return new SimpleProcessingManager();
-            }
         }
 
         internal class NullProgressReporter : ProgressReporter
