@@ -1,6 +1,9 @@
-// Stand-in for the native image engine's clone-and-stamp tool over a working image. It keeps the
-// clone and stamp points and the area a stroke covers, and answers with views of the working
-// image; no pixels are stamped.
+// Stand-in for the native image engine's clone-and-stamp tool over a working image. A stroke
+// copies hard round dabs of the working image from the clone point's side (the stroke point moved
+// by the offset from the stamp point to the clone point) onto the stroke point; it keeps the area
+// a stroke covers and answers with views of the working image. Points are in the pixels of the
+// view last drawn, the radius a share of that view's shorter side. In erase mode a stroke puts
+// back the working image as it was made.
 using System;
 using System.Windows.Media.Imaging;
 using Rectangle = System.Drawing.Rectangle;
@@ -12,7 +15,12 @@ namespace MiplWrapper
     public class MiplCloneAndStampController : IDisposable
     {
         private readonly IResultFactory _resultFactory;
+        private readonly PixelBuffer _original;
         private PixelBuffer _image;
+        private PixelBuffer _strokeStart;
+        private BrushModeEnum _brushMode;
+        private Rectangle _viewRegion;
+        private Size _viewSize;
         private float _radius;
         private Point _clonePoint;
         private Point _stampPoint;
@@ -22,21 +30,27 @@ namespace MiplWrapper
         public MiplCloneAndStampController(IResultFactory resultFactory, IMiplImage workingImage)
         {
             _resultFactory = resultFactory;
-            _image = PixelBuffer.FromBitmapSource(workingImage.GetImage().GetData());
+            _original = PixelBuffer.FromBitmapSource(workingImage.GetImage().GetData());
+            _image = _original.Crop(new Rectangle(System.Drawing.Point.Empty, _original.Size));
+            _viewRegion = new Rectangle(System.Drawing.Point.Empty, _image.Size);
+            _viewSize = _image.Size;
         }
 
         private PixelBuffer Image => _image ?? throw new ObjectDisposedException(nameof(MiplCloneAndStampController));
+
+        /// <summary>
+        /// Working image pixels a view pixel.
+        /// </summary>
+        private double ViewScale => (double)_viewRegion.Width / _viewSize.Width;
 
         public void SetBrushSettings(BrushSettingWrapper brushSetting)
         {
             _radius = brushSetting?.Radius ?? 0;
         }
 
-        /// <summary>
-        /// Nothing is stamped, so the mode changes nothing.
-        /// </summary>
         public void SetBrushMode(BrushModeEnum brushMode)
         {
+            _brushMode = brushMode;
         }
 
         public Point GetClonePoint()
@@ -62,20 +76,45 @@ namespace MiplWrapper
         public void StartStroke()
         {
             _strokeRect = Rectangle.Empty;
+            _strokeStart = Image.Crop(new Rectangle(System.Drawing.Point.Empty, Image.Size));
         }
 
         public void Stroke(Point point)
         {
             var dab = GetDab(point);
             _strokeRect = _strokeRect.IsEmpty ? dab : Rectangle.Union(_strokeRect, dab);
+            bool isErase = _brushMode == BrushModeEnum.ERASER;
+            var source = isErase ? _original : _strokeStart ?? Image;
+            int offsetX = isErase ? 0 : (int)Math.Round((_clonePoint.X - _stampPoint.X) * ViewScale);
+            int offsetY = isErase ? 0 : (int)Math.Round((_clonePoint.Y - _stampPoint.Y) * ViewScale);
+            double radius = dab.Width / 2.0;
+            for (int y = Math.Max(0, dab.Top); y < Math.Min(Image.Height, dab.Bottom); y++)
+            {
+                for (int x = Math.Max(0, dab.Left); x < Math.Min(Image.Width, dab.Right); x++)
+                {
+                    int sourceX = x + offsetX, sourceY = y + offsetY;
+                    bool isInDab = (x + 0.5 - dab.X - radius) * (x + 0.5 - dab.X - radius) + (y + 0.5 - dab.Y - radius) * (y + 0.5 - dab.Y - radius) <= radius * radius;
+                    if (isInDab && sourceX >= 0 && sourceY >= 0 && sourceX < source.Width && sourceY < source.Height)
+                    {
+                        Buffer.BlockCopy(source.Pixels, sourceY * source.Stride + sourceX * 4, Image.Pixels, y * Image.Stride + x * 4, 4);
+                    }
+                }
+            }
         }
 
         public void FinishStroke()
         {
+            _strokeStart = null;
         }
 
         public void CancelStroke()
         {
+            if (_strokeStart != null)
+            {
+                _image = _strokeStart;
+            }
+
+            _strokeStart = null;
             _strokeRect = Rectangle.Empty;
         }
 
@@ -124,6 +163,8 @@ namespace MiplWrapper
 
         public IResult<MiplGLImage> GetLastGLResult(Rectangle roi, Size size, Rectangle finalRect)
         {
+            _viewRegion = roi.IsEmpty ? _viewRegion : roi;
+            _viewSize = size.IsEmpty ? _viewRegion.Size : size;
             return CreateGLResult(Image.Crop(roi)?.Resize(size));
         }
 
@@ -162,10 +203,14 @@ namespace MiplWrapper
             _image = null;
         }
 
+        /// <summary>
+        /// The square around the point, in working image pixels.
+        /// </summary>
         private Rectangle GetDab(Point point)
         {
-            int radius = (int)Math.Ceiling(_radius);
-            return new Rectangle((int)Math.Floor(point.X) - radius, (int)Math.Floor(point.Y) - radius, 2 * radius + 1, 2 * radius + 1);
+            double scale = ViewScale;
+            int radius = (int)Math.Ceiling(_radius * Math.Min(_viewRegion.Width, _viewRegion.Height));
+            return new Rectangle((int)Math.Floor(_viewRegion.X + point.X * scale) - radius, (int)Math.Floor(_viewRegion.Y + point.Y * scale) - radius, 2 * radius + 1, 2 * radius + 1);
         }
 
         /// <summary>
@@ -184,7 +229,7 @@ namespace MiplWrapper
             }
 
             var source = _previewRect;
-            source.Offset((int)Math.Round(_clonePoint.X - _stampPoint.X), (int)Math.Round(_clonePoint.Y - _stampPoint.Y));
+            source.Offset((int)Math.Round((_clonePoint.X - _stampPoint.X) * ViewScale), (int)Math.Round((_clonePoint.Y - _stampPoint.Y) * ViewScale));
             return Image.Crop(source);
         }
 

@@ -12,7 +12,7 @@ using Size = System.Drawing.Size;
 
 namespace MiplWrapper
 {
-    public class MiplImageProcessor
+    public partial class MiplImageProcessor
     {
         private static PixelBuffer _copiedMask;
 
@@ -265,14 +265,14 @@ namespace MiplWrapper
 
         public void CopyMask(uint id)
         {
-            _copiedMask = _nodes.TryGetValue(id, out var node) ? node.Mask : null;
+            _copiedMask = _nodes.TryGetValue(id, out var node) ? node.Mask?.Crop(new Rectangle(Point.Empty, node.Mask.Size)) : null;
         }
 
         public void PasteMask(uint id)
         {
             if (_copiedMask != null)
             {
-                Change(id, x => x.Mask = _copiedMask);
+                Change(id, x => x.Mask = _copiedMask.Crop(new Rectangle(Point.Empty, _copiedMask.Size)));
             }
         }
 
@@ -342,6 +342,7 @@ namespace MiplWrapper
         public bool Render(ImageProcessorSettingsWrapper settings)
         {
             _lastResult = RenderImage(settings, false);
+            _lastRenderSettings = settings;
             return _lastResult != null;
         }
 
@@ -375,8 +376,6 @@ namespace MiplWrapper
         /// The blended image of the layers up to and including the given one; all layers for null.
         /// </summary>
         public IMiplImage GetCompositeImage(uint? upToLayerId) => ToImage(Composite(upToLayerId));
-
-        public IMiplImage GetLayerImage(uint id) => ToImage(_nodes.TryGetValue(id, out var node) ? node.Image ?? node.Context : null);
 
         /// <summary>
         /// The layer alone at the foreground settings, and the other layers blended at the

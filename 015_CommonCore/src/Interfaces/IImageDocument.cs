@@ -59,6 +59,8 @@ namespace Common.Core.Interfaces
 
         CropService CropService { get; }
 
+        CloneAndStampService CloneAndStampService { get; }
+
         CropManager CropManager { get; }
 
         MaskManager MaskManager { get; }

@@ -91,20 +91,23 @@ namespace Common.Core.MiplModels
 
         public CropSettingWrapper GetCropDescription() => _processor?.GetCropDescription();
 
+        /// <summary>
+        /// The engine's brush on the layer's mask; null once the processor is gone.
+        /// </summary>
         public BrushControllerWrapper CreateBrushController(uint idLayer)
         {
-            return new BrushControllerWrapper(new MiplBrushController(), idLayer);
+            return _processor == null ? null : new BrushControllerWrapper(_processor.CreateBrushController(idLayer), idLayer);
         }
 
         public BrushControllerWrapper CreateBrushController(uint idLayer, BrushSettingWrapper settings)
         {
-            return settings == null ? CreateBrushController(idLayer) : new BrushControllerWrapper(new MiplBrushController(), settings, idLayer);
+            return settings == null || _processor == null ? CreateBrushController(idLayer) : new BrushControllerWrapper(_processor.CreateBrushController(idLayer), settings, idLayer);
         }
 
         /// <summary>
-        /// The engine's brush keeps no mask pixels, so a stroke leaves no area to redraw.
+        /// The area of the layer the brush changed since it was last asked.
         /// </summary>
-        public Rectangle GetUpdateRect(uint idLayer) => Rectangle.Empty;
+        public Rectangle GetUpdateRect(uint idLayer) => _processor?.GetUpdateRect(idLayer) ?? Rectangle.Empty;
 
         /// <summary>
         /// A changed area of the image, in the pixels of a render of the region of interest at the
@@ -200,14 +203,10 @@ namespace Common.Core.MiplModels
         public IMiplImage PrepareErase(Rectangle imageProcessingRect, Size imageResultSize, bool applyCrop) => RenderImage(imageProcessingRect, imageResultSize, applyCrop);
 
         /// <summary>
-        /// The engine's inpainting is not part of the stand-in, so the layer comes back as it is.
+        /// The layer with what its mask covers inpainted.
         /// </summary>
-        public IMiplImage Erase(uint operateOnLayerID, ImageInpaintMethodEnum method, ImageInpaintProgressDelegate progress = null)
-        {
-            var image = _processor?.GetLayerImage(operateOnLayerID) ?? _processor?.GetCompositeImage(null);
-            progress?.Invoke(100);
-            return image;
-        }
+        public IMiplImage Erase(uint operateOnLayerID, ImageInpaintMethodEnum method, ImageInpaintProgressDelegate progress = null) =>
+            _processor?.Erase(operateOnLayerID, method, progress);
 
         public IMiplImage PrepareCloneAndStamp() => _processor?.GetCompositeImage(null);
 

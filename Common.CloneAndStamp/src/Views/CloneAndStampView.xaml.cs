@@ -1,16 +1,17 @@
 using System.Windows.Controls;
+using Common.CloneAndStamp.ViewModels;
 
 namespace Common.CloneAndStamp.Views
 {
     /// <summary>
-    /// The clone and stamp tool's place in the catalog's content, over the image view that every tool
-    /// shares. The tool's own controls are not among this program's parts.
+    /// The clone and stamp tool over the image view that every tool shares.
     /// </summary>
     public partial class CloneAndStampView : UserControl
     {
         public CloneAndStampView(GLImageView.Views.GLImageView imageView)
         {
             InitializeComponent();
+            DataContext = new CloneAndStampViewModel(imageView);
         }
     }
 }

@@ -52,6 +52,7 @@ namespace Sydalin.Core.Documents
             CropService = new CropService(HistoryService, CropManager, analyticsHelper);
             MaskManager = new MaskManager(processingManager, imageStorage);
             MasksService = new MasksService(HistoryService, MaskManager, layersManager);
+            CloneAndStampService = new CloneAndStampService(HistoryService, new CloneAndStampManager(processingManager, imageStorage));
             ExportManager = new ExportManager(processingManager, imageStorage, processingSettings, NumberGeneratorService, filtersInfo);
             FlipRotateImageManager = new FlipRotateImageManager(imageStorage, uiController);
         }
@@ -101,6 +102,8 @@ namespace Sydalin.Core.Documents
         public BrushService BrushService { get; }
 
         public CropService CropService { get; }
+
+        public CloneAndStampService CloneAndStampService { get; }
 
         public CropManager CropManager { get; }
 

@@ -144,9 +144,13 @@ namespace Sydalin.Core.Managers
             return _fitToScreen.EnqueueOperationAsync(operation);
         }
 
+        /// <summary>
+        /// In clone and stamp mode the tool's copy takes the zoom view's operations (the tool's
+        /// manager sends its strokes here).
+        /// </summary>
         public Task<T> EnqueueOperationZoomAsync<T>(ProcessingOperationWaitable<T> operation)
         {
-            return _zoom.EnqueueOperationAsync(operation);
+            return (_cloneAndStamp ?? _zoom).EnqueueOperationAsync(operation);
         }
 
         public Task<T> EnqueueOperationLowAsync<T>(ProcessingOperationWaitable<T> operation)
