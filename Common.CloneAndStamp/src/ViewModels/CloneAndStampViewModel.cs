@@ -7,6 +7,7 @@ using Common.ImageView.Models;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
 using Common.MVVM;
 using MiplWrapper;
 using Prism.Commands;
@@ -32,6 +33,12 @@ namespace Common.CloneAndStamp.ViewModels
         {
             ImageView = imageView.OrThrowIfNull(nameof(imageView));
             _imageViewModel = (IImageViewModel)imageView.DataContext;
+            var modes = CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>().ModesCommands;
+            modes.CloneStampDone.ActionExecute = Done;
+            modes.IncreaseBrushSizeCnS.ActionExecute = IncreaseBrushSize;
+            modes.DecreaseBrushSizeCnS.ActionExecute = DecreaseBrushSize;
+            modes.IncreaseBrushSoftnessCnS.ActionExecute = IncreaseBrushSoftness;
+            modes.DecreaseBrushSoftnessCnS.ActionExecute = DecreaseBrushSoftness;
         }
 
         public GLImageView.Views.GLImageView ImageView { get; }

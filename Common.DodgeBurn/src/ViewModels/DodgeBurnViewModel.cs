@@ -5,6 +5,7 @@ using Common.ImageView.Models;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
 using Common.MVVM;
 using MiplWrapper;
 using Prism.Commands;
@@ -17,8 +18,6 @@ namespace Common.DodgeBurn.ViewModels
     /// </summary>
     public class DodgeBurnViewModel : ObservableItem, INavigateAware
     {
-        private const int SoftnessStep = 10;
-
         private readonly DodgeBurnModel _model = new DodgeBurnModel();
         private readonly IImageViewModel _imageViewModel;
 
@@ -28,6 +27,11 @@ namespace Common.DodgeBurn.ViewModels
         {
             ImageView = imageView.OrThrowIfNull(nameof(imageView));
             _imageViewModel = (IImageViewModel)imageView.DataContext;
+            var modes = CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>().ModesCommands;
+            modes.DodgeAndBurnDone.ActionExecute = Done;
+            modes.IncreaseBrushSizeDnB.ActionExecute = IncreaseBrushSize;
+            modes.DecreaseBrushSizeDnB.ActionExecute = DecreaseBrushSize;
+            modes.ChangeDodgeBurnBrushMode.ActionExecute = ChangeBrushMode;
         }
 
         public GLImageView.Views.GLImageView ImageView { get; }
@@ -73,10 +77,6 @@ namespace Common.DodgeBurn.ViewModels
 
         public void DecreaseBrushSize() => BrushSize--;
 
-        public void IncreaseBrushSoftness() => BrushSoftness += SoftnessStep;
-
-        public void DecreaseBrushSoftness() => BrushSoftness -= SoftnessStep;
-
         /// <summary>
         /// Dodge to burn and back.
         /// </summary>
@@ -87,7 +87,8 @@ namespace Common.DodgeBurn.ViewModels
             _model.NavigateTo(document);
             _imageViewModel.LoadControlSettings(new ControlSettings
             {
-                ControlType = NavigationToViewEnum.DodgeBurn,
+                // The image view hands a brush its strokes.
+                ControlType = NavigationToViewEnum.Brush,
                 IsCanQuickCompare = true,
                 StartDraw = _model.StartStroke,
                 Drawing = _model.Stroke,

@@ -5,6 +5,7 @@ using Common.ImageView.Models;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
 using Common.LinearGradient.Models;
 using Common.MVVM;
 using Prism.Commands;
@@ -30,6 +31,7 @@ namespace Common.LinearGradient.ViewModels
         {
             ImageView = imageView.OrThrowIfNull(nameof(imageView));
             _imageViewModel = (IImageViewModel)imageView.DataContext;
+            CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>().ModesCommands.GradientDone.ActionExecute = Done;
         }
 
         public GLImageView.Views.GLImageView ImageView { get; }
