@@ -1,12 +1,15 @@
 // Stand-in for System.Windows.Interactivity: a behaviour attached to one element, and the attached
-// collection (Interaction.Behaviors) that attaches the behaviours added to it.
+// collection (Interaction.Behaviors) that attaches the behaviours added to it. Both are freezables,
+// as in the real library, so the element is their inheritance context and bindings on a behaviour's
+// properties reach the element's DataContext and names.
 using System;
-using System.Collections.ObjectModel;
+using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 
 namespace System.Windows.Interactivity
 {
-    public abstract class Behavior : DependencyObject
+    public abstract class Behavior : Freezable
     {
         private readonly Type _associatedType;
 
@@ -51,6 +54,11 @@ namespace System.Windows.Interactivity
         protected virtual void OnDetaching()
         {
         }
+
+        protected override Freezable CreateInstanceCore()
+        {
+            return (Freezable)Activator.CreateInstance(GetType());
+        }
     }
 
     public abstract class Behavior<T> : Behavior where T : DependencyObject
@@ -63,44 +71,34 @@ namespace System.Windows.Interactivity
         protected T AssociatedObject => (T)AssociatedObjectBase;
     }
 
-    public sealed class BehaviorCollection : ObservableCollection<Behavior>
+    public sealed class BehaviorCollection : FreezableCollection<Behavior>
     {
         private readonly DependencyObject _owner;
+        private readonly List<Behavior> _attached = new List<Behavior>();
 
         internal BehaviorCollection(DependencyObject owner)
         {
             _owner = owner;
+            ((INotifyCollectionChanged)this).CollectionChanged += OnCollectionChanged;
         }
 
-        protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
+        /// <summary>
+        /// A cleared collection names no items: each behaviour that left is detached, each new one
+        /// attached.
+        /// </summary>
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.OldItems != null)
-            {
-                foreach (Behavior behavior in e.OldItems)
-                {
-                    behavior.Detach();
-                }
-            }
-
-            if (e.NewItems != null)
-            {
-                foreach (Behavior behavior in e.NewItems)
-                {
-                    behavior.Attach(_owner);
-                }
-            }
-
-            base.OnCollectionChanged(e);
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (var behavior in this)
+            foreach (Behavior behavior in _attached.Except(this).ToList())
             {
                 behavior.Detach();
+                _attached.Remove(behavior);
             }
 
-            base.ClearItems();
+            foreach (Behavior behavior in this.Except(_attached).ToList())
+            {
+                _attached.Add(behavior);
+                behavior.Attach(_owner);
+            }
         }
     }
 
