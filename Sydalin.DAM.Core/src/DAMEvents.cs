@@ -1,6 +1,7 @@
 using Common.Core.Interfaces;
 using Prism.Events;
 using Sydalin.DAM.Core.DataModels;
+using Sydalin.DAM.Core.Enums;
 using Sydalin.DAM.Core.EventArgs;
 using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Models.Nodes;
@@ -30,6 +31,13 @@ namespace Sydalin.DAM.Core
         /// The gallery was filled with the images of the current node.
         /// </summary>
         public class GalleryImagesAdded : PubSubEvent<ImagesUpdatedArgs>
+        {
+        }
+
+        /// <summary>
+        /// The gallery zoom set the thumbnails' height.
+        /// </summary>
+        public class GalleryItemHeightChanged : PubSubEvent<PreferredItemHeightEnum>
         {
         }
 

@@ -45,6 +45,7 @@ namespace Sydalin4.TopToolBar.ViewModels
         private ObservableCollection<ICommonMenuItem> _menuItemsCollection;
         private MenuSelectableItem _editSingleImageMenuItem;
         private MenuSelectableItem _addRefFolderMenuItem;
+        private MenuSelectableItem _importImagesMenuItem;
 
         #endregion
 
@@ -75,6 +76,7 @@ namespace Sydalin4.TopToolBar.ViewModels
         public DelegateCommand AddReferencedFolderCommand => _addReferencedFolderCommand ??
                                                              (_addReferencedFolderCommand = new DelegateCommand(AddReferencedFolderCommandExecute, AddReferencedFolderCommandCanExecute));
         public DelegateCommand OpenImagesCommand { get; private set; }
+        public DelegateCommand ImportImagesCommand { get; private set; }
         public DelegateCommand AddSampleImagesCommand { get; private set; }
 
         #endregion
@@ -85,6 +87,8 @@ namespace Sydalin4.TopToolBar.ViewModels
         {
             _damMediatorContainer = CommandMediatorContainer.Instance.GetMediator<IDAMCommandMediatorContainer>();
             OpenImagesCommand = _damMediatorContainer.DamFilesCommands.OpenImages.ToDelegateCommand();
+            // A null folder lets the import ask where the images go.
+            ImportImagesCommand = _damMediatorContainer.NodeCommands.ImportImages.ToDelegateCommand(null);
             // Sample images always come from a "Sample Images" folder under the user's Pictures
             // folder, fixed when this view model is built.
             AddSampleImagesCommand = _damMediatorContainer.NodeCommands.AddRefFolderByPath.ToDelegateCommand(_sampleImagesPath);
@@ -114,7 +118,9 @@ namespace Sydalin4.TopToolBar.ViewModels
             // rebuild of the collection.
             _addRefFolderMenuItem = _addRefFolderMenuItem ?? CreateMenuSelectableItem(TranslatorExtension.Translate("Add Folder with Images..."), "", AddReferencedFolderCommand);
             _editSingleImageMenuItem = _editSingleImageMenuItem ?? CreateMenuSelectableItem(TranslatorExtension.Translate("Edit Single Image..."), "", OpenImagesCommand);
+            _importImagesMenuItem = _importImagesMenuItem ?? CreateMenuSelectableItem(TranslatorExtension.Translate("Import Images..."), "", ImportImagesCommand);
 
+            MenuItemsCollection.Add(_importImagesMenuItem);
             MenuItemsCollection.Add(_addRefFolderMenuItem);
             AddSeparator();
             MenuItemsCollection.Add(_editSingleImageMenuItem);
@@ -149,6 +155,7 @@ namespace Sydalin4.TopToolBar.ViewModels
         {
             IsMenuEnabled = _importModel.IsMenuEnabled;
             OpenImagesCommand.RaiseCanExecuteChanged();
+            ImportImagesCommand.RaiseCanExecuteChanged();
             AddReferencedFolderCommand.RaiseCanExecuteChanged();
         }
 

@@ -13,6 +13,7 @@ using Common.Localizer.Helpers;
 using Common.CustomMessageBox;
 using Common.Licensing.Models;
 using Sydalin.DAM.Core.Managers;
+using Sydalin.DAM.Core.Mediators;
 using Sydalin.DAM.Core.Settings;
 using Sydalin.DAM.TopMenu.ViewModels;
 using Sydalin4.Onboarding.Models;
@@ -38,6 +39,7 @@ namespace Sydalin4.Onboarding.ViewModels
 
         private string _newCatalogPath;
         private ICommand _changeCatalogPathCommand;
+        private ICommand _addFolderCommand;
 
         public string NewCatalogPath
         {
@@ -64,6 +66,13 @@ namespace Sydalin4.Onboarding.ViewModels
         /// instance.
         /// </summary>
         public ICommand ChangeCatalogPathCommand => _changeCatalogPathCommand ?? (_changeCatalogPathCommand = new DelegateCommand(ChangeCatalogPathCommandExecute));
+
+        /// <summary>
+        /// The catalog's Add Folder (the menu is off here); the folder added shows in the gallery,
+        /// which leaves the onboarding.
+        /// </summary>
+        public ICommand AddFolderCommand => _addFolderCommand ?? (_addFolderCommand =
+            CommandMediatorContainer.Instance.GetMediator<IDAMCommandMediatorContainer>().NodeCommands.AddRefFolder.ToDelegateCommand(null));
 
         public OnboardingMainViewModel(IDispatcher dispatcher,
             TopMenuViewModel topMenuViewModel,

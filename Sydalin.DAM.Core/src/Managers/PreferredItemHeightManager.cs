@@ -1,4 +1,5 @@
 using System.Threading;
+using Common.Infrastructure.Logics;
 using Sydalin.DAM.Core.Enums;
 using Sydalin.DAM.Core.Settings;
 
@@ -6,7 +7,7 @@ namespace Sydalin.DAM.Core.Managers
 {
     /// <summary>
     /// The height of the gallery's thumbnails, kept in the settings, where the gallery and the
-    /// zoom menu read it.
+    /// zoom menu read it; the gallery is told of each change.
     /// </summary>
     public class PreferredItemHeightManager
     {
@@ -25,6 +26,7 @@ namespace Sydalin.DAM.Core.Managers
             if (!cancellationToken.IsCancellationRequested)
             {
                 _settings.SelectedGalleryItemHeight = preferredHeight;
+                EventContainer.EventInstance.EventAggregator.GetEvent<DAMEvents.GalleryItemHeightChanged>().Publish(preferredHeight);
             }
         }
     }

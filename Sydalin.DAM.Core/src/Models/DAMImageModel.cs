@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.IO;
 using Common.Core.Interfaces;
 using DBCoreWinWrapper;
@@ -8,9 +9,9 @@ namespace Sydalin.DAM.Core.Models
 {
     /// <summary>
     /// Reads the marks from the catalog image's user attributes, so a mark set is read back as the
-    /// catalog holds it.
+    /// catalog holds it; the gallery showing them is told when one is set.
     /// </summary>
-    public class DAMImageModel : IDAMImageModel
+    public class DAMImageModel : IDAMImageModel, INotifyPropertyChanged
     {
         private readonly IExifLoader _exifLoader;
 
@@ -97,9 +98,15 @@ namespace Sydalin.DAM.Core.Models
             }
         }
 
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// Any mark may have changed, so all are announced.
+        /// </summary>
         public void SetUserAttribute<T>(IAttributeValue<T> value)
         {
             DBImage.UserAttributes.SetValue(value);
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
         }
     }
 }

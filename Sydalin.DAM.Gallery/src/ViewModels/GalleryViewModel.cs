@@ -1,36 +1,54 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Common.Infrastructure.Logics;
 using Common.MVVM;
 using Prism.Events;
 using Sydalin.DAM.Core;
 using Sydalin.DAM.Core.DataModels;
+using Sydalin.DAM.Core.Enums;
 using Sydalin.DAM.Core.EventArgs;
+using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Managers;
 using Sydalin.DAM.Core.Models;
+using Sydalin.DAM.Core.Settings;
 
 namespace Sydalin.DAM.Gallery.ViewModels
 {
     /// <summary>
-    /// The gallery's images (those of the library's current node) and its selection, kept in step
-    /// with the GalleryManager.
+    /// The gallery's images (those of the library's current node) with their previews, at the
+    /// height the gallery zoom sets, and its selection, kept in step with the GalleryManager.
     /// </summary>
     public class GalleryViewModel : ObservableItem
     {
+        /// <summary>
+        /// The thumbnails' height in pixels at each gallery zoom, smallest first; the largest is
+        /// the small preview's own size.
+        /// </summary>
+        private static readonly double[] ItemHeights = { 96, 144, 192, 256 };
+
         private readonly GalleryManager _galleryManager;
+        private readonly IPreviewManager _previewManager;
+        private readonly IDAMSettings _settings;
         private IDAMImageModel _selectedImage;
 
-        public GalleryViewModel(GalleryManager galleryManager)
+        public GalleryViewModel(GalleryManager galleryManager, IPreviewManager previewManager, IDAMSettings settings)
         {
             _galleryManager = galleryManager;
-            Images = new ObservableCollection<IDAMImageModel>(galleryManager.Images);
+            _previewManager = previewManager;
+            _settings = settings;
+            Images = new ObservableCollection<GalleryItemViewModel>();
+            AddImages(galleryManager.Images);
             _selectedImage = galleryManager.CurrentSelectedModel;
 
             IEventAggregator eventAggregator = EventContainer.EventInstance.EventAggregator;
             eventAggregator.GetEvent<DAMEvents.GalleryImagesAdded>().Subscribe(OnGalleryImagesAdded, ThreadOption.UIThread, true);
             eventAggregator.GetEvent<DAMEvents.SelectedImageModelChanged>().Subscribe(OnSelectedImageModelChanged, ThreadOption.UIThread, true);
+            eventAggregator.GetEvent<DAMEvents.GalleryItemHeightChanged>().Subscribe(OnGalleryItemHeightChanged, ThreadOption.UIThread, true);
         }
 
-        public ObservableCollection<IDAMImageModel> Images { get; }
+        public ObservableCollection<GalleryItemViewModel> Images { get; }
+
+        public double ItemHeight => ItemHeights[(int)_settings.SelectedGalleryItemHeight];
 
         /// <summary>
         /// Selecting an image here selects it in the gallery manager, which tells the program.
@@ -50,10 +68,20 @@ namespace Sydalin.DAM.Gallery.ViewModels
         private void OnGalleryImagesAdded(ImagesUpdatedArgs args)
         {
             Images.Clear();
-            foreach (IDAMImageModel image in args.ChildImages)
+            AddImages(args.ChildImages);
+        }
+
+        private void AddImages(IEnumerable<IDAMImageModel> images)
+        {
+            foreach (IDAMImageModel image in images)
             {
-                Images.Add(image);
+                Images.Add(new GalleryItemViewModel(image, _previewManager));
             }
+        }
+
+        private void OnGalleryItemHeightChanged(PreferredItemHeightEnum height)
+        {
+            RaisePropertyChanged(nameof(ItemHeight));
         }
 
         private void OnSelectedImageModelChanged(SelectedImageChangedParameters parameters)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -99,8 +100,12 @@ namespace Sydalin4.Tests.Catalog
             Assert.Equal(new[] { "beach.png", "forest.jpg" }, gallery.Images.Select(image => image.FileName).OrderBy(name => name));
 
             gallery.SelectImage(gallery.Images.Single(image => image.FileName == "beach.png"));
+            // The gallery showing the marks is told of each one set.
+            int marksAnnounced = 0;
+            ((INotifyPropertyChanged)gallery.CurrentSelectedModel).PropertyChanged += (sender, e) => marksAnnounced++;
             gallery.SetRating(4);
             gallery.SetColor(ImageColorType.Red);
+            Assert.Equal(2, marksAnnounced);
             Assert.Equal(4, gallery.CurrentSelectedModel.Rating);
             Assert.Equal(ImageColorType.Red, gallery.CurrentSelectedModel.Color);
 

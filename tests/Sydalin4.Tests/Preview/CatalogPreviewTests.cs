@@ -1,7 +1,15 @@
 using System.Drawing;
 using System.IO;
+using System.Threading;
+using Common.Infrastructure.Logics;
+using Sydalin.DAM.Core;
 using Sydalin.DAM.Core.Enums;
+using Sydalin.DAM.Core.EventArgs;
 using Sydalin.DAM.Core.Interfaces;
+using Sydalin.DAM.Core.Managers;
+using Sydalin.DAM.Core.Models;
+using Sydalin.DAM.Core.Settings;
+using Sydalin.DAM.Gallery.ViewModels;
 using Sydalin4.Tests.Catalog;
 using Sydalin4.Tests.Core;
 using Sydalin4.Tests.Screens;
@@ -36,6 +44,48 @@ namespace Sydalin4.Tests.Preview
             Assert.Same(small, previews.GetPreview(image, PreviewSizeEnum.Min));
             Assert.Same(small, previews.GetEqualOrLesserPreviewFromMemoryCache(image, PreviewSizeEnum.Max));
             Assert.Null(previews.GetPreview(image, PreviewSizeEnum.Max));
+        }
+
+        /// <summary>
+        /// The gallery shows each image of the node by its small preview, at the height the gallery
+        /// zoom sets.
+        /// </summary>
+        [Fact]
+        public void GalleryShowsEachImageByItsSmallPreviewAtTheZoomHeight()
+        {
+            new CoreDocument();
+            IUnityContainer container = CatalogLibraryTests.RegisterCatalogSide();
+            string folder = Path.Combine(TestEnvironment.AppDataFolder, "Gallery");
+            Directory.CreateDirectory(folder);
+            var image = new CatalogImage(CoreDocument.WriteImage(Path.Combine(folder, "cliffs.png"), 400, 600));
+            IDAMSettings settings = container.Resolve<IDAMSettings>();
+            var gallery = new GalleryViewModel(container.Resolve<GalleryManager>(), container.Resolve<IPreviewManager>(), settings);
+
+            // UI-thread messages go to the context the aggregator was made on; the test runs on it.
+            var events = EventContainer.EventInstance.EventAggregator;
+            var testContext = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(events.GetEvent<DAMEvents.GalleryImagesAdded>().SynchronizationContext);
+            var zoom = new PreferredItemHeightManager(settings);
+            try
+            {
+                events.GetEvent<DAMEvents.GalleryImagesAdded>().Publish(new ImagesUpdatedArgs(new IDAMImageModel[] { image }));
+                GalleryItemViewModel item = Assert.Single(gallery.Images);
+                Assert.Same(image, item.Image);
+                Assert.Equal(256, item.Preview.PixelHeight);
+
+                bool heightChanged = false;
+                gallery.PropertyChanged += (sender, e) => heightChanged |= e.PropertyName == nameof(GalleryViewModel.ItemHeight);
+                zoom.Zoom(PreferredItemHeightEnum.Largest, CancellationToken.None);
+                Assert.True(heightChanged);
+                Assert.Equal(256, gallery.ItemHeight);
+                zoom.Zoom(PreferredItemHeightEnum.Small, CancellationToken.None);
+                Assert.Equal(96, gallery.ItemHeight);
+            }
+            finally
+            {
+                zoom.Zoom(PreferredItemHeightEnum.Medium, CancellationToken.None);
+                SynchronizationContext.SetSynchronizationContext(testContext);
+            }
         }
     }
 }
