@@ -1,12 +1,12 @@
 // Stand-in for System.Windows.Interactivity: a behaviour attached to one element, and the attached
-// collection (Interaction.Behaviors) that attaches the behaviours added to it.
+// collection (Interaction.Behaviors) that attaches the behaviours added to it. Both are freezables
+// held by the element, so a behaviour's bindings see the element's DataContext.
 using System;
-using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 
 namespace System.Windows.Interactivity
 {
-    public abstract class Behavior : DependencyObject
+    public abstract class Behavior : Freezable
     {
         private readonly Type _associatedType;
 
@@ -51,6 +51,11 @@ namespace System.Windows.Interactivity
         protected virtual void OnDetaching()
         {
         }
+
+        protected override Freezable CreateInstanceCore()
+        {
+            return (Freezable)Activator.CreateInstance(GetType());
+        }
     }
 
     public abstract class Behavior<T> : Behavior where T : DependencyObject
@@ -63,16 +68,17 @@ namespace System.Windows.Interactivity
         protected T AssociatedObject => (T)AssociatedObjectBase;
     }
 
-    public sealed class BehaviorCollection : ObservableCollection<Behavior>
+    public sealed class BehaviorCollection : FreezableCollection<Behavior>
     {
         private readonly DependencyObject _owner;
 
         internal BehaviorCollection(DependencyObject owner)
         {
             _owner = owner;
+            ((INotifyCollectionChanged)this).CollectionChanged += OnCollectionChanged;
         }
 
-        protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.OldItems != null)
             {
@@ -89,18 +95,6 @@ namespace System.Windows.Interactivity
                     behavior.Attach(_owner);
                 }
             }
-
-            base.OnCollectionChanged(e);
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (var behavior in this)
-            {
-                behavior.Detach();
-            }
-
-            base.ClearItems();
         }
     }
 

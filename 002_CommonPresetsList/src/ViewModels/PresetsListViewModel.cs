@@ -5,6 +5,7 @@ using Common.Core.Helpers.OperationsHelper;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Infrastructure.ApplicationEnvironment;
+using Common.Infrastructure.Events;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.MenuItems;
@@ -284,6 +285,9 @@ public class PresetsListViewModel : ObservableItem
     presetsCommands.SelectNext.ActionExecute = SelectNext;
     presetsCommands.SelectPrevious.ActionExecute = SelectPrevious;
     presetsCommands.CreatePreset.ActionExecute = CreatePreset;
+    // The Filters menu's and the layers panel's "Create New Look" open this list's dialog.
+    EventContainer.EventInstance.EventAggregator.GetEvent<FiltersCommandEvents.CreateNewPreset>()
+      .Subscribe(OnCreateNewPreset, Prism.Events.ThreadOption.UIThread, false);
 
     _presetsListModel.DocumentLoaded += OnDocumentLoaded;
     _presetsListModel.DocumentUnloaded += OnDocumentUnloaded;
@@ -656,6 +660,14 @@ public class PresetsListViewModel : ObservableItem
   private bool OverlayPresetCommandCanExecute()
   {
     return SelectedIndex >= 0;
+  }
+
+  private void OnCreateNewPreset()
+  {
+    if (ShowCreateNewPresetWindowCommand.CanExecute())
+    {
+      ShowCreateNewPresetWindowCommand.Execute();
+    }
   }
 
   private void CreateNewPresetCommandExecute()

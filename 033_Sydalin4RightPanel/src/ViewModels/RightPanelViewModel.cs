@@ -8,12 +8,14 @@ using Common.Core.DataModels.Parameters;
 using Common.Core.Events.DocumentEvents;
 using Common.Core.Interfaces;
 using Common.Histogram.ViewModels;
+using Common.Infrastructure.Events;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.MVVM;
 using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.Settings;
+using Sydalin.Filters.ViewModels;
 using Sydalin.RightPanel.Models;
 using Sydalin4.RightPanel.Factories;
 using Sydalin4.RightPanel.ViewModels.Tabs;
@@ -116,11 +118,16 @@ namespace Sydalin4.RightPanel.ViewModels
 			// The mediator's histogram visibility command is routed here, so it toggles the same
 			// property the panel binds to.
 			panelMediator.PanelsVisibilityCommands.HistoharmPanelVisibilityChange.ActionExecute = ChangeHistogramVisibility;
+			panelMediator.PanelsVisibilityCommands.LayersPanelVisibilityChange.ActionExecute = ChangeLayersVisibility;
 			// Handlers run on the UI thread because they change bound properties; false means a
 			// strong reference, so the events keep this instance alive.
 			_eventAggregator.GetEvent<CurrentLayerChanged>().Subscribe(OnCurrentLayerChanged, ThreadOption.UIThread, false);
 			_eventAggregator.GetEvent<NewDocumentCreated>().Subscribe(OnDocumentChanged, ThreadOption.UIThread, false);
 			_eventAggregator.GetEvent<LayerNameChanged>().Subscribe(OnLayerNameChanged, ThreadOption.UIThread, false);
+			// The Filters menu's commands act on the filters the panel shows.
+			_eventAggregator.GetEvent<FiltersCommandEvents.CollapseAll>().Subscribe(CollapseAll, ThreadOption.UIThread, false);
+			_eventAggregator.GetEvent<FiltersCommandEvents.ExpandAll>().Subscribe(ExpandAll, ThreadOption.UIThread, false);
+			_eventAggregator.GetEvent<FiltersCommandEvents.ResetAll>().Subscribe(ResetAll, ThreadOption.UIThread, false);
 			MenuButton = new MenuButtonViewModel(settings);
 		}
 
@@ -145,6 +152,48 @@ namespace Sydalin4.RightPanel.ViewModels
 		private void ChangeHistogramVisibility()
 		{
 			HistogramIsVisible = !HistogramIsVisible;
+		}
+
+		/// <summary>
+		/// Shows the Layers tab, or the default tab when the Layers tab is shown.
+		/// </summary>
+		private void ChangeLayersVisibility()
+		{
+			var button = CurrentViewModel?.Type == FilterGroupType.Layers ? GetButton(GetTabFromSettings()) : LayersButton;
+			button.IsChecked = true;
+			ChangeTabCommandExecute(button);
+			_eventAggregator.GetEvent<LayersVisibilityChangedEvent>().Publish(CurrentViewModel.Type == FilterGroupType.Layers);
+		}
+
+		private void CollapseAll()
+		{
+			SetFiltersWrapped(true);
+		}
+
+		private void ExpandAll()
+		{
+			SetFiltersWrapped(false);
+		}
+
+		private void SetFiltersWrapped(bool isWrapped)
+		{
+			var filters = TabButtons.Select(x => x.GetTab()).OfType<FiltersTabViewModel>().SelectMany(x => x.Filters).Select(x => x.Data);
+			foreach (var filter in filters.OfType<BaseFilterViewModel>())
+			{
+				filter.IsFilterWrapped = isWrapped;
+			}
+		}
+
+		/// <summary>
+		/// All filters of the current layer back to their defaults, in one history step.
+		/// </summary>
+		private void ResetAll()
+		{
+			var document = _container.CurrentImageDocument;
+			if (document?.CurrentLayer != null)
+			{
+				document.FiltersService.ResetAllFilters(document, document.CurrentLayer.Name);
+			}
 		}
 
 		private void OnDocumentChanged(IImageDocument document)

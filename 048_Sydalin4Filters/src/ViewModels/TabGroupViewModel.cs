@@ -9,11 +9,27 @@ namespace Sydalin4.Filters.ViewModels
 	/// </summary>
 	public class TabGroupViewModel : ObservableItem
 	{
+		private ObservableItem _selectedTab;
+
 		public ObservableCollection<ObservableItem> Tabs { get; }
+
+		/// <summary>
+		/// The tab shown; the first one to begin with.
+		/// </summary>
+		public ObservableItem SelectedTab
+		{
+			get => _selectedTab;
+			set
+			{
+				_selectedTab = value;
+				RaisePropertyChanged();
+			}
+		}
 
 		public TabGroupViewModel(List<TabViewModel> tabs)
 		{
 			Tabs = new ObservableCollection<ObservableItem>(tabs);
+			_selectedTab = tabs.Count > 0 ? tabs[0] : null;
 		}
 	}
 }

@@ -117,6 +117,13 @@ namespace Sydalin.Filters.Models
 
         public void PreviewSetEffectParameter(IEffectDTO effectData, double value, OverlayPixelsTypeEnum pixelsType)
         {
+            // The slider shown with the value it already has changes nothing: the filter stays off
+            // the layer.
+            if (!IsInDocument() && FindEffect(effectData).Value == value)
+            {
+                return;
+            }
+
             AddToDocumentIfNeed();
             _document?.FiltersService.PreviewSetEffectParameter(_document, FindEffect(effectData), value, pixelsType);
         }
@@ -224,11 +231,15 @@ namespace Sydalin.Filters.Models
         }
 
         /// <summary>
-        /// A mask is painted on a filter of the layer only.
+        /// A mask is painted on a filter of the layer only; the filter becomes the current layout.
         /// </summary>
         public virtual void PrepareModelForEditMask()
         {
             AddToDocumentIfNeed();
+            if (IsInDocument())
+            {
+                _document.FiltersService.SelectedFilter(_document, _filterDTO);
+            }
         }
 
         /// <summary>

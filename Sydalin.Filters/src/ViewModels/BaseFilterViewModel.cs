@@ -12,6 +12,9 @@ namespace Sydalin.Filters.ViewModels
     {
         private bool _isFilterApplicable = true;
         private DelegateCommand _isUseFilterCommand;
+        private DelegateCommand _resetCommand;
+        private DelegateCommand _deleteCommand;
+        private DelegateCommand<object> _changeSelectCommand;
 
         public abstract FilterModel GetModel();
 
@@ -42,6 +45,21 @@ namespace Sydalin.Filters.ViewModels
         public DelegateCommand IsUseFilterCommand =>
             _isUseFilterCommand ?? (_isUseFilterCommand = new DelegateCommand(UseFilterExecute, UseFilterCanExecute));
 
+        public DelegateCommand ResetCommand => _resetCommand ?? (_resetCommand = new DelegateCommand(() => GetModel().Reset()));
+
+        public DelegateCommand DeleteCommand => _deleteCommand ?? (_deleteCommand = new DelegateCommand(() => GetModel().Delete()));
+
+        /// <summary>
+        /// The layout whose mask the filter's mask menu paints.
+        /// </summary>
+        public uint IdLayout => GetModel().GetDTO().ID;
+
+        /// <summary>
+        /// Run by the mask menu before a mask tool starts: the filter's mask becomes the one painted.
+        /// </summary>
+        public DelegateCommand<object> ChangeSelectCommand =>
+            _changeSelectCommand ?? (_changeSelectCommand = new DelegateCommand<object>(_ => GetModel().PrepareModelForEditMask()));
+
         /// <summary>
         /// The filter's description or document changed: the view reads it again.
         /// </summary>
@@ -51,6 +69,7 @@ namespace Sydalin.Filters.ViewModels
             RaisePropertyChanged(nameof(Name));
             RaisePropertyChanged(nameof(IsFilterChanged));
             RaisePropertyChanged(nameof(IsFilterEnabled));
+            RaisePropertyChanged(nameof(IdLayout));
             IsUseFilterCommand.RaiseCanExecuteChanged();
         }
 

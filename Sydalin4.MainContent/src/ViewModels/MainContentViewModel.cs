@@ -5,12 +5,16 @@ using Common.App.ViewModels;
 using Common.Core.Interfaces;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
+using Common.Infrastructure.Events.Navigation;
+using Common.Infrastructure.Events.PanelsVisibility;
 using Common.Infrastructure.Interfaces.Models;
 using Common.Infrastructure.Interfaces.ViewModels;
 using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.MVVM.DataModels;
+using Prism.Events;
 using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Settings;
@@ -37,6 +41,8 @@ namespace Sydalin4.MainContent.ViewModels
         private readonly RightPanelNavigationModel _rightPanelNavigationModel;
         private object _currentView;
         private object _currentRightPanelView;
+        private bool _isRightPanelVisible = true;
+        private bool _isPresetsPanelVisible;
 
         public MainContentViewModel(IImageLoader loader, IPathsProvider pathsProvider, DAMContainer container)
         {
@@ -63,6 +69,7 @@ namespace Sydalin4.MainContent.ViewModels
             _rightPanelNavigationModel = (RightPanelNavigationModel)IOContainer.Instance.Resolve<IRightPanelNavigationModel>();
             _rightPanelNavigationModel.ViewFactory = page => CreateRightPanelView(page, container);
             _rightPanelNavigationModel.CurrentViewChanged += view => CurrentRightPanelView = view;
+            InitPanelsVisibility();
         }
 
         public TopMenuViewModel TopMenuViewModel { get; }
@@ -97,6 +104,29 @@ namespace Sydalin4.MainContent.ViewModels
                     _currentRightPanelView = value;
                     RaisePropertyChanged(nameof(CurrentRightPanelView));
                 }
+            }
+        }
+
+        public bool IsRightPanelVisible
+        {
+            get => _isRightPanelVisible;
+            private set
+            {
+                _isRightPanelVisible = value;
+                RaisePropertyChanged(nameof(IsRightPanelVisible));
+            }
+        }
+
+        /// <summary>
+        /// The looks panel (002's list of looks) under the image.
+        /// </summary>
+        public bool IsPresetsPanelVisible
+        {
+            get => _isPresetsPanelVisible;
+            private set
+            {
+                _isPresetsPanelVisible = value;
+                RaisePropertyChanged(nameof(IsPresetsPanelVisible));
             }
         }
 
@@ -144,6 +174,39 @@ namespace Sydalin4.MainContent.ViewModels
                 IOContainer.Instance.Resolve<IDAMSettings>(), container);
             rightPanelViewModel.Init();
             return new RightPanelView(rightPanelViewModel);
+        }
+
+        /// <summary>
+        /// The panels' show and hide commands (toolbar, View menu, shortcuts) act on the panels the
+        /// main content places; each change is announced, so the toolbar and the menus follow it.
+        /// The right panel's pages come up through its navigation.
+        /// </summary>
+        private void InitPanelsVisibility()
+        {
+            var events = EventContainer.EventInstance.EventAggregator;
+            var panels = CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>().PanelsVisibilityCommands;
+            panels.RightPanelVisibilityChange.ActionExecute = () => events.GetEvent<RightPanelVisibilityChanged>().Publish(!IsRightPanelVisible);
+            panels.PresetsPanelVisibilityChange.ActionExecute = () => events.GetEvent<PresetsPanelVisibilityChanged>().Publish(!IsPresetsPanelVisible);
+            panels.PanelsVisibilityChange.ActionExecute = () =>
+            {
+                bool isVisible = !(IsRightPanelVisible || IsPresetsPanelVisible);
+                events.GetEvent<RightPanelVisibilityChanged>().Publish(isVisible);
+                events.GetEvent<PresetsPanelVisibilityChanged>().Publish(isVisible);
+                events.GetEvent<PanelsVisibilityChanged>().Publish(isVisible);
+            };
+            var pages = events.GetEvent<NavigationToModuleRightPanelEvent>();
+            panels.LibraryPanelVisibilityChange.ActionExecute = () => pages.Publish(NavigationToViewRightPanelEnum.Library);
+            panels.EditPanelVisibilityChange.ActionExecute = () => pages.Publish(NavigationToViewRightPanelEnum.Develop);
+            panels.FiltersPanelVisibilityChange.ActionExecute = () => pages.Publish(NavigationToViewRightPanelEnum.Develop);
+            panels.InfoPanelVisibilityChange.ActionExecute = () => pages.Publish(NavigationToViewRightPanelEnum.Info);
+            panels.ImageInfoVisibilityChange.ActionExecute = () =>
+            {
+                bool isInfo = _rightPanelNavigationModel.IsDevelopMode;
+                pages.Publish(isInfo ? NavigationToViewRightPanelEnum.Info : NavigationToViewRightPanelEnum.Develop);
+                events.GetEvent<Common.Infrastructure.Events.ImageInfoVisibilityChangedEvent>().Publish(isInfo);
+            };
+            events.GetEvent<RightPanelVisibilityChanged>().Subscribe(isVisible => IsRightPanelVisible = isVisible, ThreadOption.PublisherThread, true);
+            events.GetEvent<PresetsPanelVisibilityChanged>().Subscribe(isVisible => IsPresetsPanelVisible = isVisible, ThreadOption.PublisherThread, true);
         }
 
         /// <summary>

@@ -1,6 +1,8 @@
 #region using
 
 using System.Windows.Controls;
+using System.Windows.Input;
+using Common.PresetsList.ViewModels;
 
 #endregion
 
@@ -18,6 +20,14 @@ namespace Common.PresetsList.Views.Sydalin
         {
             // Loads the XAML layout; this view takes its data context from its parent.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A click on a group (the list has selected it on the press) shows its looks.
+        /// </summary>
+        private void OnGroupsMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            (DataContext as GroupPresetsViewModel)?.GroupChangeCommand.Execute();
         }
 
         #endregion

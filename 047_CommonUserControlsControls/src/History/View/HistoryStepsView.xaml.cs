@@ -1,4 +1,6 @@
 using System.Windows.Controls;
+using System.Windows.Input;
+using Common.UserControls.Controls.History.ViewModel;
 
 namespace Common.UserControls.Controls.History.View
 {
@@ -10,6 +12,14 @@ namespace Common.UserControls.Controls.History.View
         public HistoryStepsView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A click on a step (the list has selected it on the press) takes the document to it.
+        /// </summary>
+        private void OnHistoryListBoxMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            (DataContext as HistoryStepsViewModel)?.HistoryStepCommand.Execute();
         }
     }
 }

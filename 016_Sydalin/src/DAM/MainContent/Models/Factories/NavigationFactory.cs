@@ -34,7 +34,7 @@ using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Gallery.ViewModels;
 using Sydalin.DAM.Gallery.Views;
 using Sydalin.DAM.Info.ViewModels;
-using Sydalin.DAM.Info.Views;
+using InfoView = Sydalin4.RightPanel.Views.InfoView;
 using Sydalin.DAM.Library.ViewModels;
 using Sydalin.DAM.Library.Views;
 using Sydalin.Filters.Interfaces;
