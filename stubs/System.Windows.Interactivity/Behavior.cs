@@ -1,8 +1,11 @@
 // Stand-in for System.Windows.Interactivity: a behaviour attached to one element, and the attached
-// collection (Interaction.Behaviors) that attaches the behaviours added to it. Both are freezables
-// held by the element, so a behaviour's bindings see the element's DataContext.
+// collection (Interaction.Behaviors) that attaches the behaviours added to it. Both are freezables,
+// as in the real library, so the element is their inheritance context and bindings on a behaviour's
+// properties reach the element's DataContext and names.
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 
 namespace System.Windows.Interactivity
 {
@@ -71,6 +74,7 @@ namespace System.Windows.Interactivity
     public sealed class BehaviorCollection : FreezableCollection<Behavior>
     {
         private readonly DependencyObject _owner;
+        private readonly List<Behavior> _attached = new List<Behavior>();
 
         internal BehaviorCollection(DependencyObject owner)
         {
@@ -78,22 +82,22 @@ namespace System.Windows.Interactivity
             ((INotifyCollectionChanged)this).CollectionChanged += OnCollectionChanged;
         }
 
+        /// <summary>
+        /// A cleared collection names no items: each behaviour that left is detached, each new one
+        /// attached.
+        /// </summary>
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.OldItems != null)
+            foreach (Behavior behavior in _attached.Except(this).ToList())
             {
-                foreach (Behavior behavior in e.OldItems)
-                {
-                    behavior.Detach();
-                }
+                behavior.Detach();
+                _attached.Remove(behavior);
             }
 
-            if (e.NewItems != null)
+            foreach (Behavior behavior in this.Except(_attached).ToList())
             {
-                foreach (Behavior behavior in e.NewItems)
-                {
-                    behavior.Attach(_owner);
-                }
+                _attached.Add(behavior);
+                behavior.Attach(_owner);
             }
         }
     }
