@@ -504,10 +504,17 @@ namespace Common.App.ViewModels
                     SystemKeyDown(e);
                     e.Handled = isHandled;
                     break;
-                // Unlisted keys are not marked handled, so they keep routing to other handlers and
-                // input bindings.
+                // A key typed alone or with Shift that names a shortcut runs it here rather than as
+                // a key binding, so the same key typed into a text box stays there. Other keys are
+                // not marked handled, so they keep routing to other handlers and input bindings.
                 default:
-                    return;
+                    if (!TypingKeyPressed(e.Key))
+                    {
+                        return;
+                    }
+
+                    e.Handled = isHandled;
+                    break;
             }
         }
 
@@ -697,6 +704,71 @@ namespace Common.App.ViewModels
             {
                 delegateCommand.Execute();
             }
+        }
+
+        /// <summary>
+        /// The shortcuts of the keys that type text: digits, letters and brackets, with no
+        /// modifier or with Shift, and Tab. False for any other key.
+        /// </summary>
+        private bool TypingKeyPressed(Key key)
+        {
+            if (!_isInitialized || (Keyboard.Modifiers != ModifierKeys.None && Keyboard.Modifiers != ModifierKeys.Shift))
+            {
+                return false;
+            }
+
+            DelegateCommand delegateCommand;
+            if (Keyboard.Modifiers == ModifierKeys.Shift)
+            {
+                switch (key)
+                {
+                    case Key.D0: delegateCommand = SetColorLabelNoneCommand; break;
+                    case Key.OemOpenBrackets: delegateCommand = DecreaseBrushSoftnessCommand; break;
+                    case Key.OemCloseBrackets: delegateCommand = IncreaseBrushSoftnessCommand; break;
+                    default: return false;
+                }
+            }
+            else
+            {
+                switch (key)
+                {
+                    case Key.D0: delegateCommand = SetUnrated; break;
+                    case Key.D1: delegateCommand = SetOneStar; break;
+                    case Key.D2: delegateCommand = SetTwoStar; break;
+                    case Key.D3: delegateCommand = SetThreeStar; break;
+                    case Key.D4: delegateCommand = SetFourStar; break;
+                    case Key.D5: delegateCommand = SetFiveStar; break;
+                    case Key.D6: delegateCommand = SetRedLabel; break;
+                    case Key.D7: delegateCommand = SetYellowLabel; break;
+                    case Key.D8: delegateCommand = SetGreenLabel; break;
+                    case Key.D9: delegateCommand = SetBlueLabel; break;
+                    case Key.OemCloseBrackets: delegateCommand = IncreaseCommand; break;
+                    case Key.OemOpenBrackets: delegateCommand = DecreaseCommand; break;
+                    case Key.P: delegateCommand = SetFlagged; break;
+                    case Key.U: delegateCommand = SetUnflagged; break;
+                    case Key.X: delegateCommand = RejectOrSubtractCommand; break;
+                    case Key.G: delegateCommand = NavigateToGalleryCommand; break;
+                    case Key.B: delegateCommand = BrushModeCommand; break;
+                    case Key.C: delegateCommand = CropCommand; break;
+                    case Key.R: delegateCommand = RadialModeCommand; break;
+                    case Key.T: delegateCommand = TransformCommand; break;
+                    case Key.S: delegateCommand = CloneCommand; break;
+                    case Key.E: delegateCommand = EraseCommand; break;
+                    case Key.I: delegateCommand = ColorPickerCommand; break;
+                    case Key.J: delegateCommand = ShowClippingCommand; break;
+                    case Key.Y: delegateCommand = CompareCommand; break;
+                    case Key.F: delegateCommand = FullScreenCommand; break;
+                    case Key.Tab: delegateCommand = ChangePanelsVisibilityCommand; break;
+                    default: return false;
+                }
+            }
+
+            if (delegateCommand is {} && delegateCommand.CanExecute())
+            {
+                delegateCommand.Execute();
+            }
+
+            return true;
         }
 
         private void QuickCompare(KeyEventArgs e)
