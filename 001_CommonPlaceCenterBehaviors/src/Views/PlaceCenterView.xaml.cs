@@ -1,16 +1,17 @@
 using System.Windows.Controls;
+using Common.PlaceCenter.ViewModels;
 
 namespace Common.PlaceCenter.Views
 {
     /// <summary>
-    /// The place center tool's place in the catalog's content, over the image view that every tool
-    /// shares. The tool's own controls are not among this program's parts.
+    /// The place-centre tool over the image view that every tool shares.
     /// </summary>
     public partial class PlaceCenterView : UserControl
     {
         public PlaceCenterView(GLImageView.Views.GLImageView imageView)
         {
             InitializeComponent();
+            DataContext = new PlaceCenterViewModel(imageView);
         }
     }
 }
