@@ -117,6 +117,8 @@ namespace Common.App
                 migrator.MigrateSettings();
                 DAMSettings.Load();
                 SetSentryUserName();
+                // A host's command line: its image, the path the result goes to and its options.
+                PluginManager.Instance.Initialize(e.Args);
 
                 IDAMPathsProvider pathsProvider = IOContainer.Instance.Resolve<IDAMPathsProvider>();
                 _analyticsHelper = IOContainer.Instance.Resolve<IAnalyticsHelper>();

@@ -130,6 +130,7 @@ namespace Common.Plugin
                 // can run.
                 _currentPlugin = _pluginCollection.FirstOrDefault(pl => pl.Id == PluginHelper.Instance.CurrentPlugin);
                 var args = arguments.ToList();
+                _currentPlugin?.Initialize(args);
 
                 ResultPath = _currentPlugin?.GetResultPath(args);
                 PresetUuid = PluginHelper.GetCommandlineParameterValue(args, "-MPPresetID");

@@ -1,17 +1,38 @@
+using System.Windows;
 using System.Windows.Controls;
 using Common.Core.Helpers;
+using Common.Infrastructure.Interfaces;
+using Common.Infrastructure.Logics;
+using Prism.Events;
+using static Common.Infrastructure.Events.PopupEvents;
 
 namespace Sydalin4.TopToolBar.Views
 {
     public partial class TopToolbarView : UserControl
     {
         /// <summary>
-        /// Creates the named toggle, radio and popup parts declared in the XAML; code-behind adds
-        /// no other logic.
+        /// Creates the named toggle, radio and popup parts declared in the XAML. The share popup
+        /// (049's SelectActionView, which the share button has published) opens under the share
+        /// button; a choice in it or a click elsewhere closes it, and the toolbar is told so.
         /// </summary>
         public TopToolbarView()
         {
             InitializeComponent();
+            IEventAggregator eventAggregator = EventContainer.EventInstance.EventAggregator;
+            eventAggregator.GetEvent<PopupEnableChangedEvent>().Subscribe(OnPopupEnableChanged, ThreadOption.UIThread);
+            eventAggregator.GetEvent<PopupActionSelectedEvent>().Subscribe(OnPopupActionSelected, ThreadOption.UIThread);
+            SharePopup.Closed += (sender, args) => eventAggregator.GetEvent<PopupEnableChangedEvent>().Publish(null);
+        }
+
+        private void OnPopupEnableChanged(IEffectPopupControl control)
+        {
+            SharePopup.Child = control as UIElement;
+            SharePopup.IsOpen = control != null;
+        }
+
+        private void OnPopupActionSelected(bool isSelected)
+        {
+            SharePopup.IsOpen = false;
         }
     }
 }

@@ -22,8 +22,15 @@ namespace Common.Core.Operations
 
         public override void Execute(IProcessingExtended processingManager)
         {
-            processingManager?.ExportImage(_parameters, _imageProcessorSettings);
-            _callback?.Invoke();
+            // A write that throws still reports completion, so the waiting export is released.
+            try
+            {
+                processingManager?.ExportImage(_parameters, _imageProcessorSettings);
+            }
+            finally
+            {
+                _callback?.Invoke();
+            }
         }
     }
 }

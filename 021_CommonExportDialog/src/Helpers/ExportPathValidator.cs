@@ -21,18 +21,18 @@ namespace Common.ExportDialog.Helpers
         }
 
         /// <summary>
-        /// Returns false to skip the file. A missing directory is created, and a path without a
-        /// directory passes through unchanged.
+        /// Returns false to skip the file. A missing directory is created; an empty path or a bare
+        /// file name has no directory and is skipped.
         /// </summary>
         public bool ValidateExportPath(string exportFilePath, out string validatedExportFilePath)
         {
             validatedExportFilePath = exportFilePath;
 
-            string directory = Path.GetDirectoryName(exportFilePath);
+            string directory = string.IsNullOrEmpty(exportFilePath) ? null : Path.GetDirectoryName(exportFilePath);
 
-            if (directory == null)
+            if (string.IsNullOrEmpty(directory))
             {
-                return validatedExportFilePath != null;
+                return false;
             }
 
             if (!Directory.Exists(directory))

@@ -124,7 +124,7 @@ namespace Common.ExportDialog.Models
             infoProvider = infoProvider.OrThrowIfNull(nameof(infoProvider));
             parameters = parameters.OrThrowIfNull(nameof(parameters));
 
-            string filePath = parameters.ExportFilePath;
+            string filePath = ImageExporter.ApplyExtension(parameters.ExportFilePath, parameters.FileFormat);
             // The validator may replace the path through the keep-both choice, or refuse it
             // through skip or a dialog choice.
             bool canExport = _pathValidator.ValidateExportPath(filePath, out filePath);
@@ -211,7 +211,7 @@ namespace Common.ExportDialog.Models
                     ExportParameters param = file.Parameters;
                     IExportInformationProvider infoProv = file.InfoProvider;
 
-                    string filePath = param.ExportFilePath;
+                    string filePath = ImageExporter.ApplyExtension(param.ExportFilePath, param.FileFormat);
                     bool canExport = _pathValidator.ValidateExportPath(filePath, out filePath);
 
                     if (canExport)

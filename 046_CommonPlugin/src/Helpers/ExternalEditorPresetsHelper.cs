@@ -14,10 +14,8 @@ namespace Common.Plugin.Helpers
 
     public static string AddPrefixToTargetPresetFile(string targetFilePath)
     {
-      string withoutExtension = Path.GetFileNameWithoutExtension(targetFilePath);
-      // Replace acts on the whole path, so a folder name that equals the file stem is prefixed
-      // too.
-      return targetFilePath.Replace(withoutExtension, string.Format(NameWithPrefixTemplate, _prefix, withoutExtension));
+      // Only the file name gets the prefix; the folders stay as they are.
+      return Path.Combine(Path.GetDirectoryName(targetFilePath), GetFileNameWithPrefix(targetFilePath));
     }
 
     public static string GetFileNameWithPrefix(string sourceFilePath)

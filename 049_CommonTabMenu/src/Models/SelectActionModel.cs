@@ -24,6 +24,11 @@ namespace Common.TabMenu.Models
             _eventAggregator.GetEvent<ShareToTwitter>().Publish(true);
         }
 
+        public void ShareSmugMug()
+        {
+            _eventAggregator.GetEvent<ShareToSmugMug>().Publish(true);
+        }
+
         public void ShareEmail()
         {
             _eventAggregator.GetEvent<ShareByEmail>().Publish(true);

@@ -142,14 +142,14 @@ namespace Common.TabMenu.Models
                 await imageExporter.Export(parameters, new CancellationToken(), layersManager,
                     exportManager,
                     document);
-                HideProgress();
+                HideProgress(true);
 
                 return true;
             }
             catch (Exception ex)
             {
                 Log.Warning(ex);
-                HideProgress();
+                HideProgress(false);
                 UploadFinished?.Invoke(TranslatorExtension.Translate("Image exporting error!"));
             }
 
@@ -176,13 +176,13 @@ namespace Common.TabMenu.Models
             {
                 ShowProgress(TranslatorExtension.Translate("Uploading image..."));
                 await UploadImageToServerAsync(uploadParams);
-                HideProgress();
+                HideProgress(true);
                 UploadFinished?.Invoke(TranslatorExtension.Translate("Image uploading complete!"));
             }
             catch (Exception ex)
             {
                 Log.Warning(ex);
-                HideProgress();
+                HideProgress(false);
                 UploadFinished?.Invoke(TranslatorExtension.Translate("Image uploading error!"));
             }
         }
@@ -216,10 +216,16 @@ namespace Common.TabMenu.Models
 
         }
 
-        private void HideProgress()
+        /// <summary>
+        /// Only a finished export or upload reports the export as done.
+        /// </summary>
+        private void HideProgress(bool isSuccess)
         {
             _eventAggregator.GetEvent<HideProgress>().Publish();
-            _eventAggregator.GetEvent<ExportFinished>().Publish(ExportResultEnum.Ok);
+            if (isSuccess)
+            {
+                _eventAggregator.GetEvent<ExportFinished>().Publish(ExportResultEnum.Ok);
+            }
         }
 
         public void LogOut()

@@ -215,6 +215,7 @@ namespace Common.TabMenu.Models
             switch (ApplicationHelper.Instance.AppInfo.ApplicationID)
             {
                 case ApplicationIDEnum.Sydalin3:
+                case ApplicationIDEnum.Sydalin4:
                     _appId = "YOUR_TWITTER_APP_ID";
                     _appSecret = "YOUR_TWITTER_APP_SECRET";
                     break;

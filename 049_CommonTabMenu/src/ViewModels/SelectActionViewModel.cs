@@ -53,6 +53,15 @@ public class SelectActionViewModel : ObservableItem
     }
   }
 
+  private DelegateCommand _shareSmugMugCommand;
+  public DelegateCommand ShareSmugMugCommand
+  {
+    get
+    {
+      return _shareSmugMugCommand ?? (_shareSmugMugCommand = new DelegateCommand(ShareSmugMugCommandExecute));
+    }
+  }
+
   private DelegateCommand _shareEmailCommand;
   public DelegateCommand ShareEmailCommand
   {
@@ -102,6 +111,12 @@ public class SelectActionViewModel : ObservableItem
   private void ShareTwitterCommandExecute()
   {
     _model.ShareTwitter();
+    _model.ClosePopup();
+  }
+
+  private void ShareSmugMugCommandExecute()
+  {
+    _model.ShareSmugMug();
     _model.ClosePopup();
   }
 

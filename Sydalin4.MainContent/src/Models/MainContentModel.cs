@@ -17,10 +17,12 @@ using Prism.Events;
 using Sydalin.DAM.Core;
 using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.DataModels;
+using Sydalin.DAM.Core.Interfaces.Managers;
 using Sydalin.DAM.Core.Mediators;
 using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Models.Nodes;
 using Sydalin.DAM.Core.Settings;
+using Unity;
 
 namespace Sydalin4.MainContent.Models
 {
@@ -73,18 +75,28 @@ namespace Sydalin4.MainContent.Models
 
         /// <summary>
         /// The picture the program was started with (a path among the arguments) is selected and
-        /// opened in the single image view when the gallery shows it.
+        /// opened in the single image view when the gallery shows it. A host's picture (plugin
+        /// mode) becomes the one image of the plugin mode's catalog and is selected.
         /// </summary>
         public bool OpenImageFromArgs(string[] args)
         {
             string imagePath = args.Skip(1).FirstOrDefault(File.Exists);
-            if (imagePath != null && SelectImage(imagePath))
+            if (imagePath == null)
             {
-                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
-                return true;
+                return false;
             }
 
-            return false;
+            if (PluginHelper.Instance.IsPluginMode)
+            {
+                _container.GalleryManager.SelectImage(IOContainer.Instance.Resolve<IDBManager>().AddImage(imagePath));
+            }
+            else if (!SelectImage(imagePath))
+            {
+                return false;
+            }
+
+            NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
+            return true;
         }
 
         private bool SelectImage(string imagePath)

@@ -83,7 +83,8 @@ namespace Sydalin4.Tests.Filters
 
         /// <summary>
         /// An export path: a missing folder is made; an existing file is overwritten, kept beside
-        /// or skipped as the user's standing answer says.
+        /// or skipped as the user's standing answer says; an empty path or a bare file name is
+        /// skipped.
         /// </summary>
         [Fact]
         public void TheExportPathFollowsTheOverwriteAnswer()
@@ -105,6 +106,8 @@ namespace Sydalin4.Tests.Filters
             Assert.False(File.Exists(beside));
             Assert.False(new ExportPathValidator(FileOverwriteEnum.SkipAll).ValidateExportPath(path, out var skipped));
             Assert.Null(skipped);
+            Assert.False(new ExportPathValidator(FileOverwriteEnum.Ask).ValidateExportPath(string.Empty, out _));
+            Assert.False(new ExportPathValidator(FileOverwriteEnum.Ask).ValidateExportPath("photo.jpg", out _));
         }
     }
 }

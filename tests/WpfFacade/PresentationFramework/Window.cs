@@ -1,5 +1,7 @@
 // Test-only stand-in for WPF (PresentationFramework) under Mono: there is no screen, so a dialog
 // is handed to Showing, where a test plays the user, and returns as closed.
+using System.Windows.Media;
+
 namespace System.Windows
 {
     public class Window : FrameworkElement
@@ -7,6 +9,12 @@ namespace System.Windows
         public static Action<Window> Showing;
 
         public bool? DialogResult { get; set; }
+
+        public string Title { get; set; }
+
+        public Window Owner { get; set; }
+
+        public ImageSource Icon { get; set; }
 
         public bool? ShowDialog()
         {

@@ -27,7 +27,7 @@ namespace Common.Core.Models.Export
             {
                 token.ThrowIfCancellationRequested();
 
-                parameters.ExportFilePath = Path.ChangeExtension(parameters.ExportFilePath, GetExtension(parameters.FileFormat));
+                parameters.ExportFilePath = ApplyExtension(parameters.ExportFilePath, parameters.FileFormat);
                 var layer = document.Layers.Last();
                 var size = GetExportSize(parameters, document.ImageStorage.ImageInfo.CurrentImageSize);
                 var miplParameters = new MiplExportParameters
@@ -64,6 +64,15 @@ namespace Common.Core.Models.Export
                 default:
                     return imageSize;
             }
+        }
+
+        /// <summary>
+        /// The path with the format's extension, as the file is written; the path is checked in
+        /// this form before the export.
+        /// </summary>
+        public static string ApplyExtension(string filePath, FileFormats fileFormat)
+        {
+            return Path.ChangeExtension(filePath, GetExtension(fileFormat));
         }
 
         private static Size Scale(Size size, double scale)

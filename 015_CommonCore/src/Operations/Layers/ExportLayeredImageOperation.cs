@@ -25,9 +25,16 @@ namespace Common.Core.Operations.Layers
         /// </summary>
         public override void Execute(IProcessingExtended processingManager)
         {
-            processingManager?.ExportImage(_parameters, _imageProcessorSettings, _layers);
-            // The callback runs even when the manager is null and nothing was exported.
-            _callback?.Invoke();
+            // The callback runs even when the manager is null or the write throws, so the waiting
+            // export is released.
+            try
+            {
+                processingManager?.ExportImage(_parameters, _imageProcessorSettings, _layers);
+            }
+            finally
+            {
+                _callback?.Invoke();
+            }
         }
     }
 }

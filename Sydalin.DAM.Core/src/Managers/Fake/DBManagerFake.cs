@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DBCoreWinWrapper;
 using Sydalin.DAM.Core.Interfaces.Managers;
 using Sydalin.DAM.Core.Models;
@@ -7,11 +8,13 @@ using Sydalin.DAM.Core.Models;
 namespace Sydalin.DAM.Core.Managers.Fake
 {
     /// <summary>
-    /// The catalog of the plug-in mode, where the host hands over the image and there is no
-    /// catalog: nothing is catalogued and nothing can be added.
+    /// The catalog of the plug-in mode, where there is no catalog file: its only images are those
+    /// the host hands over, and nothing of them is kept.
     /// </summary>
     public class DBManagerFake : IDBManager
     {
+        private readonly List<IDAMImageModel> _images = new List<IDAMImageModel>();
+
         public bool IsCatalogOpened => false;
 
         public void OpenCatalog(string catalogPath)
@@ -34,12 +37,14 @@ namespace Sydalin.DAM.Core.Managers.Fake
 
         public IDAMImageModel AddImage(string filePath)
         {
-            throw new InvalidOperationException("There is no catalog in plug-in mode.");
+            var image = new PluginImageModel(filePath);
+            _images.Add(image);
+            return image;
         }
 
         public IList<IDAMImageModel> GetImages()
         {
-            return new List<IDAMImageModel>();
+            return _images.ToList();
         }
 
         public IList<IDBImageStateData> GetImageStates(IDAMImageModel image, out long currentStateIndex)

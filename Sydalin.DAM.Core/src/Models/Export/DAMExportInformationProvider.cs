@@ -4,6 +4,7 @@ using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Models.FlipRotate;
 using Sydalin.Core.Documents;
+using Sydalin.DAM.Core.Documents;
 using Sydalin.DAM.Core.Storages;
 using Sydalin.DAM.Infrastructure.Interfaces;
 using Unity;
@@ -16,7 +17,8 @@ namespace Sydalin.DAM.Core.Models.Export
     /// </summary>
     public class DAMExportInformationProvider : IExportInformationProvider
     {
-        private readonly ICommonLayersManager _layersManager;
+        private readonly IDAMImageModel _imageModel;
+        private ICommonLayersManager _layersManager;
         private readonly string _originalImagePath;
 
         /// <summary>
@@ -31,13 +33,14 @@ namespace Sydalin.DAM.Core.Models.Export
         }
 
         /// <summary>
-        /// A gallery image: the catalog opens the gallery's selected image in the editor, and its
-        /// document is that one. While it is still loading there is no document, IsConstructed is
-        /// false and an export writes nothing.
+        /// A gallery image: the image open in the editor is its document; another one is opened
+        /// when the export asks for its managers, as the catalog opens it, in place of the one open.
+        /// An image that cannot be opened has no document, IsConstructed is false and an export
+        /// writes nothing.
         /// </summary>
         public DAMExportInformationProvider(IDAMImageModel imageModel, IImageLoader imageLoader, IPathsProvider pathsProvider)
         {
-            imageModel.OrThrowIfNull(nameof(imageModel));
+            _imageModel = imageModel.OrThrowIfNull(nameof(imageModel));
             _originalImagePath = imageModel.FilePath;
             SydalinImageDocument document = IOContainer.Instance.Resolve<DAMStorage>().CurrentImageDocument;
             if (document != null && document.Guid == imageModel.Guid)
@@ -47,7 +50,7 @@ namespace Sydalin.DAM.Core.Models.Export
             }
         }
 
-        public IImageDocument Document { get; }
+        public IImageDocument Document { get; private set; }
 
         public bool IsConstructed => Document != null;
 
@@ -63,6 +66,12 @@ namespace Sydalin.DAM.Core.Models.Export
 
         public ICommonLayersManager GetLayersManager()
         {
+            if (Document == null && _imageModel != null)
+            {
+                Document = IOContainer.Instance.Resolve<DAMLoader>().LoadAsync(_imageModel).Result;
+                _layersManager = Document?.LayersManager;
+            }
+
             return _layersManager;
         }
 

@@ -8,6 +8,14 @@ namespace System.Windows.Media.Imaging
             return new BitmapFrameOver(source);
         }
 
+        /// <summary>
+        /// A picture file; the icons the tested code loads are not read.
+        /// </summary>
+        public static BitmapFrame Create(Uri bitmapUri)
+        {
+            return null;
+        }
+
         private sealed class BitmapFrameOver : BitmapFrame
         {
             public BitmapFrameOver(BitmapSource source)

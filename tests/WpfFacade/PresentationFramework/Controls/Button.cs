@@ -4,5 +4,6 @@ namespace System.Windows.Controls
 {
     public class Button : FrameworkElement
     {
+        public object Content { get; set; }
     }
 }

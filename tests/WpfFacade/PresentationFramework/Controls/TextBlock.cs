@@ -4,5 +4,6 @@ namespace System.Windows.Controls
 {
     public class TextBlock : FrameworkElement
     {
+        public string Text { get; set; }
     }
 }

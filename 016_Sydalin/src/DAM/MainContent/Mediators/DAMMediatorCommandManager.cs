@@ -7,7 +7,7 @@ namespace Sydalin.DAM.MainContent.Mediators
 {
     /// <summary>
     /// Binds the file and share commands of the shared DAM mediator to the main content's models:
-    /// open images, export, print, and the mail and SmugMug shares.
+    /// open images, export, print, the mail and SmugMug shares, and the plugin mode's Apply.
     /// </summary>
     public class DAMMediatorCommandManager
     {
@@ -31,6 +31,9 @@ namespace Sydalin.DAM.MainContent.Mediators
             filesCommands.Email.FunctionCanExecute = IsImageOpen;
             filesCommands.SmugMug.ActionExecute = menuModel.ShareToSmugMug;
             filesCommands.SmugMug.FunctionCanExecute = IsImageSelected;
+            var pluginExportModel = new PluginExportModel(container);
+            filesCommands.ExportToPlugin.ActionExecute = pluginExportModel.Execute;
+            filesCommands.ExportToPlugin.FunctionCanExecute = pluginExportModel.CanExecute;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 namespace Sydalin.DAM.MainContent.Models;
 
+using Common.ExportDialog.ViewModels;
 using Common.ExportDialog.Views;
 using Common.Core.Interfaces;
 using Common.Infrastructure.ApplicationEnvironment;
@@ -10,6 +11,7 @@ using static Common.Infrastructure.Events.ShareEvents;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Logics.Loggers;
+using Common.Infrastructure.Mediators;
 using Common.MVVM;
 using Common.MVVM.DataModels;
 using Common.MVVM.Extensions;
@@ -19,11 +21,13 @@ using Common.TabMenu.Views;
 using Sydalin.Core.Containers;
 using Sydalin.Core.Documents;
 using Sydalin.DAM.Core.Containers;
+using Sydalin.DAM.Core.Mediators;
 using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Models.Export;
 using Sydalin.DAM.Infrastructure.Interfaces;
 using Prism.Events;
 using System.Windows;
+using Unity;
 
 /// <summary>
 /// Represents the model of the actions user control
@@ -109,6 +113,12 @@ internal class ActionUserModel
         _eventAggregator.GetEvent<ShareByEmail>().Subscribe(OnShareEmailExecuteEvent);
         _eventAggregator.GetEvent<OpenExportDialog>().Subscribe(OnOpenExportDialog);
         _eventAggregator.GetEvent<CloseExportDialog>().Subscribe(OnCloseExportDialog);
+
+        // The batch is the export dialog for the gallery's selected images.
+        var batchCommands = CommandMediatorContainer.Instance.GetMediator<IDAMCommandMediatorContainer>().BatchCommands;
+        batchCommands.ShowBatch.ActionExecute = DisplayBatchDialog;
+        batchCommands.ShowBatch.FunctionCanExecute = () => _container.GalleryManager.CurrentSelectedModel != null;
+        batchCommands.CloseBatch.ActionExecute = CloseExportDialog;
     }
 
     #endregion
@@ -267,11 +277,30 @@ internal class ActionUserModel
     }
 
     /// <summary>
-    /// Opens the export dialog.
+    /// Opens the export dialog for the image open in the editor.
     /// </summary>
     private void OnOpenExportDialog()
     {
-        DisplayExportDialog();
+        var document = _container?.CurrentImageDocument;
+        if (document == null)
+        {
+            return;
+        }
+
+        var provider = new DAMExportInformationProvider(document, _imageReader, IOContainer.Instance.Resolve<IDAMPathsProvider>(), document.LayersManager);
+        DisplayExportDialog(new ExportDialogViewModel(provider));
+    }
+
+    /// <summary>
+    /// Opens the export dialog for the gallery's selected images, into one folder.
+    /// </summary>
+    private void DisplayBatchDialog()
+    {
+        var batch = new BatchExportModel(_container, _imageReader, _pathsProvider);
+        if (batch.Images.Count > 0)
+        {
+            DisplayExportDialog(new ExportDialogViewModel(batch.GetFolder(), batch.ExportAsync));
+        }
     }
 
     /// <summary>
@@ -302,7 +331,7 @@ internal class ActionUserModel
     /// Displays the export dialog, kept so that CloseExportDialog can close it; one already open
     /// is brought forward.
     /// </summary>
-    private void DisplayExportDialog()
+    private void DisplayExportDialog(ExportDialogViewModel viewModel)
     {
         if (_exportDialogView != null)
         {
@@ -310,7 +339,7 @@ internal class ActionUserModel
             return;
         }
 
-        _exportDialogView = new ExportDialogView { Owner = Application.Current?.MainWindow };
+        _exportDialogView = new ExportDialogView { Owner = Application.Current?.MainWindow, DataContext = viewModel };
         _exportDialogView.Closed += (sender, args) => _exportDialogView = null;
         _exportDialogView.Show();
     }

@@ -1,0 +1,11 @@
+// Test-only stand-in for WPF (PresentationFramework) under Mono: the type a view's named check box
+// field has.
+namespace System.Windows.Controls
+{
+    public class CheckBox : FrameworkElement
+    {
+        public object Content { get; set; }
+
+        public bool? IsChecked { get; set; }
+    }
+}
