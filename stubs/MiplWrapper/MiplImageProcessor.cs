@@ -199,7 +199,7 @@ namespace MiplWrapper
         }
 
         /// <summary>
-        /// The stand-in knows no effect, so an effect has no parameters to describe.
+        /// The parameters the effect catalogue describes for the effect added under the id.
         /// </summary>
         public List<IMiplParameter> GetEffectParameters(uint layerId, uint effectId)
         {
@@ -519,7 +519,8 @@ namespace MiplWrapper
 
         private List<uint> GetSiblings(uint id)
         {
-            return _nodes.TryGetValue(id, out var node) && _nodes.TryGetValue(node.ParentId, out var parent) ? parent.Children : _layers;
+            // A top-level layer's parent id is 0, which is also the first layer's own id.
+            return !_layers.Contains(id) && _nodes.TryGetValue(id, out var node) && _nodes.TryGetValue(node.ParentId, out var parent) ? parent.Children : _layers;
         }
 
         private void Change(uint id, Action<Node> change)
