@@ -4,6 +4,7 @@ using Common.Core.Helpers;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Logics;
 using Prism.Events;
+using Sydalin4.TopToolBar.ViewModels;
 using static Common.Infrastructure.Events.PopupEvents;
 
 namespace Sydalin4.TopToolBar.Views
@@ -33,6 +34,19 @@ namespace Sydalin4.TopToolBar.Views
         private void OnPopupActionSelected(bool isSelected)
         {
             SharePopup.IsOpen = false;
+        }
+
+        /// <summary>
+        /// A value picked in the open zoom list is applied at once; a selection the view model sets
+        /// itself (the scale shown now) is not applied again.
+        /// </summary>
+        private void OnZoomSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var viewModel = (TopToolbarViewModel)DataContext;
+            if (ZoomPopup.IsOpen && viewModel.ZoomCommand.CanExecute())
+            {
+                viewModel.ZoomCommand.Execute();
+            }
         }
     }
 }
