@@ -53,23 +53,27 @@ namespace Sydalin4.Tests.Filters
         }
 
         /// <summary>
-        /// Every tab of the panel finds its filters (none for the raw, photo styles and favourites
-        /// tabs), and the modified tab finds the layer's legacy filters under its own key.
+        /// Every tab of the panel makes its filters, each with its sliders, from the catalogue the
+        /// program ships (none for the raw, photo styles and favourites tabs), and the modified tab
+        /// finds the layer's legacy filters under its own key.
         /// </summary>
         [Fact]
         public void EveryTabHasItsFiltersAndTheModifiedTabFindsTheLayersLegacyFilters()
         {
-            var provider = new FiltersIdentifiersProvider();
-            foreach (var tab in new[] { FilterGroupType.Canvas, FilterGroupType.Essentials, FilterGroupType.Creative, FilterGroupType.Portrait,
-                FilterGroupType.Pro, FilterGroupType.RawFilters, FilterGroupType.PhotoStyles, FilterGroupType.Favorites, FilterGroupType.Deprecated })
-            {
-                Assert.NotNull(provider.GetFilterIdentifiers(tab));
-            }
-            Assert.Empty(provider.GetFilterIdentifiers(FilterGroupType.Favorites));
-
             var core = new CoreDocument();
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
+            var provider = new FiltersIdentifiersProvider();
+            var tabsFactory = new FiltersDTOFactory(provider, core.Container.Resolve<IFiltersInfo>());
+            foreach (var tab in new[] { FilterGroupType.Canvas, FilterGroupType.Essentials, FilterGroupType.Creative, FilterGroupType.Portrait,
+                FilterGroupType.Pro, FilterGroupType.RawFilters, FilterGroupType.PhotoStyles, FilterGroupType.Favorites, FilterGroupType.Deprecated })
+            {
+                var filters = tabsFactory.CreateFilters(tab, document.CurrentLayer);
+                Assert.Equal(provider.GetFilterIdentifiers(tab), filters.Select(x => x.FilterType));
+                Assert.All(filters, filter => Assert.NotEmpty(filter.Effects));
+            }
+            Assert.Empty(provider.GetFilterIdentifiers(FilterGroupType.Favorites));
+
             document.FiltersService.AddFilter(document, FilterType.Exposure, "Exposure");
             document.FiltersService.AddFilter(document, FilterType.Vignette, "Vignette");
 
