@@ -308,6 +308,8 @@ namespace Common.App
 
         protected void OnExit(object sender, ExitEventArgs e)
         {
+            // The catalog is written when it is closed: the session's folders, marks and edits.
+            (MainWindow?.DataContext as IMainWindowViewModelBase)?.Container?.CloseCatalog();
             // Dispatcher.Invoke runs the browser shutdown on the UI thread, where it was
             // initialised.
             Dispatcher?.Invoke(ShutdownWebBrowserEngine);

@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Globalization;
+using Common.Infrastructure.Logics;
 
 namespace Common.Localizer
 {
     /// <summary>
     /// Translates the program's English texts into the chosen language. Until it is initialized,
-    /// and for texts a translation file does not hold, the English text is kept.
+    /// and for texts a translation file does not hold, the English text is kept; "<AppName>" in a
+    /// text becomes the program's name.
     /// </summary>
     public class Translator
     {
@@ -34,7 +36,10 @@ namespace Common.Localizer
                 return null;
             }
 
-            return _translations.TryGetValue(text, out var translation) ? translation : text;
+            string translated = _translations.TryGetValue(text, out var translation) ? translation : text;
+            // The texts name the program "<AppName>" ("About <AppName>").
+            string appName = ApplicationHelper.Instance?.AppInfo.AppName;
+            return appName == null ? translated : translated.Replace("<AppName>", appName);
         }
 
         public CultureInfo GetCurrentCulture() => _currentCulture;

@@ -159,11 +159,12 @@ namespace Sydalin.TopMenu.Models
             _eventAggregator.GetEvent<NavigationToModuleEvent>().Subscribe(OnNavigationToModuleChanged, ThreadOption.UIThread);
             _mediatorContainer = CommandMediatorContainer.Instance.GetMediator<ICommonCommandMediatorContainer>();
 
-            // The shared Export and Print commands take their action and enable check from this
-            // model, so the menu and other callers of those commands share one rule.
+            // The shared Export and Print commands take their enable check, and Export its action,
+            // from this model, so the menu and other callers of those commands share one rule.
+            // Print keeps the catalog's action, which prints the open document: this model's Print
+            // runs the shared command.
             _mediatorContainer.FilesCommands.Export.ActionExecute = Export;
             _mediatorContainer.FilesCommands.Export.FunctionCanExecute = GetCanExecuteDocumentCommand;
-            _mediatorContainer.FilesCommands.Print.ActionExecute = Print;
             _mediatorContainer.FilesCommands.Print.FunctionCanExecute = GetCanPrintCommand;
         }
 

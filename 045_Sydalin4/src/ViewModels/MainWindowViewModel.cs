@@ -84,7 +84,8 @@ namespace Sydalin4.ViewModels
         {
             ICatalogPathCreator pathCreator;
             // Only a successful migration supplies the catalog path. Any other status falls back
-            // to the usual path lookup, which can show the catalog dialog.
+            // to the usual path lookup, which can show the catalog dialog; a last catalog the
+            // migration could not read goes to that dialog as a missing one does.
             if (migrationResult.Status == MigrationStatus.MigratedOk)
             {
                 pathCreator = new MigrationCatalogPathCreator(migrationResult.NewCatalogPath);
@@ -93,7 +94,7 @@ namespace Sydalin4.ViewModels
             {
                 var pathProvider = IOContainer.Instance.Resolve<IDAMPathsProvider>();
                 var dialog = IOContainer.Instance.Resolve<ICatalogDialog>();
-                pathCreator = new CatalogPathCreator(pathProvider, dialog);
+                pathCreator = new CatalogPathCreator(pathProvider, dialog) { IsLastCatalogUnreadable = migrationResult.Status == MigrationStatus.Error };
             }
 
             // Stays on the dispatcher thread because WPF views are created below.
@@ -113,7 +114,7 @@ namespace Sydalin4.ViewModels
             var initNodesTask = container.NodeManager.InitNodesAsync();
 
             // If trial expired, no existing nodes are displayed and some options are not active.
-            await MainContentViewModel.SetFirstViewLicenseAsync().ConfigureAwait(true);
+            bool isLicensed = await MainContentViewModel.SetFirstViewLicenseAsync().ConfigureAwait(true);
 
             // When we have trial expired state, then we need to wait for node init
             // otherwise in first node screen we would not see data.
@@ -121,7 +122,7 @@ namespace Sydalin4.ViewModels
 
             // Runs after node init completes, so the onboarding check sees loaded nodes and
             // collections.
-            InitContent(container);
+            InitContent(container, isLicensed);
         }
 
         protected override MainContentViewModel CreateMainContentViewModel(
@@ -132,7 +133,7 @@ namespace Sydalin4.ViewModels
             bool isFirstLaunch) =>
                 new MainContentViewModel(loader, pathsProvider, container);
 
-        private void InitContent(DAMContainer container)
+        private void InitContent(DAMContainer container, bool isLicensed)
         {
             // We can write it even before all actual loading begins.
             var imagesCount = container.ImagesManager.GetTotalImagesCount();
@@ -149,12 +150,13 @@ namespace Sydalin4.ViewModels
             }
             else
             {
-                // Enable View/Gallery after Initialize.
-                TopMenuViewModel.SetContentDisabled(false);
+                // Enable View/Gallery after Initialize. Behind the licence screen the menus and
+                // the shortcuts wait for the licence checker to unlock (OnCheckActivationSuccess).
+                TopMenuViewModel.SetContentDisabled(!isLicensed);
 
                 MainContentViewModel.SetFirstActivatedView();
                 MainContentViewModel.CheckAppArgs();
-                PrepareContent(container);
+                PrepareContent(container, isLicensed);
             }
         }
 
@@ -170,11 +172,14 @@ namespace Sydalin4.ViewModels
             return !isPluginMode && !hasNodes && !hasImages;
         }
 
-        private void PrepareContent(DAMContainer container)
+        private void PrepareContent(DAMContainer container, bool isLicensed)
         {
             container.GalleryManager.RaiseReadyForImagesLoading();
             MainContentViewModel.LoadImageFromSettings();
-            ShortcutsViewModel.InitShortcuts();
+            if (isLicensed)
+            {
+                ShortcutsViewModel.InitShortcuts();
+            }
             // Cleared last and only on the gallery path. If an earlier step throws, or the
             // onboarding branch is taken, the flag stays true.
             SettingsProvider.DAMSettings.IsFirstLaunch = false;

@@ -12,7 +12,8 @@ using Sydalin.DAM.Core.Storages;
 namespace Sydalin.DAM.Core.Containers
 {
     /// <summary>
-    /// The editor's container with the catalog's managers; InitManagersAsync opens the catalog.
+    /// The editor's container with the catalog's managers; InitManagersAsync opens the catalog and
+    /// CloseCatalog closes it.
     /// </summary>
     public class DAMContainer : SydalinContainer
     {
@@ -64,6 +65,14 @@ namespace Sydalin.DAM.Core.Containers
         {
             string catalogPath = await pathCreator.CreateCatalogPathAsync();
             _dbManager.OpenCatalog(catalogPath);
+        }
+
+        /// <summary>
+        /// Closes the catalog, which writes it (at the program's exit).
+        /// </summary>
+        public void CloseCatalog()
+        {
+            _dbManager.CloseCatalog();
         }
     }
 }

@@ -114,9 +114,7 @@ namespace Sydalin.DAM.Core.Documents
             }
 
             states.RemoveAt((int)currentStateIndex);
-            UnloadCurrentDocument(false);
-            _dbManager.SetImageStates(model, states, currentStateIndex - 1);
-            OpenAsync(model);
+            ReloadWithStates(model, states, currentStateIndex - 1);
             return true;
         }
 
@@ -130,10 +128,19 @@ namespace Sydalin.DAM.Core.Documents
                 return false;
             }
 
-            UnloadCurrentDocument(false);
-            _dbManager.SetImageStates(model, new List<IDBImageStateData>(), -1);
-            OpenAsync(model);
+            ReloadWithStates(model, new List<IDBImageStateData>(), -1);
             return true;
+        }
+
+        /// <summary>
+        /// Gives the image the edit history and opens it again; the document open now is closed
+        /// without being written, so that it does not write its own history over the new one.
+        /// </summary>
+        public void ReloadWithStates(IDAMImageModel model, IList<IDBImageStateData> states, long currentStateIndex)
+        {
+            UnloadCurrentDocument(false);
+            _dbManager.SetImageStates(model, states, currentStateIndex);
+            OpenAsync(model);
         }
 
         private async void OnSelectedImageModelChanged(SelectedImageChangedParameters parameters)

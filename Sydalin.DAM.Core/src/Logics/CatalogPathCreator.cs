@@ -9,7 +9,8 @@ namespace Sydalin.DAM.Core.Logics
 {
     /// <summary>
     /// Opens the catalog of the last session; with none, a new one in the folder given (or in
-    /// Pictures). A last catalog that is gone is handed to the catalog-not-found dialog.
+    /// Pictures). A last catalog that is gone, or that is no catalog, is handed to the
+    /// catalog-not-found dialog.
     /// </summary>
     public class CatalogPathCreator : ICatalogPathCreator
     {
@@ -32,6 +33,11 @@ namespace Sydalin.DAM.Core.Logics
             _catalogFolderPath = catalogFolderPath;
         }
 
+        /// <summary>
+        /// True when the start's migration found the last catalog's file to be no catalog.
+        /// </summary>
+        public bool IsLastCatalogUnreadable { get; set; }
+
         public async Task<string> CreateCatalogPathAsync()
         {
             IDAMSettings settings = SettingsProvider.DAMSettings;
@@ -40,7 +46,7 @@ namespace Sydalin.DAM.Core.Logics
             {
                 catalogPath = _pathsProvider.CreateDefaultDBCatalogFilePath(_catalogFolderPath);
             }
-            else if (!File.Exists(catalogPath))
+            else if (!File.Exists(catalogPath) || IsLastCatalogUnreadable)
             {
                 // The dialog stores the catalog the user finds or makes, or quits the program.
                 await _catalogDialog.ShowCatalogNotFoundDialogAsync(catalogPath);

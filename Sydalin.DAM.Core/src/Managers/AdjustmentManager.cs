@@ -1,9 +1,80 @@
+using System.Collections.Generic;
+using System.Linq;
+using DBCoreWinWrapper;
+using Sydalin.DAM.Core.Documents;
+using Sydalin.DAM.Core.Interfaces.Managers;
+using Sydalin.DAM.Core.Models;
+
 namespace Sydalin.DAM.Core.Managers
 {
     /// <summary>
-    /// Copies, pastes and syncs adjustments between catalog images; no member of it is called yet.
+    /// Copies the edits of the gallery's selected image and applies them to other images, or takes
+    /// them away: the edit history the catalog keeps for the image, up to the state in use. The
+    /// image open in the editor is opened again with its new history.
     /// </summary>
     public class AdjustmentManager
     {
+        private readonly IDBManager _dbManager;
+        private readonly GalleryManager _galleryManager;
+        private readonly DAMLoader _loader;
+        private IList<IDBImageStateData> _copiedStates;
+
+        public AdjustmentManager(IDBManager dbManager, GalleryManager galleryManager, DAMLoader loader)
+        {
+            _dbManager = dbManager;
+            _galleryManager = galleryManager;
+            _loader = loader;
+        }
+
+        public void CopyAdjustment()
+        {
+            IDAMImageModel image = _galleryManager.CurrentSelectedModel;
+            if (image != null)
+            {
+                IList<IDBImageStateData> states = _dbManager.GetImageStates(image, out long currentStateIndex);
+                _copiedStates = states.Take((int)currentStateIndex + 1).ToList();
+            }
+        }
+
+        /// <summary>
+        /// The copied edits go to the image selected; nothing happens before a copy.
+        /// </summary>
+        public void PasteAdjustment()
+        {
+            SetStates(new[] { _galleryManager.CurrentSelectedModel }, _copiedStates);
+        }
+
+        /// <summary>
+        /// The copied edits go to every selected image.
+        /// </summary>
+        public void SyncAdjustment()
+        {
+            SetStates(_galleryManager.SelectedImages, _copiedStates);
+        }
+
+        public void ResetAdjustment()
+        {
+            SetStates(_galleryManager.SelectedImages, new List<IDBImageStateData>());
+        }
+
+        private void SetStates(IEnumerable<IDAMImageModel> images, IList<IDBImageStateData> states)
+        {
+            if (states == null)
+            {
+                return;
+            }
+
+            foreach (IDAMImageModel image in images.Where(image => image != null).ToList())
+            {
+                if (image == _galleryManager.CurrentSelectedModel)
+                {
+                    _loader.ReloadWithStates(image, states, states.Count - 1);
+                }
+                else
+                {
+                    _dbManager.SetImageStates(image, states, states.Count - 1);
+                }
+            }
+        }
     }
 }

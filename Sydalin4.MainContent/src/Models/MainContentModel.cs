@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Common.Core.Helpers;
 using Common.Core.Models.Export;
 using Common.Infrastructure.DataModels;
 using Common.Localizer.Helpers;
@@ -20,7 +21,12 @@ using Sydalin.DAM.Core.DataModels;
 using Sydalin.DAM.Core.Mediators;
 using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Models.Nodes;
+using Sydalin.DAM.Core.Managers;
 using Sydalin.DAM.Core.Settings;
+using Sydalin.DAM.Infrastructure.Enums;
+using Sydalin4.Core.Migration;
+using Unity;
+using static Common.Infrastructure.Events.UIEvents;
 
 namespace Sydalin4.MainContent.Models
 {
@@ -105,20 +111,50 @@ namespace Sydalin4.MainContent.Models
             return true;
         }
 
+        /// <summary>
+        /// The gallery lists one image a row (GalleryView); a page of it is ten rows.
+        /// </summary>
+        private const int ImagesInRow = 1;
+        private const int RowsInPage = 10;
+
         private void InitCommands()
         {
+            GalleryManager galleryManager = _container.GalleryManager;
             var attributes = _commands.AttributesCommands;
             attributes.SetRating.ActionExecute = _container.GalleryManager.SetRating;
             attributes.SetColor.ActionExecute = _container.GalleryManager.SetColor;
             attributes.SetFlag.ActionExecute = _container.GalleryManager.SetFlag;
             attributes.MoveToTrash.ActionExecute = _container.GalleryManager.MoveToTrash;
+            attributes.IncreaseCommand.ActionExecute = () => galleryManager.ChangeRating(1);
+            attributes.DecreaseCommand.ActionExecute = () => galleryManager.ChangeRating(-1);
+            // This edition has no albums to take images out of: the images are rejected.
+            attributes.RejectOrSubtractCommand.ActionExecute = () => galleryManager.SetFlag(ImageFlagType.Rejected);
+            attributes.ShowInExplorer.ActionExecute = () => CommonHelper.ShowInExplorer(galleryManager.CurrentSelectedModel?.FilePath);
 
             var gallery = _commands.GalleryCommands;
             gallery.NavigateToGalleryView.ActionExecute = () => NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Gallery);
             gallery.NavigateToSingleImageView.ActionExecute = () => NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
             gallery.SwitchView.ActionExecute = SwitchView;
+            gallery.NavigateToNextImage.ActionExecute = () => galleryManager.SelectImageAt(index => index + 1);
+            gallery.NavigateToPreviousImage.ActionExecute = () => galleryManager.SelectImageAt(index => index - 1);
+            gallery.NavigateToUpperImage.ActionExecute = () => galleryManager.SelectImageAt(index => index - ImagesInRow);
+            gallery.NavigateToLowerImage.ActionExecute = () => galleryManager.SelectImageAt(index => index + ImagesInRow);
+            gallery.NavigateToFirstInRowImage.ActionExecute = () => galleryManager.SelectImageAt(index => index - index % ImagesInRow);
+            gallery.NavigateToLastInRowImage.ActionExecute = () => galleryManager.SelectImageAt(index => index - index % ImagesInRow + ImagesInRow - 1);
+            gallery.NavigateToFirstImage.ActionExecute = () => galleryManager.SelectImageAt(index => 0);
+            gallery.NavigateToLastImage.ActionExecute = () => galleryManager.SelectImageAt(index => int.MaxValue);
+            gallery.NavigateToPageUpImage.ActionExecute = () => galleryManager.SelectImageAt(index => index - ImagesInRow * RowsInPage);
+            gallery.NavigateToPageDownImage.ActionExecute = () => galleryManager.SelectImageAt(index => index + ImagesInRow * RowsInPage);
+            gallery.SelectAll.ActionExecute = galleryManager.SelectAll;
+            gallery.DeselectAll.ActionExecute = galleryManager.DeselectAll;
+            AdjustmentManager adjustments = IOContainer.Instance.Resolve<AdjustmentManager>();
+            gallery.CopyAdjustment.ActionExecute = adjustments.CopyAdjustment;
+            gallery.PasteAdjustment.ActionExecute = adjustments.PasteAdjustment;
+            gallery.SyncAdjustment.ActionExecute = adjustments.SyncAdjustment;
+            gallery.ResetAdjustment.ActionExecute = adjustments.ResetAdjustment;
 
             _commands.FilesCommands.Close.ActionExecute = () => ApplicationHelper.CloseApplication(_container.UIDispatcher);
+            _commands.DamFilesCommands.NewCatalog.ActionExecute = NewCatalog;
 
             var nodes = _commands.NodeCommands;
             nodes.AddRefFolder.ActionExecute = parent => AddFolder(parent, AskFolderPath());
@@ -137,9 +173,44 @@ namespace Sydalin4.MainContent.Models
             }
 
             var folder = new AddFolderParameters(folderPath, parentFolder ?? _container.NodeManager.RootFolder, true, true, false, true);
-            var progress = new ExportProgressReporter(new ProgressInfo("Adding Folder...".Translate(), true));
-            await _container.FolderImporter.AddNewFolderAsync(new[] { folder }, progress).ConfigureAwait(true);
+            var progressInfo = new ProgressInfo("Adding Folder...".Translate(), true);
+            EventContainer.EventInstance.EventAggregator.GetEvent<ShowProgress>().Publish(progressInfo);
+            try
+            {
+                await _container.FolderImporter.AddNewFolderAsync(new[] { folder }, new ExportProgressReporter(progressInfo)).ConfigureAwait(true);
+            }
+            finally
+            {
+                EventContainer.EventInstance.EventAggregator.GetEvent<HideProgress>().Publish();
+            }
+
             NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Gallery);
+        }
+
+        /// <summary>
+        /// Opens the catalog at the path, a new one where there is none, as the current and the
+        /// last catalog; the image open now is written to its own catalog first. A catalog that
+        /// cannot be opened throws here, before anything else changes.
+        /// </summary>
+        private void NewCatalog(string catalogPath)
+        {
+            _container.GalleryManager.DeselectAll();
+            // The path creator and the opening finish at once.
+            _container.InitManagersAsync(new MigrationCatalogPathCreator(catalogPath)).GetAwaiter().GetResult();
+            ShowCatalog();
+        }
+
+        /// <summary>
+        /// The library shows the folders of the catalog opened, then the gallery its photos; the
+        /// onboarding goes on with the new catalog.
+        /// </summary>
+        private async void ShowCatalog()
+        {
+            await _container.NodeManager.InitNodesAsync().ConfigureAwait(true);
+            if (!NavigationManager.Instance.IsOnboardingMode())
+            {
+                NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Gallery);
+            }
         }
 
         /// <summary>

@@ -102,15 +102,17 @@ namespace Sydalin4.MainContent.ViewModels
 
         /// <summary>
         /// Runs the licence check; anything but an accepted licence shows the licence screen, and
-        /// navigation stays locked until that screen is passed.
+        /// navigation stays locked until that screen is passed. True for an accepted licence.
         /// </summary>
-        public async Task SetFirstViewLicenseAsync()
+        public async Task<bool> SetFirstViewLicenseAsync()
         {
             bool isLicensed = await _model.CheckLicenseAsync().ConfigureAwait(true);
             if (!isLicensed)
             {
                 await _navigationModel.ShowTrialViewAsync().ConfigureAwait(true);
             }
+
+            return isLicensed;
         }
 
         public void SetFirstActivatedView()

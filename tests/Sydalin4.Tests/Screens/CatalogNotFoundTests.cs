@@ -2,10 +2,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
+using Common.Infrastructure.DataModels.Migration;
+using Common.Infrastructure.Enums.Migration;
+using Common.Infrastructure.Interfaces.Dialogs;
 using Common.Infrastructure.Interfaces.Migration;
 using Sydalin.DAM.CatalogWasNotFoundDialog;
 using Sydalin.DAM.CatalogWasNotFoundDialog.ViewModels;
+using Sydalin.DAM.Core.Logics;
 using Sydalin.DAM.Core.Settings;
+using Sydalin.DAM.Infrastructure.Interfaces;
 using Sydalin4.Tests.Catalog;
 using Unity;
 using Xunit;
@@ -47,6 +52,38 @@ namespace Sydalin4.Tests.Screens
             {
                 SetShowing(null);
                 // The next start finds no catalog of the last session, as the other catalog tests expect.
+                File.Delete(newCatalog);
+            }
+        }
+
+        [Fact]
+        public async Task ALastCatalogThatIsNoCatalogIsAskedForAsAMissingOneIs()
+        {
+            IUnityContainer container = CatalogLibraryTests.RegisterCatalogSide();
+            string root = Path.Combine(TestEnvironment.AppDataFolder, "NoCatalog");
+            Directory.CreateDirectory(root);
+            string notACatalog = Path.Combine(root, "notes.sydalin");
+            File.WriteAllText(notACatalog, "not a catalog");
+            string newCatalog = Path.Combine(root, "New", "Catalog.sydalin");
+            IDAMSettings settings = container.Resolve<IDAMSettings>();
+            settings.LastCatalogPath = notACatalog;
+            SetShowing(window => ((CatalogWasNotFoundViewModel)window.DataContext).CatalogFilePath = newCatalog);
+            try
+            {
+                // The start: the migration of the last catalog, then the main window's path creator.
+                MigrationResult migration = await container.Resolve<IMigrator>().MigrateInitialCatalogAsync();
+                Assert.Equal(MigrationStatus.Error, migration.Status);
+                var pathCreator = new CatalogPathCreator(container.Resolve<IDAMPathsProvider>(), container.Resolve<ICatalogDialog>())
+                {
+                    IsLastCatalogUnreadable = migration.Status == MigrationStatus.Error
+                };
+
+                Assert.Equal(newCatalog, await pathCreator.CreateCatalogPathAsync());
+                Assert.Equal(newCatalog, settings.LastCatalogPath);
+            }
+            finally
+            {
+                SetShowing(null);
                 File.Delete(newCatalog);
             }
         }

@@ -19,7 +19,8 @@ namespace Sydalin4.Tests.Shell
             Directory.CreateDirectory(Path.Combine(folder, "Translations"));
             File.WriteAllText(Path.Combine(folder, "Language.txt"), "fr");
             File.WriteAllText(Path.Combine(folder, "Translations", "fr.xml"),
-                "<texts><text key=\"Trash\">Corbeille</text><text key=\"All Photos\">Toutes les photos</text></texts>");
+                "<texts><text key=\"Trash\">Corbeille</text><text key=\"All Photos\">Toutes les photos</text>" +
+                "<text key=\"About &lt;AppName&gt;\">À propos de &lt;AppName&gt;</text></texts>");
             try
             {
                 Translator.InitTranslateConverter(new TranslationHelper(folder), new ResourceHelper());
@@ -28,6 +29,8 @@ namespace Sydalin4.Tests.Shell
                 Assert.Equal("Corbeille", "Trash".Translate());
                 Assert.Equal("Toutes les photos", "All Photos".Translate());
                 Assert.Equal("Gallery", "Gallery".Translate());
+                Assert.Equal("À propos de Sydalin4", "About <AppName>".Translate());
+                Assert.Equal("Sydalin4 is in Trial Mode", "<AppName> is in Trial Mode".Translate());
             }
             finally
             {

@@ -1,0 +1,221 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Common.Core.Interfaces;
+using Common.Infrastructure.ApplicationEnvironment;
+using Common.Infrastructure.DataModels;
+using Common.Infrastructure.Interfaces.Dialogs;
+using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
+using Common.Infrastructure.Mediators.Abstract;
+using DBCoreWinWrapper;
+using Prism.Events;
+using Sydalin.DAM.Core;
+using Sydalin.DAM.Core.Containers;
+using Sydalin.DAM.Core.EventArgs;
+using Sydalin.DAM.Core.Interfaces.Managers;
+using Sydalin.DAM.Core.Logics;
+using Sydalin.DAM.Core.Managers;
+using Sydalin.DAM.Core.Mediators;
+using Sydalin.DAM.Core.Models;
+using Sydalin.DAM.Core.Settings;
+using Sydalin.DAM.Infrastructure.Enums;
+using Sydalin.DAM.Infrastructure.Interfaces;
+using Sydalin4.MainContent.Models;
+using Sydalin4.Tests.Core;
+using Unity;
+using Xunit;
+using static Common.Infrastructure.Events.UIEvents;
+
+namespace Sydalin4.Tests.Catalog
+{
+    /// <summary>
+    /// The catalog commands as the main content joins them, on a catalog of three photos added
+    /// with Add Folder.
+    /// </summary>
+    public class CatalogCommandsTests
+    {
+        [Fact]
+        public async Task MarksGoToTheSelectedImagesTheGalleryMovesAndTheExitKeepsTheCatalog()
+        {
+            using (var catalog = await CommandsCatalog.OpenAsync("Marks"))
+            {
+                GalleryManager gallery = catalog.Container.GalleryManager;
+                GalleryCommandManager moves = catalog.Commands.GalleryCommands;
+                AttributesCommandManager marks = catalog.Commands.AttributesCommands;
+
+                moves.NavigateToNextImage.Execute();
+                Assert.Same(gallery.Images[0], gallery.CurrentSelectedModel);
+                moves.NavigateToNextImage.Execute();
+                Assert.Same(gallery.Images[1], gallery.CurrentSelectedModel);
+                moves.NavigateToPreviousImage.Execute();
+                moves.NavigateToPreviousImage.Execute();
+                Assert.Same(gallery.Images[0], gallery.CurrentSelectedModel);
+                moves.NavigateToPageDownImage.Execute();
+                Assert.Same(gallery.Images[2], gallery.CurrentSelectedModel);
+
+                // Five stars stay five, no stars stay none.
+                marks.SetRating.Execute(5);
+                moves.SelectAll.Execute();
+                Assert.Equal(3, gallery.SelectedImages.Count);
+                marks.IncreaseCommand.Execute();
+                marks.RejectOrSubtractCommand.Execute();
+                Assert.Equal(new[] { 1, 1, 5 }, gallery.Images.Select(image => image.Rating));
+                marks.DecreaseCommand.Execute();
+                marks.DecreaseCommand.Execute();
+                Assert.Equal(new[] { 0, 0, 3 }, gallery.Images.Select(image => image.Rating));
+                moves.DeselectAll.Execute();
+                marks.IncreaseCommand.Execute();
+                Assert.Equal(new[] { 0, 0, 3 }, gallery.Images.Select(image => image.Rating));
+
+                // The program's exit closes the catalog; the next start finds the marks.
+                catalog.Container.CloseCatalog();
+                await catalog.Container.InitManagersAsync(catalog.CreatePathCreator());
+                await catalog.Container.NodeManager.InitNodesAsync();
+                Assert.Equal(new[] { 0, 0, 3 }, gallery.Images.Select(image => image.Rating));
+                Assert.All(gallery.Images, image => Assert.Equal(ImageFlagType.Rejected, image.Flag));
+            }
+        }
+
+        [Fact]
+        public async Task CopiedAdjustmentsGoToTheSelectedImagesAndResetTakesThemAway()
+        {
+            using (var catalog = await CommandsCatalog.OpenAsync("Adjustments"))
+            {
+                GalleryManager gallery = catalog.Container.GalleryManager;
+                GalleryCommandManager commands = catalog.Commands.GalleryCommands;
+                IDBManager dbManager = catalog.Resolve<IDBManager>();
+
+                IImageDocument edited = await OpenedBy(commands.NavigateToFirstImage.Execute);
+                edited.LayersService.AddAdjustmentLayerAfterCurrent(edited, CancellationToken.None);
+                commands.CopyAdjustment.Execute();
+                commands.SelectAll.Execute();
+                await OpenedBy(commands.SyncAdjustment.Execute);
+                foreach (IDAMImageModel image in gallery.Images)
+                {
+                    Assert.Equal(2, dbManager.GetImageStates(image, out long currentStateIndex).Count);
+                    Assert.Equal(1, currentStateIndex);
+                }
+
+                IImageDocument synced = await OpenedBy(commands.NavigateToNextImage.Execute);
+                Assert.Equal(2, synced.Layers.Count);
+                IImageDocument reset = await OpenedBy(commands.ResetAdjustment.Execute);
+                Assert.Single(reset.Layers);
+                Assert.Empty(dbManager.GetImageStates(gallery.Images[1], out _));
+                Assert.Equal(2, dbManager.GetImageStates(gallery.Images[2], out _).Count);
+            }
+        }
+
+        [Fact]
+        public async Task NewCatalogOpensAnEmptyCatalogThatTheExitWrites()
+        {
+            using (var catalog = await CommandsCatalog.OpenAsync("NewCatalog"))
+            {
+                string newCatalogPath = Path.Combine(catalog.Root, "Second", "Sydalin Catalog.sydalin");
+                var galleryShown = new TaskCompletionSource<ImagesUpdatedArgs>(TaskCreationOptions.RunContinuationsAsynchronously);
+                DAMEvents.GalleryImagesAdded galleryImagesAdded = EventContainer.EventInstance.EventAggregator.GetEvent<DAMEvents.GalleryImagesAdded>();
+                SubscriptionToken token = galleryImagesAdded.Subscribe(args => galleryShown.TrySetResult(args), true);
+                try
+                {
+                    catalog.Commands.DamFilesCommands.NewCatalog.Execute(newCatalogPath);
+                    Assert.Empty((await galleryShown.Task).ChildImages);
+                }
+                finally
+                {
+                    galleryImagesAdded.Unsubscribe(token);
+                }
+
+                Assert.Equal(newCatalogPath, SettingsProvider.DAMSettings.LastCatalogPath);
+                Assert.False(catalog.Container.ImagesManager.HasImages());
+                Assert.False(catalog.Container.NodeManager.HasNodes());
+                catalog.Container.CloseCatalog();
+                Assert.True(File.Exists(newCatalogPath));
+            }
+        }
+
+        /// <summary>
+        /// The document the editor opens after the action.
+        /// </summary>
+        private static Task<IImageDocument> OpenedBy(Action action)
+        {
+            Task<IImageDocument> opened = CatalogEditTests.NextDocument();
+            action();
+            return opened;
+        }
+
+        /// <summary>
+        /// A new catalog with three photos that Add Folder catalogued, the program's main content
+        /// over it; disposing closes the catalog and deletes it, as the other catalog tests expect.
+        /// </summary>
+        private sealed class CommandsCatalog : IDisposable
+        {
+            private readonly IUnityContainer _container;
+
+            private CommandsCatalog(IUnityContainer container, string root)
+            {
+                _container = container;
+                Root = root;
+                Container = container.Resolve<DAMContainer>();
+            }
+
+            public string Root { get; }
+
+            public DAMContainer Container { get; }
+
+            public IDAMCommandMediatorContainer Commands { get; } = new DAMCommandMediatorContainer();
+
+            public static async Task<CommandsCatalog> OpenAsync(string name)
+            {
+                var catalog = new CommandsCatalog(CatalogEditTests.RegisterCatalogEditing(), Path.Combine(TestEnvironment.AppDataFolder, name));
+                string photos = Path.Combine(catalog.Root, "Photos");
+                Directory.CreateDirectory(photos);
+                foreach (string photo in new[] { "a.png", "b.png", "c.png" })
+                {
+                    CoreDocument.WriteImage(Path.Combine(photos, photo), 80, 60);
+                }
+
+                CommandMediatorContainer.Instance.RegisterMediatorContainer(catalog.Commands);
+                await catalog.Container.InitManagersAsync(catalog.CreatePathCreator());
+                new MainContentModel(catalog.Resolve<IImageLoader>(), catalog.Resolve<IPathsProvider>(), catalog.Container, catalog.Resolve<IDAMStateSettings>());
+                await catalog.Container.NodeManager.InitNodesAsync();
+                catalog.Container.GalleryManager.RaiseReadyForImagesLoading();
+
+                // Add Folder shows the progress while it catalogs the folder.
+                IEventAggregator events = EventContainer.EventInstance.EventAggregator;
+                var shown = new TaskCompletionSource<ProgressInfo>();
+                var hidden = new TaskCompletionSource<bool>();
+                SubscriptionToken showToken = events.GetEvent<ShowProgress>().Subscribe(info => shown.TrySetResult(info), true);
+                SubscriptionToken hideToken = events.GetEvent<HideProgress>().Subscribe(() => hidden.TrySetResult(shown.Task.IsCompleted), true);
+                try
+                {
+                    catalog.Commands.NodeCommands.AddRefFolderByPath.Execute(photos);
+                    Assert.True(await hidden.Task);
+                }
+                finally
+                {
+                    events.GetEvent<ShowProgress>().Unsubscribe(showToken);
+                    events.GetEvent<HideProgress>().Unsubscribe(hideToken);
+                }
+
+                Assert.Equal(new[] { "a.png", "b.png", "c.png" }, catalog.Container.GalleryManager.Images.Select(image => image.FileName).OrderBy(name => name));
+                return catalog;
+            }
+
+            public T Resolve<T>() => _container.Resolve<T>();
+
+            public CatalogPathCreator CreatePathCreator()
+            {
+                return new CatalogPathCreator(Resolve<IDAMPathsProvider>(), Resolve<ICatalogDialog>(), Root);
+            }
+
+            public void Dispose()
+            {
+                Container.GalleryManager.DeselectAll();
+                Container.CloseCatalog();
+                File.Delete(SettingsProvider.DAMSettings.LastCatalogPath);
+            }
+        }
+    }
+}
