@@ -50,6 +50,7 @@ namespace Common.App.ViewModels
 
         private DelegateCommand _addFolderCommand;
         private bool _isInitialized;
+        private bool _isBlockedByProgress;
 
         public DelegateCommand IncreaseCommand { get; private set; }
 
@@ -390,17 +391,20 @@ namespace Common.App.ViewModels
         /// </summary>
         private void OnShowProgress(ProgressInfo obj)
         {
+            _isBlockedByProgress |= _isInitialized;
             BlockShortcuts();
         }
 
         /// <summary>
-        /// Rebuilds only when blocked, so a hide without a matching show does not recreate commands
-        /// that are already live.
+        /// Rebuilds only the shortcuts a progress display blocked, so a hide without a matching show
+        /// neither recreates commands that are already live nor turns on shortcuts that were never
+        /// on (behind the licence screen).
         /// </summary>
         private void OnHideProgress()
         {
-            if (!_isInitialized)
+            if (_isBlockedByProgress)
             {
+                _isBlockedByProgress = false;
                 InitShortcuts();
             }
         }

@@ -31,6 +31,10 @@ namespace Sydalin4.Tests.Shell
             commands.GalleryCommands.NavigateToGalleryView.ActionExecute = () => gallery = true;
 
             var shortcuts = new ShortcutsViewModel();
+            // A progress shown and hidden behind the licence screen turns no shortcut on.
+            EventContainer.EventInstance.EventAggregator.GetEvent<ShowProgress>().Publish(new Common.Infrastructure.DataModels.ProgressInfo("Adding"));
+            EventContainer.EventInstance.EventAggregator.GetEvent<HideProgress>().Publish();
+            Assert.Null(shortcuts.SetOneStar);
             shortcuts.InitShortcuts();
             shortcuts.SetThreeStar.Execute();
             shortcuts.SetRedLabel.Execute();
