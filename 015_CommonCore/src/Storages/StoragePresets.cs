@@ -127,11 +127,14 @@ namespace Common.Core.Storages
             }
         }
 
+        /// <summary>
+        /// By uuid, as the looks handed out are copies of the stored ones.
+        /// </summary>
         public void RemovePreset(IFiltersGroupDTO preset)
         {
             lock (_lock)
             {
-                foreach (var key in _presets.Where(x => x.Value == preset).Select(x => x.Key).ToList())
+                foreach (var key in _presets.Where(x => x.Value.Uuid == preset.Uuid).Select(x => x.Key).ToList())
                 {
                     _presets.Remove(key);
                 }

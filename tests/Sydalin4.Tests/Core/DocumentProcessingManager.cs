@@ -33,13 +33,18 @@ namespace Sydalin4.Tests.Core
         /// </summary>
         public int BatchedOperationsCount { get; private set; }
 
-        public int SingleOperationsCount { get; private set; }
+        public int SingleOperationsCount => SingleOperations.Count;
+
+        /// <summary>
+        /// What the engine was told one operation at a time, in order.
+        /// </summary>
+        public List<ProcessingOperation> SingleOperations { get; } = new List<ProcessingOperation>();
 
         public void Dispose() => StopProcessings();
         public void StopProcessings() => _main.StopProcessing();
         public void EnqueueOperationAllMain(ProcessingOperation operation)
         {
-            SingleOperationsCount++;
+            SingleOperations.Add(operation);
             _main.EnqueueOperation(operation);
         }
         public void EnqueueOperationsAllMain(IEnumerable<ProcessingOperation> operations)

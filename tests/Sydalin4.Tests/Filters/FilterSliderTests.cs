@@ -1,10 +1,12 @@
 using System;
 using System.Linq;
+using Common.Core.Operations.Layers;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Sydalin.Filters.ViewModels.BaseEffects;
 using Sydalin4.Filters.Factories;
 using Sydalin4.Filters.Models.Filters;
+using Sydalin4.Filters.ViewModels;
 using Sydalin4.Tests.Core;
 using Unity;
 using Xunit;
@@ -26,26 +28,42 @@ namespace Sydalin4.Tests.Filters
         }
 
         /// <summary>
-        /// A filter of the panel that the layer does not have yet: moving its slider adds it to the
-        /// layer and sets the value there, with a history step each.
+        /// A filter of the panel that the layer does not have yet, as its view shows it: shown at
+        /// its own value it stays off the layer; its slider moved, it joins the layer, the engine
+        /// gets the value and the history a step each; its menu's reset brings the default back in
+        /// a step and its delete takes it off the layer.
         /// </summary>
         [Fact]
-        public void MovingASliderAddsTheFilterToTheLayerAndSetsItsValue()
+        public void AFilterViewsSliderSetsTheValueOnTheLayerAndInTheEngine()
         {
             var core = new CoreDocument();
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
-            var model = CreateModel(core, FilterType.Exposure);
-            var slider = model.GetFilterItems().OfType<SliderViewModel>().Single();
+            var processing = (DocumentProcessingManager)document.ProcessingManager;
+            var filter = new FilterViewModel(CreateModel(core, FilterType.Exposure));
+            var slider = filter.Items.OfType<SliderViewModel>().Single();
             var steps = document.HistoryService.GetHistoryList().Count();
+
+            slider.PreviewValueChangedCommand.Execute(slider.Value);
+            Assert.DoesNotContain(document.CurrentLayer.FiltersGroup.Filters, x => x.FilterType == FilterType.Exposure);
 
             slider.ChangeValueCommand.Execute(1.5);
 
-            var filter = document.CurrentLayer.FiltersGroup.Filters.Single(x => x.FilterType == FilterType.Exposure);
-            Assert.Same(filter, model.GetDTO());
-            Assert.Equal(1.5, filter.Effects.Single(x => x.ParamName == FilterCatalog.ExposureParam).Value);
-            Assert.Equal(1.5, slider.Value);
+            var added = document.CurrentLayer.FiltersGroup.Filters.Single(x => x.FilterType == FilterType.Exposure);
+            var exposure = added.Effects.Single(x => x.ParamName == FilterCatalog.ExposureParam);
+            Assert.Same(added, filter.GetModel().GetDTO());
+            Assert.Equal(1.5, exposure.Value);
+            var sent = processing.SingleOperations.OfType<SetEffectParameterOperation>().Last();
+            Assert.Equal((added.ID, 1.5f), (sent.AdjustmentLayerID, sent.NewValue));
             Assert.Equal(steps + 2, document.HistoryService.GetHistoryList().Count());
+            Assert.True(filter.IsFilterChanged);
+
+            filter.ResetCommand.Execute();
+            Assert.Equal(0, exposure.Value);
+            Assert.Equal(steps + 3, document.HistoryService.GetHistoryList().Count());
+
+            filter.DeleteCommand.Execute();
+            Assert.DoesNotContain(document.CurrentLayer.FiltersGroup.Filters, x => x.FilterType == FilterType.Exposure);
         }
 
         /// <summary>
