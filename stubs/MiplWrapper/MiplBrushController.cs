@@ -49,13 +49,15 @@ namespace MiplWrapper
         }
 
         /// <summary>
-        /// The mask as it is now is kept, so the stroke can be cancelled and the gradients laid
-        /// over it.
+        /// The mask as it is now (none, or a copy) is kept, so the stroke can be cancelled and the
+        /// gradients laid over it; the mask to paint is made now, so the processor's copies share
+        /// it.
         /// </summary>
         public void StartStroke()
         {
-            var mask = _processor.GetPaintMask(_layerId);
+            var mask = _processor.GetPaintMask(_layerId, false);
             _strokeStart = mask?.Crop(new Rectangle(System.Drawing.Point.Empty, mask.Size));
+            _processor.GetPaintMask(_layerId);
             _isStroke = true;
         }
 

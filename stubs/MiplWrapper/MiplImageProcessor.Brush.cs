@@ -79,30 +79,37 @@ namespace MiplWrapper
 
         /// <summary>
         /// The layer's mask to paint, made empty (grey 0) at the canvas size when the layer has
-        /// none; null for an unknown layer.
+        /// none and it is to be made; null for an unknown layer.
         /// </summary>
-        internal PixelBuffer GetPaintMask(uint id)
+        internal PixelBuffer GetPaintMask(uint id, bool isMake = true)
         {
             if (!_nodes.TryGetValue(id, out var node))
             {
                 return null;
             }
 
-            return node.Mask ?? (node.Mask = PixelBuffer.Create(CanvasSize, 0, 255));
+            return node.Mask ?? (isMake ? node.Mask = PixelBuffer.Create(CanvasSize, 0, 255) : null);
         }
 
         /// <summary>
-        /// Puts back a mask the brush kept (null for none), whole.
+        /// Puts back a mask the brush kept, whole, in place for the copies; for none, the copies'
+        /// mask lets the whole layer through and this processor's layer has none again.
         /// </summary>
         internal void RestoreMask(uint id, PixelBuffer mask)
         {
-            if (_nodes.TryGetValue(id, out var node) && node.Mask != null && mask != null && node.Mask.Size == mask.Size)
+            if (!_nodes.TryGetValue(id, out var node) || node.Mask == null)
+            {
+                return;
+            }
+
+            if (mask != null && node.Mask.Size == mask.Size)
             {
                 Buffer.BlockCopy(mask.Pixels, 0, node.Mask.Pixels, 0, mask.Pixels.Length);
             }
             else
             {
-                Change(id, x => x.Mask = mask);
+                Buffer.BlockCopy(PixelBuffer.Create(node.Mask.Size, 255, 255).Pixels, 0, node.Mask.Pixels, 0, node.Mask.Pixels.Length);
+                node.Mask = mask;
             }
 
             MaskPainted(id, new Rectangle(Point.Empty, CanvasSize));

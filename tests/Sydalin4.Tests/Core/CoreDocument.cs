@@ -132,6 +132,9 @@ namespace Sydalin4.Tests.Core
             document.FlipRotateImageService = new FlipRotateImageService(document.HistoryService, LayersManager, RenderManager, document.FlipRotateImageManager);
             document.BrushManager = new BrushManager(document.ProcessingManager, imageStorage);
             document.BrushService = new BrushService(document.HistoryService, document.BrushManager, analytics);
+            document.MaskManager = new MaskManager(document.ProcessingManager, imageStorage);
+            document.MasksService = new MasksService(document.HistoryService, document.MaskManager, LayersManager);
+            document.CloneAndStampService = new CloneAndStampService(document.HistoryService, new CloneAndStampManager(document.ProcessingManager, imageStorage));
             document.CropManager = new CropManager(settings);
             document.CropService = new CropService(document.HistoryService, document.CropManager, analytics);
             document.ExportManager = new ExportManager(document.ProcessingManager, imageStorage, settings, document.NumberGeneratorService, Container.Resolve<IFiltersInfo>());

@@ -14,11 +14,14 @@ namespace Sydalin4.Tests.Core
     /// <summary>
     /// Double for the editor document's processing manager, which is still missing from the whole
     /// code: every queue is 015's one main Processing (as SimpleProcessingManager has it), and a
-    /// render request completes with no result, as SimpleProcessingManager's does.
+    /// render request completes with no result, as SimpleProcessingManager's does. In clone and
+    /// stamp mode the tool's copy takes the zoom queue's waited operations and its own, as the
+    /// program's manager (Sydalin.Core ProcessingManager) has it.
     /// </summary>
     public sealed class DocumentProcessingManager : IProcessingManager
     {
         private readonly IProcessing _main = new Processing(ProcessingTypeEnum.Main, AppStorages.AppSettings.ProcessingSettings);
+        private IProcessing _cloneAndStamp;
 
         public event Action<IRenderSetting> RenderStarted;
         public event Action<IRenderResult> RenderFinished;
@@ -59,9 +62,9 @@ namespace Sydalin4.Tests.Core
         public void EnqueueOperationsCloneAndStamp(IEnumerable<ProcessingOperation> operations) => _main.EnqueueOperations(operations);
         public void EnqueueOperationsErase(IEnumerable<ProcessingOperation> operations) => _main.EnqueueOperations(operations);
         public Task<T> EnqueueOperationFitToScreenAsync<T>(ProcessingOperationWaitable<T> operation) => _main.EnqueueOperationAsync(operation);
-        public Task<T> EnqueueOperationZoomAsync<T>(ProcessingOperationWaitable<T> operation) => _main.EnqueueOperationAsync(operation);
+        public Task<T> EnqueueOperationZoomAsync<T>(ProcessingOperationWaitable<T> operation) => (_cloneAndStamp ?? _main).EnqueueOperationAsync(operation);
         public Task<T> EnqueueOperationLowAsync<T>(ProcessingOperationWaitable<T> operation) => _main.EnqueueOperationAsync(operation);
-        public Task<T> EnqueueOperationCloneAndStampAsync<T>(ProcessingOperationWaitable<T> operation) => _main.EnqueueOperationAsync(operation);
+        public Task<T> EnqueueOperationCloneAndStampAsync<T>(ProcessingOperationWaitable<T> operation) => (_cloneAndStamp ?? _main).EnqueueOperationAsync(operation);
         public Task<T> EnqueueOperationEraseAsync<T>(ProcessingOperationWaitable<T> operation) => _main.EnqueueOperationAsync(operation);
         public Task<T> EnqueueOperationMainAsync<T>(ProcessingOperationWaitable<T> operation) => _main.EnqueueOperationAsync(operation);
         public Task<IRenderResult> AddRenderOperationFitToScreenAsync(RenderSetting renderSetting) => NoRender;
@@ -75,8 +78,12 @@ namespace Sydalin4.Tests.Core
         public void IsRenderZoom(bool isRenderZoom) { }
         public void SetRenderMaskZoom(uint idLayout, bool isRenderMask) { }
         public void SetRenderMaskErase(uint idLayout, bool isRenderMask) { }
-        public void EnterCloneAndStampMode(IProcessing cloneAndStampProcessing) { }
-        public void ExitCloneAndStampMode() { }
+        public void EnterCloneAndStampMode(IProcessing cloneAndStampProcessing) => _cloneAndStamp = cloneAndStampProcessing;
+        public void ExitCloneAndStampMode()
+        {
+            _cloneAndStamp?.StopProcessing();
+            _cloneAndStamp = null;
+        }
         public void EnterEraseMode(IProcessing eraseProcessing) { }
         public void ExitEraseMode() { }
         public void SetImageProcessorUpdateCallback(Action action) { }
