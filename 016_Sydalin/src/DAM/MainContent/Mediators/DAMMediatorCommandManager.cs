@@ -21,9 +21,9 @@ namespace Sydalin.DAM.MainContent.Mediators
 {
     /// <summary>
     /// Binds the file and share commands of the shared DAM mediator to the main content's models:
-    /// open images or a document, save the document, export, print, and the mail and SmugMug
-    /// shares; and the image commands (rotate, flip, lens corrections) and the zoom mode switch to
-    /// the document in the editor.
+    /// open images or a document, save the document, export, print, the mail and SmugMug shares,
+    /// and the plugin mode's Apply; and the image commands (rotate, flip, lens corrections) and the
+    /// zoom mode switch to the document in the editor.
     /// </summary>
     public class DAMMediatorCommandManager
     {
@@ -56,6 +56,9 @@ namespace Sydalin.DAM.MainContent.Mediators
             filesCommands.Email.FunctionCanExecute = IsImageOpen;
             filesCommands.SmugMug.ActionExecute = menuModel.ShareToSmugMug;
             filesCommands.SmugMug.FunctionCanExecute = IsImageSelected;
+            var pluginExportModel = new PluginExportModel(container);
+            filesCommands.ExportToPlugin.ActionExecute = pluginExportModel.Execute;
+            filesCommands.ExportToPlugin.FunctionCanExecute = pluginExportModel.CanExecute;
             filesCommands.Open.ActionExecute = Open;
             filesCommands.Save.ActionExecute = () => Save(false);
             filesCommands.SaveAsync.ActionExecute = () => Save(true);
