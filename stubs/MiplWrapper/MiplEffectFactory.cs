@@ -41,7 +41,7 @@ namespace MiplWrapper
             { "MIPLTeethWhiteningEffect", new[] { "Amount" } },
             { "MIPLSharpenEffect", new[] { "Amount", "Radius" } },
             { "MIPLDenoiseLaplacianEffect", new[] { "Amount" } },
-            { "MIPLAdjustableGradientEffect", new[] { "Exposure", "Contrast" } },
+            { "MIPLAdjustableGradientEffect", new[] { "Exposure", "Contrast", "HorizontalShift", "VerticalShift", "Blend", "Rotation" } },
             { "MIPLRGBLevelsEffect", new[] { "Black", "Gamma", "White" } },
             { "MIPLAdvancedSLEffect", new[] { "Shadows", "Highlights" } },
             { "MIPLCurveTunerEffect", new[] { "Amount" } },
@@ -93,7 +93,7 @@ namespace MiplWrapper
             { "MIPLSplitToningEffect", new[] { "Amount", "HighlightsHue", "HighlightsSaturation", "ShadowsHue", "ShadowsSaturation", "Balance" } },
             { "MIPLTextureOverlayEffect", new[] { "Amount", "Texture" } },
             { "MIPLTextureOverlay_v1_Effect", new[] { "Amount", "Texture" } },
-            { "MIPLAdjustableGradient_v1_Effect", new[] { "Exposure", "Contrast" } },
+            { "MIPLAdjustableGradient_v1_Effect", new[] { "Exposure", "Contrast", "HorizontalShift", "VerticalShift", "Blend", "Rotation" } },
             { "MIPLStructureEffect", new[] { "Amount" } },
         };
 

@@ -1,8 +1,5 @@
-using System.Collections.Generic;
 using Common.Core.Interfaces.Filters;
-using Common.Core.Models.Filters;
 using Common.Core.Services;
-using Common.Core.Storages;
 using Common.Infrastructure.Enums;
 using Common.Web.Interfaces;
 using Sydalin.Core.Providers;
@@ -28,21 +25,6 @@ namespace Sydalin4.Tests.Filters
             var document = core.Document;
             document.FiltersService = new FiltersService(document.HistoryService, core.LayersManager,
                 core.Container.Resolve<IAnalyticsHelper>(), new HistoryStepNamesProvider());
-        }
-
-        /// <summary>
-        /// The white balance filter's presets, which the program's catalogue parser keeps for
-        /// other filters only (the "As Shot" one brings the defaults back).
-        /// </summary>
-        public static void AddWhiteBalancePresets()
-        {
-            var presets = new Dictionary<string, Dictionary<string, double?>>
-            {
-                { "As Shot", new Dictionary<string, double?> { { "Temperature", null }, { "Tint", null } } },
-                { "Daylight", new Dictionary<string, double?> { { "Temperature", 5500 }, { "Tint", 10 } } },
-            };
-            FilterExpandedCollection.AddFilterExpandedData(FilterType.ColorTemperature,
-                new Dictionary<string, object> { { "Presets", presets } }, EffectInfoTypeEnum.Normal);
         }
 
         /// <summary>

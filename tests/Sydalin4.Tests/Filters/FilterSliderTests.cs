@@ -3,6 +3,8 @@ using System.Linq;
 using Common.Core.Operations.Layers;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
+using Common.Infrastructure.Mediators;
+using Sydalin.DAM.Core.Mediators;
 using Sydalin.Filters.ViewModels.BaseEffects;
 using Sydalin4.Filters.Factories;
 using Sydalin4.Filters.Models.Filters;
@@ -67,14 +69,14 @@ namespace Sydalin4.Tests.Filters
         }
 
         /// <summary>
-        /// The white balance filter's presets (what its picker's preset list applies) set
-        /// temperature and tint on the document in one step; "As Shot" brings the defaults back.
+        /// The white balance filter's presets from the shipped catalogue (what its picker's preset
+        /// list applies) set temperature and tint on the document in one step; "As Shot" brings
+        /// the defaults back.
         /// </summary>
         [Fact]
         public void AWhiteBalancePresetSetsTemperatureAndTint()
         {
             var core = new CoreDocument();
-            FilterCatalog.AddWhiteBalancePresets();
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
             var model = (DevelopFilterModel)CreateModel(core, FilterType.ColorTemperature);
@@ -89,6 +91,47 @@ namespace Sydalin4.Tests.Filters
 
             model.ApplyPreset("As Shot", "As Shot");
             Assert.Equal(6500, filter.Effects.Single(x => x.ParamName == "Temperature").Value);
+        }
+
+        /// <summary>
+        /// A parameter the catalogue gives choices is a combo box of them, not a slider: the
+        /// remove colour cast's third method is set on the layer and turns the colour slider on.
+        /// </summary>
+        [Fact]
+        public void ADiscreteParameterIsAChoiceOfItsItems()
+        {
+            var core = new CoreDocument();
+            FilterCatalog.AddFiltersService(core);
+            var items = CreateModel(core, FilterType.RemoveColorCast).GetFilterItems();
+            var method = items.OfType<ComboboxViewModel>().Single();
+            var color = items.OfType<SliderViewModel>().Single(x => x.Caption == "Color");
+            Assert.Equal(new[] { "Automatic", "Neutral Gray", "Custom Color" }, method.Items);
+            Assert.False(color.IsEnabled);
+
+            method.SelectedIndex = 2;
+
+            var filter = core.Document.CurrentLayer.FiltersGroup.Filters.Single(x => x.FilterType == FilterType.RemoveColorCast);
+            Assert.Equal(2, filter.Effects.Single(x => x.ParamName == "RemovalMethod").Value);
+            Assert.True(color.IsEnabled);
+        }
+
+        /// <summary>
+        /// The HSL filter shows its sliders in the catalogue's hue, saturation and luminance tabs
+        /// only, and the panel command of each part shows its tab.
+        /// </summary>
+        [Fact]
+        public void TheHslPartsShowTheirTabs()
+        {
+            var core = new CoreDocument();
+            var mediators = new DAMCommandMediatorContainer();
+            CommandMediatorContainer.Instance.RegisterMediatorContainer<ICommonCommandMediatorContainer>(mediators);
+            var tabs = Assert.IsType<HSLTabGroupViewModel>(CreateModel(core, FilterType.HSL).GetFilterItems().Single());
+            Assert.Equal(new[] { "Hue", "Saturation", "Luminance" }, tabs.Tabs.Cast<TabViewModel>().Select(x => x.Caption));
+            Assert.All(tabs.Tabs.Cast<TabViewModel>(), tab => Assert.IsType<SliderViewModel>(tab.Items.Single()));
+
+            mediators.PanelsVisibilityCommands.HSLSetLuminanceVisible.Execute();
+
+            Assert.Equal("Luminance", Assert.IsType<TabViewModel>(tabs.SelectedTab).Caption);
         }
 
         private static FilterModel CreateModel(CoreDocument core, FilterType filterType)

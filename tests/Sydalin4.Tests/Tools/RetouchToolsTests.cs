@@ -12,6 +12,7 @@ using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.LinearGradient.Models;
 using Common.PlaceCenter.Models;
+using Common.SetOrientation.Models;
 using MiplWrapper;
 using Sydalin.Filters.Models;
 using Sydalin4.Filters.Factories;
@@ -190,6 +191,25 @@ namespace Sydalin4.Tests.Tools
             var filter = core.Document.CurrentLayer.FiltersGroup.Filters.Single(x => x.FilterType == FilterType.Vignette);
             Assert.Equal(100, filter.Effects.Single(x => x.ParamName == "HorizontalShift").Value);
             Assert.Equal(25, filter.Effects.Single(x => x.ParamName == "VerticalShift").Value);
+        }
+
+        /// <summary>
+        /// The graduated filter's set-orientation button hands the catalogue's filter to the
+        /// tool, which reads its centre, blend and angle: at their defaults, the middle of the
+        /// image, half the blend and no turn.
+        /// </summary>
+        [Fact]
+        public void TheGradientsOrientationReachesTheTool()
+        {
+            var core = new CoreDocument();
+            FilterCatalog.AddFiltersService(core);
+            var tool = new SetOrientationModel(core.RenderManager);
+            double[] shown = null;
+            tool.OrientationFromCoreSet += (hShift, vShift, blend, angle) => shown = new[] { hShift, vShift, blend, angle };
+
+            CreateModel(core, FilterType.AdjustableGradient).GetFilterItems().OfType<CheckButtonViewModel>().Single().CheckCommand.Execute();
+
+            Assert.Equal(new[] { 0.5, 0.5, 0.5, 0 }, shown);
         }
 
         /// <summary>

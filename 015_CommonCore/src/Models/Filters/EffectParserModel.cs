@@ -204,6 +204,8 @@ namespace Common.Core.Models.Filters
 
 			// Get a collection of discrete values from the plist file.
 			var discreteValues = PListParseHelper.GetListStringNode(PListParseHelper.GetArrayNode(node, "DiscreteValues"));
+			// A parameter with its choices is a combo box, one without them is on or off.
+			effect.EffectType = discreteValues.Count > 0 ? EffectType.Combobox : EffectType.Checkbox;
 			// Adding a parametr to collection of parameters available in the constructor.
 			AddToExpanded(effect.ParamName, discreteValues);
 
@@ -446,7 +448,7 @@ namespace Common.Core.Models.Filters
 		/// Parse Presets.
 		/// </summary>
 		/// <remarks>
-		/// Only for Glitch, EverydayProMoment, SimpleTrendyVibe.
+		/// Only for Glitch, EverydayProMoment, SimpleTrendyVibe and the white balance.
 		/// </remarks>
 		private void ParsePresets(ArrayNode node)
 		{
@@ -454,6 +456,7 @@ namespace Common.Core.Models.Filters
 
 			switch (_filterType)
 			{
+				case FilterType.ColorTemperature:
 				case FilterType.Glitch:
 				case FilterType.EverydayProMoment:
 				case FilterType.SimpleTrendyVibe:
