@@ -128,6 +128,7 @@ namespace Sydalin4.RightPanel.ViewModels
 			_eventAggregator.GetEvent<FiltersCommandEvents.CollapseAll>().Subscribe(CollapseAll, ThreadOption.UIThread, false);
 			_eventAggregator.GetEvent<FiltersCommandEvents.ExpandAll>().Subscribe(ExpandAll, ThreadOption.UIThread, false);
 			_eventAggregator.GetEvent<FiltersCommandEvents.ResetAll>().Subscribe(ResetAll, ThreadOption.UIThread, false);
+			_eventAggregator.GetEvent<FiltersCommandEvents.DeleteAll>().Subscribe(DeleteAll, ThreadOption.UIThread, false);
 			MenuButton = new MenuButtonViewModel(settings);
 		}
 
@@ -193,6 +194,18 @@ namespace Sydalin4.RightPanel.ViewModels
 			if (document?.CurrentLayer != null)
 			{
 				document.FiltersService.ResetAllFilters(document, document.CurrentLayer.Name);
+			}
+		}
+
+		/// <summary>
+		/// All filters off the current layer, in one history step.
+		/// </summary>
+		private void DeleteAll()
+		{
+			var document = _container.CurrentImageDocument;
+			if (document?.CurrentLayer != null)
+			{
+				document.FiltersService.DeleteAllFilters(document, document.CurrentLayer, document.CancellationToken);
 			}
 		}
 
