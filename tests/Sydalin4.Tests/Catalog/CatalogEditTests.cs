@@ -9,7 +9,6 @@ using Common.Core.Interfaces.History;
 using Common.Core.Containers.Models;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Managers;
-using Common.Core.Managers.SpecialProcessing;
 using Common.Web.Interfaces;
 using Common.Infrastructure.Interfaces.Dialogs;
 using Common.Infrastructure.DataModels.Abstract;
@@ -151,8 +150,8 @@ namespace Sydalin4.Tests.Catalog
 
         /// <summary>
         /// The renders draw histograms and bitmaps with WPF, which Mono has only the test facade's
-        /// few types of: the documents get the processing manager of preset previews, which
-        /// renders nothing.
+        /// few types of: the documents get the core tests' processing manager, whose queues are one
+        /// processing and whose renders complete with no result.
         /// </summary>
         private class RenderlessDAMLoader : DAMLoader
         {
@@ -167,7 +166,7 @@ namespace Sydalin4.Tests.Catalog
 
             protected override IProcessingManager CreateProcessingManager()
             {
-                return new SimpleProcessingManager();
+                return new DocumentProcessingManager();
             }
         }
 

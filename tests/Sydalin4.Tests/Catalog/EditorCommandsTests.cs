@@ -1,0 +1,215 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Common.Core.Interfaces;
+using Common.Core.Operations;
+using Common.Infrastructure.Enums;
+using Common.Infrastructure.Enums.FlipRotate;
+using Common.Infrastructure.Interfaces.Dialogs;
+using Common.Infrastructure.Mediators;
+using Common.LoadImage.Models;
+using Sydalin.Core.Documents;
+using Sydalin.DAM.Core.Containers;
+using Sydalin.DAM.Core.DataModels;
+using Sydalin.DAM.Core.Interfaces.Managers;
+using Sydalin.DAM.Core.Logics;
+using Sydalin.DAM.Core.Mediators;
+using Sydalin.DAM.Core.Settings;
+using Sydalin.DAM.Infrastructure.Interfaces;
+using Sydalin.DAM.MainContent.Models;
+using Sydalin.Layers.Models;
+using Sydalin4.TopToolBar.Models;
+using Sydalin4.Tests.Core;
+using Unity;
+using Xunit;
+
+namespace Sydalin4.Tests.Catalog
+{
+    /// <summary>
+    /// The editor's commands on a catalog image opened as the program opens it: 016's main content
+    /// (its loader and command bindings) over a new catalog, the image selected in the gallery.
+    /// </summary>
+    public class EditorCommandsTests
+    {
+        [Fact]
+        public async Task LayersAreAddedHiddenMovedAndDeletedWithTheEngineAgreeing()
+        {
+            using (Editor editor = await Editor.OpenAsync("Layers"))
+            {
+                SydalinImageDocument document = editor.Document;
+                // The layers panel's model, which binds the Layers commands.
+                var panel = new LayersModel(editor.Container.Resolve<IImageReaderWrapper>(), new TextureLoader());
+                panel.SetDocument(document);
+                ILayer baseLayer = document.Layers.Single();
+
+                editor.Commands.LayersCommands.Add.Execute();
+                ILayer added = document.CurrentLayer;
+                Assert.Equal((1, true), await Engine(document, added));
+
+                panel.ChangeLayerEnabled(added.ID);
+                Assert.Equal((1, false), await Engine(document, added));
+
+                panel.MoveLayer(added.ID, baseLayer.ID);
+                Assert.Equal(new[] { added.ID, baseLayer.ID }, document.Layers.Select(x => x.ID));
+                Assert.Equal(0, (await Engine(document, added)).Position);
+                Assert.Equal(1, (await Engine(document, baseLayer)).Position);
+
+                panel.RemoveLayer(added.ID);
+                Assert.Equal(-1, (await Engine(document, added)).Position);
+                Assert.Equal(0, (await Engine(document, baseLayer)).Position);
+            }
+        }
+
+        [Fact]
+        public async Task UndoingAHideShowsTheLayerAgainAndAChosenStepIsJumpedTo()
+        {
+            using (Editor editor = await Editor.OpenAsync("History"))
+            {
+                SydalinImageDocument document = editor.Document;
+                // The top toolbar's model binds undo, redo and the history list's step.
+                new TopToolbarModel(editor.DamContainer);
+                string original = document.HistoryService.CurrentHistoryStep.Guid;
+                document.LayersService.AddAdjustmentLayerAfterCurrent(document, CancellationToken.None);
+                ILayer added = document.CurrentLayer;
+                document.LayersService.ChangeLayerEnabled(document, added.ID, CancellationToken.None);
+                Assert.Equal((1, false), await Engine(document, added));
+
+                editor.Commands.HistoryCommands.Undo.Execute();
+                await Until(() => added.LayerEnabled == LayerEnabledEnum.Enable);
+                Assert.Equal((1, true), await Engine(document, added));
+
+                editor.Commands.HistoryCommands.HistoryStep.Execute(original);
+                await Until(() => document.Layers.Count == 1);
+                Assert.Equal(-1, (await Engine(document, added)).Position);
+            }
+        }
+
+        [Fact]
+        public async Task TheMaskAndImageCommandsActOnTheDocumentInTheEditor()
+        {
+            using (Editor editor = await Editor.OpenAsync("Image"))
+            {
+                SydalinImageDocument document = editor.Document;
+                new LayersModel(editor.Container.Resolve<IImageReaderWrapper>(), new TextureLoader()).SetDocument(document);
+                document.LayersService.AddAdjustmentLayerAfterCurrent(document, CancellationToken.None);
+
+                editor.Commands.MaskCommands.FillMask.Execute();
+                Assert.EndsWith("Mask Filled", document.HistoryService.CurrentHistoryStep.StepName);
+
+                editor.Commands.ImageCommands.RotateRight.Execute();
+                Assert.Equal(RotationAngle.Rotate90, document.FlipRotateImageManager.FlipRotateInfo.Angle);
+                Assert.Equal("Change orientation", document.HistoryService.CurrentHistoryStep.StepName);
+            }
+        }
+
+        [Fact]
+        public async Task ADocumentSavedAsAPackageOpensAgainWithItsLayersAndEdits()
+        {
+            using (Editor editor = await Editor.OpenAsync("Package"))
+            {
+                SydalinImageDocument document = editor.Document;
+                document.LayersService.AddAdjustmentLayerAfterCurrent(document, CancellationToken.None);
+                document.LayersService.SetLayerName(document, document.CurrentLayer.ID, "Sky", CancellationToken.None);
+                document.LayersService.ChangeLayerEnabled(document, document.CurrentLayer.ID, CancellationToken.None);
+                var names = document.Layers.Select(x => x.Name).ToList();
+                var loadManager = editor.Container.Resolve<ILoadManager<SydalinImageDocument>>();
+                var documentManager = editor.Container.Resolve<IDocumentManager>();
+                string path = Path.Combine(editor.Folder, "harbour.lmnr");
+
+                // What Save does with the path chosen; Open tells a package from an image.
+                Assert.True(loadManager.SaveDocument(documentManager, document, path));
+                Assert.True(loadManager.CheckLoadingFileDocument(path));
+                Assert.False(loadManager.CheckLoadingFileDocument(document.ImagePath));
+
+                Task<IImageDocument> opened = CatalogEditTests.NextDocument();
+                SydalinImageDocument loaded = await editor.Content.Loader.LoadDocumentAsync(path, documentManager);
+                Assert.Same(loaded, await opened);
+                Assert.Same(loaded, editor.DamContainer.CurrentImageDocument);
+                Assert.Equal(names, loaded.Layers.Select(x => x.Name));
+                Assert.Equal(LayerEnabledEnum.DisableByUser, loaded.Layers.Last().LayerEnabled);
+                Assert.Equal(4, loaded.HistoryService.GetHistoryList().Count());
+                Assert.Equal((1, false), await Engine(loaded, loaded.Layers.Last()));
+
+                // A file that is no package opens nothing and leaves no document in the editor.
+                Assert.Null(await editor.Content.Loader.LoadDocumentAsync(document.ImagePath, documentManager));
+                Assert.Null(editor.DamContainer.CurrentImageDocument);
+            }
+        }
+
+        /// <summary>
+        /// The layer's place among its siblings and whether it is on, as the engine has them once the
+        /// operations sent before are done.
+        /// </summary>
+        private static Task<(int Position, bool IsEnabled)> Engine(IImageDocument document, ILayer layer)
+        {
+            return document.ProcessingManager.EnqueueOperationMainAsync(new EngineLayer(layer.ID));
+        }
+
+        /// <summary>
+        /// The history commands' handlers run without being awaited.
+        /// </summary>
+        private static async Task Until(Func<bool> isDone)
+        {
+            for (int i = 0; i < 3000 && !isDone(); i++)
+            {
+                await Task.Delay(10);
+            }
+
+            Assert.True(isDone());
+        }
+
+        private class EngineLayer : ProcessingOperationWaitable<(int, bool)>
+        {
+            private readonly uint _id;
+
+            public EngineLayer(uint id) => _id = id;
+
+            protected override (int, bool) ExecuteOperation(IProcessingExtended processing) => (processing.GetLayerPosition(_id), processing.IsLayerEnabled(_id));
+        }
+
+        private sealed class Editor : IDisposable
+        {
+            public IUnityContainer Container { get; private set; }
+
+            public DAMContainer DamContainer { get; private set; }
+
+            public IDAMCommandMediatorContainer Commands { get; private set; }
+
+            public MainContentModel Content { get; private set; }
+
+            public SydalinImageDocument Document { get; private set; }
+
+            public string Folder { get; private set; }
+
+            public static async Task<Editor> OpenAsync(string name)
+            {
+                var editor = new Editor { Container = CatalogEditTests.RegisterCatalogEditing(), Commands = new DAMCommandMediatorContainer() };
+                CommandMediatorContainer.Instance.RegisterMediatorContainer(editor.Commands);
+                editor.Folder = Path.Combine(TestEnvironment.AppDataFolder, name);
+                string photos = Path.Combine(editor.Folder, "Photos");
+                Directory.CreateDirectory(photos);
+                CoreDocument.WriteImage(Path.Combine(photos, "harbour.png"), 80, 60);
+                editor.DamContainer = editor.Container.Resolve<DAMContainer>();
+                await editor.DamContainer.InitManagersAsync(new CatalogPathCreator(editor.Container.Resolve<IDAMPathsProvider>(), editor.Container.Resolve<ICatalogDialog>(), editor.Folder));
+                editor.Content = new MainContentModel(editor.Container.Resolve<IImageLoader>(), editor.Container.Resolve<IDAMPathsProvider>(), editor.DamContainer);
+                await editor.DamContainer.NodeManager.InitNodesAsync();
+                await editor.DamContainer.FolderImporter.AddNewFolderAsync(new[] { new AddFolderParameters(photos, editor.DamContainer.NodeManager.RootFolder, true, false, false, false) },
+                    new CatalogEditTests.NullProgressReporter());
+                editor.DamContainer.NodeManager.NodeNavigator.SetAllPhotosAsCurrentNode();
+                editor.DamContainer.GalleryManager.RaiseReadyForImagesLoading();
+                Task<IImageDocument> opened = CatalogEditTests.NextDocument();
+                editor.DamContainer.GalleryManager.SelectImage(editor.DamContainer.GalleryManager.Images.Single());
+                editor.Document = (SydalinImageDocument)await opened;
+                return editor;
+            }
+
+            public void Dispose()
+            {
+                Container.Resolve<IDBManager>().CloseCatalog();
+                File.Delete(SettingsProvider.DAMSettings.LastCatalogPath);
+            }
+        }
+    }
+}
