@@ -7,16 +7,11 @@ using Common.Core.Interfaces;
 using Common.Core.Operations;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Enums.FlipRotate;
-using Common.Infrastructure.Interfaces.Dialogs;
 using Common.Infrastructure.Mediators;
 using Common.LoadImage.Models;
 using Sydalin.Core.Documents;
 using Sydalin.DAM.Core.Containers;
-using Sydalin.DAM.Core.DataModels;
-using Sydalin.DAM.Core.Interfaces.Managers;
-using Sydalin.DAM.Core.Logics;
 using Sydalin.DAM.Core.Mediators;
-using Sydalin.DAM.Core.Settings;
 using Sydalin.DAM.Infrastructure.Interfaces;
 using Sydalin.DAM.MainContent.Models;
 using Sydalin.Layers.Models;
@@ -144,7 +139,7 @@ namespace Sydalin4.Tests.Catalog
         /// </summary>
         private static Task<(int Position, bool IsEnabled)> Engine(IImageDocument document, ILayer layer)
         {
-            return document.ProcessingManager.EnqueueOperationMainAsync(new EngineLayer(layer.ID));
+            return document.ProcessingManager.EnqueueOperationMainAsync(new PauseOperation<(int, bool)>(processing => (processing.GetLayerPosition(layer.ID), processing.IsLayerEnabled(layer.ID))));
         }
 
         /// <summary>
@@ -158,15 +153,6 @@ namespace Sydalin4.Tests.Catalog
             }
 
             Assert.True(isDone());
-        }
-
-        private class EngineLayer : ProcessingOperationWaitable<(int, bool)>
-        {
-            private readonly uint _id;
-
-            public EngineLayer(uint id) => _id = id;
-
-            protected override (int, bool) ExecuteOperation(IProcessingExtended processing) => (processing.GetLayerPosition(_id), processing.IsLayerEnabled(_id));
         }
 
         private sealed class Editor : IDisposable
@@ -191,24 +177,15 @@ namespace Sydalin4.Tests.Catalog
                 string photos = Path.Combine(editor.Folder, "Photos");
                 Directory.CreateDirectory(photos);
                 CoreDocument.WriteImage(Path.Combine(photos, "harbour.png"), 80, 60);
-                editor.DamContainer = editor.Container.Resolve<DAMContainer>();
-                await editor.DamContainer.InitManagersAsync(new CatalogPathCreator(editor.Container.Resolve<IDAMPathsProvider>(), editor.Container.Resolve<ICatalogDialog>(), editor.Folder));
+                editor.DamContainer = await CatalogEditTests.OpenCatalogAsync(editor.Container, editor.Folder, photos);
                 editor.Content = new MainContentModel(editor.Container.Resolve<IImageLoader>(), editor.Container.Resolve<IDAMPathsProvider>(), editor.DamContainer);
-                await editor.DamContainer.NodeManager.InitNodesAsync();
-                await editor.DamContainer.FolderImporter.AddNewFolderAsync(new[] { new AddFolderParameters(photos, editor.DamContainer.NodeManager.RootFolder, true, false, false, false) },
-                    new CatalogEditTests.NullProgressReporter());
-                editor.DamContainer.NodeManager.NodeNavigator.SetAllPhotosAsCurrentNode();
-                editor.DamContainer.GalleryManager.RaiseReadyForImagesLoading();
-                Task<IImageDocument> opened = CatalogEditTests.NextDocument();
-                editor.DamContainer.GalleryManager.SelectImage(editor.DamContainer.GalleryManager.Images.Single());
-                editor.Document = (SydalinImageDocument)await opened;
+                editor.Document = (SydalinImageDocument)await CatalogEditTests.SelectAsync(editor.DamContainer, editor.DamContainer.GalleryManager.Images.Single());
                 return editor;
             }
 
             public void Dispose()
             {
-                Container.Resolve<IDBManager>().CloseCatalog();
-                File.Delete(SettingsProvider.DAMSettings.LastCatalogPath);
+                CatalogEditTests.CloseCatalog(Container);
             }
         }
     }
