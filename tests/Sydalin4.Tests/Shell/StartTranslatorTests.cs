@@ -15,6 +15,8 @@ namespace Sydalin4.Tests.Shell
         [Fact]
         public void TheChosenLanguageIsLoadedAtStart()
         {
+            // The program's name comes from the app info the start sets first.
+            TestEnvironment.EnsureInitialized();
             string folder = Path.Combine(TestEnvironment.AppDataFolder, "translations");
             Directory.CreateDirectory(Path.Combine(folder, "Translations"));
             File.WriteAllText(Path.Combine(folder, "Language.txt"), "fr");
