@@ -52,6 +52,8 @@ namespace Common.Core.Managers
         /// </summary>
         private HashSet<string> _temporaryCollection;
         private FileStream _lockFileStream;
+        private static readonly object InitLock = new object();
+
         public CacheManager(IPathsProvider pathsProvider, FiltersPreviewCollection previewCollection)
         {
             _filtersPreviewCollection = previewCollection;
@@ -316,18 +318,22 @@ namespace Common.Core.Managers
 
         /// <summary>
         /// Order matters: stale folders are purged first, then a fresh folder is made, and the lock
-        /// file is created last so that the purge cannot delete it.
+        /// file is created last so that the purge cannot delete it. Documents opening at the same
+        /// time take turns, so one's purge never meets another's folder before its lock file.
         /// </summary>
         public void Init()
         {
-            _temporaryCollection = new HashSet<string>();
-            CheckApplicationCache();
-            InitCacheDocumentDirectories();
-            ResourcesCollection = new CachedResourcesCollection(ResourcesPath);
-            _filtersPreviewCollection.SetPathToCollection(DocumentPath);
+            lock (InitLock)
+            {
+                _temporaryCollection = new HashSet<string>();
+                CheckApplicationCache();
+                InitCacheDocumentDirectories();
+                ResourcesCollection = new CachedResourcesCollection(ResourcesPath);
+                _filtersPreviewCollection.SetPathToCollection(DocumentPath);
 
-            if ( !File.Exists(LockFilePath) )
-                CreateLockFile();
+                if ( !File.Exists(LockFilePath) )
+                    CreateLockFile();
+            }
         }
 
         public virtual ICacheManager RemoveTempFiles()
@@ -406,8 +412,9 @@ namespace Common.Core.Managers
         }
 
         /// <summary>
-        /// Deleting the lock file first acts as the in-use test. If another process holds it, the
-        /// exception is swallowed and the folder is kept.
+        /// Opening the lock file alone, then deleting it, acts as the in-use test (a system that
+        /// deletes open files still refuses the open). If another document holds it, the exception
+        /// is swallowed and the folder is kept.
         /// </summary>
         void TryRemoveDocumentDirectory(string documentDirectory)
         {
@@ -415,7 +422,10 @@ namespace Common.Core.Managers
             try
             {
                 if ( File.Exists(lockFile) )
+                {
+                    new FileStream(lockFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
                     File.Delete(lockFile);
+                }
 
                 var files = Directory.GetFiles(documentDirectory, "*", SearchOption.AllDirectories);
                 foreach ( var sFile in files )
