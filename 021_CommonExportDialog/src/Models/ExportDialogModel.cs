@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Threading;
 using Common.Core.Containers;
 using Common.Core.Helpers;
 using Common.Core.Interfaces;
@@ -324,9 +325,10 @@ namespace Common.ExportDialog.Models
 
             _eventAggregator.GetEvent<ShowProgress>().Publish(progressInfo);
 
-            // An empty synchronous dispatcher call flushes pending UI work, so the progress view
-            // is shown before the export starts.
-            Application.Current?.Dispatcher.Invoke(() => { });
+            // An empty synchronous dispatcher call below the render priority flushes pending UI
+            // work, so the progress view is shown before the export starts (at the default Send
+            // priority it would run at once and flush nothing).
+            Application.Current?.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
             return progressReporter;
         }
 

@@ -1,5 +1,5 @@
 // Test-only stand-in for WPF (PresentationFramework) under Mono: there is no screen, so a dialog
-// is handed to Showing, where a test plays the user, and returns as closed.
+// or a window is handed to Showing, where a test plays the user; a dialog returns as closed.
 using System.Windows.Media;
 
 namespace System.Windows
@@ -16,14 +16,27 @@ namespace System.Windows
 
         public ImageSource Icon { get; set; }
 
+        public event EventHandler Closed;
+
         public bool? ShowDialog()
         {
             Showing?.Invoke(this);
             return DialogResult;
         }
 
+        public void Show()
+        {
+            Showing?.Invoke(this);
+        }
+
+        public bool Activate()
+        {
+            return true;
+        }
+
         public void Close()
         {
+            Closed?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -2,8 +2,7 @@
 // field has.
 namespace System.Windows.Controls
 {
-    public class Button : FrameworkElement
+    public class Button : ContentControl
     {
-        public object Content { get; set; }
     }
 }

@@ -2,10 +2,7 @@
 // field has.
 namespace System.Windows.Controls
 {
-    public class CheckBox : FrameworkElement
+    public class CheckBox : ContentControl
     {
-        public object Content { get; set; }
-
-        public bool? IsChecked { get; set; }
     }
 }
