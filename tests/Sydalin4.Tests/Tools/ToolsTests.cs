@@ -240,7 +240,8 @@ namespace Sydalin4.Tests.Tools
         }
 
         /// <summary>
-        /// The current layer's mask in each processing (main, fit to screen, zoom, low).
+        /// The current layer's mask in each processing (zoom, main, fit to screen, low); the zoom
+        /// processing, where the brush works, is asked first, after the strokes queued there.
         /// </summary>
         private static async Task<List<Bitmap>> MasksAsync(IImageDocument document)
         {
@@ -248,7 +249,7 @@ namespace Sydalin4.Tests.Tools
             IProcessingManager processings = document.ProcessingManager;
             var masks = new List<Bitmap>();
             foreach (Func<ProcessingOperationWaitable<List<byte>>, Task<List<byte>>> enqueue in new Func<ProcessingOperationWaitable<List<byte>>, Task<List<byte>>>[]
-                { processings.EnqueueOperationMainAsync, processings.EnqueueOperationFitToScreenAsync, processings.EnqueueOperationZoomAsync, processings.EnqueueOperationLowAsync })
+                { processings.EnqueueOperationZoomAsync, processings.EnqueueOperationMainAsync, processings.EnqueueOperationFitToScreenAsync, processings.EnqueueOperationLowAsync })
             {
                 List<byte> mask = await enqueue(new PauseOperation<List<byte>>(processing => processing.GetMask(layerId)));
                 masks.Add(new Bitmap(new MemoryStream(mask.ToArray())));
