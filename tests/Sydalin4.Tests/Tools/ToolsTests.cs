@@ -210,6 +210,10 @@ namespace Sydalin4.Tests.Tools
             SydalinImageDocument document = await OpenImageAsync();
             var zoom = new Common.GLImageView.Models.ZoomImageModel(_damContainer.RenderManager);
             var move = new Common.GLImageView.Models.MoveModel(_damContainer.RenderManager);
+            var imageState = _damContainer.RenderManager.ImageState;
+            bool isCompareVisible = imageState.ImageStateInfo.IsCompareVisibile;
+            // The image alone in the view, as when compare is off.
+            imageState.SetIsCompareVisible(false);
             zoom.DpiChanged(1);
             zoom.SetParentGridSize(new Size(40, 30));
             try
@@ -228,6 +232,7 @@ namespace Sydalin4.Tests.Tools
                 // The render manager is the program's one; later tests find it without a view.
                 move.ZoomModeChange(ZoomModeEnum.Fit);
                 zoom.SetParentGridSize(Size.Empty);
+                imageState.SetIsCompareVisible(isCompareVisible);
             }
         }
 
