@@ -210,6 +210,10 @@ namespace Sydalin4.Tests.Tools
             SydalinImageDocument document = await OpenImageAsync();
             var zoom = new Common.GLImageView.Models.ZoomImageModel(_damContainer.RenderManager);
             var move = new Common.GLImageView.Models.MoveModel(_damContainer.RenderManager);
+            var imageState = _damContainer.RenderManager.ImageState;
+            bool isCompareVisible = imageState.ImageStateInfo.IsCompareVisibile;
+            // The image alone in the view, as when compare is off.
+            imageState.SetIsCompareVisible(false);
             zoom.DpiChanged(1);
             zoom.SetParentGridSize(new Size(40, 30));
             try
@@ -228,6 +232,7 @@ namespace Sydalin4.Tests.Tools
                 // The render manager is the program's one; later tests find it without a view.
                 move.ZoomModeChange(ZoomModeEnum.Fit);
                 zoom.SetParentGridSize(Size.Empty);
+                imageState.SetIsCompareVisible(isCompareVisible);
             }
         }
 
@@ -240,7 +245,8 @@ namespace Sydalin4.Tests.Tools
         }
 
         /// <summary>
-        /// The current layer's mask in each processing (main, fit to screen, zoom, low).
+        /// The current layer's mask in each processing (zoom, main, fit to screen, low); the zoom
+        /// processing, where the brush works, is asked first, after the strokes queued there.
         /// </summary>
         private static async Task<List<Bitmap>> MasksAsync(IImageDocument document)
         {
@@ -248,7 +254,7 @@ namespace Sydalin4.Tests.Tools
             IProcessingManager processings = document.ProcessingManager;
             var masks = new List<Bitmap>();
             foreach (Func<ProcessingOperationWaitable<List<byte>>, Task<List<byte>>> enqueue in new Func<ProcessingOperationWaitable<List<byte>>, Task<List<byte>>>[]
-                { processings.EnqueueOperationMainAsync, processings.EnqueueOperationFitToScreenAsync, processings.EnqueueOperationZoomAsync, processings.EnqueueOperationLowAsync })
+                { processings.EnqueueOperationZoomAsync, processings.EnqueueOperationMainAsync, processings.EnqueueOperationFitToScreenAsync, processings.EnqueueOperationLowAsync })
             {
                 List<byte> mask = await enqueue(new PauseOperation<List<byte>>(processing => processing.GetMask(layerId)));
                 masks.Add(new Bitmap(new MemoryStream(mask.ToArray())));
