@@ -448,12 +448,16 @@ namespace Common.Core.Managers
 
         /// <summary>
         /// Releases this document's lock, then runs the same purge as start-up, which removes this
-        /// folder along with any other unlocked ones.
+        /// folder along with any other unlocked ones; it takes its turn with the documents opening,
+        /// so it never meets a new folder before its lock file.
         /// </summary>
         private void CleanCacheDirectory()
         {
             DeleteUnLockFile();
-            CheckApplicationCache();
+            lock (InitLock)
+            {
+                CheckApplicationCache();
+            }
         }
         #endregion
     }
