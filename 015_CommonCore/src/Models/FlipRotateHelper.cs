@@ -323,14 +323,15 @@ namespace Common.Core.Models
             return new TransformedBitmap(source, transform); ;
         }
 
+        /// <summary>
+        /// The caller freezes the result where it can be frozen.
+        /// </summary>
         private static BitmapSource ApplyTransform(BitmapSource source, TransformGroup transform)
         {
             // An empty group returns the original source object rather than a new bitmap.
             if (transform.Children.Count > 0)
             {
-                BitmapSource destination = Transform(source, transform);
-                destination.Freeze();
-                return destination;
+                return Transform(source, transform);
             }
             return source;
         }

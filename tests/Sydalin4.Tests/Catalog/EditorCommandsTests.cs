@@ -3,12 +3,15 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Common.Core.Events.HistoryEvents;
 using Common.Core.Interfaces;
 using Common.Core.Operations;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Enums.FlipRotate;
+using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.LoadImage.Models;
+using Prism.Events;
 using Sydalin.Core.Documents;
 using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.Mediators;
@@ -71,12 +74,16 @@ namespace Sydalin4.Tests.Catalog
                 document.LayersService.ChangeLayerEnabled(document, added.ID, CancellationToken.None);
                 Assert.Equal((1, false), await Engine(document, added));
 
+                Task<string> undone = NextStep();
                 editor.Commands.HistoryCommands.Undo.Execute();
-                await Until(() => added.LayerEnabled == LayerEnabledEnum.Enable);
+                await undone;
+                Assert.Equal(LayerEnabledEnum.Enable, added.LayerEnabled);
                 Assert.Equal((1, true), await Engine(document, added));
 
+                Task<string> jumped = NextStep();
                 editor.Commands.HistoryCommands.HistoryStep.Execute(original);
-                await Until(() => document.Layers.Count == 1);
+                Assert.Equal(original, await jumped);
+                Assert.Single(document.Layers);
                 Assert.Equal(-1, (await Engine(document, added)).Position);
             }
         }
@@ -92,9 +99,13 @@ namespace Sydalin4.Tests.Catalog
 
                 editor.Commands.MaskCommands.FillMask.Execute();
                 Assert.EndsWith("Mask Filled", document.HistoryService.CurrentHistoryStep.StepName);
+                // The mask's preview, read back from the processing the mask commands act on first.
+                await Until(() => document.CurrentLayer.ImageMask != null);
+                Assert.Equal((80, 60), (document.CurrentLayer.ImageMask.PixelWidth, document.CurrentLayer.ImageMask.PixelHeight));
 
                 editor.Commands.ImageCommands.RotateRight.Execute();
                 Assert.Equal(RotationAngle.Rotate90, document.FlipRotateImageManager.FlipRotateInfo.Angle);
+                Assert.Equal((60, 80), (document.CurrentLayer.ImageMask.PixelWidth, document.CurrentLayer.ImageMask.PixelHeight));
                 Assert.Equal("Change orientation", document.HistoryService.CurrentHistoryStep.StepName);
             }
         }
@@ -143,8 +154,25 @@ namespace Sydalin4.Tests.Catalog
         }
 
         /// <summary>
-        /// The history commands' handlers run without being awaited.
+        /// The step the history goes to next, once the catalog has been told (the history commands'
+        /// handlers run without being awaited).
         /// </summary>
+        private static async Task<string> NextStep()
+        {
+            var changed = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+            CurrentStepChanged stepChanged = EventContainer.EventInstance.EventAggregator.GetEvent<CurrentStepChanged>();
+            SubscriptionToken token = stepChanged.Subscribe(stepId => changed.TrySetResult(stepId), true);
+            try
+            {
+                await Task.WhenAny(changed.Task, Task.Delay(TimeSpan.FromSeconds(30)));
+                return changed.Task.IsCompleted ? changed.Task.Result : throw new TimeoutException();
+            }
+            finally
+            {
+                stepChanged.Unsubscribe(token);
+            }
+        }
+
         private static async Task Until(Func<bool> isDone)
         {
             for (int i = 0; i < 3000 && !isDone(); i++)

@@ -8,8 +8,9 @@ using Common.Core.Operations;
 namespace Common.Core.Models.Mask
 {
     /// <summary>
-    /// Reads a layout's mask back from the main processing, in its turn in the queue, and hands
-    /// the mask and its preview to the callback on the processing thread.
+    /// Reads a layout's mask back from the zoom processing, where the mask commands and the brush
+    /// work before the other processings get a copy, in its turn in the queue, and hands the mask
+    /// and its preview to the callback on the processing thread.
     /// </summary>
     public class MaskUpdateModel
     {
@@ -43,7 +44,7 @@ namespace Common.Core.Models.Mask
                 _maskChanged?.Invoke(_document, _parameters, preview, mask);
                 return true;
             });
-            _parameters.ProcessingManager.EnqueueOperationMainAsync(operation);
+            _parameters.ProcessingManager.EnqueueOperationZoomAsync(operation);
         }
     }
 }
