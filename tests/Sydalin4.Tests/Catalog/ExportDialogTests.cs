@@ -88,6 +88,40 @@ namespace Sydalin4.Tests.Catalog
         }
 
         /// <summary>
+        /// The batch (File > Batch) exports the gallery's selected images into the folder chosen,
+        /// each opened as the catalog opens it, with the dialog's settings; the image selected is
+        /// open in the editor again at the end.
+        /// </summary>
+        [Fact]
+        public async Task TheBatchExportsTheSelectedImagesIntoOneFolder()
+        {
+            string photos = await OpenCatalogAsync("Batch", "beach.png", "dunes.png");
+            try
+            {
+                GalleryManager gallery = CatalogLibraryTests.RegisterCatalogSide().Resolve<GalleryManager>();
+                gallery.SelectAll();
+                ExportDialogViewModel dialog = OpenExportDialog(() =>
+                    CommandMediatorContainer.Instance.GetMediator<IDAMCommandMediatorContainer>().BatchCommands.ShowBatch.Execute());
+                Assert.False(dialog.Visibility.IsSingleImageParametersVisible);
+                string folder = Path.Combine(photos, "Batch");
+                dialog.FilePath = folder;
+                dialog.FileFormat = FileFormats.JPEG;
+                dialog.ResizeType = ResizeTypes.LongEdge;
+                dialog.Resize.EdgeSize = 20;
+                await dialog.ExportAsync();
+
+                AssertImage(Path.Combine(folder, "beach.jpg"), ImageFormat.Jpeg, new Size(20, 15));
+                AssertImage(Path.Combine(folder, "dunes.jpg"), ImageFormat.Jpeg, new Size(20, 15));
+                DAMContainer damContainer = CatalogLibraryTests.RegisterCatalogSide().Resolve<DAMContainer>();
+                Assert.Equal(gallery.CurrentSelectedModel.Guid, damContainer.CurrentImageDocument.Guid);
+            }
+            finally
+            {
+                CloseCatalog();
+            }
+        }
+
+        /// <summary>
         /// A catalog of the images given, generated in a folder of its own, with 016's main content
         /// as the program makes it; the first image is selected and open in the editor. Gives the
         /// images' folder.

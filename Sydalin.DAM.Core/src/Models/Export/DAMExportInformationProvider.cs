@@ -33,8 +33,9 @@ namespace Sydalin.DAM.Core.Models.Export
         }
 
         /// <summary>
-        /// A gallery image: the image open in the editor is its document; another one is opened
-        /// when the export asks for its managers, as the catalog opens it, in place of the one open.
+        /// A gallery image: the image open in the editor is its document; when the export asks for
+        /// its managers it is the one open then, or it is opened as the catalog opens it, in place
+        /// of the one open.
         /// An image that cannot be opened has no document, IsConstructed is false and an export
         /// writes nothing.
         /// </summary>
@@ -66,9 +67,12 @@ namespace Sydalin.DAM.Core.Models.Export
 
         public ICommonLayersManager GetLayersManager()
         {
-            if (Document == null && _imageModel != null)
+            if (_imageModel != null)
             {
-                Document = IOContainer.Instance.Resolve<DAMLoader>().LoadAsync(_imageModel).Result;
+                SydalinImageDocument document = IOContainer.Instance.Resolve<DAMStorage>().CurrentImageDocument;
+                Document = document != null && document.Guid == _imageModel.Guid
+                    ? document
+                    : IOContainer.Instance.Resolve<DAMLoader>().LoadAsync(_imageModel).Result;
                 _layersManager = Document?.LayersManager;
             }
 

@@ -117,7 +117,7 @@ internal class ActionUserModel
         // The batch is the export dialog for the gallery's selected images.
         var batchCommands = CommandMediatorContainer.Instance.GetMediator<IDAMCommandMediatorContainer>().BatchCommands;
         batchCommands.ShowBatch.ActionExecute = DisplayBatchDialog;
-        batchCommands.ShowBatch.FunctionCanExecute = () => _container.GalleryManager.CurrentSelectedModel != null;
+        batchCommands.ShowBatch.FunctionCanExecute = () => _container.GalleryManager.SelectedImages.Count > 0;
         batchCommands.CloseBatch.ActionExecute = CloseExportDialog;
     }
 

@@ -35,7 +35,7 @@ public class BatchExportModel : BatchProcessingBaseModel
         _container = container;
         _imageLoader = imageLoader;
         _pathsProvider = pathsProvider;
-        Images = new[] { container.GalleryManager.CurrentSelectedModel }.Where(image => image != null).ToList();
+        Images = container.GalleryManager.SelectedImages.ToList();
     }
 
     public IReadOnlyList<IDAMImageModel> Images { get; }
