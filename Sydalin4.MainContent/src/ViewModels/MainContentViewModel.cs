@@ -67,7 +67,9 @@ namespace Sydalin4.MainContent.ViewModels
             _navigationModel.CurrentViewChanged += view => CurrentView = view;
 
             _rightPanelNavigationModel = (RightPanelNavigationModel)IOContainer.Instance.Resolve<IRightPanelNavigationModel>();
-            _rightPanelNavigationModel.ViewFactory = page => CreateRightPanelView(page, container);
+            RightPanelViewModel developViewModel = CreateDevelopViewModel(container);
+            _rightPanelNavigationModel.ViewFactory = page => page == NavigationToViewRightPanelEnum.Develop
+                ? new RightPanelView(developViewModel) : NavigationFactory.Instance.GetRightPanelView(page);
             _rightPanelNavigationModel.CurrentViewChanged += view => CurrentRightPanelView = view;
             InitPanelsVisibility();
         }
@@ -163,19 +165,16 @@ namespace Sydalin4.MainContent.ViewModels
 
         /// <summary>
         /// The Develop page is this edition's right panel (033); the Library and Info pages come
-        /// from 016's factory.
+        /// from 016's factory. Its model is made at the start, as 016's factory makes its own: it
+        /// binds the layer, mask and panel commands of the menus and follows the images opened
+        /// before the page is first shown.
         /// </summary>
-        private static FrameworkElement CreateRightPanelView(NavigationToViewRightPanelEnum page, DAMContainer container)
+        private static RightPanelViewModel CreateDevelopViewModel(DAMContainer container)
         {
-            if (page != NavigationToViewRightPanelEnum.Develop)
-            {
-                return NavigationFactory.Instance.GetRightPanelView(page);
-            }
-
             var rightPanelViewModel = new RightPanelViewModel(container.RenderManager, IOContainer.Instance.Resolve<FiltersTabsFactory>(),
                 IOContainer.Instance.Resolve<IDAMSettings>(), container);
             rightPanelViewModel.Init();
-            return new RightPanelView(rightPanelViewModel);
+            return rightPanelViewModel;
         }
 
         /// <summary>
