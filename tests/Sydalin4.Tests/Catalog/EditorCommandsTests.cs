@@ -3,8 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Common.Core.DataModels;
 using Common.Core.Events.HistoryEvents;
 using Common.Core.Interfaces;
+using Common.Core.Interfaces.Filters;
 using Common.Core.Operations;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Enums.FlipRotate;
@@ -107,6 +109,30 @@ namespace Sydalin4.Tests.Catalog
                 Assert.Equal(RotationAngle.Rotate90, document.FlipRotateImageManager.FlipRotateInfo.Angle);
                 Assert.Equal((60, 80), (document.CurrentLayer.ImageMask.PixelWidth, document.CurrentLayer.ImageMask.PixelHeight));
                 Assert.Equal("Change orientation", document.HistoryService.CurrentHistoryStep.StepName);
+            }
+        }
+
+        /// <summary>
+        /// The Image menu's lens correction switches the develop filter's lens correction, which the
+        /// layer's develop parameters (the menu's check mark) follow, and its undo too.
+        /// </summary>
+        [Fact]
+        public async Task FixLensDistortionSwitchesTheDevelopFiltersLensCorrectionAndItsUndoSwitchesItBack()
+        {
+            using (Editor editor = await Editor.OpenAsync("Lens"))
+            {
+                SydalinImageDocument document = editor.Document;
+                new TopToolbarModel(editor.DamContainer);
+                IEffectDTO autoLensCorrection = document.CurrentLayer.FiltersGroup.FindFilter(FilterType.DEVELOP).SubFilters
+                    .SelectMany(x => x.Effects).Single(x => x.ParamName == DevelopParameters.AutoLensCorrectionOn);
+
+                editor.Commands.ImageCommands.FixLensDistortion.Execute(1);
+                Assert.Equal((1d, 1d), (autoLensCorrection.Value, document.CurrentLayer.DevelopParameters.FixLensDistortion));
+
+                Task<string> undone = NextStep();
+                editor.Commands.HistoryCommands.Undo.Execute();
+                await undone;
+                Assert.Equal(0, document.CurrentLayer.DevelopParameters.FixLensDistortion);
             }
         }
 

@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Common.Core.DataModels;
+using Common.Core.DataModels.Parameters;
+using Common.Core.Events.DocumentEvents;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Files.Helpers;
@@ -73,11 +75,11 @@ namespace Sydalin.DAM.MainContent.Mediators
             imageCommands.FlipVertical.FunctionCanExecute = CanFlip;
             imageCommands.FlipHorizontal.ActionExecute = () => FlipRotate((service, document) => service.FlipHorizontal(document));
             imageCommands.FlipHorizontal.FunctionCanExecute = CanFlip;
-            imageCommands.FixLensDistortion.ActionExecute = value => SetLensCorrection(DevelopParameters.AutoLensCorrectionOn, value);
+            imageCommands.FixLensDistortion.ActionExecute = value => SetLensCorrection(DevelopParameters.AutoLensCorrectionOn, DevelopParametersEnum.FixLensDistortion, value);
             imageCommands.FixLensDistortion.FunctionCanExecute = CanCorrectLens;
-            imageCommands.RemoveChromaticAberration.ActionExecute = value => SetLensCorrection(DevelopParameters.ChromaticAberrationOn, value);
+            imageCommands.RemoveChromaticAberration.ActionExecute = value => SetLensCorrection(DevelopParameters.ChromaticAberrationOn, DevelopParametersEnum.RemoveChromaticAberration, value);
             imageCommands.RemoveChromaticAberration.FunctionCanExecute = CanCorrectLens;
-            imageCommands.Defringe.ActionExecute = value => SetLensCorrection(DevelopParameters.DefringeOn, value);
+            imageCommands.Defringe.ActionExecute = value => SetLensCorrection(DevelopParameters.DefringeOn, DevelopParametersEnum.Defringe, value);
             imageCommands.Defringe.FunctionCanExecute = CanCorrectLens;
 
             damMediatorContainer.ContentCommands.ChangeZoomMode.ActionExecute = ChangeZoomMode;
@@ -160,10 +162,12 @@ namespace Sydalin.DAM.MainContent.Mediators
         }
 
         /// <summary>
-        /// The switch is an effect of the lens correction filter of the current layer (the base
-        /// layer's for the adjustment layer above it), which is added when missing.
+        /// The switch is an effect of the lens correction of the develop filter of the current
+        /// layer (the base layer's for the adjustment layer above it), which the layer's develop
+        /// parameters mirror: its history reads them back from there, the looks keep them and the
+        /// Image menu's check marks show them.
         /// </summary>
-        private void SetLensCorrection(string paramName, double value)
+        private void SetLensCorrection(string paramName, DevelopParametersEnum type, double value)
         {
             SydalinImageDocument document = _container.CurrentImageDocument;
             if (!CanCorrectLens())
@@ -171,13 +175,30 @@ namespace Sydalin.DAM.MainContent.Mediators
                 return;
             }
 
-            IFilterDTO filter = document.LayersService.GetOrCreateLensCorrectionFilter(document, document.CurrentLayer.ID, document.CancellationToken);
+            ILayer layer = document.CurrentLayer.LayerType == LayerTypeEnum.Image ? document.CurrentLayer : document.Layers[0];
+            IFilterDTO filter = layer.FiltersGroup.FindFilter(FilterType.DEVELOP);
             IEffectDTO effect = filter?.Effects.Concat(filter.SubFilters?.SelectMany(subFilter => subFilter.Effects) ?? Enumerable.Empty<IEffectDTO>())
                 .FirstOrDefault(x => x.ParamName == paramName);
-            if (effect != null)
+            if (effect == null)
             {
-                document.FiltersService.SetEffectParameter(document, filter.Name, filter.NameOriginal, effect, value);
+                return;
             }
+
+            document.FiltersService.SetEffectParameter(document, filter.Name, filter.NameOriginal, effect, value);
+            switch (type)
+            {
+                case DevelopParametersEnum.FixLensDistortion:
+                    layer.DevelopParameters.FixLensDistortion = value;
+                    break;
+                case DevelopParametersEnum.RemoveChromaticAberration:
+                    layer.DevelopParameters.RemoveChromaticAberration = value;
+                    break;
+                default:
+                    layer.DevelopParameters.Defringe = value;
+                    break;
+            }
+
+            EventContainer.EventInstance.EventAggregator.GetEvent<DevelopParametersChanged>().Publish(new DevelopParametersChangedParameters(value, type));
         }
 
         private bool CanCorrectLens()
