@@ -155,8 +155,9 @@ namespace Sydalin4.ViewModels
                 TopMenuViewModel.SetContentDisabled(!isLicensed);
 
                 MainContentViewModel.SetFirstActivatedView();
-                MainContentViewModel.CheckAppArgs();
                 PrepareContent(container, isLicensed);
+                // After the gallery is ready, so the file the program was started with is found in it.
+                MainContentViewModel.CheckAppArgs();
             }
         }
 

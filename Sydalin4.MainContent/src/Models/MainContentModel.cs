@@ -8,6 +8,7 @@ using Common.Core.Models.Export;
 using Common.Infrastructure.DataModels;
 using Common.Localizer.Helpers;
 using Common.Core.Interfaces;
+using Common.Infrastructure.Common.Extensions;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Logics;
@@ -26,6 +27,7 @@ using Sydalin.DAM.Core.Models.Nodes;
 using Sydalin.DAM.Core.Managers;
 using Sydalin.DAM.Core.Settings;
 using Sydalin.DAM.Infrastructure.Enums;
+using Sydalin.DAM.MainContent.Mediators;
 using Sydalin4.Core.Migration;
 using Unity;
 using static Common.Infrastructure.Events.UIEvents;
@@ -81,11 +83,12 @@ namespace Sydalin4.MainContent.Models
         }
 
         /// <summary>
-        /// The picture the program was started with (a path among the arguments) is selected and
-        /// opened in the single image view when the gallery shows it. A host's picture (plugin
-        /// mode) becomes the one image of the plugin mode's catalog and is selected.
+        /// The file the program was started with (the first path among the arguments) opens as
+        /// File > Open opens it: a document package in the editor, a picture catalogued with its
+        /// folder, selected and shown in the single image view. A host's picture (plugin mode)
+        /// becomes the one image of the plugin mode's catalog and is selected.
         /// </summary>
-        public bool OpenImageFromArgs(string[] args)
+        public bool OpenImageFromArgs(string[] args, DAMMediatorCommandManager commands)
         {
             string imagePath = args.Skip(1).FirstOrDefault(File.Exists);
             if (imagePath == null)
@@ -93,15 +96,13 @@ namespace Sydalin4.MainContent.Models
                 return false;
             }
 
-            if (PluginHelper.Instance.IsPluginMode)
+            if (!PluginHelper.Instance.IsPluginMode)
             {
-                _container.GalleryManager.SelectImage(IOContainer.Instance.Resolve<IDBManager>().AddImage(imagePath));
-            }
-            else if (!SelectImage(imagePath))
-            {
-                return false;
+                commands.OpenAsync(imagePath).DontAwait();
+                return true;
             }
 
+            _container.GalleryManager.SelectImage(IOContainer.Instance.Resolve<IDBManager>().AddImage(imagePath));
             NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
             return true;
         }

@@ -43,6 +43,7 @@ namespace Sydalin4.MainContent.ViewModels
         private object _currentRightPanelView;
         private bool _isRightPanelVisible = true;
         private bool _isPresetsPanelVisible;
+        private bool _isAppArgsChecked;
 
         public MainContentViewModel(IImageLoader loader, IPathsProvider pathsProvider, DAMContainer container)
         {
@@ -151,9 +152,17 @@ namespace Sydalin4.MainContent.ViewModels
             _rightPanelNavigationModel.SetFirstView();
         }
 
+        /// <summary>
+        /// The file the program was started with opens once, after the licence check: at the start
+        /// for an accepted licence, else when the licence screen is passed.
+        /// </summary>
         public void CheckAppArgs()
         {
-            _model.OpenImageFromArgs(Environment.GetCommandLineArgs());
+            if (!_isAppArgsChecked && !NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.Login))
+            {
+                _isAppArgsChecked = true;
+                _model.OpenImageFromArgs(Environment.GetCommandLineArgs(), _catalogContentModel.CommandManager);
+            }
         }
 
         public void LoadImageFromSettings()
@@ -248,6 +257,7 @@ namespace Sydalin4.MainContent.ViewModels
                 TopMenuViewModel.SetContentDisabled(false);
                 SetFirstActivatedView();
                 ShortcutsViewModel.InitShortcuts();
+                CheckAppArgs();
             }
         }
     }

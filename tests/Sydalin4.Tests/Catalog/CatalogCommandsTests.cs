@@ -136,6 +136,28 @@ namespace Sydalin4.Tests.Catalog
         }
 
         /// <summary>
+        /// The picture the program was started with, from outside the catalog, opens as File > Open
+        /// opens it: catalogued with its folder, selected and in the editor.
+        /// </summary>
+        [Fact]
+        public async Task ThePictureTheProgramWasStartedWithIsCataloguedSelectedAndOpened()
+        {
+            using (var catalog = await CommandsCatalog.OpenAsync("StartedWith"))
+            {
+                string picture = Path.Combine(catalog.Root, "Given", "pier.png");
+                Directory.CreateDirectory(Path.GetDirectoryName(picture));
+                CoreDocument.WriteImage(picture, 80, 60);
+                var catalogContent = new Sydalin.DAM.MainContent.Models.MainContentModel(catalog.Resolve<IImageLoader>(), catalog.Resolve<IPathsProvider>(), catalog.Container);
+
+                IImageDocument opened = await OpenedBy(() => Assert.True(catalog.Content.OpenImageFromArgs(new[] { "Sydalin4.exe", picture }, catalogContent.CommandManager)));
+                GalleryManager gallery = catalog.Container.GalleryManager;
+                Assert.Equal("pier.png", Assert.Single(gallery.Images).FileName);
+                Assert.Same(gallery.Images[0], gallery.CurrentSelectedModel);
+                Assert.Equal(picture, Path.GetFullPath(opened.ImagePath));
+            }
+        }
+
+        /// <summary>
         /// The document the editor opens after the action.
         /// </summary>
         private static Task<IImageDocument> OpenedBy(Action action)
@@ -166,6 +188,8 @@ namespace Sydalin4.Tests.Catalog
 
             public IDAMCommandMediatorContainer Commands { get; } = new DAMCommandMediatorContainer();
 
+            public MainContentModel Content { get; private set; }
+
             public static async Task<CommandsCatalog> OpenAsync(string name)
             {
                 var catalog = new CommandsCatalog(CatalogEditTests.RegisterCatalogEditing(), Path.Combine(TestEnvironment.AppDataFolder, name));
@@ -178,7 +202,7 @@ namespace Sydalin4.Tests.Catalog
 
                 CommandMediatorContainer.Instance.RegisterMediatorContainer(catalog.Commands);
                 await catalog.Container.InitManagersAsync(catalog.CreatePathCreator());
-                new MainContentModel(catalog.Resolve<IImageLoader>(), catalog.Resolve<IPathsProvider>(), catalog.Container, catalog.Resolve<IDAMStateSettings>());
+                catalog.Content = new MainContentModel(catalog.Resolve<IImageLoader>(), catalog.Resolve<IPathsProvider>(), catalog.Container, catalog.Resolve<IDAMStateSettings>());
                 await catalog.Container.NodeManager.InitNodesAsync();
                 catalog.Container.GalleryManager.RaiseReadyForImagesLoading();
 

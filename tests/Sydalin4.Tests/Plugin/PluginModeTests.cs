@@ -83,7 +83,7 @@ namespace Sydalin4.Tests.Plugin
                 container.Resolve<IDAMStateSettings>());
             damContainer.NodeManager.InitNodesAsync().Wait();
             Task<IImageDocument> opened = CatalogEditTests.NextDocument();
-            Assert.True(mainContent.OpenImageFromArgs(new[] { "Sydalin4.exe" }.Concat(args).ToArray()));
+            Assert.True(mainContent.OpenImageFromArgs(new[] { "Sydalin4.exe" }.Concat(args).ToArray(), null));
             damContainer.GalleryManager.RaiseReadyForImagesLoading();
             Assert.Equal(args[1], opened.Result.ImagePath);
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Common.Core.DataModels;
 using Common.Core.Interfaces;
@@ -99,6 +100,14 @@ namespace Sydalin.DAM.MainContent.Mediators
                 path = dialog.FileName;
             }
 
+            await OpenAsync(path);
+        }
+
+        /// <summary>
+        /// The file chosen, or the one the program was started with.
+        /// </summary>
+        public async Task OpenAsync(string path)
+        {
             if (!IOContainer.Instance.Resolve<ILoadManager<SydalinImageDocument>>().CheckLoadingFileDocument(path))
             {
                 await _openImagesModel.OpenImagesAsync(new[] { path });
