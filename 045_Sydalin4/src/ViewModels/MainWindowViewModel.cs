@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Common.App.ViewModels;
 using Common.Infrastructure.Logics;
+using static Common.Infrastructure.Events.LicenseEvents;
 using Common.Infrastructure.Logics.Special;
 using Common.Infrastructure.DataModels.Migration;
 using Common.Infrastructure.Enums;
@@ -180,6 +181,9 @@ namespace Sydalin4.ViewModels
             if (isLicensed)
             {
                 ShortcutsViewModel.InitShortcuts();
+                // The toolbar's buttons wait for the licence screen to be passed, which an accepted
+                // licence never shows.
+                EventContainer.EventInstance.EventAggregator.GetEvent<TrialChanged>().Publish();
             }
             // Cleared last and only on the gallery path. If an earlier step throws, or the
             // onboarding branch is taken, the flag stays true.

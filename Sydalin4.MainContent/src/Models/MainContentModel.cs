@@ -31,6 +31,7 @@ using Sydalin.DAM.MainContent.Mediators;
 using Sydalin4.Core.Migration;
 using Unity;
 using static Common.Infrastructure.Events.UIEvents;
+using static Common.Infrastructure.Events.LicenseEvents;
 
 namespace Sydalin4.MainContent.Models
 {
@@ -53,6 +54,8 @@ namespace Sydalin4.MainContent.Models
             _commands = CommandMediatorContainer.Instance.GetMediator<IDAMCommandMediatorContainer>();
             InitCommands();
             EventContainer.EventInstance.EventAggregator.GetEvent<DAMEvents.SelectedImageModelChanged>().Subscribe(OnSelectedImageModelChanged, ThreadOption.PublisherThread, true);
+            // The toolbar's Purchase opens the page where the full version is bought.
+            EventContainer.EventInstance.EventAggregator.GetEvent<ShowPurchase>().Subscribe(() => LicenseChecker.Instance.Buy(), ThreadOption.PublisherThread, true);
         }
 
         /// <summary>

@@ -7,11 +7,13 @@ using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Events.PanelsVisibility;
+using static Common.Infrastructure.Events.LicenseEvents;
 using Common.Infrastructure.Interfaces.Models;
 using Common.Infrastructure.Interfaces.ViewModels;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.Localizer.Helpers;
+using Common.Login.Views;
 using Common.MVVM;
 using Common.MVVM.DataModels;
 using Prism.Events;
@@ -93,9 +95,16 @@ namespace Sydalin4.MainContent.ViewModels
                 {
                     _currentView = value;
                     RaisePropertyChanged(nameof(CurrentView));
+                    RaisePropertyChanged(nameof(IsCommandsEnabled));
                 }
             }
         }
+
+        /// <summary>
+        /// False while the licence screen is shown: the menus and the toolbar reach nothing behind
+        /// it.
+        /// </summary>
+        public bool IsCommandsEnabled => !(CurrentView is TrialView);
 
         public object CurrentRightPanelView
         {
@@ -243,7 +252,9 @@ namespace Sydalin4.MainContent.ViewModels
         }
 
         /// <summary>
-        /// The licence screen passed: the onboarding for an empty catalog, else the first view.
+        /// The licence screen passed: the onboarding for an empty catalog, else the first view. A
+        /// trial that the licence checker did not accept leaves navigation locked, and the licence
+        /// screen stays with the menus and the shortcuts off.
         /// </summary>
         private void OnCheckActivationSuccess()
         {
@@ -253,9 +264,16 @@ namespace Sydalin4.MainContent.ViewModels
             }
             else
             {
-                TopMenuViewModel.SetContentDisabled(false);
                 SetFirstActivatedView();
+                if (NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.Login))
+                {
+                    return;
+                }
+
+                TopMenuViewModel.SetContentDisabled(false);
                 ShortcutsViewModel.InitShortcuts();
+                // The toolbar's buttons wait for the licence screen to be passed.
+                EventContainer.EventInstance.EventAggregator.GetEvent<TrialChanged>().Publish();
                 CheckAppArgs();
             }
         }
