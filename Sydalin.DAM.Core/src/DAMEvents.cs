@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Common.Core.Interfaces;
 using Prism.Events;
 using Sydalin.DAM.Core.DataModels;
@@ -17,6 +18,13 @@ namespace Sydalin.DAM.Core
         /// The gallery's selected image changed; the parameters hold null when none is selected.
         /// </summary>
         public class SelectedImageModelChanged : PubSubEvent<SelectedImageChangedParameters>
+        {
+        }
+
+        /// <summary>
+        /// The images the marks and the adjustments go to (GalleryManager.SelectedImages) changed.
+        /// </summary>
+        public class SelectedImagesChanged : PubSubEvent<IReadOnlyList<IDAMImageModel>>
         {
         }
 

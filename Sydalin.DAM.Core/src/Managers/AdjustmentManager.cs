@@ -28,12 +28,7 @@ namespace Sydalin.DAM.Core.Managers
 
         public void CopyAdjustment()
         {
-            IDAMImageModel image = _galleryManager.CurrentSelectedModel;
-            if (image != null)
-            {
-                IList<IDBImageStateData> states = _dbManager.GetImageStates(image, out long currentStateIndex);
-                _copiedStates = states.Take((int)currentStateIndex + 1).ToList();
-            }
+            _copiedStates = GetEdits(_galleryManager.CurrentSelectedModel) ?? _copiedStates;
         }
 
         /// <summary>
@@ -45,16 +40,31 @@ namespace Sydalin.DAM.Core.Managers
         }
 
         /// <summary>
-        /// The copied edits go to every selected image.
+        /// The edits of the image selected go to every other selected image.
         /// </summary>
         public void SyncAdjustment()
         {
-            SetStates(_galleryManager.SelectedImages, _copiedStates);
+            IDAMImageModel image = _galleryManager.CurrentSelectedModel;
+            SetStates(_galleryManager.SelectedImages.Where(selected => selected != image), GetEdits(image));
         }
 
         public void ResetAdjustment()
         {
             SetStates(_galleryManager.SelectedImages, new List<IDBImageStateData>());
+        }
+
+        /// <summary>
+        /// The image's history up to the state in use; null for no image.
+        /// </summary>
+        private IList<IDBImageStateData> GetEdits(IDAMImageModel image)
+        {
+            if (image == null)
+            {
+                return null;
+            }
+
+            IList<IDBImageStateData> states = _dbManager.GetImageStates(image, out long currentStateIndex);
+            return states.Take((int)currentStateIndex + 1).ToList();
         }
 
         private void SetStates(IEnumerable<IDAMImageModel> images, IList<IDBImageStateData> states)

@@ -53,6 +53,7 @@ namespace Sydalin.DAM.Core.Managers
         {
             CurrentSelectedModel = imageModel;
             SelectedImages = imageModel == null ? new IDAMImageModel[0] : new[] { imageModel };
+            _eventAggregator.GetEvent<DAMEvents.SelectedImagesChanged>().Publish(SelectedImages);
             _eventAggregator.GetEvent<DAMEvents.SelectedImageModelChanged>().Publish(new SelectedImageChangedParameters(imageModel));
         }
 
@@ -68,6 +69,7 @@ namespace Sydalin.DAM.Core.Managers
             }
 
             SelectedImages = Images;
+            _eventAggregator.GetEvent<DAMEvents.SelectedImagesChanged>().Publish(SelectedImages);
         }
 
         public void DeselectAll()

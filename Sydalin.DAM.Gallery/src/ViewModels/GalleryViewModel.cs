@@ -39,16 +39,24 @@ namespace Sydalin.DAM.Gallery.ViewModels
             Images = new ObservableCollection<GalleryItemViewModel>();
             AddImages(galleryManager.Images);
             _selectedImage = galleryManager.CurrentSelectedModel;
+            SelectedImagesCount = galleryManager.SelectedImages.Count;
 
             IEventAggregator eventAggregator = EventContainer.EventInstance.EventAggregator;
             eventAggregator.GetEvent<DAMEvents.GalleryImagesAdded>().Subscribe(OnGalleryImagesAdded, ThreadOption.UIThread, true);
             eventAggregator.GetEvent<DAMEvents.SelectedImageModelChanged>().Subscribe(OnSelectedImageModelChanged, ThreadOption.UIThread, true);
             eventAggregator.GetEvent<DAMEvents.GalleryItemHeightChanged>().Subscribe(OnGalleryItemHeightChanged, ThreadOption.UIThread, true);
+            eventAggregator.GetEvent<DAMEvents.SelectedImagesChanged>().Subscribe(OnSelectedImagesChanged, ThreadOption.PublisherThread, true);
         }
 
         public ObservableCollection<GalleryItemViewModel> Images { get; }
 
         public double ItemHeight => ItemHeights[(int)_settings.SelectedGalleryItemHeight];
+
+        /// <summary>
+        /// How many images the marks and the adjustments go to: the one selected, or every image
+        /// after Select All, while the list shows the one selected.
+        /// </summary>
+        public int SelectedImagesCount { get; private set; }
 
         /// <summary>
         /// Selecting an image here selects it in the gallery manager, which tells the program.
@@ -82,6 +90,12 @@ namespace Sydalin.DAM.Gallery.ViewModels
         private void OnGalleryItemHeightChanged(PreferredItemHeightEnum height)
         {
             RaisePropertyChanged(nameof(ItemHeight));
+        }
+
+        private void OnSelectedImagesChanged(IReadOnlyList<IDAMImageModel> images)
+        {
+            SelectedImagesCount = images.Count;
+            RaisePropertyChanged(nameof(SelectedImagesCount));
         }
 
         private void OnSelectedImageModelChanged(SelectedImageChangedParameters parameters)

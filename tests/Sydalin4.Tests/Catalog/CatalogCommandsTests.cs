@@ -15,6 +15,7 @@ using Prism.Events;
 using Sydalin.DAM.Core;
 using Sydalin.DAM.Core.Containers;
 using Sydalin.DAM.Core.EventArgs;
+using Sydalin.DAM.Core.Interfaces;
 using Sydalin.DAM.Core.Interfaces.Managers;
 using Sydalin.DAM.Core.Logics;
 using Sydalin.DAM.Core.Managers;
@@ -22,6 +23,7 @@ using Sydalin.DAM.Core.Mediators;
 using Sydalin.DAM.Core.Models;
 using Sydalin.DAM.Core.Settings;
 using Sydalin.DAM.Infrastructure.Enums;
+using Sydalin.DAM.Gallery.ViewModels;
 using Sydalin.DAM.Infrastructure.Interfaces;
 using Sydalin4.MainContent.Models;
 using Sydalin4.Tests.Core;
@@ -45,6 +47,7 @@ namespace Sydalin4.Tests.Catalog
                 GalleryManager gallery = catalog.Container.GalleryManager;
                 GalleryCommandManager moves = catalog.Commands.GalleryCommands;
                 AttributesCommandManager marks = catalog.Commands.AttributesCommands;
+                var view = new GalleryViewModel(gallery, catalog.Resolve<IPreviewManager>(), catalog.Resolve<IDAMSettings>());
 
                 moves.NavigateToNextImage.Execute();
                 Assert.Same(gallery.Images[0], gallery.CurrentSelectedModel);
@@ -59,7 +62,8 @@ namespace Sydalin4.Tests.Catalog
                 // Five stars stay five, no stars stay none.
                 marks.SetRating.Execute(5);
                 moves.SelectAll.Execute();
-                Assert.Equal(3, gallery.SelectedImages.Count);
+                // The gallery tells that the marks go to all three, not only to the one it shows.
+                Assert.Equal(3, view.SelectedImagesCount);
                 marks.IncreaseCommand.Execute();
                 marks.RejectOrSubtractCommand.Execute();
                 Assert.Equal(new[] { 1, 1, 5 }, gallery.Images.Select(image => image.Rating));
@@ -67,6 +71,7 @@ namespace Sydalin4.Tests.Catalog
                 marks.DecreaseCommand.Execute();
                 Assert.Equal(new[] { 0, 0, 3 }, gallery.Images.Select(image => image.Rating));
                 moves.DeselectAll.Execute();
+                Assert.Equal(0, view.SelectedImagesCount);
                 marks.IncreaseCommand.Execute();
                 Assert.Equal(new[] { 0, 0, 3 }, gallery.Images.Select(image => image.Rating));
 
@@ -91,8 +96,9 @@ namespace Sydalin4.Tests.Catalog
                 IImageDocument edited = await OpenedBy(commands.NavigateToFirstImage.Execute);
                 edited.LayersService.AddAdjustmentLayerAfterCurrent(edited, CancellationToken.None);
                 commands.CopyAdjustment.Execute();
+                // Sync gives the edits of the image shown to the other images selected.
                 commands.SelectAll.Execute();
-                await OpenedBy(commands.SyncAdjustment.Execute);
+                commands.SyncAdjustment.Execute();
                 foreach (IDAMImageModel image in gallery.Images)
                 {
                     Assert.Equal(2, dbManager.GetImageStates(image, out long currentStateIndex).Count);
@@ -105,6 +111,10 @@ namespace Sydalin4.Tests.Catalog
                 Assert.Single(reset.Layers);
                 Assert.Empty(dbManager.GetImageStates(gallery.Images[1], out _));
                 Assert.Equal(2, dbManager.GetImageStates(gallery.Images[2], out _).Count);
+
+                // Paste gives the edits copied back to the image shown.
+                IImageDocument pasted = await OpenedBy(commands.PasteAdjustment.Execute);
+                Assert.Equal(2, pasted.Layers.Count);
             }
         }
 
