@@ -225,7 +225,7 @@ namespace Sydalin4.MainContent.Models
         /// <summary>
         /// Opens the catalog at the path, a new one where there is none, as the current and the
         /// last catalog; the image open now is written to its own catalog first. A catalog that
-        /// cannot be opened throws here, before anything else changes.
+        /// cannot be opened throws here, after the catalog open before was closed.
         /// </summary>
         private void NewCatalog(string catalogPath)
         {
