@@ -72,15 +72,14 @@ namespace Sydalin.TopMenu.Models
         }
 
         /// <summary>
-        /// Reads the current document without a null check, so it relies on a document existing
-        /// whenever navigation has enabled history stepping.
+        /// False while no document is open (the gallery before an image is opened).
         /// </summary>
         public bool GetCanUndoInHistory()
         {
             if (!_canStepInHistory)
                 return false;
 
-            return _container.CurrentImageDocument.HistoryService.GetCanUndo();
+            return _container.CurrentImageDocument?.HistoryService.GetCanUndo() == true;
         }
 
         public async void RedoInHistory()
@@ -102,7 +101,7 @@ namespace Sydalin.TopMenu.Models
             if (!_canStepInHistory)
                 return false;
 
-            return _container.CurrentImageDocument.HistoryService.GetCanRedo();
+            return _container.CurrentImageDocument?.HistoryService.GetCanRedo() == true;
         }
 
         #endregion //Public Methods

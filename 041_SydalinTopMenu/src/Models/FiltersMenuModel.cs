@@ -121,15 +121,15 @@ namespace Sydalin.TopMenu.Models
         }
 
         /// <summary>
-        /// True only when the current layer has at least one filter that is not hidden; reads the
-        /// current document and layer without null checks.
+        /// True only when the current layer of the open document has at least one filter that is
+        /// not hidden.
         /// </summary>
         public bool GetCanCreatePreset()
         {
             if (_isCanExecuteFiltersCommand)
-                return _container.CurrentImageDocument.CurrentLayer.FiltersGroup.Filters
+                return _container.CurrentImageDocument?.CurrentLayer.FiltersGroup.Filters
                     .Where(x => !x.IsHidden)
-                    .Any();
+                    .Any() == true;
 
             return false;
         }
@@ -150,10 +150,10 @@ namespace Sydalin.TopMenu.Models
         public bool GetCanResetAll()
         {
             if (_isCanExecuteFiltersCommand)
-                return _container.CurrentImageDocument.CurrentLayer.FiltersGroup
+                return _container.CurrentImageDocument?.CurrentLayer.FiltersGroup
                     .Filters
                     .Where(x => !x.IsHidden)
-                    .Any();
+                    .Any() == true;
 
             return false;
         }

@@ -30,7 +30,7 @@ LrTasks.startAsyncTask(function()
 		local success, source = rendition:waitForRender()
 		if success then
 			local result = LrPathUtils.removeExtension(source) .. "_<spacelessAppName>-edit.tif"
-			local importFile = LrPathUtils.child(folder, "<GUID>.txt")
+			local importFile = LrPathUtils.removeExtension(source) .. "_<spacelessAppName>-import.txt"
 			LrTasks.execute('""<pluginPath>" lightroom "' .. source .. '" -MPResPath ' .. LrStringUtils.encodeBase64(result)
 				.. ' -MPImportResPath ' .. LrStringUtils.encodeBase64(importFile) .. '"')
 			local imported = LrFileUtils.exists(importFile) and LrFileUtils.readFile(importFile)

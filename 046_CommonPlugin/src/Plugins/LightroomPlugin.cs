@@ -94,9 +94,8 @@ namespace Common.Plugin.Plugins
       foreach (string file1 in Directory.GetFiles(_sourcePluginPath, "*.*", SearchOption.AllDirectories))
       {
         string file2 = file1.Replace(_sourcePluginPath, path1);
-        // ReplacePlaceholders writes a new GUID each time, so any template containing <GUID>
-        // always hashes differently from the installed file and CanUpdate stays true once that
-        // file is installed.
+        // ReplacePlaceholders writes a new GUID each time, so a template containing <GUID> would
+        // never hash as its installed file: the shipped scripts hold none.
         ReplacePlaceholders(file1, file2);
         string fileHash = EncodingHelper.GetFileHash(file2);
         stringList.Add(fileHash);

@@ -68,9 +68,17 @@ namespace Sydalin.DAM.Core.Managers
             foreach (string cachedFile in step.Resources.CachedFilesNames.Where(File.Exists))
             {
                 string keptFile = Path.Combine(resourcesFolder, Path.GetFileName(cachedFile));
-                if (!File.Exists(keptFile))
+                try
                 {
-                    File.Copy(cachedFile, keptFile);
+                    if (!File.Exists(keptFile))
+                    {
+                        File.Copy(cachedFile, keptFile);
+                    }
+                }
+                catch (IOException) when (File.Exists(keptFile))
+                {
+                    // Another caller (the UI thread's step change, the zoom processing's mask
+                    // caching) copied it in the meantime: that copy is kept.
                 }
             }
 

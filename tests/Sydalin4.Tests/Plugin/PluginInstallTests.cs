@@ -10,7 +10,7 @@ namespace Sydalin4.Tests.Plugin
         /// <summary>
         /// Lightroom's install copies the plug-in data shipped beside the program: the module with
         /// the names filled in, and the external-editor preset with the program's name before its
-        /// file name only.
+        /// file name only. Right after the install the plug-in is not reported as updatable.
         /// </summary>
         [Fact]
         public void LightroomGetsTheModuleAndThePresetWithTheNamesFilledIn()
@@ -22,9 +22,11 @@ namespace Sydalin4.Tests.Plugin
             Directory.CreateDirectory(presets);
             string configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
+            var plugin = new LightroomPlugin();
             try
             {
-                new LightroomPlugin().Install();
+                plugin.Install();
+                Assert.False(plugin.CanUpdate());
             }
             finally
             {

@@ -1,9 +1,13 @@
 using System;
 using System.Reflection;
+using System.Threading;
 using Common.Infrastructure.Enums;
+using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Logics.Special;
+using Sydalin.Core.Containers;
 using Sydalin.TopMenu.Models;
+using Unity;
 using Xunit;
 
 namespace Sydalin4.Tests.Shell
@@ -38,6 +42,35 @@ namespace Sydalin4.Tests.Shell
             {
                 instance.SetValue(null, sydalin4);
             }
+        }
+
+        /// <summary>
+        /// In the gallery with no image opened yet, the menu's checks, asked again on the
+        /// navigation, answer false instead of reading a document that is not there.
+        /// </summary>
+        [Fact]
+        public void EditAndFiltersChecksAreOffWithNoImageOpen()
+        {
+            var container = StartContainerTests.BuildStartContainer().Resolve<SydalinContainer>();
+            var edit = new EditMenuModel(container);
+            var filters = new FiltersMenuModel(container);
+            var navigation = EventContainer.EventInstance.EventAggregator.GetEvent<NavigationToModuleEvent>();
+            var testContext = SynchronizationContext.Current;
+            // The test's thread as the UI thread the menu's models are told on.
+            SynchronizationContext.SetSynchronizationContext(navigation.SynchronizationContext);
+            try
+            {
+                navigation.Publish(NavigationToViewEnum.Gallery);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(testContext);
+            }
+
+            Assert.False(edit.GetCanUndoInHistory());
+            Assert.False(edit.GetCanRedoInHistory());
+            Assert.False(filters.GetCanResetAll());
+            Assert.False(filters.GetCanCreatePreset());
         }
     }
 }
