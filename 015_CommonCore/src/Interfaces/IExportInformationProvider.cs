@@ -5,7 +5,8 @@ namespace Common.Core.Interfaces
 {
     /// <summary>
     /// What an export needs of an image: its document and managers (built on demand for an image
-    /// that is not open), its original file and size, and its orientation.
+    /// that is not open), its original file, its size as shown (turned and cropped), and its
+    /// orientation.
     /// </summary>
     public interface IExportInformationProvider : IDisposable
     {

@@ -88,6 +88,32 @@ namespace Sydalin4.Tests.Catalog
         }
 
         /// <summary>
+        /// The dialog offers the image as it is shown: the 80x60 image turned right is 60x80, and a
+        /// width chosen keeps that shape.
+        /// </summary>
+        [Fact]
+        public async Task TheDialogOffersTheSizeOfTheTurnedImage()
+        {
+            string photos = await OpenCatalogAsync("ExportTurned", "pier.png");
+            try
+            {
+                CommandMediatorContainer.Instance.GetMediator<IDAMCommandMediatorContainer>().ImageCommands.RotateRight.Execute();
+                ExportDialogViewModel dialog = OpenExportDialog(() => new SelectActionViewModel().ExportCommand.Execute());
+                Assert.Equal((60, 80), (dialog.Resize.Width, dialog.Resize.Height));
+                dialog.FileFormat = FileFormats.PNG;
+                dialog.ResizeType = ResizeTypes.ExplicitDimensions;
+                dialog.Resize.Width = 30;
+                dialog.FilePath = Path.Combine(photos, "pier-export.png");
+                await dialog.ExportAsync();
+                AssertImage(dialog.FilePath, ImageFormat.Png, new Size(30, 40));
+            }
+            finally
+            {
+                CloseCatalog();
+            }
+        }
+
+        /// <summary>
         /// The batch (File > Batch) exports the gallery's selected images into the folder chosen,
         /// each opened as the catalog opens it, with the dialog's settings; the image selected is
         /// open in the editor again at the end.

@@ -59,9 +59,9 @@ namespace Sydalin.DAM.Core.Models.Export
 
         public string ExportFileName => Path.GetFileName(_originalImagePath);
 
-        public int OriginalImageWidth => Document?.ImageStorage.ImageInfo.ImageSize.Width ?? 0;
+        public int OriginalImageWidth => Document?.ImageStorage.ImageInfo.CurrentImageSize.Width ?? 0;
 
-        public int OriginalImageHeight => Document?.ImageStorage.ImageInfo.ImageSize.Height ?? 0;
+        public int OriginalImageHeight => Document?.ImageStorage.ImageInfo.CurrentImageSize.Height ?? 0;
 
         public FlipRotateInfo FlipRotateInfo => Document?.FlipRotateImageManager.FlipRotateInfo;
 
