@@ -148,6 +148,9 @@ namespace Sydalin4.ViewModels
             {
                 // Pre-built gallery for Onboarding.
                 NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Onboarding);
+                // For an accepted licence the file given opens now; behind the licence screen, once
+                // it is passed.
+                MainContentViewModel.CheckAppArgs();
             }
             else
             {

@@ -11,6 +11,7 @@ using Common.Core.DataModels;
 using Common.Core.DataModels.History;
 using Common.Core.Events.DocumentEvents;
 using Common.Core.Events.HistoryEvents;
+using Common.Core.Helpers;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Interfaces.History;
@@ -250,22 +251,24 @@ namespace Sydalin.DAM.Core.Documents
                 throw new FileLoadException("The program stopped while it was opening the image.", imageModel.FilePath);
             }
 
-            IMiplImage image;
+            MiplImageLoadResult loadResult;
             _blackListManager.AddFilePath(imageModel.FilePath);
             try
             {
-                image = _imageLoader.LoadImage(imageModel.FilePath, Size.Empty, token, AppStorages.AppSettings.IsRawDevelopApplyInLoadImage);
+                loadResult = _imageLoader.OpenImage(imageModel.FilePath, Size.Empty, token, AppStorages.AppSettings.IsRawDevelopApplyInLoadImage);
             }
             finally
             {
                 _blackListManager.RemoveFilePath(imageModel.FilePath);
             }
 
-            if (image == null)
+            if (loadResult.LoadResult != MiplReaderErrorCode.IR_OK)
             {
-                throw new FileLoadException("The image file cannot be read.", imageModel.FilePath);
+                // The reader's error in the words the user is told.
+                throw new FileLoadException(ImageLoadResultParseHelper.ParseError(loadResult.LoadResult, imageModel.FileName), imageModel.FilePath);
             }
 
+            IMiplImage image = loadResult.Image;
             document.SetImage(image, imageModel.FilePath);
             ImageInfo imageInfo = _imageLoader.CreateImageInfo(image, imageModel.FilePath, token);
             bool isNewDocument = imageModel.CurrentState == null;

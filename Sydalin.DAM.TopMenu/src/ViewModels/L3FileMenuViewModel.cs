@@ -1,4 +1,8 @@
+using System.IO;
+using Common.CustomMessageBox;
+using Common.Infrastructure.Logics.Loggers;
 using Common.Localizer.Helpers;
+using Common.MVVM.DataModels;
 using Prism.Commands;
 using Sydalin.DAM.Core.Managers;
 
@@ -24,14 +28,23 @@ namespace Sydalin.DAM.TopMenu.ViewModels
         }
 
         /// <summary>
-        /// A cancelled dialog leaves the catalog as it is.
+        /// A cancelled dialog leaves the catalog as it is, and so does a folder whose catalog cannot
+        /// be opened, which the user is told of.
         /// </summary>
         private void NewCatalogCommandExecute()
         {
             string catalogPath = CatalogOperationsManager.CreateCatalogPathUsingFolderDialog("New Catalog".Translate(), string.Empty);
             if (!string.IsNullOrEmpty(catalogPath))
             {
-                DAMCommands.DamFilesCommands.NewCatalog.Execute(catalogPath);
+                try
+                {
+                    DAMCommands.DamFilesCommands.NewCatalog.Execute(catalogPath);
+                }
+                catch (InvalidDataException exception)
+                {
+                    Log.Warning(exception);
+                    CustomMessageBox.ShowDialog(new MessageBoxInfo("Can't change Catalog location".Translate(), "Catalog location didn't changed".Translate()));
+                }
             }
         }
     }

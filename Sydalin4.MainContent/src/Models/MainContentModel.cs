@@ -11,6 +11,8 @@ using Common.Core.Interfaces;
 using Common.Infrastructure.Common.Extensions;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
+using Common.Infrastructure.Enums.Migration;
+using Common.Infrastructure.Interfaces.Migration;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.Infrastructure.Mediators.Base;
@@ -88,8 +90,9 @@ namespace Sydalin4.MainContent.Models
         /// <summary>
         /// The file the program was started with (the first path among the arguments) opens as
         /// File > Open opens it: a document package in the editor, a picture catalogued with its
-        /// folder, selected and shown in the single image view. A host's picture (plugin mode)
-        /// becomes the one image of the plugin mode's catalog and is selected.
+        /// folder, selected and shown in the single image view; the onboarding shown ends first, as
+        /// its Add Folder ends it, so that the gallery lists the picture. A host's picture (plugin
+        /// mode) becomes the one image of the plugin mode's catalog and is selected.
         /// </summary>
         public bool OpenImageFromArgs(string[] args, DAMMediatorCommandManager commands)
         {
@@ -101,6 +104,11 @@ namespace Sydalin4.MainContent.Models
 
             if (!PluginHelper.Instance.IsPluginMode)
             {
+                if (NavigationManager.Instance.IsOnboardingMode())
+                {
+                    NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Gallery);
+                }
+
                 commands.OpenAsync(imagePath).DontAwait();
                 return true;
             }
@@ -225,10 +233,16 @@ namespace Sydalin4.MainContent.Models
         /// <summary>
         /// Opens the catalog at the path, a new one where there is none, as the current and the
         /// last catalog; the image open now is written to its own catalog first. A catalog that
-        /// cannot be opened throws here, after the catalog open before was closed.
+        /// cannot be opened throws here, before anything changes: the migration, as at the start,
+        /// tries it first.
         /// </summary>
         private void NewCatalog(string catalogPath)
         {
+            if (IOContainer.Instance.Resolve<IMigrator>().MigrateCatalogAsync(catalogPath).GetAwaiter().GetResult().Status == MigrationStatus.Error)
+            {
+                throw new InvalidDataException(string.Format("No catalog can be opened at {0}.", catalogPath));
+            }
+
             _container.GalleryManager.DeselectAll();
             // The path creator and the opening finish at once.
             _container.InitManagersAsync(new MigrationCatalogPathCreator(catalogPath)).GetAwaiter().GetResult();

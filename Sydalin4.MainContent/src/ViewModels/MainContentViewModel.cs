@@ -58,6 +58,9 @@ namespace Sydalin4.MainContent.ViewModels
             _catalogContentModel = new Sydalin.DAM.MainContent.Models.MainContentModel(loader, pathsProvider, container);
             _catalogContentModel.HistoryLoadFailed += args => container.UIDispatcher.InvokeAsync(() => AskRemoveEditsAndReload(args));
             _catalogContentModel.ImageProcessingOperationFailed += AskRemoveEditsAndReload;
+            // A picture that cannot be read: the user is told why, in the loader's words.
+            _catalogContentModel.ImageLoadFailed += args => container.UIDispatcher.InvokeAsync(
+                () => Common.CustomMessageBox.CustomMessageBox.ShowDialog(new MessageBoxInfo(args.Exception.Message, "Sydalin")));
             NavigationFactory.Instance.Initialize(container, _catalogContentModel.Loader, OnCheckActivationSuccess,
                 IOContainer.Instance.Resolve<IImageReaderWrapper>(), loader);
 
@@ -252,15 +255,18 @@ namespace Sydalin4.MainContent.ViewModels
         }
 
         /// <summary>
-        /// The licence screen passed: the onboarding for an empty catalog, else the first view. A
-        /// trial that the licence checker did not accept leaves navigation locked, and the licence
-        /// screen stays with the menus and the shortcuts off.
+        /// The licence screen passed: the onboarding for an empty catalog, else the first view; on
+        /// either the file the program was started with opens. A trial that the licence checker did
+        /// not accept leaves navigation locked, and the licence screen stays with the menus and the
+        /// shortcuts off.
         /// </summary>
         private void OnCheckActivationSuccess()
         {
             if (_model.IsOnboardingNeeded())
             {
                 NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Onboarding);
+                // The file given opens here too, which ends the onboarding.
+                CheckAppArgs();
             }
             else
             {

@@ -3,14 +3,18 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Common.Core.Helpers;
 using Common.Core.Interfaces;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.DataModels;
+using Common.Infrastructure.Enums;
+using Common.Infrastructure.Events.Navigation;
 using Common.Infrastructure.Interfaces.Dialogs;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.Infrastructure.Mediators.Abstract;
 using DBCoreWinWrapper;
+using MiplWrapper;
 using Prism.Events;
 using Sydalin.DAM.Core;
 using Sydalin.DAM.Core.Containers;
@@ -26,6 +30,7 @@ using Sydalin.DAM.Infrastructure.Enums;
 using Sydalin.DAM.Gallery.ViewModels;
 using Sydalin.DAM.Infrastructure.Interfaces;
 using Sydalin4.MainContent.Models;
+using Sydalin4.Onboarding.Models;
 using Sydalin4.Tests.Core;
 using Unity;
 using Xunit;
@@ -168,6 +173,94 @@ namespace Sydalin4.Tests.Catalog
         }
 
         /// <summary>
+        /// The picture given on a new, empty catalog opens once the licence screen is passed: the
+        /// onboarding shown ends, and the picture is catalogued with its folder, selected and shown.
+        /// </summary>
+        [Fact]
+        public async Task ThePictureGivenOnAnEmptyCatalogOpensOnceTheLicenceScreenIsPassed()
+        {
+            using (var catalog = await CommandsCatalog.OpenEmptyAsync("StartedWithOnEmpty"))
+            {
+                string picture = Path.Combine(catalog.Root, "Given", "pier.png");
+                Directory.CreateDirectory(Path.GetDirectoryName(picture));
+                CoreDocument.WriteImage(picture, 80, 60);
+                var catalogContent = new Sydalin.DAM.MainContent.Models.MainContentModel(catalog.Resolve<IImageLoader>(), catalog.Resolve<IPathsProvider>(), catalog.Container);
+                GalleryManager gallery = catalog.Container.GalleryManager;
+                // The onboarding's end lets the gallery load (OnboardingMainViewModel.OnNavigateFrom,
+                // whose view model takes WPF).
+                NavigationToModuleEvent navigation = EventContainer.EventInstance.EventAggregator.GetEvent<NavigationToModuleEvent>();
+                SubscriptionToken token = navigation.Subscribe(module =>
+                {
+                    if (module == NavigationToViewEnum.Gallery)
+                    {
+                        gallery.RaiseReadyForImagesLoading();
+                    }
+                }, true);
+                Assert.True(catalog.Content.IsOnboardingNeeded());
+                NavigationManager.Instance.UnLockByLicense();
+                try
+                {
+                    NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Onboarding);
+                    IImageDocument opened = await OpenedBy(() => Assert.True(catalog.Content.OpenImageFromArgs(new[] { "Sydalin4.exe", picture }, catalogContent.CommandManager)));
+                    Assert.Equal("pier.png", Assert.Single(gallery.Images).FileName);
+                    Assert.Same(gallery.Images[0], gallery.CurrentSelectedModel);
+                    Assert.Equal(picture, Path.GetFullPath(opened.ImagePath));
+                    // The onboarding ended on the gallery, as its Add Folder ends it.
+                    Assert.Equal(NavigationToViewEnum.Gallery, NavigationManager.Instance.GetPreviousModule());
+                    Assert.Equal(NavigationToViewEnum.Preview, NavigationManager.Instance.GetCurrentModule());
+                }
+                finally
+                {
+                    navigation.Unsubscribe(token);
+                    NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Preview);
+                    NavigationManager.Instance.LockByLicense();
+                }
+            }
+        }
+
+        /// <summary>
+        /// A picture that cannot be read (a text file named .jpg) reaches the main content with
+        /// the reader's message for the user.
+        /// </summary>
+        [Fact]
+        public async Task APictureThatCannotBeReadReachesTheMainContentWithTheUsersMessage()
+        {
+            using (var catalog = await CommandsCatalog.OpenAsync("Unreadable"))
+            {
+                string notAPicture = Path.Combine(catalog.Root, "Given", "notes.jpg");
+                Directory.CreateDirectory(Path.GetDirectoryName(notAPicture));
+                File.WriteAllText(notAPicture, "not a picture");
+                var catalogContent = new Sydalin.DAM.MainContent.Models.MainContentModel(catalog.Resolve<IImageLoader>(), catalog.Resolve<IPathsProvider>(), catalog.Container);
+                var failed = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+                catalogContent.ImageLoadFailed += args => failed.TrySetResult(args.Exception.Message);
+
+                Assert.True(catalog.Content.OpenImageFromArgs(new[] { "Sydalin4.exe", notAPicture }, catalogContent.CommandManager));
+                Assert.Same(failed.Task, await Task.WhenAny(failed.Task, Task.Delay(TimeSpan.FromSeconds(30))));
+                Assert.Equal(ImageLoadResultParseHelper.ParseError(MiplReaderErrorCode.IR_NOT_SUPPORTED_FORMAT, "notes.jpg"), await failed.Task);
+            }
+        }
+
+        /// <summary>
+        /// A switch to a location whose file is no catalog (the onboarding's change of location)
+        /// fails, and the catalog open before stays open and the last catalog.
+        /// </summary>
+        [Fact]
+        public async Task ACatalogThatCannotBeOpenedKeepsTheCatalogOpenAndTheLastCatalog()
+        {
+            using (var catalog = await CommandsCatalog.OpenAsync("FailedSwitch"))
+            {
+                string lastCatalogPath = SettingsProvider.DAMSettings.LastCatalogPath;
+                string notACatalog = Path.Combine(catalog.Root, "Elsewhere", "Sydalin Catalog.sydalin");
+                Directory.CreateDirectory(Path.GetDirectoryName(notACatalog));
+                File.WriteAllText(notACatalog, "not a catalog");
+
+                Assert.False(new OnboardingMainModel().TrySetNewCatalogPath(notACatalog));
+                Assert.Equal(lastCatalogPath, SettingsProvider.DAMSettings.LastCatalogPath);
+                Assert.Equal(3, catalog.Resolve<IDBManager>().GetImages().Count);
+            }
+        }
+
+        /// <summary>
         /// The document the editor opens after the action.
         /// </summary>
         private static Task<IImageDocument> OpenedBy(Action action)
@@ -200,9 +293,22 @@ namespace Sydalin4.Tests.Catalog
 
             public MainContentModel Content { get; private set; }
 
-            public static async Task<CommandsCatalog> OpenAsync(string name)
+            /// <summary>
+            /// A new catalog, open as the start opens it for the onboarding: the gallery waits.
+            /// </summary>
+            public static async Task<CommandsCatalog> OpenEmptyAsync(string name)
             {
                 var catalog = new CommandsCatalog(CatalogEditTests.RegisterCatalogEditing(), Path.Combine(TestEnvironment.AppDataFolder, name));
+                CommandMediatorContainer.Instance.RegisterMediatorContainer(catalog.Commands);
+                await catalog.Container.InitManagersAsync(catalog.CreatePathCreator());
+                catalog.Content = new MainContentModel(catalog.Resolve<IImageLoader>(), catalog.Resolve<IPathsProvider>(), catalog.Container, catalog.Resolve<IDAMStateSettings>());
+                await catalog.Container.NodeManager.InitNodesAsync();
+                return catalog;
+            }
+
+            public static async Task<CommandsCatalog> OpenAsync(string name)
+            {
+                CommandsCatalog catalog = await OpenEmptyAsync(name);
                 string photos = Path.Combine(catalog.Root, "Photos");
                 Directory.CreateDirectory(photos);
                 foreach (string photo in new[] { "a.png", "b.png", "c.png" })
@@ -210,10 +316,6 @@ namespace Sydalin4.Tests.Catalog
                     CoreDocument.WriteImage(Path.Combine(photos, photo), 80, 60);
                 }
 
-                CommandMediatorContainer.Instance.RegisterMediatorContainer(catalog.Commands);
-                await catalog.Container.InitManagersAsync(catalog.CreatePathCreator());
-                catalog.Content = new MainContentModel(catalog.Resolve<IImageLoader>(), catalog.Resolve<IPathsProvider>(), catalog.Container, catalog.Resolve<IDAMStateSettings>());
-                await catalog.Container.NodeManager.InitNodesAsync();
                 catalog.Container.GalleryManager.RaiseReadyForImagesLoading();
 
                 // Add Folder shows the progress while it catalogs the folder.
