@@ -382,8 +382,12 @@ namespace Common.Crop.ViewModels
             Infrastructure.Logics.NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
         }
 
+        /// <summary>
+        /// The frame goes back as Reset puts it, so leaving finds no change and cancels the crop.
+        /// </summary>
         private void CancelCropCommandExecute()
         {
+            ResetCropCommandExecute();
             Infrastructure.Logics.NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
         }
 

@@ -66,6 +66,33 @@ namespace Sydalin4.Tests.Tools
         }
 
         /// <summary>
+        /// Cancel after the frame was dragged puts the frame back as Reset does, so leaving the
+        /// tool cancels the crop and the photo keeps its size.
+        /// </summary>
+        [Fact]
+        public async Task CancelAfterADragLeavesTheSize()
+        {
+            var core = new CoreDocument();
+            SynchronizationContext.SetSynchronizationContext(EventContainer.EventInstance.EventAggregator.GetEvent<CropEvents.CropResetEvent>().SynchronizationContext);
+            CommandMediatorContainer.Instance.RegisterMediatorContainer<ICommonCommandMediatorContainer>(new ModesMediators());
+            var initial = new CropAdjustment { CropSize = new Size(80, 60), CropCenter = new Point(40, 30) };
+            // The frame as the crop view model reads it, dragged to 40 x 40; the frame's reset
+            // puts the whole photo back.
+            var frame = new CropAdjustment { CropSize = new Size(40, 40), CropCenter = new Point(20, 20) };
+            var model = new CropImageModel(core.Container.Resolve<IUIController>(), core.LayersManager)
+            {
+                GetActualCropAdjustment = () => frame,
+                GetInitialCropAdjustment = () => initial,
+                ResetCrop = () => frame = initial
+            };
+            model.NavigateTo(core.Document);
+
+            new CropToolbarViewModel().CancelCropCommand.Execute();
+            await model.CropImage();
+            Assert.Equal(new Size(80, 60), core.Document.ImageStorage.ImageInfo.CurrentImageSize);
+        }
+
+        /// <summary>
         /// The program's mediator container (DAMCommandMediatorContainer) holds WPF brushes Mono
         /// cannot load; the crop toolbar only uses the modes commands.
         /// </summary>
