@@ -1,9 +1,9 @@
 // Stand-in for the native image engine's mask brush on one layer (or filter) of a processor. It
 // paints the layer's mask: a stroke lays hard round dabs (paint towards white, erase towards
 // black, at the brush opacity), the gradients set each pixel from its place against the gradient,
-// clear, fill and invert change the whole mask. Points are in the pixels of the view the
-// processor rendered last, the radius a share of that view's shorter side; softness, density and
-// feather are taken and not applied.
+// clear, fill and invert change the whole mask. Points are on the whole image laid out at the
+// scale of the view the processor rendered last, the radius a share of the image's shorter side;
+// softness, density and feather are taken and not applied.
 using System;
 using System.Drawing;
 using Point = System.Windows.Point;
@@ -71,9 +71,9 @@ namespace MiplWrapper
 
             var roi = _processor.GetViewRegion(out var viewSize);
             double scale = (double)roi.Width / viewSize.Width;
-            double x = roi.X + point.X * scale;
-            double y = roi.Y + point.Y * scale;
-            double radius = Math.Max(0.5, _brushSetting.Radius * Math.Min(roi.Width, roi.Height));
+            double x = point.X * scale;
+            double y = point.Y * scale;
+            double radius = Math.Max(0.5, _brushSetting.Radius * Math.Min(mask.Size.Width, mask.Size.Height));
             var dab = Rectangle.Intersect(new Rectangle(Floor(x - radius), Floor(y - radius), Floor(2 * radius) + 2, Floor(2 * radius) + 2), new Rectangle(System.Drawing.Point.Empty, mask.Size));
             float target = _brushMode == BrushModeEnum.ERASER ? 0 : 1;
             for (int py = dab.Top; py < dab.Bottom; py++)

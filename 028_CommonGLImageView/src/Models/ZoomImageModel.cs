@@ -39,7 +39,9 @@ namespace Common.GLImageView.Models
 
         /// <summary>
         /// The view size is pushed first when the view has one, so the state sent after it is
-        /// laid out for this view.
+        /// laid out for this view. The view scales by the display's DPI, as the preview does: the
+        /// mode is set when no view set it (at the start, or after the transform's view, which
+        /// sets it off); a load after another tool's keeps the zoom.
         /// </summary>
         public void LoadModel()
         {
@@ -49,7 +51,11 @@ namespace Common.GLImageView.Models
             _spaceUpToken = _eventAggregator.GetEvent<SpaceKeyUpEvent>().Subscribe(OnSpacePressedChanged, ThreadOption.UIThread);
 
             var size = GetSizeView?.Invoke() ?? Size.Empty;
-            if (size.Width > 0 && size.Height > 0)
+            if (!_renderManager.ImageState.ImageStateInfo.IsUseDpiScale)
+            {
+                _renderManager.ImageState.LoadMode(size, true);
+            }
+            else if (size.Width > 0 && size.Height > 0)
             {
                 _renderManager.ImageState.ParentGridSizeChanged(size);
             }

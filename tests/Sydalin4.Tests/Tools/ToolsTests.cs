@@ -214,7 +214,9 @@ namespace Sydalin4.Tests.Tools
             bool isCompareVisible = imageState.ImageStateInfo.IsCompareVisibile;
             // The image alone in the view, as when compare is off.
             imageState.SetIsCompareVisible(false);
-            zoom.DpiChanged(1);
+            // As the editing view loads, with no preview shown before it.
+            zoom.LoadModel();
+            Assert.True(imageState.ImageStateInfo.IsUseDpiScale);
             zoom.SetParentGridSize(new Size(40, 30));
             try
             {
@@ -232,7 +234,62 @@ namespace Sydalin4.Tests.Tools
                 // The render manager is the program's one; later tests find it without a view.
                 move.ZoomModeChange(ZoomModeEnum.Fit);
                 zoom.SetParentGridSize(Size.Empty);
+                zoom.UnloadModel();
                 imageState.SetIsCompareVisible(isCompareVisible);
+            }
+        }
+
+        /// <summary>
+        /// At 100% and panned, a 10-pixel brush at the pointer over pixel (45, 40) (on the whole
+        /// image laid out at the view's scale, where the image view measures the pointer) paints
+        /// a dab of radius 5 around that pixel.
+        /// </summary>
+        [Fact]
+        public async Task BrushStrokeOnAZoomedPannedViewLandsUnderItsPoint()
+        {
+            SydalinImageDocument document = await OpenImageAsync();
+            var zoom = new Common.GLImageView.Models.ZoomImageModel(_damContainer.RenderManager);
+            var move = new Common.GLImageView.Models.MoveModel(_damContainer.RenderManager);
+            var part = new Common.GLImageView.Models.PartImageModel(_damContainer.RenderManager);
+            var rendered = new TaskCompletionSource<bool>();
+            part.ImageCurrentChanged = image => rendered.TrySetResult(true);
+            var brush = new BrushModel(_damContainer.RenderManager, document.LayersManager);
+            var toolbar = new ToolBarViewModel(brush, _damContainer.RenderManager);
+            var imageState = _damContainer.RenderManager.ImageState;
+            bool isCompareVisible = imageState.ImageStateInfo.IsCompareVisibile;
+            imageState.SetIsCompareVisible(false);
+            zoom.LoadModel();
+            part.LoadModel();
+            zoom.SetParentGridSize(new Size(40, 30));
+            try
+            {
+                move.ZoomModeChange(ZoomModeEnum.Zoom100);
+                move.MoveImage(new Vector(10, 5), new Point(20, 15));
+                // The drag ends as the image view ends it; the stroke comes once the part shown
+                // is rendered.
+                part.ImageStopChange();
+                await rendered.Task;
+                brush.NavigateTo(document);
+                toolbar.OnNavigateTo(document);
+                toolbar.SelectedOption.Size = 10;
+                brush.StartStroke();
+                brush.Stroke(new Point(45.5, 40.5));
+                brush.StopStroke();
+                toolbar.OnNavigateFrom();
+                brush.NavigateFrom();
+            }
+            finally
+            {
+                move.ZoomModeChange(ZoomModeEnum.Fit);
+                zoom.SetParentGridSize(Size.Empty);
+                zoom.UnloadModel();
+                part.UnloadModel();
+                imageState.SetIsCompareVisible(isCompareVisible);
+            }
+
+            foreach (Bitmap mask in await MasksAsync(document))
+            {
+                Assert.Equal(new[] { true, true, true, false, false }, new[] { 45, 41, 49, 52, 38 }.Select(x => mask.GetPixel(x, 40).R > 0));
             }
         }
 
