@@ -1,9 +1,9 @@
 // Stand-in for the native image engine's clone-and-stamp tool over a working image. A stroke
 // copies hard round dabs of the working image from the clone point's side (the stroke point moved
 // by the offset from the stamp point to the clone point) onto the stroke point; it keeps the area
-// a stroke covers and answers with views of the working image. Points are in the pixels of the
-// view last drawn, the radius a share of that view's shorter side. In erase mode a stroke puts
-// back the working image as it was made.
+// a stroke covers and answers with views of the working image. Points are on the whole image laid
+// out at the scale of the view last drawn, the radius a share of the image's shorter side. In
+// erase mode a stroke puts back the working image as it was made.
 using System;
 using System.Windows.Media.Imaging;
 using Rectangle = System.Drawing.Rectangle;
@@ -209,8 +209,8 @@ namespace MiplWrapper
         private Rectangle GetDab(Point point)
         {
             double scale = ViewScale;
-            int radius = (int)Math.Ceiling(_radius * Math.Min(_viewRegion.Width, _viewRegion.Height));
-            return new Rectangle((int)Math.Floor(_viewRegion.X + point.X * scale) - radius, (int)Math.Floor(_viewRegion.Y + point.Y * scale) - radius, 2 * radius + 1, 2 * radius + 1);
+            int radius = (int)Math.Ceiling(_radius * Math.Min(Image.Width, Image.Height));
+            return new Rectangle((int)Math.Floor(point.X * scale) - radius, (int)Math.Floor(point.Y * scale) - radius, 2 * radius + 1, 2 * radius + 1);
         }
 
         /// <summary>
