@@ -45,6 +45,8 @@ namespace Sydalin4.Tests
                 LocalOnlineUrls.EnsureInitialized();
                 // There is no display to read the DPI from; a window would report this one.
                 MonitorInfo.Dpi = MonitorInfo.DefaultDpi;
+                // The WPF application registers the pack scheme that the parts' resource addresses use.
+                _ = System.IO.Packaging.PackUriHelper.UriSchemePack;
             }
         }
 

@@ -68,9 +68,9 @@ namespace Sydalin4.RightPanel.Factories
                 new LayersTabButtonViewModel(layersTabViewModel),
                 new FiltersTabButtonViewModel(toolsTabViewModel),
                 new FiltersTabButtonViewModel(essentialsTab),
-                new FiltersTabButtonViewModel(CreateTabViewModel(FilterGroupType.RawFilters)),
-                new FiltersTabButtonViewModel(CreateTabViewModel(FilterGroupType.PhotoStyles)),
-                new FiltersTabButtonViewModel(CreateTabViewModel(FilterGroupType.Favorites)),
+                new FiltersTabButtonViewModel(CreateTabViewModel(FilterGroupType.Creative)),
+                new FiltersTabButtonViewModel(CreateTabViewModel(FilterGroupType.Portrait)),
+                new FiltersTabButtonViewModel(CreateTabViewModel(FilterGroupType.Pro)),
                 new ModifiedTabButtonViewModel(modifiedFiltersTabViewModel),
                 new HistoryTabButtonViewModel(historyStepsTabViewModel),
             };

@@ -17,11 +17,7 @@ namespace Sydalin4.RightPanel.Filters
         /// The indexer throws KeyNotFoundException for a group type not registered below. The same
         /// list instance is returned on every call, so callers that change it change the catalog.
         /// </summary>
-        /// <summary>
-        /// A tab the table names no filters for (RawFilters, PhotoStyles, Favorites) shows none.
-        /// </summary>
-        public List<FilterType> GetFilterIdentifiers(FilterGroupType groupType) =>
-            _filtersGroups.TryGetValue(groupType, out var identifiers) ? identifiers : new List<FilterType>();
+        public List<FilterType> GetFilterIdentifiers(FilterGroupType groupType) => _filtersGroups[groupType];
 
         /// <summary>
         /// Built once per provider instance, in the constructor.

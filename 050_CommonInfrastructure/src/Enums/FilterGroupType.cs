@@ -15,9 +15,6 @@ namespace Common.Infrastructure.Enums
         Overlays,
         More,
         Layers,
-        History,
-        RawFilters,
-        PhotoStyles,
-        Favorites
+        History
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
@@ -7,16 +8,33 @@ using Common.ExportDialog.Helpers;
 using Common.ExportDialog.ViewModels;
 using Common.Filters.Helpers;
 using Common.Infrastructure.Enums;
+using Common.Infrastructure.Mediators;
 using Common.OverwriteDialog.Enums;
+using Sydalin.DAM.Core.Mediators;
+using Sydalin4.RightPanel.Factories;
 using Sydalin4.RightPanel.Filters;
+using Sydalin4.RightPanel.ViewModels.Tabs;
 using Sydalin4.Tests.Core;
 using Unity;
 using Xunit;
 
 namespace Sydalin4.Tests.Filters
 {
-    public class FiltersRulesTests
+    public class FiltersRulesTests : IDisposable
     {
+        /// <summary>
+        /// The Develop page's tabs bind the start's command mediators and listen through weak
+        /// subscriptions; fresh mediators and a collection keep them from acting on later tests'
+        /// events.
+        /// </summary>
+        public void Dispose()
+        {
+            CommandMediatorContainer.Instance.RegisterMediatorContainer(new DAMCommandMediatorContainer());
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+        }
+
         /// <summary>
         /// The curve reaches its last knot also when that knot sits on the last sample but one,
         /// and a single knot gives a flat curve.
@@ -53,9 +71,10 @@ namespace Sydalin4.Tests.Filters
         }
 
         /// <summary>
-        /// Every tab of the panel makes its filters, each with its sliders, from the catalogue the
-        /// program ships (none for the raw, photo styles and favourites tabs), and the modified tab
-        /// finds the layer's legacy filters under its own key.
+        /// The Develop page's filter tabs, as the program's factory makes them (resolved from the
+        /// start's container, as the main content does): after Essentials come Creative, Portrait
+        /// and Pro; each tab makes its filters, each with its sliders, from the catalogue the
+        /// program ships; and the modified tab finds the layer's legacy filters under its own key.
         /// </summary>
         [Fact]
         public void EveryTabHasItsFiltersAndTheModifiedTabFindsTheLayersLegacyFilters()
@@ -63,16 +82,20 @@ namespace Sydalin4.Tests.Filters
             var core = new CoreDocument();
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
-            var provider = new FiltersIdentifiersProvider();
-            var tabsFactory = new FiltersDTOFactory(provider, core.Container.Resolve<IFiltersInfo>());
-            foreach (var tab in new[] { FilterGroupType.Canvas, FilterGroupType.Essentials, FilterGroupType.Creative, FilterGroupType.Portrait,
-                FilterGroupType.Pro, FilterGroupType.RawFilters, FilterGroupType.PhotoStyles, FilterGroupType.Favorites, FilterGroupType.Deprecated })
+            var start = Shell.StartContainerTests.BuildStartContainer();
+            start.Resolve<IFiltersInfo>().Load();
+            var tabs = start.Resolve<FiltersTabsFactory>().CrateTabButtons().Select(x => x.GetTab()).OfType<FiltersTabViewModel>().Select(x => x.Type).ToList();
+            Assert.Equal(new List<FilterGroupType> { FilterGroupType.Canvas, FilterGroupType.Essentials, FilterGroupType.Creative, FilterGroupType.Portrait,
+                FilterGroupType.Pro, FilterGroupType.Deprecated }, tabs);
+            var provider = start.Resolve<IFiltersIdentifiersProvider>();
+            var tabsFactory = start.Resolve<IFiltersDTOFactory>();
+            foreach (var tab in tabs)
             {
                 var filters = tabsFactory.CreateFilters(tab, document.CurrentLayer);
+                Assert.NotEmpty(filters);
                 Assert.Equal(provider.GetFilterIdentifiers(tab), filters.Select(x => x.FilterType));
                 Assert.All(filters, filter => Assert.NotEmpty(filter.Effects));
             }
-            Assert.Empty(provider.GetFilterIdentifiers(FilterGroupType.Favorites));
 
             document.FiltersService.AddFilter(document, FilterType.Exposure, "Exposure");
             document.FiltersService.AddFilter(document, FilterType.Vignette, "Vignette");
