@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
@@ -8,9 +7,10 @@ using Common.ExportDialog.Helpers;
 using Common.ExportDialog.ViewModels;
 using Common.Filters.Helpers;
 using Common.Infrastructure.Enums;
+using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.OverwriteDialog.Enums;
-using Sydalin.DAM.Core.Mediators;
+using Prism.Events;
 using Sydalin4.RightPanel.Factories;
 using Sydalin4.RightPanel.Filters;
 using Sydalin4.RightPanel.ViewModels.Tabs;
@@ -20,21 +20,8 @@ using Xunit;
 
 namespace Sydalin4.Tests.Filters
 {
-    public class FiltersRulesTests : IDisposable
+    public class FiltersRulesTests
     {
-        /// <summary>
-        /// The Develop page's tabs bind the start's command mediators and listen through weak
-        /// subscriptions; fresh mediators and a collection keep them from acting on later tests'
-        /// events.
-        /// </summary>
-        public void Dispose()
-        {
-            CommandMediatorContainer.Instance.RegisterMediatorContainer(new DAMCommandMediatorContainer());
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            GC.Collect();
-        }
-
         /// <summary>
         /// The curve reaches its last knot also when that knot sits on the last sample but one,
         /// and a single knot gives a flat curve.
@@ -82,9 +69,23 @@ namespace Sydalin4.Tests.Filters
             var core = new CoreDocument();
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
+            // The panel lives as long as the program: it listens on events and binds commands of
+            // its own here, so that it does not act on later tests' documents.
+            var events = EventContainer.EventInstance.EventAggregator;
+            var commands = CommandMediatorContainer.Instance.GetMediator<object>();
+            EventContainer.SetEventAggregator(new EventAggregator());
             var start = Shell.StartContainerTests.BuildStartContainer();
-            start.Resolve<IFiltersInfo>().Load();
-            var tabs = start.Resolve<FiltersTabsFactory>().CrateTabButtons().Select(x => x.GetTab()).OfType<FiltersTabViewModel>().Select(x => x.Type).ToList();
+            List<FilterGroupType> tabs;
+            try
+            {
+                start.Resolve<IFiltersInfo>().Load();
+                tabs = start.Resolve<FiltersTabsFactory>().CrateTabButtons().Select(x => x.GetTab()).OfType<FiltersTabViewModel>().Select(x => x.Type).ToList();
+            }
+            finally
+            {
+                EventContainer.SetEventAggregator(events);
+                CommandMediatorContainer.Instance.RegisterMediatorContainer(commands);
+            }
             Assert.Equal(new List<FilterGroupType> { FilterGroupType.Canvas, FilterGroupType.Essentials, FilterGroupType.Creative, FilterGroupType.Portrait,
                 FilterGroupType.Pro, FilterGroupType.Deprecated }, tabs);
             var provider = start.Resolve<IFiltersIdentifiersProvider>();
