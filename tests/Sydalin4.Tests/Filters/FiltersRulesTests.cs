@@ -7,8 +7,13 @@ using Common.ExportDialog.Helpers;
 using Common.ExportDialog.ViewModels;
 using Common.Filters.Helpers;
 using Common.Infrastructure.Enums;
+using Common.Infrastructure.Logics;
+using Common.Infrastructure.Mediators;
 using Common.OverwriteDialog.Enums;
+using Prism.Events;
+using Sydalin4.RightPanel.Factories;
 using Sydalin4.RightPanel.Filters;
+using Sydalin4.RightPanel.ViewModels.Tabs;
 using Sydalin4.Tests.Core;
 using Unity;
 using Xunit;
@@ -53,9 +58,10 @@ namespace Sydalin4.Tests.Filters
         }
 
         /// <summary>
-        /// Every tab of the panel makes its filters, each with its sliders, from the catalogue the
-        /// program ships (none for the raw, photo styles and favourites tabs), and the modified tab
-        /// finds the layer's legacy filters under its own key.
+        /// The Develop page's filter tabs, as the program's factory makes them (resolved from the
+        /// start's container, as the main content does): after Essentials come Creative, Portrait
+        /// and Pro; each tab makes its filters, each with its sliders, from the catalogue the
+        /// program ships; and the modified tab finds the layer's legacy filters under its own key.
         /// </summary>
         [Fact]
         public void EveryTabHasItsFiltersAndTheModifiedTabFindsTheLayersLegacyFilters()
@@ -63,16 +69,34 @@ namespace Sydalin4.Tests.Filters
             var core = new CoreDocument();
             FilterCatalog.AddFiltersService(core);
             var document = core.Document;
-            var provider = new FiltersIdentifiersProvider();
-            var tabsFactory = new FiltersDTOFactory(provider, core.Container.Resolve<IFiltersInfo>());
-            foreach (var tab in new[] { FilterGroupType.Canvas, FilterGroupType.Essentials, FilterGroupType.Creative, FilterGroupType.Portrait,
-                FilterGroupType.Pro, FilterGroupType.RawFilters, FilterGroupType.PhotoStyles, FilterGroupType.Favorites, FilterGroupType.Deprecated })
+            // The panel lives as long as the program: it listens on events and binds commands of
+            // its own here, so that it does not act on later tests' documents.
+            var events = EventContainer.EventInstance.EventAggregator;
+            var commands = CommandMediatorContainer.Instance.GetMediator<object>();
+            EventContainer.SetEventAggregator(new EventAggregator());
+            var start = Shell.StartContainerTests.BuildStartContainer();
+            List<FilterGroupType> tabs;
+            try
+            {
+                start.Resolve<IFiltersInfo>().Load();
+                tabs = start.Resolve<FiltersTabsFactory>().CrateTabButtons().Select(x => x.GetTab()).OfType<FiltersTabViewModel>().Select(x => x.Type).ToList();
+            }
+            finally
+            {
+                EventContainer.SetEventAggregator(events);
+                CommandMediatorContainer.Instance.RegisterMediatorContainer(commands);
+            }
+            Assert.Equal(new List<FilterGroupType> { FilterGroupType.Canvas, FilterGroupType.Essentials, FilterGroupType.Creative, FilterGroupType.Portrait,
+                FilterGroupType.Pro, FilterGroupType.Deprecated }, tabs);
+            var provider = start.Resolve<IFiltersIdentifiersProvider>();
+            var tabsFactory = start.Resolve<IFiltersDTOFactory>();
+            foreach (var tab in tabs)
             {
                 var filters = tabsFactory.CreateFilters(tab, document.CurrentLayer);
+                Assert.NotEmpty(filters);
                 Assert.Equal(provider.GetFilterIdentifiers(tab), filters.Select(x => x.FilterType));
                 Assert.All(filters, filter => Assert.NotEmpty(filter.Effects));
             }
-            Assert.Empty(provider.GetFilterIdentifiers(FilterGroupType.Favorites));
 
             document.FiltersService.AddFilter(document, FilterType.Exposure, "Exposure");
             document.FiltersService.AddFilter(document, FilterType.Vignette, "Vignette");
