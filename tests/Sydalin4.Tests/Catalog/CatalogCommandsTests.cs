@@ -159,10 +159,9 @@ namespace Sydalin4.Tests.Catalog
         {
             using (var catalog = await CommandsCatalog.OpenAsync("StartedWith"))
             {
-                string picture = Path.Combine(catalog.Root, "Given", "pier.png");
-                Directory.CreateDirectory(Path.GetDirectoryName(picture));
+                string picture = catalog.GivenFile("pier.png");
                 CoreDocument.WriteImage(picture, 80, 60);
-                var catalogContent = new Sydalin.DAM.MainContent.Models.MainContentModel(catalog.Resolve<IImageLoader>(), catalog.Resolve<IPathsProvider>(), catalog.Container);
+                var catalogContent = catalog.CreateCatalogContent();
 
                 IImageDocument opened = await OpenedBy(() => Assert.True(catalog.Content.OpenImageFromArgs(new[] { "Sydalin4.exe", picture }, catalogContent.CommandManager)));
                 GalleryManager gallery = catalog.Container.GalleryManager;
@@ -181,10 +180,9 @@ namespace Sydalin4.Tests.Catalog
         {
             using (var catalog = await CommandsCatalog.OpenEmptyAsync("StartedWithOnEmpty"))
             {
-                string picture = Path.Combine(catalog.Root, "Given", "pier.png");
-                Directory.CreateDirectory(Path.GetDirectoryName(picture));
+                string picture = catalog.GivenFile("pier.png");
                 CoreDocument.WriteImage(picture, 80, 60);
-                var catalogContent = new Sydalin.DAM.MainContent.Models.MainContentModel(catalog.Resolve<IImageLoader>(), catalog.Resolve<IPathsProvider>(), catalog.Container);
+                var catalogContent = catalog.CreateCatalogContent();
                 GalleryManager gallery = catalog.Container.GalleryManager;
                 // The onboarding's end lets the gallery load (OnboardingMainViewModel.OnNavigateFrom,
                 // whose view model takes WPF).
@@ -227,10 +225,9 @@ namespace Sydalin4.Tests.Catalog
         {
             using (var catalog = await CommandsCatalog.OpenAsync("Unreadable"))
             {
-                string notAPicture = Path.Combine(catalog.Root, "Given", "notes.jpg");
-                Directory.CreateDirectory(Path.GetDirectoryName(notAPicture));
+                string notAPicture = catalog.GivenFile("notes.jpg");
                 File.WriteAllText(notAPicture, "not a picture");
-                var catalogContent = new Sydalin.DAM.MainContent.Models.MainContentModel(catalog.Resolve<IImageLoader>(), catalog.Resolve<IPathsProvider>(), catalog.Container);
+                var catalogContent = catalog.CreateCatalogContent();
                 var failed = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
                 catalogContent.ImageLoadFailed += args => failed.TrySetResult(args.Exception.Message);
 
@@ -292,6 +289,24 @@ namespace Sydalin4.Tests.Catalog
             public IDAMCommandMediatorContainer Commands { get; } = new DAMCommandMediatorContainer();
 
             public MainContentModel Content { get; private set; }
+
+            /// <summary>
+            /// A path for a file given from outside the catalog, its folder made.
+            /// </summary>
+            public string GivenFile(string fileName)
+            {
+                string path = Path.Combine(Root, "Given", fileName);
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                return path;
+            }
+
+            /// <summary>
+            /// 016's catalog content model, as the main content makes it.
+            /// </summary>
+            public Sydalin.DAM.MainContent.Models.MainContentModel CreateCatalogContent()
+            {
+                return new Sydalin.DAM.MainContent.Models.MainContentModel(Resolve<IImageLoader>(), Resolve<IPathsProvider>(), Container);
+            }
 
             /// <summary>
             /// A new catalog, open as the start opens it for the onboarding: the gallery waits.
