@@ -39,7 +39,7 @@ namespace Common.Crop.Models
         public Action<bool> CropAngleIsChanging;
         public Action<bool> CropIsGoldenRatioChanging;
         public Action<bool> CropAngleManipulationChanged;
-        public Action ResetCrop;
+        public Action<CropAdjustment> ResetCrop;
         public Func<CropAdjustment> GetActualCropAdjustment;
         public Func<CropAdjustment> GetInitialCropAdjustment;
         public Func<MediaImaging.BitmapSource, MediaImaging.BitmapSource> GetCropImage;
@@ -190,9 +190,13 @@ namespace Common.Crop.Models
             }
         }
 
-        private void CropReset()
+        /// <summary>
+        /// Cancel hands on the initial adjustment for the frame to go back to; Reset hands on
+        /// none, and the frame takes its largest size.
+        /// </summary>
+        private void CropReset(bool isCancel)
         {
-            RaiseResetCrop();
+            RaiseResetCrop(isCancel ? GetInitialCropAdjustment?.Invoke() : null);
         }
 
         private void OnCropModeChangingEvent(CropMode cropMode)
@@ -235,14 +239,14 @@ namespace Common.Crop.Models
             CropIsGoldenRatioChanging?.Invoke(isGoldenRatio);
         }
 
-        private void RaiseResetCrop()
+        private void RaiseResetCrop(CropAdjustment cropAdjustment)
         {
-            ResetCrop?.Invoke();
+            ResetCrop?.Invoke(cropAdjustment);
         }
 
-        private void OnCropResetEvent(bool obj)
+        private void OnCropResetEvent(bool isCancel)
         {
-            CropReset();
+            CropReset(isCancel);
         }
 
         /// <summary>

@@ -38,10 +38,12 @@ namespace Common.Crop.Models
             Init();
         }
 
-        public void CropReset()
+        /// <summary>
+        /// Reset asks for the largest frame; Cancel (true) for the frame the tool opened with.
+        /// </summary>
+        public void CropReset(bool isCancel = false)
         {
-            // Reset always publishes false; this class never sends true.
-            _eventAggregator.GetEvent<CropResetEvent>().Publish(false);
+            _eventAggregator.GetEvent<CropResetEvent>().Publish(isCancel);
         }
 
         public void CropModeChanging(CropMode cropMode)

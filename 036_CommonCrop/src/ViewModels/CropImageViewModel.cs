@@ -711,9 +711,22 @@ namespace Common.Crop.ViewModels
             _initialCropAdjustment = GetActualCropAdjustment();
         }
 
-        private void ResetCrop()
+        /// <summary>
+        /// With no adjustment the frame takes its largest size; otherwise it stands where the
+        /// adjustment puts it, on the image as it is shown.
+        /// </summary>
+        private void ResetCrop(CropAdjustment cropAdjustment)
         {
-            CropInstance.ResetImageData();
+            if (cropAdjustment == null)
+            {
+                CropInstance.ResetImageData();
+                return;
+            }
+
+            var imageDocument = _model.GetImageDocument();
+            var orientation = imageDocument.ImageStorage.FlipRotateInfo?.GetImageOrientation() ?? ImageOrientationEnum.ORIENT_TOPLEFT;
+            CropInstance.SetImageData(MiplFlipRotateHelper.GetFlipRotateSize(imageDocument.ImageStorage.ImageInfo.ImageSize, orientation),
+                cropAdjustment.CropSize, cropAdjustment.CropAngle, cropAdjustment.CropCenter);
         }
 
         private Size GetImagePixelSize(BitmapSource image)

@@ -383,11 +383,12 @@ namespace Common.Crop.ViewModels
         }
 
         /// <summary>
-        /// The frame goes back as Reset puts it, so leaving finds no change and cancels the crop.
+        /// The frame goes back to the one the tool opened with, so leaving finds no change and
+        /// cancels the crop.
         /// </summary>
         private void CancelCropCommandExecute()
         {
-            ResetCropCommandExecute();
+            _model.CropReset(true);
             Infrastructure.Logics.NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Move);
         }
 

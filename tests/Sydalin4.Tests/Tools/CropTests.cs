@@ -66,30 +66,38 @@ namespace Sydalin4.Tests.Tools
         }
 
         /// <summary>
-        /// Cancel after the frame was dragged puts the frame back as Reset does, so leaving the
-        /// tool cancels the crop and the photo keeps its size.
+        /// On a photo cropped before, the tool opens with the frame on the crop; Cancel after a
+        /// drag puts that frame back, so leaving the tool cancels and the photo keeps its crop.
         /// </summary>
         [Fact]
-        public async Task CancelAfterADragLeavesTheSize()
+        public async Task CancelOnAPhotoCroppedBeforeKeepsTheCrop()
         {
             var core = new CoreDocument();
             SynchronizationContext.SetSynchronizationContext(EventContainer.EventInstance.EventAggregator.GetEvent<CropEvents.CropResetEvent>().SynchronizationContext);
             CommandMediatorContainer.Instance.RegisterMediatorContainer<ICommonCommandMediatorContainer>(new ModesMediators());
-            var initial = new CropAdjustment { CropSize = new Size(80, 60), CropCenter = new Point(40, 30) };
-            // The frame as the crop view model reads it, dragged to 40 x 40; the frame's reset
-            // puts the whole photo back.
-            var frame = new CropAdjustment { CropSize = new Size(40, 40), CropCenter = new Point(20, 20) };
+            var cropped = new CropAdjustment { CropSize = new Size(40, 30), CropCenter = new Point(30, 25), CropLocation = new Point(10, 10) };
+            var whole = new CropAdjustment { CropSize = new Size(80, 60), CropCenter = new Point(40, 30) };
+            // The frame as the crop view model reads it; the frame's own reset gives the whole
+            // photo, as CropControl gives its largest frame.
+            CropAdjustment frame = cropped;
+            CropAdjustment initial = null;
             var model = new CropImageModel(core.Container.Resolve<IUIController>(), core.LayersManager)
             {
                 GetActualCropAdjustment = () => frame,
                 GetInitialCropAdjustment = () => initial,
-                ResetCrop = () => frame = initial
+                ResetCrop = adjustment => frame = adjustment ?? whole
             };
             model.NavigateTo(core.Document);
+            await model.CropImage();
+            Assert.Equal(new Size(40, 30), core.Document.ImageStorage.ImageInfo.CurrentImageSize);
 
+            // Opened again: the frame stands on the crop, then is dragged.
+            initial = cropped;
+            frame = new CropAdjustment { CropSize = new Size(20, 20), CropCenter = new Point(20, 20), CropLocation = new Point(10, 10) };
             new CropToolbarViewModel().CancelCropCommand.Execute();
             await model.CropImage();
-            Assert.Equal(new Size(80, 60), core.Document.ImageStorage.ImageInfo.CurrentImageSize);
+            Assert.Equal(new Size(40, 30), core.Document.ImageStorage.ImageInfo.CurrentImageSize);
+            Assert.Equal(cropped.CropSize, core.Document.ImageStorage.CropAdjustment.CropSize);
         }
 
         /// <summary>
