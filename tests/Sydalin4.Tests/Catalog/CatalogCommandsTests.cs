@@ -186,12 +186,19 @@ namespace Sydalin4.Tests.Catalog
                 GalleryManager gallery = catalog.Container.GalleryManager;
                 // The onboarding's end lets the gallery load (OnboardingMainViewModel.OnNavigateFrom,
                 // whose view model takes WPF).
+                // The picture is shown once the main content navigates to Preview, after the
+                // selection that starts the document's creation on another thread.
+                var previewShown = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
                 NavigationToModuleEvent navigation = EventContainer.EventInstance.EventAggregator.GetEvent<NavigationToModuleEvent>();
                 SubscriptionToken token = navigation.Subscribe(module =>
                 {
                     if (module == NavigationToViewEnum.Gallery)
                     {
                         gallery.RaiseReadyForImagesLoading();
+                    }
+                    else if (module == NavigationToViewEnum.Preview)
+                    {
+                        previewShown.TrySetResult(true);
                     }
                 }, true);
                 Assert.True(catalog.Content.IsOnboardingNeeded());
@@ -203,6 +210,7 @@ namespace Sydalin4.Tests.Catalog
                     Assert.Equal("pier.png", Assert.Single(gallery.Images).FileName);
                     Assert.Same(gallery.Images[0], gallery.CurrentSelectedModel);
                     Assert.Equal(picture, Path.GetFullPath(opened.ImagePath));
+                    Assert.Same(previewShown.Task, await Task.WhenAny(previewShown.Task, Task.Delay(TimeSpan.FromSeconds(30))));
                     // The onboarding ended on the gallery, as its Add Folder ends it.
                     Assert.Equal(NavigationToViewEnum.Gallery, NavigationManager.Instance.GetPreviousModule());
                     Assert.Equal(NavigationToViewEnum.Preview, NavigationManager.Instance.GetCurrentModule());

@@ -101,8 +101,9 @@ namespace Sydalin4.Tests.Catalog
 
                 editor.Commands.MaskCommands.FillMask.Execute();
                 Assert.EndsWith("Mask Filled", document.HistoryService.CurrentHistoryStep.StepName);
-                // The mask's preview, read back from the processing the mask commands act on first.
-                await Until(() => document.CurrentLayer.ImageMask != null);
+                // The mask's preview, read back from the processing the mask commands act on first:
+                // each preview the fill queued on the zoom queue is set once the queue gets here.
+                await document.ProcessingManager.EnqueueOperationZoomAsync(new PauseOperation<bool>(_ => true));
                 Assert.Equal((80, 60), (document.CurrentLayer.ImageMask.PixelWidth, document.CurrentLayer.ImageMask.PixelHeight));
 
                 editor.Commands.ImageCommands.RotateRight.Execute();
@@ -197,16 +198,6 @@ namespace Sydalin4.Tests.Catalog
             {
                 stepChanged.Unsubscribe(token);
             }
-        }
-
-        private static async Task Until(Func<bool> isDone)
-        {
-            for (int i = 0; i < 3000 && !isDone(); i++)
-            {
-                await Task.Delay(10);
-            }
-
-            Assert.True(isDone());
         }
 
         private sealed class Editor : IDisposable
