@@ -184,11 +184,11 @@ namespace Sydalin4.Tests.Catalog
                 CoreDocument.WriteImage(picture, 80, 60);
                 var catalogContent = catalog.CreateCatalogContent();
                 GalleryManager gallery = catalog.Container.GalleryManager;
-                // The onboarding's end lets the gallery load (OnboardingMainViewModel.OnNavigateFrom,
-                // whose view model takes WPF).
                 // The picture is shown once the main content navigates to Preview, after the
                 // selection that starts the document's creation on another thread.
                 var previewShown = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+                // The onboarding's end lets the gallery load (OnboardingMainViewModel.OnNavigateFrom,
+                // whose view model takes WPF).
                 NavigationToModuleEvent navigation = EventContainer.EventInstance.EventAggregator.GetEvent<NavigationToModuleEvent>();
                 SubscriptionToken token = navigation.Subscribe(module =>
                 {
