@@ -713,7 +713,9 @@ namespace Common.Crop.ViewModels
 
         /// <summary>
         /// With no adjustment the frame takes its largest size; otherwise it stands where the
-        /// adjustment puts it, on the image as it is shown.
+        /// adjustment puts it, on the image as it is shown, and is taken as the initial adjustment
+        /// again: the frame rounds its figures anew, so a fractional frame may come back a pixel
+        /// off, and leaving must still find no change.
         /// </summary>
         private void ResetCrop(CropAdjustment cropAdjustment)
         {
@@ -727,6 +729,7 @@ namespace Common.Crop.ViewModels
             var orientation = imageDocument.ImageStorage.FlipRotateInfo?.GetImageOrientation() ?? ImageOrientationEnum.ORIENT_TOPLEFT;
             CropInstance.SetImageData(MiplFlipRotateHelper.GetFlipRotateSize(imageDocument.ImageStorage.ImageInfo.ImageSize, orientation),
                 cropAdjustment.CropSize, cropAdjustment.CropAngle, cropAdjustment.CropCenter);
+            _initialCropAdjustment = GetActualCropAdjustment();
         }
 
         private Size GetImagePixelSize(BitmapSource image)
