@@ -105,8 +105,8 @@ namespace Common.PlaceCenter.Behaviors
 
         void SetPlaceCenterCursor()
         {
-            // With no Source the element keeps whatever cursor it already has.
-            if (CursorImage.Source != null)
+            // With no image or no Source the element keeps whatever cursor it already has.
+            if (CursorImage?.Source != null)
             {
                 var halfWidth = CursorImage.Width / 2;
                 var halfHeight = CursorImage.Height / 2;
