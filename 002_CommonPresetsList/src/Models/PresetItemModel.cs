@@ -90,7 +90,7 @@ namespace Common.PresetsList.Models {
                 var document = _updateDTO?.Document;
                 // A new render is started only if the last delivered preview came from a different
                 // synchronization object, which avoids rendering twice for the same one.
-                var isUpdateDocument = !ReferenceEquals(_previewSynchronization, _updateDTO.PreviewSynchronization);
+                var isUpdateDocument = !ReferenceEquals(_previewSynchronization, previewSynchronization);
                 if (document != null && isUpdateDocument) {
                     _updateDTO.PreviewUpdated -= OnPreviewUpdated;
 
