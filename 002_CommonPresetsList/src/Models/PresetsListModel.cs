@@ -169,7 +169,7 @@ namespace Common.PresetsList.Models
             if (idGroup != _idGroupSelected)
             {
                 presetModels = _presetsService.GetGroupPreset(idGroup).Select(dto => CreatePresetItemModel(dto)).ToList();
-                ForceUpdatePreviewPresets(presetModels);
+                ForceUpdatePreviewPresets(presetModels, idGroup);
                 _idGroupSelected = idGroup;
             }
 
@@ -431,12 +431,15 @@ namespace Common.PresetsList.Models
                     PreviewImageDocument document = _presetsManager.CreatePreviewDocument(_cacheManager, previewImageModel.PreviewMiplImage,
                         previewImageModel.PreviewCancellationToken);
 
-                    previewImageModel.SetPreviewImageDocument(document);
-                    // From here on, the preview document becomes the model's current document.
-                    // Preset selection and previews then act on it until a new document arrives.
-                    _document = document;
+                    System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        previewImageModel.SetPreviewImageDocument(document);
+                        // From here on, the preview document becomes the model's current document.
+                        // Preset selection and previews then act on it until a new document arrives.
+                        _document = document;
 
-                    DocumentLoaded?.Invoke(document);
+                        DocumentLoaded?.Invoke(document);
+                    });
                 }
                 catch (OperationCanceledException _)
                 {
@@ -456,8 +459,11 @@ namespace Common.PresetsList.Models
                 return;
             }
 
-            SetPreviewWithoutPreset(previewImageModel);
-            RestartPreviewTimer(previewImageModel, previewImageModel.PreviewGenerateDelayMilliseconds, UpdatePreviewPresetsForImagePreview);
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
+            {
+                SetPreviewWithoutPreset(previewImageModel);
+                RestartPreviewTimer(previewImageModel, previewImageModel.PreviewGenerateDelayMilliseconds, UpdatePreviewPresetsForImagePreview);
+            });
         }
 
         private void SetPreviewWithoutPreset(PreviewImageModel previewImageModel)
