@@ -132,6 +132,7 @@ public class PresetsListViewModel : ObservableItem
       {
         _selectedIndex = value;
         RaisePropertyChanged(nameof(SelectedIndex));
+        OnSelectedPresetChanged();
       }
     }
   }
