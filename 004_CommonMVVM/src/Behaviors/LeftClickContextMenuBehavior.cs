@@ -90,6 +90,9 @@ namespace Common.MVVM.Behaviors
         {
             _isContextMenuOpen = false;
 
+            if (AssociatedObject != null)
+                AssociatedObject.IsChecked = false;
+
             if (sender is ContextMenu contextMenu)
                 contextMenu.Closed -= ContextMenu_Closed;
         }
