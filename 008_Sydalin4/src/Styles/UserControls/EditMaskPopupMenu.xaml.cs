@@ -274,6 +274,7 @@ namespace Sydalin4.Styles.UserControls
             {
                 UncheckedButton();
             }
+            _changeBrushButtonCheckedByNavigation = false;
         }
 
         private void CheckSelected(ILayout layout)
