@@ -513,6 +513,10 @@ namespace Common.Transform.Controls
                 GridScaleX = -1;
                 gridTransform.ScaleAtPrepend(GridScaleX, GridScaleY, GridSize.Width / 2.0, GridSize.Height / 2.0);
             }
+            else
+            {
+                GridScaleX = 1;
+            }
 
             // The frame rotates and flips around its own centre, which moves its top-left corner.
             // Subtracting that shift lets the drawn corner sit where the matrix puts the image
@@ -804,8 +808,8 @@ namespace Common.Transform.Controls
         private Matrix CalculateTransform()
         {
             Point P1 = new Point(0, 0);
-            Point P2 = new Point(ForegroundImage.Width * _previewScaleX, 0);
-            Point P3 = new Point(0, ForegroundImage.Height * _previewScaleY);
+            Point P2 = new Point(ForegroundImage.PixelWidth * _previewScaleX, 0);
+            Point P3 = new Point(0, ForegroundImage.PixelHeight * _previewScaleY);
 
             var P1Moved = LeftTopCorner.TranslatePoint(new Point(0, 0), OriginalCanvas);
             var P2Moved = RightTopCorner.TranslatePoint(new Point(0, 0), OriginalCanvas);
