@@ -137,7 +137,7 @@ namespace Common.Transform.Models
 
         private void RaisePartImageSizeChanged()
         {
-            if (_imageDocument == null)
+            if (_imageDocument?.ImageStorage == null)
             {
                 return;
             }
