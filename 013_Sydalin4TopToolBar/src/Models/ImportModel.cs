@@ -44,9 +44,11 @@ namespace Sydalin4.TopToolBar.Models
             // Reads the module from NavigationManager instead of the event argument.
             var model = NavigationManager.Instance.GetCurrentModule();
 
-            // Only the menu flag is turned back on here; once cleared, the three action flags stay
-            // false after leaving these screens.
+            // All flags are turned back on here, then cleared again for the screens below.
             this.IsMenuEnabled = true;
+            this.IsImportImagesEnabled = true;
+            this.IsOpenImagesEnabled = true;
+            this.IsAddReferencedFolderEnabled = true;
             if (model == NavigationToViewEnum.Preview || 
                 model == NavigationToViewEnum.OrganizeSingleImage || 
                 model == NavigationToViewEnum.MonitorSingleImage||
