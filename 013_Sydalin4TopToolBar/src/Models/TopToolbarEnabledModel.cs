@@ -83,6 +83,7 @@ namespace Sydalin4.TopToolBar.Models
         private bool _isRightPanelVisible;
         private bool _isImageAttributesPanelVisible;
         private bool _isRightPanelModuleChangeEnabled;
+        private bool _isRightPanelModuleChangeAllowedByModule;
         private bool _isLibraryPanelChangeEnabled;
         private bool _isEnabledShare;
         private bool _isCropButtonVisible;
@@ -406,6 +407,7 @@ namespace Sydalin4.TopToolBar.Models
                 _isEnabledQuickCompare = false;
                 _isCatalogNavigationEnabled = false;
                 _isRightPanelModuleChangeEnabled = false;
+                _isRightPanelModuleChangeAllowedByModule = false;
                 _isLibraryPanelChangeEnabled = false;
                 _isPanelsViewButtonVisible = false;
                 _isPresetsPanelButtonVisible = false;
@@ -582,6 +584,7 @@ namespace Sydalin4.TopToolBar.Models
                         _isEnabledShare = false;
                         break;
                 }
+                _isRightPanelModuleChangeAllowedByModule = _isRightPanelModuleChangeEnabled;
                 // Order matters: every flag must be final before the can-execute and visibility
                 // notifications run, because handlers read the getters above rather than event
                 // arguments.
@@ -746,7 +749,7 @@ namespace Sydalin4.TopToolBar.Models
             // The Develop and right-panel module buttons need at least one image in the gallery;
             // null arguments or an empty list disable them. LibraryButtonEnabledChanged is
             // re-raised with its unchanged flag.
-            _isRightPanelModuleChangeEnabled = args != null && args.ChildImages.Any();
+            _isRightPanelModuleChangeEnabled = _isRightPanelModuleChangeAllowedByModule && args != null && args.ChildImages.Any();
             RaiseRightPanelModeButtonsEnabledChanged();
         }
 

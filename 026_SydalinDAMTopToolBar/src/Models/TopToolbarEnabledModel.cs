@@ -54,6 +54,7 @@ namespace Sydalin.DAM.TopToolBar.Models
         private bool _isImageAttributesPanelVisible;
 
         private bool _isRightPanelModuleChangeEnabled;
+        private bool _isRightPanelModuleChangeAllowedByModule;
         private bool _isLibraryPanelChangeEnabled;
 
         private bool _isEnabledShare;
@@ -659,6 +660,7 @@ namespace Sydalin.DAM.TopToolBar.Models
                     _isEnabledShare = false;
                     break;
             }
+            _isRightPanelModuleChangeAllowedByModule = _isRightPanelModuleChangeEnabled;
 
             // Crop listeners run before the broad refresh below, so they see the new
             // _isEnabledCrop before any other toolbar event arrives.
@@ -846,11 +848,11 @@ namespace Sydalin.DAM.TopToolBar.Models
 
         /// <summary>
         /// Empty or null image lists disable the right panel mode buttons. Any added child image
-        /// enables them, and this also overrides the per-module value.
+        /// enables them where the module allows it.
         /// </summary>
         private void OnGalleryImagesAdded(ImagesUpdatedArgs args)
         {
-            _isRightPanelModuleChangeEnabled = args?.ChildImages?.Any() ?? false;
+            _isRightPanelModuleChangeEnabled = _isRightPanelModuleChangeAllowedByModule && (args?.ChildImages?.Any() ?? false);
             RaiseRightPanelModeButtonsEnabledChanged();
         }
 
