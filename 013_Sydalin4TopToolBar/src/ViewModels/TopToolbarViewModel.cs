@@ -324,7 +324,7 @@ namespace Sydalin4.TopToolBar.ViewModels {
 
         #region Commands
 
-        public DelegateCommand<bool?> PresetsCommand => _presetsCommand ?? (_presetsCommand = new DelegateCommand<bool?>(_topToolbarEnableModel.PresetsPanelVisibilityChange));
+        public DelegateCommand<bool?> PresetsCommand => _presetsCommand ?? (_presetsCommand = new DelegateCommand<bool?>(_topToolbarEnableModel.PresetsPanelVisibilityChange, _ => PresetsCommandCanExecute()));
 
         public DelegateCommand LibraryCommand => _libraryCommand ?? (_libraryCommand = new DelegateCommand(LibraryCommandExecute));
 
