@@ -146,6 +146,7 @@ namespace Common.Filters.Behaviors
             // Makes the element a drop target, and routes its item's Drop event to the list's
             // behavior.
             element.AllowDrop = true;
+            parent.Drop -= Parent_Drop;
             parent.Drop += Parent_Drop;
         }
 
@@ -265,6 +266,7 @@ namespace Common.Filters.Behaviors
 
                 // Blocks until the drop ends, and the cleanup below runs only after that.
                 DragDrop.DoDragDrop(listBoxItem, dragData, DragDropEffects.Move);
+                _drag = false;
 
                 parent.PreviewDragOver -= ListDragOver;
                 parent.Drop -= EndDrop;
