@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Data;
@@ -573,11 +574,12 @@ namespace Common.Filters.UserControls
 
         /// <summary>
         /// When the text parses, the model's value is taken from ValueModel after the command or
-        /// property update, so the command can change the value; TryParse uses the current culture.
+        /// property update, so the command can change the value; TryParse uses the invariant culture
+        /// and reads a comma (FormatValue shows one in a comma culture) as the decimal point.
         /// </summary>
         private bool ParseUiValueToModel(string valueStr, out double newValue)
         {
-            bool result = double.TryParse(valueStr, out newValue);
+            bool result = double.TryParse(valueStr.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out newValue);
             if (result)
             {
                 if (SetValueModelCommand != null)
