@@ -105,8 +105,8 @@ namespace Common.Core.Containers.Models
 				return;
 			}
 
-			// Matches on the cache path only, not on the key path used by the lookup.
-			var item = _data.FirstOrDefault(x => x.FilterID == idFilter && x.CacheFileName == pathToFile);
+			// Matches on either the cache path or the key path, like the lookup.
+			var item = _data.FirstOrDefault(x => x.FilterID == idFilter && (x.CacheFileName == pathToFile || x.KeyFileName == pathToFile));
 			if (item != null)
 			{
 				_data.Remove(item);
