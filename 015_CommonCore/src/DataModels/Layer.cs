@@ -238,6 +238,7 @@ namespace Common.Core.DataModels
             Layer copy = (Layer)this.Copy(copyId);
             copy.CacheNameImageFile = pathToSource;
             copy.ImageSource = source;
+            copy._imagePreview = null;
             return copy;
         }
 
