@@ -54,6 +54,7 @@ namespace Common.Core.DataModels
 
         public new void Insert(int index, T newElement)
         {
+            int originalCount = this.Count;
             if (Contains(newElement))
             {
                 this.Remove(newElement);
@@ -62,6 +63,11 @@ namespace Common.Core.DataModels
             if (this.Count == maxCapacity)
             {
                 this.RemoveAt(Count - 1);
+            }
+
+            if (index == originalCount)
+            {
+                index = this.Count;
             }
 
             base.Insert(index, newElement);
