@@ -91,9 +91,9 @@ namespace Common.Core.Helpers
             if (positionOfMillisecondDot < 0)
                 return dateTimeString;
 
-            // Removes the dot and the next two characters, so exactly two fraction digits are
-            // expected; fewer than two characters after the dot throws.
-            dateTimeString = dateTimeString.Remove(positionOfMillisecondDot, 3);
+            // Removes the dot and up to the next two characters, so two fraction digits are
+            // expected; fewer characters after the dot are removed as far as the string goes.
+            dateTimeString = dateTimeString.Remove(positionOfMillisecondDot, Math.Min(3, dateTimeString.Length - positionOfMillisecondDot));
 
             return dateTimeString;
         }
