@@ -81,7 +81,10 @@ namespace Common.Core.Helpers
                             string temppath = Path.Combine(destDirName, subdir.Name);
                             // Nested calls use the default, so deeper levels always move their
                             // subfolders whatever moveSubDirectories says.
-                            MoveDirectoryBetweenVolumes(subdir.FullName, temppath);
+                            if (!MoveDirectoryBetweenVolumes(subdir.FullName, temppath))
+                            {
+                                return false;
+                            }
                         }
                     }
                     // Set before the delete below, so a failing delete is logged but does not
