@@ -29,9 +29,8 @@ namespace Common.Core.Helpers.FileOperation
                     fFlags = FileOperationFlags.FOF_ALLOWUNDO | flags
                 };
 
-                FileOperations.SHFileOperation(ref fileop);
-                // True only means the call did not throw. The shell's return code is not checked.
-                return true;
+                // True only when the shell reports success (return code zero).
+                return FileOperations.SHFileOperation(ref fileop) == 0;
             }
             catch (Exception ex)
             {
