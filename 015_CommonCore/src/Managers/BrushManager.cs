@@ -117,7 +117,7 @@ namespace Common.Core.Managers
                 // StartBrushOperation. That way the copied processor already has the brush
                 // started.
                 var operation = new PauseOperation<bool>(CopyProcessorAndRender);
-                _processingManager.EnqueueOperationZoomAsync(operation);
+                Enqueue(operation);
                 _isNeedCloneProcessing = false;
             }
         }
