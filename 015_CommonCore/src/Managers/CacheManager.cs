@@ -247,14 +247,16 @@ namespace Common.Core.Managers
 
         public bool SaveDocumentFile(string fileName, string singleHistoryGuid = "")
         {
+            var tempFileName = fileName + ".tmp";
             try
             {
-                // Deleted first because PackingDocument uses FileMode.Create. Any failure is
-                // logged and turned into false, which can leave the old file removed.
+                // Packed to a temporary file first, so the old file is replaced only after packing
+                // succeeds. Any failure is logged and turned into false.
+                PackingDocument(tempFileName, singleHistoryGuid);
+
                 if (File.Exists(fileName))
                     File.Delete(fileName);
-
-                PackingDocument(fileName, singleHistoryGuid);
+                File.Move(tempFileName, fileName);
             }
             catch (Exception ex)
             {
