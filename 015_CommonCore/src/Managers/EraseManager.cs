@@ -261,8 +261,8 @@ namespace Common.Core.Managers
                 // Removal is queued for every ID in the list, including pairs from earlier erases,
                 // and the list is not trimmed, so it keeps growing by two IDs per erase until
                 // freed.
-                RemoveMaskOperation removeMaskOperation = new RemoveMaskOperation(_eraseLayersList[i]);
-                tasks[i] = _processingManager.EnqueueOperationEraseAsync(removeMaskOperation);
+                RemoveLayerOperation removeLayerOp = new RemoveLayerOperation(_eraseLayersList[i]);
+                tasks[i] = _processingManager.EnqueueOperationEraseAsync(removeLayerOp);
             }
             await Task.WhenAll(tasks);
 
