@@ -111,6 +111,7 @@ namespace Common.Core.Models.Document
 			catch (Exception exception)
 			{
 				Log.Warning(exception);
+				result = resultFactory.CreateResult(false, DocumentErrorsEnum.ParsingError, exception.Message, default(T));
 			}
 
 			return result;
@@ -159,6 +160,7 @@ namespace Common.Core.Models.Document
 			catch (Exception exception)
 			{
 				Log.Warning(exception);
+				result = resultFactory.CreateResult(false, DocumentErrorsEnum.ParsingError, exception.Message, default(T));
 			}
 
 			return result;
