@@ -51,5 +51,17 @@ namespace Sydalin4.Tests.Core
             Assert.Throws<ArgumentOutOfRangeException>(() => (ImageLoadState)4);
             Assert.Throws<ArgumentOutOfRangeException>(() => (ImageLoadState)(-1));
         }
+
+        [Fact]
+        public void TextureReferenceNotInTheCacheIsKeptByValidation()
+        {
+            var core = new CoreDocument();
+            var state = Path.Combine(core.Folder, "state.plist");
+            File.WriteAllText(state, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<plist version=\"1.0\"><dict><key>Texture</key><dict><key>OptionalData</key><string>grain.png</string></dict></dict></plist>");
+
+            DocumentStatesValidator.ValidateStates(core.Document.CacheManager, state);
+
+            Assert.Contains("grain.png", File.ReadAllText(state));
+        }
     }
 }

@@ -113,9 +113,12 @@ namespace Common.Core.Models.Document
                                         if (textureKeyValuePair.Key == "OptionalData")
                                         {
                                             historyResourceName = FindHistoryResourceNameByPath(textureKeyValuePair, cacheManager);
-                                            // This is assigned even when the lookup returns empty,
-                                            // which clears the OptionalData value.
-                                            textureStringNode.Value = historyResourceName;
+                                            // This is assigned only when the lookup returns a name,
+                                            // so an unresolved OptionalData value is kept.
+                                            if (!string.IsNullOrEmpty(historyResourceName))
+                                            {
+                                                textureStringNode.Value = historyResourceName;
+                                            }
                                             break;
                                         }
                                     }
