@@ -214,7 +214,7 @@ namespace Common.Core.Models.Filters
 			// but 10 limits used for compatibility with the Plugin monitor.
 			int coefDiscreteValues = 10;
 			// Example with multiplier 1: model value 2 is sent as 20 and 20 comes back as 2.
-			effect.ConverterToMipl = (effectDTO) => (float)(effectDTO.Value * multiplier * coefDiscreteValues);
+			effect.ConverterToMipl = (effectDTO) => (float)(effectDTO.Value / multiplier * coefDiscreteValues);
 			effect.ConverterToModel = (miplValue, effectDTO) => miplValue * multiplier / coefDiscreteValues;
 
 			// Converting the Xmp/Mipl value to the Model.
@@ -328,8 +328,12 @@ namespace Common.Core.Models.Filters
 			{
 				// Exponential curve: model 0 gives defaultVal, 100 gives maxValue and -100 gives
 				// minValue. Example with 2000/6500/25000: model 100 gives 25000. Equal distances
-				// on both sides divide by zero, and the catch does not cover that because floating
-				// point does not throw.
+				// on both sides use the straight-line limit of the curve.
+				if (maxValue + minValue - 2 * defaultVal == 0)
+				{
+					return (maxValue - defaultVal) * modelValue / 100d + defaultVal;
+				}
+
 				return (maxValue - defaultVal) * (defaultVal - minValue) / (maxValue + minValue - 2 * defaultVal) * (Math.Pow((maxValue - defaultVal) / (defaultVal - minValue), modelValue / 100d) - 1) + defaultVal;
 			}
 			catch

@@ -20,6 +20,12 @@ namespace Common.Core.Models.Filters
 		/// </summary>
 		public static double ConverterNonLinearForRawToModel(float miplValue, double defaultVal, double minValue, double maxValue)
 		{
+			// Equal distances on both sides: inverse of the straight-line limit of the curve.
+			if (maxValue + minValue - 2 * defaultVal == 0)
+			{
+				return 100 * (miplValue - defaultVal) / (maxValue - defaultVal);
+			}
+
 			return 100 * Math.Log((miplValue - defaultVal) * (maxValue + minValue - 2 * defaultVal) / ((maxValue - defaultVal) * (defaultVal - minValue)) + 1) / Math.Log((maxValue - defaultVal) / (defaultVal - minValue));
 		}
 
