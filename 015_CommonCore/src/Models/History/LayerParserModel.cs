@@ -178,11 +178,15 @@ namespace Common.Core.Models.History
             // not parse leaves mask null, so an existing mask is then cleared below.
             if (Guid.TryParse(Path.GetFileNameWithoutExtension(maskNode), out var maskState))
             {
-                // The mask is reloaded only when the state differs. When it matches, mask stays
-                // null and the SetMask call below is given null.
+                // The mask is reloaded only when the state differs. When it matches, the current
+                // mask is kept and nothing more is done.
                 if (!layer.MaskState.Equals(maskState))
                 {
                     mask = document.CacheManager.GetMaskFromResources(maskState, cancellationToken);
+                }
+                else
+                {
+                    return;
                 }
 
                 ((Layer)layer).SetMaskStateFromHistory(maskState);
