@@ -49,8 +49,17 @@ namespace Common.Core.Models.HistoryStep
             _filtersIds = document.CurrentLayer.FiltersGroup.Filters.Select(x => x.ID).ToList();
             SetDocumentToLoadingState(document, canSetDocumentLoading);
 
-            var result = await _stepExt.SetHistoryStep(document, deserializeSpecific, renderManager, layersManager, rootNode,
-                cancellationToken);
+            IDeserializeHistoryStepResult result;
+            try
+            {
+                result = await _stepExt.SetHistoryStep(document, deserializeSpecific, renderManager, layersManager, rootNode,
+                    cancellationToken);
+            }
+            catch
+            {
+                RestoreDocumentState(document, canSetDocumentLoading);
+                throw;
+            }
             await SetDocumentToNormalState(document, result.CurrentLayerPosition, result.OrientationCanged, canSetDocumentLoading, cancellationToken);
             return result;
         }
@@ -63,7 +72,16 @@ namespace Common.Core.Models.HistoryStep
             _filtersIds = document.CurrentLayer.FiltersGroup.Filters.Select(x => x.ID).ToList();
             SetDocumentToLoadingState(document, canSetDocumentLoading);
 
-            var result = await _stepExt.SetHistoryStep(document, deserializeSpecific, renderManager, layersManager, pathToStep, cancellationToken, true);
+            IDeserializeHistoryStepResult result;
+            try
+            {
+                result = await _stepExt.SetHistoryStep(document, deserializeSpecific, renderManager, layersManager, pathToStep, cancellationToken, true);
+            }
+            catch
+            {
+                RestoreDocumentState(document, canSetDocumentLoading);
+                throw;
+            }
             await SetDocumentToNormalState(document, result.CurrentLayerPosition, result.OrientationCanged, canSetDocumentLoading, cancellationToken);
             
             return result;
@@ -81,10 +99,13 @@ namespace Common.Core.Models.HistoryStep
         private async Task SetDocumentToNormalState<T>(T document, int currentLayerPos, bool orientationChanged, bool canSetDocumentLoading, CancellationToken cancellationToken)
             where T : IImageDocument
         {
-            // On cancellation the document stays in its loading or history-change state and render
-            // operations stay stopped.
+            // On cancellation the document leaves its loading or history-change state and render
+            // operations start again.
             if (cancellationToken.IsCancellationRequested)
+            {
+                RestoreDocumentState(document, canSetDocumentLoading);
                 return;
+            }
 
             if (canSetDocumentLoading)
                 _layersManager.StopDocumentLoad();
@@ -103,6 +124,15 @@ namespace Common.Core.Models.HistoryStep
                 _layersManager?.UpdateLayersPreviewAfterFlipRotate(document, document.FlipRotateImageManager.FlipRotateInfo);
                 document?.FlipRotateImageManager?.RaiseUIUpdate();
             }
+        }
+
+        private void RestoreDocumentState<T>(T document, bool canSetDocumentLoading) where T : IImageDocument
+        {
+            if (canSetDocumentLoading)
+                _layersManager.StopDocumentLoad();
+            else
+                _uiController.StopHistoryStepChange();
+            document.ProcessingManager.StartAddRenderOperations();
         }
 
         private void RaiseFiltersGroupChanged(ILayer currentLayer)
