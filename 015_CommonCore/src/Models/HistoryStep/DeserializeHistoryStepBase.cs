@@ -203,7 +203,7 @@ namespace Common.Core.Models.HistoryStep
                         // Runs after each added layer, so added layers end at the preferred canvas
                         // size. If there are no added layers, the result keeps position 0 and
                         // orientation false.
-                        if (document.ImageStorage.ImageInfo.ImageSize != preferredCanvasSize)
+                        if (!preferredCanvasSize.IsEmpty && document.ImageStorage.ImageInfo.ImageSize != preferredCanvasSize)
                         {
                             layersManager.ChangeCanvasSize(document, preferredCanvasSize);
                         }
