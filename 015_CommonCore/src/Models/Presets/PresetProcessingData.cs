@@ -41,6 +41,7 @@ namespace Common.Core.Models.Presets
 			catch (Exception ex)
 			{
 				Log.Error(ex);
+				presetProcessingData.IsProcessing = false;
 				throw;
 			}
 
