@@ -1,11 +1,16 @@
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using Common.Core.DataModels;
+using Common.Core.DTO;
 using Common.Core.Enums;
 using Common.Core.Interfaces;
+using Common.Core.Interfaces.Filters;
 using Common.Core.Interfaces.Presets;
 using Common.Infrastructure.Enums;
 using PListNet;
+using PListNet.Nodes;
 using Unity;
 using Xunit;
 
@@ -66,6 +71,32 @@ namespace Sydalin4.Tests.Core
                 storage.DeleteGroup(group);
             }
             Assert.True(Directory.Exists(group.PathToPresetsGroup));
+        }
+
+        /// <summary>
+        /// A look whose two filters use the same texture file is saved, the file recorded once.
+        /// </summary>
+        [Fact]
+        public void LookWithTwoFiltersOnTheSameTextureFileIsSaved()
+        {
+            var core = new CoreDocument();
+            var texture = CoreDocument.WriteImage(Path.Combine(core.Folder, "texture.png"), 8, 8);
+            var look = core.Document.CurrentLayer.FiltersGroup.Clone();
+            look.Name = "Textured";
+            look.Uuid = "7a2d";
+            look.GroupIdentifier = "User";
+            IFilterDTO Overlay() => new FilterDTO(FilterType.BrightnessContrast, "Overlay", "Overlay", 0, new List<EffectsGroup>())
+            {
+                Effects = new List<IEffectDTO>
+                {
+                    new EffectDTO { EffectName = "MIPLTextureOverlayEffect", ParamName = "Texture", OptionalDataType = OptionalDataTypes.NamedString, OptionalData = texture },
+                },
+            };
+            look.SetFilters(new List<IFilterDTO> { Overlay(), Overlay() });
+
+            var result = core.Container.Resolve<IPresetSerializer>().Serialize(look, 1, core.Folder);
+
+            Assert.Single((DictionaryNode)result.Preset["CachedResources"]);
         }
     }
 }

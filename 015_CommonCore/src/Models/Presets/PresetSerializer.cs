@@ -75,7 +75,7 @@ namespace Common.Core.Models.Presets
         private DictionaryNode SerializeCachedResources()
         {
             var dictionary = new DictionaryNode();
-            _listResources.ForEach(x => dictionary.Add(x.Item1, new StringNode(x.Item2)));
+            _listResources.ForEach(x => dictionary[x.Item1] = new StringNode(x.Item2));
             return dictionary;
         }
 
