@@ -226,14 +226,21 @@ namespace Common.Core.Models
             bool taskIsScheduled = false;
             while (!taskIsScheduled)
             {
-                if (presetData.PreviewSynchronization.PreviewCancellationToken.IsCancellationRequested || presetProcessingData== null)
+                if (presetData.PreviewSynchronization.PreviewCancellationToken.IsCancellationRequested || presetProcessingData== null
+                    || _disposed || _stopThreadTokenSource.Token.IsCancellationRequested)
                     return;
+
+                bool anyDocument = false;
 
                 for (int i = 0; i < presetProcessingData.Count; i++)
                 {
                     var data = presetProcessingData[i];
                     var document = data.Document;
                     var layersManager = data.LayersManager;
+                    // A slot whose clone is still running (no document, not busy) will free up;
+                    // only a cleaned slot (no document, left busy) never will.
+                    if (data.Document != null || !data.IsProcessing)
+                        anyDocument = true;
                     if (!data.IsProcessing && data.Document != null)
                     {
                         if (_disposed)
@@ -249,6 +256,9 @@ namespace Common.Core.Models
                         break;
                     }
                 }
+
+                if (!taskIsScheduled && !anyDocument)
+                    return;
 
                 if (!taskIsScheduled)
                     Thread.Sleep(_waitRendering);
