@@ -29,11 +29,13 @@ namespace Common.Core.Processing.Presets
 
         private readonly IFiltersInfo _filtersInfo;
         /// <summary>
-        /// These two are static and shared by all instances. GetPreset sets them and ParseFileName
-        /// reads them later, so concurrent GetPreset calls can resolve resources against the wrong
-        /// preset.
+        /// These two are static and kept per thread. GetPreset sets them and ParseFileName
+        /// reads them later on the same thread, so GetPreset calls on different threads each
+        /// resolve resources against their own preset.
         /// </summary>
+        [ThreadStatic]
         private static string _pathToPreset;
+        [ThreadStatic]
         private static List<Tuple<string, string>> _listResources;
         private readonly IFiltersGroupFactory _filtersGroupFactory;
 
