@@ -166,7 +166,18 @@ namespace Common.Core
 
         foreach (var operation in operationsList)
         {
-          operation.Execute(ProcessingManager);
+          try
+          {
+            operation.Execute(ProcessingManager);
+          }
+          catch (OperationCanceledException)
+          {
+          }
+          catch (Exception ex)
+          {
+            Log.Warning(ex);
+            OperationFailed?.Invoke(ex);
+          }
         }
       }
       catch (OperationCanceledException)

@@ -102,6 +102,30 @@ namespace Sydalin4.Tests.Core
             Assert.True(refused.IsCanceled || !refused.Wait(500));
         }
 
+        [Fact]
+        public void AnOperationThatThrowsDoesNotDropTheOnesQueuedBehindIt()
+        {
+            new CoreDocument();
+            var processing = new Processing(ProcessingTypeEnum.Main, Common.Core.Containers.AppStorages.AppSettings.ProcessingSettings);
+            var started = new ManualResetEventSlim();
+            var gate = new ManualResetEventSlim();
+            processing.EnqueueOperationAsync(new PauseOperation<int>(_ => { started.Set(); gate.Wait(); return 0; }));
+            Assert.True(started.Wait(5000));
+            // Both are drained together in the next batch, the failing one first.
+            processing.EnqueueOperation(new ThrowingOperation());
+            var behind = processing.EnqueueOperationAsync(new PauseOperation<int>(_ => 7));
+            gate.Set();
+
+            Assert.True(behind.Wait(5000));
+            Assert.Equal(7, behind.Result);
+            processing.StopProcessing();
+        }
+
+        private class ThrowingOperation : ProcessingOperation
+        {
+            public override void Execute(IProcessingExtended processingManager) => throw new InvalidOperationException();
+        }
+
         private class Box : IStatefullObject
         {
             public int Value { get; set; }
