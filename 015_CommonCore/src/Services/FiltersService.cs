@@ -216,7 +216,7 @@ namespace Common.Core.Services
             // A move target that cannot be changed is replaced by the first changeable filter
             // after it in the list; if none exists, nothing moves.
             if (moveOverFilterTmp.IsFilterUnchangeable)
-                moveOverFilterTmp = filtersList.SkipWhile(x => x.ID == moveOverFilter.ID)
+                moveOverFilterTmp = filtersList.SkipWhile(x => x.ID != moveOverFilter.ID).Skip(1)
                     .SkipWhile(x => x.IsFilterUnchangeable).FirstOrDefault();
 
             // Dropping a filter on itself is ignored, so no history step is added.
