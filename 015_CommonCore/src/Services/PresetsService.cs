@@ -140,7 +140,7 @@ namespace Common.Core.Services
         /// </summary>
         private static bool CheckIsPresetAllreadySet(IFiltersGroupDTO presetData, ILayer layer)
         {
-            return layer.FiltersGroup.Uuid == presetData.Uuid && layer.IsPresetChanged == false;
+            return presetData != null && layer.FiltersGroup.Uuid == presetData.Uuid && layer.IsPresetChanged == false;
         }
 
       
