@@ -274,14 +274,17 @@ namespace Common.Core.Storages
             var filters = new List<IFilterDTO>();
 
             workspace.IdentifierLayers.ForEach(x => {
-                // Unknown layer names produce null entries, which are passed on to SetFilters.
-                filters.Add(AddFilter(x, layerTypeEnum, isRaw));
+                // Unknown layer names give no filter and are skipped.
+                var filter = AddFilter(x, layerTypeEnum, isRaw);
+                if (filter != null)
+                {
+                    filters.Add(filter);
+                }
             });
 
             // remove the Luminance Contrast layer if it is not permitted
             if (!ApplicationHelper.Instance.IsEnabled(PermissionEnum.LuminanceContrast))
             {
-                // Relies on every entry being non-null; an unknown layer name would throw here.
                 filters.RemoveAll(f => f.FilterType == FilterType.LuminanceContrast);
             }
 
