@@ -30,6 +30,7 @@ namespace Common.Core.Models
         private CancellationTokenSource _stopThreadTokenSource;
         private readonly ITaskManager _taskManager;
         private Thread _thread;
+        private readonly object _startThreadLock = new object();
 
         private volatile bool _disposed;
         public bool IsAlive => _thread != null && _thread.IsAlive;
@@ -118,9 +119,12 @@ namespace Common.Core.Models
 
         protected void OnNewOperationAvailable()
         {
-            if (!IsAlive)
+            lock (_startThreadLock)
             {
-                StartThread();
+                if (!IsAlive)
+                {
+                    StartThread();
+                }
             }
             WakeUpQueueRunner();
         }

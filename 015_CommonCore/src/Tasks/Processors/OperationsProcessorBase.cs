@@ -16,6 +16,7 @@ namespace Common.Core.Tasks.Processors
         private readonly ManualResetEventSlim _isWorkAvailable;
         private CancellationTokenSource _stopThreadTokenSource;
         private Thread _thread;
+        private readonly object _startThreadLock = new object();
 
         private volatile bool _disposed;
 
@@ -131,8 +132,11 @@ namespace Common.Core.Tasks.Processors
         {
             // Restarts a thread that has ended, for example after an idle timeout, with a fresh
             // cancellation token.
-            if (!IsAlive)
-                StartThread();
+            lock (_startThreadLock)
+            {
+                if (!IsAlive)
+                    StartThread();
+            }
 
             WakeUpQueueRunner();
         }
