@@ -360,6 +360,7 @@ public class MainContentModel
         // The lock keeps simultaneous failures from detaching, disposing and reporting more than
         // once. Processing failures can arrive off the UI thread, which is why the event is raised
         // through the dispatcher.
+        PropagateDAMImageExceptionEventArgs failureArgs = null;
         lock (_syncRoot)
         {
             var selectedModel = _container.NodeManager.NodeNavigator.TryGetSelectedImageModel(args.FileName);
@@ -374,16 +375,21 @@ public class MainContentModel
                 // the selected image model instead of it.
                 args.Model.Dispose();
 
-                // Invoke blocks this thread, still holding the lock, until the UI subscribers have
-                // finished.
-                Application.Current.Dispatcher.Invoke(
-                    () => ImageProcessingOperationFailed?.Invoke(new PropagateDAMImageExceptionEventArgs
-                    {
-                        FileName = args.FileName,
-                        Exception = args.Exception,
-                        Model = selectedModel
-                    }));
+                failureArgs = new PropagateDAMImageExceptionEventArgs
+                {
+                    FileName = args.FileName,
+                    Exception = args.Exception,
+                    Model = selectedModel
+                };
             }
+        }
+
+        // Invoke blocks this thread, after the lock is released, until the UI subscribers have
+        // finished.
+        if (failureArgs != null)
+        {
+            Application.Current.Dispatcher.Invoke(
+                () => ImageProcessingOperationFailed?.Invoke(failureArgs));
         }
     }
 
