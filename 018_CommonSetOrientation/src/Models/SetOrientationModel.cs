@@ -290,9 +290,18 @@ namespace Common.SetOrientation.Models
                 blend = Math.Min(Math.Max(MIN_BLEND_PERCETAGE, blend), MAX_BLEND_PERCETAGE);
                 angle = Math.Min(Math.Max(MIN_ANGLE_RADIAN, angle), MAX_ANGLE_RADIAN);
 
-                // Clamped values are still in screen orientation and get the flip/rotate transform
-                // inside UpdateOrientation, while unclamped ones are taken as core values.
-                UpdateOrientation(hShift, vShift, blend, angle);
+                // Clamped values are still core values, so they are stored without the flip/rotate
+                // transform.
+                try
+                {
+                    _imageDocument?.FiltersService?.UpdateEffects(_imageDocument,
+                                                                  _filter.Name,
+                                                                  TranslatorExtension.Translate("Orientation changed"),
+                                                                  GetEffectsList(hShift, vShift, blend, angle));
+                }
+                catch (OperationCanceledException)
+                {
+                }
             }
 
             FilterNameChanged?.Invoke(_filter.Name);
@@ -414,8 +423,12 @@ namespace Common.SetOrientation.Models
 
         private void OnImageCurrentPartChanged(ImageVary imageVary)
         {
-            // Reads _imageDocument and imageVary before the null check, so a null either one
-            // throws here.
+            // Returns early when _imageDocument or imageVary is null.
+            if (IsImageVaryOrDocumentNull(imageVary))
+            {
+                return;
+            }
+
             var partSize = _imageDocument.ImageStorage.ImageState.GetZoomImageSize();
             var updateRect = imageVary.UpdateRect;
 
