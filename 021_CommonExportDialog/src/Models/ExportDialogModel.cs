@@ -140,13 +140,22 @@ namespace Common.ExportDialog.Models
 
             parameters.ExportFilePath = filePath;
             parameters.FlipRotateInfo = infoProvider.FlipRotateInfo;
-            await ExportImageAsync(infoProvider, parameters, _cancellationTokenSource.Token, isPluginMode);
+            try
+            {
+                await ExportImageAsync(infoProvider, parameters, _cancellationTokenSource.Token, isPluginMode);
 
-            // The checkpoint and settings save run only after the export has finished.
-            infoProvider.SetSaveCheckPoint();
-
-            CommonSettings.Instance.SaveExportParameters(parameters);
-            RaiseExportFinishedEvents();
+                // The checkpoint is set only after the export has finished.
+                infoProvider.SetSaveCheckPoint();
+            }
+            catch (OperationCanceledException)
+            {
+                // Ignored
+            }
+            finally
+            {
+                CommonSettings.Instance.SaveExportParameters(parameters);
+                RaiseExportFinishedEvents();
+            }
         }
 
         private async Task ExportImageAsync(IExportInformationProvider infoProvider,

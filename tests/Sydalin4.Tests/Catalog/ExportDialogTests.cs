@@ -9,7 +9,9 @@ using Window = System.Windows.Window;
 using Common.Core.Interfaces;
 using Common.ExportDialog.ViewModels;
 using Common.Infrastructure.DataModels.Export.Enums;
+using Common.Infrastructure.Events;
 using Common.Infrastructure.Interfaces.Dialogs;
+using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.OverwriteDialog.Views;
 using Common.TabMenu.ViewModels;
@@ -109,6 +111,36 @@ namespace Sydalin4.Tests.Catalog
             }
             finally
             {
+                CloseCatalog();
+            }
+        }
+
+        /// <summary>
+        /// An export the user cancels from the progress view hides the progress and ends quietly;
+        /// nothing is written.
+        /// </summary>
+        [Fact]
+        public async Task AnExportCancelledFromTheProgressHidesTheProgress()
+        {
+            string photos = await OpenCatalogAsync("ExportCancelled", "cove.png");
+            var events = EventContainer.EventInstance.EventAggregator;
+            var show = events.GetEvent<UIEvents.ShowProgress>().Subscribe(progress => progress.Cancel(), true);
+            bool hidden = false;
+            var hide = events.GetEvent<UIEvents.HideProgress>().Subscribe(() => hidden = true, true);
+            try
+            {
+                ExportDialogViewModel dialog = OpenExportDialog(() => new SelectActionViewModel().ExportCommand.Execute());
+                dialog.FileFormat = FileFormats.PNG;
+                dialog.FilePath = Path.Combine(photos, "cove-export.png");
+                await dialog.ExportAsync();
+
+                Assert.True(hidden);
+                Assert.False(File.Exists(dialog.FilePath));
+            }
+            finally
+            {
+                events.GetEvent<UIEvents.ShowProgress>().Unsubscribe(show);
+                events.GetEvent<UIEvents.HideProgress>().Unsubscribe(hide);
                 CloseCatalog();
             }
         }
