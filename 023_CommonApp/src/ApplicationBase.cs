@@ -266,8 +266,10 @@ namespace Common.App
         private void OnUnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             // The blacklist hash is saved before the crash is reported, while the container is
-            // still reachable.
-            DAMContainer container = (MainWindow?.DataContext as IMainWindowViewModelBase)?.Container;
+            // still reachable. The window is read on the UI thread; a UI thread that does not
+            // answer within the timeout gives null, so the report is still sent.
+            DAMContainer container = Dispatcher.Invoke(DispatcherPriority.Send, TimeSpan.FromSeconds(2),
+                new Func<DAMContainer>(() => (MainWindow?.DataContext as IMainWindowViewModelBase)?.Container)) as DAMContainer;
             container?.BlackListManager?.SaveHash();
 
             string path = container?.CurrentImageDocument?.ImagePath;
