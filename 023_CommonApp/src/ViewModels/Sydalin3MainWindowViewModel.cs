@@ -7,6 +7,7 @@ using Common.Core.Interfaces;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Common.Extensions;
 using Common.Infrastructure.DataModels.Migration;
+using Common.Infrastructure.Logics.Loggers;
 using Sydalin.Core.Managers;
 using Sydalin.DAM.Core;
 using Sydalin.DAM.Core.Containers;
@@ -56,7 +57,17 @@ namespace Common.App.ViewModels
         /// </summary>
         protected Action<string, List<ImageFolderModel>> GetOnboardingCatalogCreatedAction()
         {
-            return async (path, folders) => await OnOnboardingCatalogCreatedAsync(path, folders);
+            return async (path, folders) =>
+            {
+                try
+                {
+                    await OnOnboardingCatalogCreatedAsync(path, folders);
+                }
+                catch (Exception ex)
+                {
+                    Log.Error(ex);
+                }
+            };
         }
         
         private async Task OnOnboardingCatalogCreatedAsync(string path, List<ImageFolderModel> folders)
