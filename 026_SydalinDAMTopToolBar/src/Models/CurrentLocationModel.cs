@@ -131,6 +131,7 @@ namespace Sydalin.DAM.TopToolBar.Models
         private void OnSelectedFolderModelChanged(CatalogNodeModel nodeModel)
         {
             UpdateParentLocation(nodeModel);
+            UpdateLocationsList();
         }
 
         private void OnNavigatedToModule(NavigationToViewEnum currentView)
