@@ -522,7 +522,7 @@ namespace Sydalin.DAM.TopToolBar.ViewModels
         /// The commands are created lazily on first access. Those bound to _topToolbarEnableModel
         /// methods must not be read before Init has built the model.
         /// </summary>
-        public DelegateCommand PresetsCommand => _presetsCommand ?? (_presetsCommand = new DelegateCommand(_topToolbarEnableModel.PresetsPanelVisibilityChange));
+        public DelegateCommand PresetsCommand => _presetsCommand ?? (_presetsCommand = new DelegateCommand(_topToolbarEnableModel.PresetsPanelVisibilityChange, PresetsCommandCanExecute));
         public DelegateCommand LibraryCommand => _libraryCommand ?? (_libraryCommand = new DelegateCommand(LibraryCommandExecute));
         public DelegateCommand DevelopCommand => _developCommand ?? (_developCommand = new DelegateCommand(DevelopCommandExecute));
         public DelegateCommand InfoCommand => _infoCommand ?? (_infoCommand = new DelegateCommand(InfoCommandExecute));
