@@ -81,9 +81,9 @@ class EmbeddedResourceHandler
     private string GetEmbeddedResourceName(Uri resourceUri)
     {
         // Plain concatenation: ResourcesPath must end with its own separator. For example, path
-        // "App.Web." with "/index.html" gives "App.Web.index.html"; nested folders keep their
-        // slashes.
-        var result = _embeddedResourceSchemeInfo.ResourcesPath + resourceUri.AbsolutePath.Trim('/');
+        // "App.Web." with "/index.html" gives "App.Web.index.html"; nested folders have their
+        // slashes turned into dots, as in manifest names.
+        var result = _embeddedResourceSchemeInfo.ResourcesPath + resourceUri.AbsolutePath.Trim('/').Replace('/', '.');
 
         return result;
     }
