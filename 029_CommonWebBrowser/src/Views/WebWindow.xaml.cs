@@ -44,9 +44,10 @@ public partial class WebWindow
         _runScriptsOnLoad = (o, args) =>
         {
             // Scripts run only once the top-level document has loaded, not for each iframe.
-            if (!args.Frame.IsMain) {return;}
+            var viewModel = _viewModel;
+            if (!args.Frame.IsMain || viewModel is null) {return;}
 
-            foreach (var script in _viewModel.GetJavaScriptList())
+            foreach (var script in viewModel.GetJavaScriptList())
             {
                 browser.ExecuteScriptAsync(script);
             }
