@@ -89,6 +89,7 @@ namespace Sydalin4.RightPanel.ViewModels.Tabs
 		{
 			// Manipulation is blocked while only the preview is loaded.
 			_isManipulationEnabled = !_toolsModesModel.IsPreviewLoadState;
+			TransformToolsModeCommand.RaiseCanExecuteChanged();
 		}
 
 		/// <summary>
