@@ -459,10 +459,10 @@ namespace Sydalin.Layers.VIewModels
 
         private void OnLayerBlendModeChanged(LayerBlendModeChangedParameters param)
         {
-            // Only the checked menu item is refreshed here. The BlendMode property itself is not
-            // updated by this event.
+            // The cached BlendMode and the checked menu item are refreshed here.
             if (param.Layer.ID == ID)
             {
+                BlendMode = _layer.BlendMode;
                 UpdateSelectionBlendMode();
             }
         }
@@ -583,7 +583,7 @@ namespace Sydalin.Layers.VIewModels
         private void ReturnToSelectedBlendModeCommandExecute()
         {
             // This restores the cached BlendMode after a hover preview. That value is read in Init
-            // and is not updated by this class when the mode changes.
+            // and refreshed when the mode changes.
             ReturnBlendModeAfterPreview(ID, BlendMode);
         }
 
@@ -658,9 +658,8 @@ namespace Sydalin.Layers.VIewModels
         }
 
         /// <summary>
-        /// The early return compares against the cached BlendMode, which this class does not
-        /// refresh after a change. Choosing the mode the layer was created with is therefore always
-        /// ignored.
+        /// The early return compares against the cached BlendMode, which is refreshed after a
+        /// change.
         /// </summary>
         private void SetBlendMode(MiplBlendMode blendMode)
         {
@@ -668,6 +667,7 @@ namespace Sydalin.Layers.VIewModels
                 return;
 
             _layerModel.SetBlendMode(_layer.ID, blendMode);
+            BlendMode = blendMode;
             UpdateSelectionBlendMode();
         }
 
