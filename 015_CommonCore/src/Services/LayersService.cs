@@ -110,9 +110,8 @@ namespace Common.Core.Services
         {
             _layersManager.SetLayerOpacity(document, layerID, opacity);
             var name = string.Format(TranslatorExtension.Translate("{0}: Image Opacity"), document.CurrentLayer.Name);
-            // Opacity becomes a "+N" label by truncation, so 0.999 is written as "+99", not
-            // "+100".
-            var type = string.Format("+{0}", (int)(opacity * 100));
+            // Opacity becomes a "+N" label rounded to the nearest percent.
+            var type = string.Format("+{0}", (int)Math.Round(opacity * 100));
             _historyService.AddStep(name, cancellationToken, type, true);
         }
 

@@ -419,9 +419,8 @@ namespace Sydalin.Layers.VIewModels
             _displayNumber = _layer.DisplayNumber;
             _name = _layer.Name;
             _imageMask = _layer.ImageMask;
-            // The layer holds opacity as a fraction and the view shows a whole percentage, so
-            // 0.755 becomes 75 because the cast to int truncates.
-            _opacity = (int)(_layer.Opacity * 100);
+            // The layer holds opacity as a fraction and the view shows the nearest whole percentage.
+            _opacity = (int)Math.Round(_layer.Opacity * 100);
             _layerType = _layer.LayerType;
             _layerEnabled = _layer.LayerEnabled;
             _imageMapping = _layer.ImageMappingMode;

@@ -647,10 +647,9 @@ namespace Sydalin.Layers.VIewModels
             if (layer == null)
                 return;
 
-            // Converts the model's 0..1 value to whole percent. The cast truncates, so 0.555
-            // becomes 55. Because doubles are inexact, 0.29 * 100 gives 28.999..., which becomes
-            // 28.
-            layer.Opacity = (int) (opacity * 100);
+            // Converts the model's 0..1 value to whole percent, rounding to the nearest. Because
+            // doubles are inexact, 0.29 * 100 gives 28.999..., which rounds to 29.
+            layer.Opacity = (int) Math.Round(opacity * 100);
         }
 
         /// <summary>
