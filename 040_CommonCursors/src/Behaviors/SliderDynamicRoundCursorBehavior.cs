@@ -17,9 +17,24 @@ namespace Common.Cursors.Behaviors
         protected override void OnAttached()
         {
             base.OnAttached();
-            // The thumb is looked up only once, on attach, by its element name. If the template
-            // has not been applied yet, or the name differs, _thumb stays null.
+            // The thumb is looked up on attach by its element name. If the template has not been
+            // applied yet, the lookup is repeated when the cursor is set, at the latest on Loaded.
             this._thumb = UIHelper.FindChild(this.AssociatedObject, "Thumb") as Thumb;
+            this.AssociatedObject.Loaded += this.OnLoaded;
+        }
+
+        protected override void OnDetaching()
+        {
+            base.OnDetaching();
+            if (this.AssociatedObject != null)
+            {
+                this.AssociatedObject.Loaded -= this.OnLoaded;
+            }
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            this.SetCursor(this.AssociatedObject.IsEnabled, this.CursorRadius, this.Softness, this.HotspotIcon);
         }
 
         /// <summary>
@@ -28,6 +43,11 @@ namespace Common.Cursors.Behaviors
         /// </summary>
         protected override void SetCursor(bool isEnabled, double radius, double softness, HotspotType hotspotIcon)
         {
+            if (this._thumb == null)
+            {
+                this._thumb = UIHelper.FindChild(this.AssociatedObject, "Thumb") as Thumb;
+            }
+
             this.SetCursor(this._thumb, this.CursorRadius, this.Softness, this.HotspotIcon);
         }
     }
