@@ -1834,6 +1834,9 @@ namespace Sydalin.TopMenu.ViewModels
             NavigateOnGradientModeCommand.RaiseCanExecuteChanged();
             NavigateOnRadialModeCommand.RaiseCanExecuteChanged();
             NavigateOnCropModeCommand.RaiseCanExecuteChanged();
+            NavigateOnCloneModeCommand.RaiseCanExecuteChanged();
+            NavigateOnEraseModeCommand.RaiseCanExecuteChanged();
+            NavigateOnTransfromModeCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
