@@ -164,6 +164,7 @@ namespace Common.Plugin.Plugins
         string file2 = file1.Replace(_sourcePluginPath, _targetPluginPath);
         ReplacePlaceholders(file1, file2);
       }
+      SafeCreateDirectory(_targetExternalEditorsPresetsPath);
       foreach (string file1 in Directory.GetFiles(_sourceExternalEditorsPresets, "*.lrtemplate", SearchOption.AllDirectories))
       {
         string file2 = file1.Replace(_sourceExternalEditorsPresets, _targetExternalEditorsPresetsPath);
