@@ -139,15 +139,14 @@ namespace Common.Plugin.Plugins
     public override string GetResultPath(List<string> args)
     {
       // The argument after the plugin marker is the source image. For example, "C:\a\photo.tif"
-      // with app name "My App" gives "C:\a\photo_MyApp-edit.tif"; String.Replace also changes any
-      // matching text in the folder part.
+      // with app name "My App" gives "C:\a\photo_MyApp-edit.tif"; only the file name is changed.
       int index = args.IndexOf(_targetName);
       string str = args[index + 1];
       string withoutExtension = Path.GetFileNameWithoutExtension(str);
       string str2 = _appName.Replace(" ", "");
       string str3 = str2.Replace(".", "");
       string oldValue = $"{withoutExtension}_{str3}-edit";
-      return str.Replace(withoutExtension, oldValue);
+      return Path.Combine(Path.GetDirectoryName(str), Path.GetFileName(str).Replace(withoutExtension, oldValue));
     }
 
     protected override void OnPluginDetected(IEnumerable<string> args)

@@ -148,7 +148,7 @@ namespace Common.Plugin.Plugins
       string str2 = _appName.Replace(" ", "");
       string str3 = str2.Replace(".", "");
       string oldValue = $"{withoutExtension}_{str3}-edit";
-      return path.Replace(withoutExtension, oldValue);
+      return Path.Combine(Path.GetDirectoryName(path), Path.GetFileName(path).Replace(withoutExtension, oldValue));
     }
 
     protected override void OnPluginDetected(IEnumerable<string> args)
