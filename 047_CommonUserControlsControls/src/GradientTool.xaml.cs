@@ -541,6 +541,7 @@ namespace Common.UserControls.Controls
 
         private void InitialThumbOnDragStarted(object sender, DragStartedEventArgs e)
         {
+            this._isResized = false;
             this._startPoint = Mouse.GetPosition(this.canvas);
             this.SetCenterLocationByAbsolute(this._startPoint);
             this.SetAbslouteLocationByCenterLocation();
