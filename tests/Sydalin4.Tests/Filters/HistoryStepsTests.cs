@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading;
 using Common.Core.Events.HistoryEvents;
+using Common.Core.Interfaces;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Common.UserControls.Controls.History.ViewModel;
@@ -47,6 +48,31 @@ namespace Sydalin4.Tests.Filters
             Assert.Single(document.Layers);
             Assert.False(mediators.HistoryCommands.Undo.CanExecute());
             Assert.True(mediators.HistoryCommands.Redo.CanExecute());
+        }
+
+        /// <summary>
+        /// An empty steps list leaves reset off without failing; a current step announced before
+        /// its list is selected once the list arrives.
+        /// </summary>
+        [Fact]
+        public void AnEmptyListLeavesResetOffAndAnEarlyCurrentStepIsSelectedWithItsList()
+        {
+            var core = new CoreDocument();
+            var document = core.Document;
+            var events = EventContainer.EventInstance.EventAggregator;
+            SynchronizationContext.SetSynchronizationContext(events.GetEvent<StepsChanged>().SynchronizationContext);
+            CommandMediatorContainer.Instance.RegisterMediatorContainer<ICommonCommandMediatorContainer>(new DAMCommandMediatorContainer());
+            var viewModel = new HistoryStepsViewModel();
+
+            events.GetEvent<StepsChanged>().Publish(Enumerable.Empty<IHistoryStepInfo>());
+            Assert.False(viewModel.ResetHistoryCommand.CanExecute());
+
+            document.LayersService.AddAdjustmentLayerAfterCurrent(document, CancellationToken.None);
+            events.GetEvent<CurrentStepChanged>().Publish(document.HistoryService.CurrentHistoryStep.Guid);
+            events.GetEvent<StepsChanged>().Publish(document.HistoryService.GetHistoryList());
+
+            Assert.Same(viewModel.HistoryStepsList.First(), viewModel.SelectedHistoryStep);
+            Assert.True(viewModel.ResetHistoryCommand.CanExecute());
         }
     }
 }

@@ -81,9 +81,8 @@ namespace Common.UserControls.Controls.History.ViewModel
 
         public bool ResetHistoryCommandCanExecute()
         {
-            // Enabled when the selection is not the last step; an empty non-null list makes the
-            // index -1 and throws.
-            return HistoryStepsList != null && SelectedHistoryStep != HistoryStepsList[HistoryStepsList.Count - 1];
+            // Enabled when the list has steps and the selection is not the last step.
+            return HistoryStepsList != null && HistoryStepsList.Count > 0 && SelectedHistoryStep != HistoryStepsList[HistoryStepsList.Count - 1];
         }
 
         public void HistoryStepCommandExecute()
@@ -148,6 +147,13 @@ namespace Common.UserControls.Controls.History.ViewModel
             // A fresh collection replaces the old one, so bindings see a property change rather
             // than item changes.
             HistoryStepsList = new ObservableCollection<IHistoryStepInfo>(list);
+
+            var _actualHistoryStepItem = HistoryStepsList.FirstOrDefault(x => x.Guid == _actualStepInHistory);
+
+            if (_actualHistoryStepItem != null)
+            {
+                SelectedHistoryStep = _actualHistoryStepItem;
+            }
 
             RaiseCanExecuteHistoryCommand();
         }
