@@ -43,6 +43,9 @@ namespace Common.UserControls.Controls.RatingControl
         //Use for set rating by mouse position, false value when press and hold mouse button on selected starts
         private bool _needSetRatingByMousePosition;
 
+        //True when mouse moves during the current press changed the shown rating
+        private bool _isRatingChangedByDrag;
+
         public RatingControl()
         {
             InitializeComponent();
@@ -161,7 +164,9 @@ namespace Common.UserControls.Controls.RatingControl
             if (_isLeftMouseButtonPressed && _needSetRatingByMousePosition)
             {
                 var _mouseXPos = e.GetPosition(sender as Control).X;
+                var _previousRating = _currentRating;
                 SetRatingByMousePosition(_mouseXPos);
+                _isRatingChangedByDrag |= _currentRating != _previousRating;
             }
 
             _needSetRatingByMousePosition = true;
@@ -230,6 +235,7 @@ namespace Common.UserControls.Controls.RatingControl
         private void OnMouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
             _needSetRatingByMousePosition = false;
+            _isRatingChangedByDrag = false;
             _isLeftMouseButtonPressed = true;
         }
 
@@ -251,6 +257,8 @@ namespace Common.UserControls.Controls.RatingControl
 
                 ItemsControl.Items.Add(_ratingItem);
             }
+
+            SetDisabledItemsVisibility(this, IsDisabledItemsVisible);
         }
 
         private void OnRatingItemClick(object sender, RoutedEventArgs e)
@@ -258,8 +266,9 @@ namespace Common.UserControls.Controls.RatingControl
             if (!(sender is RatingControlItem _ratingItem))
                 return;
 
-            // Clicking the star that equals the current rating clears the rating to 0.
-            if (_currentRating == _ratingItem.RatingValue)
+            // Clicking the star that equals the current rating clears the rating to 0, unless the
+            // press dragged the rating to that star.
+            if (_currentRating == _ratingItem.RatingValue && !_isRatingChangedByDrag)
             {
                 SetRating(0);
             }
@@ -268,6 +277,7 @@ namespace Common.UserControls.Controls.RatingControl
                 SetRating(_ratingItem.RatingValue);
             }
 
+            _isRatingChangedByDrag = false;
             RaiseRatingValueChangedByMouse(sender, e);
         }
 
