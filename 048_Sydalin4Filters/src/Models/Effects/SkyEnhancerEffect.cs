@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Filters.Interfaces;
@@ -13,6 +15,7 @@ namespace Sydalin4.Filters.Models.Effects
 	public class SkyEnhancerEffect : SliderModel
 	{
 		private readonly IDispatcher _dispatcher;
+		private int _checkVersion;
 
 		public SkyEnhancerEffect(IFilterModel parent, IEffectDTO effect, IImageDocument document, IDispatcher dispatcher)
 			: base(parent, effect)
@@ -33,25 +36,38 @@ namespace Sydalin4.Filters.Models.Effects
 
 		private void CheckHasSky(IImageDocument document)
 		{
+			var version = ++_checkVersion;
 			if (document?.Layers == null)
 			{
 				return;
 			}
 
 			var layers = document.Layers.ToList();
+			var checks = new List<Task<bool>>();
 
 			// Walks from the current layer down to the bottom; if the current layer is not found
 			// FindIndex gives -1 and nothing is checked.
 			for (var i = layers.FindIndex(x => x.ID == document.CurrentLayer.ID); i >= 0; i--)
 			{
-				// Each photo layer starts its own check, and every result is marshalled to the UI
-				// thread; the last one to finish sets the state.
+				// Each photo layer starts its own check; once all finish, the combined result is
+				// marshalled to the UI thread and sets the state if no newer check has started.
 				if (layers[i].LayerType == Common.Infrastructure.Enums.LayerTypeEnum.Image)
 				{
 					// ReSharper disable once PossibleNullReferenceException
-					document.LayersManager.GetLayerHasSkyAsync(document, layers[i].ID)
-						.ContinueWith(r=>_dispatcher.InvokeAsync(() => RaiseIsEnabledChanged(r.Result)));
+					checks.Add(document.LayersManager.GetLayerHasSkyAsync(document, layers[i].ID));
 				}
+			}
+
+			if (checks.Count > 0)
+			{
+				Task.WhenAll(checks)
+					.ContinueWith(r => _dispatcher.InvokeAsync(() =>
+					{
+						if (version == _checkVersion)
+						{
+							RaiseIsEnabledChanged(r.Result.Any(x => x));
+						}
+					}));
 			}
 		}
 	}
