@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Common.Core.DTO;
 using Common.Core.Operations.Layers;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
@@ -113,6 +114,26 @@ namespace Sydalin4.Tests.Filters
             var filter = core.Document.CurrentLayer.FiltersGroup.Filters.Single(x => x.FilterType == FilterType.RemoveColorCast);
             Assert.Equal(2, filter.Effects.Single(x => x.ParamName == "RemovalMethod").Value);
             Assert.True(color.IsEnabled);
+        }
+
+        /// <summary>
+        /// The black-and-white filter on the layer follows an effect the layer reports changed:
+        /// its slider shows the new value.
+        /// </summary>
+        [Fact]
+        public void TheBlackAndWhiteFilterFollowsAnUpdatedEffect()
+        {
+            var core = new CoreDocument();
+            FilterCatalog.AddFiltersService(core);
+            var model = CreateModel(core, FilterType.BWConversion);
+            var red = model.GetFilterItems().OfType<SliderViewModel>().Single(x => x.Caption == "Red");
+            red.ChangeValueCommand.Execute(10);
+            var updated = (EffectDTO)((EffectDTO)model.GetDTO().Effects.Single(x => x.ParamName == "Red")).Clone();
+            updated.Value = 30;
+
+            model.UpdateEffect(updated);
+
+            Assert.Equal(30, red.Value);
         }
 
         /// <summary>

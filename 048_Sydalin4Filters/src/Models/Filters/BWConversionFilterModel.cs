@@ -52,10 +52,11 @@ namespace Sydalin4.Filters.Models.Filters
 
 		public override void UpdateEffect(IEffectDTO effect)
 		{
-			effect.IsEffectChanged();
+			var isChanged = effect.IsEffectChanged();
+			base.UpdateEffect(effect);
 			// Any effect change turns the conversion on, so adjusting a slider shows a visible
 			// result.
-			if (effect.IsEffectChanged())
+			if (isChanged)
 			{
 				EnableButton.SetEnabled(true);
 			}
