@@ -14,6 +14,7 @@ namespace Sydalin4.Filters.Models.Filters
 	public class SkinEnhancerFilterModel : FilterModel
 	{
 		private bool _hasSkin;
+		private int _checkVersion;
 		private readonly IDispatcher _dispatcher;
 
 		public SkinEnhancerFilterModel(FiltersGroupModel filtersGroup, IFilterDTO filter, IImageDocument document,
@@ -47,6 +48,7 @@ namespace Sydalin4.Filters.Models.Filters
 		private void CheckHasSkin(IImageDocument document)
 		{
 			_hasSkin = false;
+			var version = ++_checkVersion;
 			if (document?.Layers == null)
 			{
 				return;
@@ -61,9 +63,15 @@ namespace Sydalin4.Filters.Models.Filters
 				if (layers[i].LayerType == Common.Infrastructure.Enums.LayerTypeEnum.Image)
 				{
 					// Each photo layer runs its own check; results arrive on the UI thread in
-					// completion order, and the last one to finish sets the flag.
+					// completion order, and any one of the latest check that finds skin sets the flag.
 					document.LayersManager.GetLayerHasSkinAsync(document, layers[i].ID)
-						.ContinueWith(r => _dispatcher.InvokeAsync(() => RaiseIsApplicableChanged(r.Result)));
+						.ContinueWith(r => _dispatcher.InvokeAsync(() =>
+						{
+							if (version == _checkVersion)
+							{
+								RaiseIsApplicableChanged(_hasSkin || r.Result);
+							}
+						}));
 				}
 			}
 		}
