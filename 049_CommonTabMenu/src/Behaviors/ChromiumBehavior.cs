@@ -49,9 +49,9 @@ namespace Common.TabMenu.Behaviors
                     args.Browser.StopLoad();
                 }
 
-                // The command is run for every frame start. If no command is bound, this line
-                // throws.
-                if (this.FrameLoadStart.CanExecute(args))
+                // The command is run for every frame start. If no command is bound, it is
+                // skipped.
+                if (this.FrameLoadStart != null && this.FrameLoadStart.CanExecute(args))
                 {
                     this.FrameLoadStart.Execute(args);
                 }
