@@ -145,14 +145,14 @@ namespace Common.Infrastructure.Common.Collections
         {
             
 
-            this._syncLock.EnterWriteLock();
+            this._syncLock.EnterReadLock();
             try
             {
                 return this._innerList.Contains(item);
             }
             finally
             {
-                this._syncLock.ExitWriteLock();
+                this._syncLock.ExitReadLock();
             }
         }
 
