@@ -46,17 +46,22 @@ namespace Common.Infrastructure.Common.Collections
             // instead of N+1 events.
             this._suppressNotification = true;
 
-            this.Clear();
-            foreach (var i in list)
+            try
             {
-                this.Add(i);
+                this.Clear();
+                foreach (var i in list)
+                {
+                    this.Add(i);
+                }
             }
+            finally
+            {
+                this._suppressNotification = false;
 
-            this._suppressNotification = false;
-
-            // Reset tells bound views to reload everything, because the per-item changes were
-            // never raised.
-            this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+                // Reset tells bound views to reload everything, because the per-item changes were
+                // never raised.
+                this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            }
         }
     }
 }
