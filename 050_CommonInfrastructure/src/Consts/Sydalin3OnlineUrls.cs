@@ -10,7 +10,7 @@ namespace Common.Infrastructure.Consts
         /// <summary>
         /// Gets url for update files.
         /// </summary>
-        public virtual string UpdateServer => "http://sydalin3win.vendor.example/";
+        public virtual string UpdateServer => "https://sydalin3win.vendor.example/";
 
         /// <summary>
         /// File name of the installer fetched from UpdateServer when an update is installed.

@@ -5,7 +5,7 @@ namespace Common.Infrastructure.Consts
     /// </summary>
     public class Sydalin4OnlineUrls : Sydalin3OnlineUrls
     {
-        public override string UpdateServer => "http://sydalin4win.vendor.example/";
+        public override string UpdateServer => "https://sydalin4win.vendor.example/";
 
         public override string UpdateInstaller => "Sydalin4_Setup.exe";
     }
