@@ -68,7 +68,7 @@ namespace Common.Infrastructure.Consts
         public string UpdateInstaller => "SydalinFlex_Setup.exe";
 
         /// <inheritdoc/>
-        public string UpdateServer => "http://sydalinflexwin.update.vendor.example";
+        public string UpdateServer => "https://sydalinflexwin.update.vendor.example";
 
         /// <inheritdoc/>
         public string Upgrade => "https://vendor.example/sydalin-discount?product=sydalin_2018_main_win_imageedit_buy";
