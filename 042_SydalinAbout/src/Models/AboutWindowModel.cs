@@ -16,7 +16,7 @@ namespace Sydalin.About.Models
 		{
 			// The version comes from the entry assembly, so it reports the host executable rather
 			// than this library.
-			get => TranslatorExtension.Translate("Version") + $" {Assembly.GetEntryAssembly().GetName().Version}";
+			get => TranslatorExtension.Translate("Version") + $" {Assembly.GetEntryAssembly()?.GetName().Version}";
 		}
 
 		public string ActivationCode

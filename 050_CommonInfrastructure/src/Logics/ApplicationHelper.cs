@@ -238,7 +238,7 @@ namespace Common.Infrastructure.Logics
 
         public string GetAboutVersion()
         {
-            Version version = Assembly.GetEntryAssembly()?.GetName().Version ?? new Version(1, 0);
+            Version version = Assembly.GetEntryAssembly()?.GetName().Version ?? new Version(1, 0, 0, 0);
             // Example: an entry assembly version 4.3.0.6175 gives "4.3.0 (6175)".
             return $"{version.ToString(3)} ({version.Revision})";
         }
