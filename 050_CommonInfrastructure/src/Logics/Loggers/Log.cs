@@ -22,9 +22,8 @@ namespace Common.Infrastructure.Logics.Loggers
 
         public static void Error(Exception ex)
         {
-            // Only the stack trace is written, not the message or the exception type. An exception
-            // that was never thrown has a null StackTrace.
-            _logger.Error(ex.StackTrace);
+            // The exception type, message and stack trace (if any) are written.
+            _logger.Error(ex.ToString());
         }
 
         public static void Error(string message)
@@ -39,7 +38,7 @@ namespace Common.Infrastructure.Logics.Loggers
 
         public static void Warning(Exception ex)
         {
-            // Like Error(Exception), this writes only the stack trace.
+            // This writes only the stack trace.
             _logger.Warning(ex.StackTrace);
         }
 
