@@ -16,9 +16,9 @@ namespace Common.Plugin.Helpers
     {
       var regKeyValue = string.Format(SydalinRegKey, ApplicationHelper.Instance.AppInfo.AppName);
       string key = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + AppDomain.CurrentDomain.SetupInformation.ApplicationName;
-      string str2 = (string) Registry.GetValue(regKeyValue, "ApplicationPath", string.Empty);
+      string storedPath = (string) Registry.GetValue(regKeyValue, "ApplicationPath", string.Empty);
       // Writes only when the stored value differs, so an unchanged path needs no write access.
-      if (str2 == key)
+      if (storedPath == key)
         return;
       Registry.SetValue(regKeyValue, "ApplicationPath", key);
     }

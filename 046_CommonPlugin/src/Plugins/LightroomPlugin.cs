@@ -71,37 +71,37 @@ namespace Common.Plugin.Plugins
     {
       List<string> stringList = new List<string>();
       IPathsProvider iocPathsProvider = IOContainer.Instance.Resolve<IPathsProvider>();
-      string path1 = Path.Combine(iocPathsProvider.GetAppSettingsFolder(), "tmp");
-      if (Directory.Exists(path1))
+      string tempFolder = Path.Combine(iocPathsProvider.GetAppSettingsFolder(), "tmp");
+      if (Directory.Exists(tempFolder))
       {
         try
         {
           // A leftover temp folder that can't be deleted is ignored; CreateDirectory below still
           // succeeds if the folder remains.
-          Directory.Delete(path1, true);
+          Directory.Delete(tempFolder, true);
         }
         catch (IOException)
         {
         }
       }
-      Directory.CreateDirectory(path1);
+      Directory.CreateDirectory(tempFolder);
       foreach (string directory in Directory.GetDirectories(_sourcePluginPath, "*", SearchOption.AllDirectories))
       {
-        string path2 = directory.Replace(_sourcePluginPath, path1);
-        if (!Directory.Exists(path2))
-          Directory.CreateDirectory(path2);
+        string tempDirectory = directory.Replace(_sourcePluginPath, tempFolder);
+        if (!Directory.Exists(tempDirectory))
+          Directory.CreateDirectory(tempDirectory);
       }
-      foreach (string file1 in Directory.GetFiles(_sourcePluginPath, "*.*", SearchOption.AllDirectories))
+      foreach (string sourceFile in Directory.GetFiles(_sourcePluginPath, "*.*", SearchOption.AllDirectories))
       {
-        string file2 = file1.Replace(_sourcePluginPath, path1);
+        string tempFile = sourceFile.Replace(_sourcePluginPath, tempFolder);
         // ReplacePlaceholders writes a new GUID each time, so a template containing <GUID> would
         // never hash as its installed file: the shipped scripts hold none.
-        ReplacePlaceholders(file1, file2);
-        string fileHash = EncodingHelper.GetFileHash(file2);
+        ReplacePlaceholders(sourceFile, tempFile);
+        string fileHash = EncodingHelper.GetFileHash(tempFile);
         stringList.Add(fileHash);
-        File.Delete(file2);
+        File.Delete(tempFile);
       }
-      Directory.Delete(path1, true);
+      Directory.Delete(tempFolder, true);
       return stringList;
     }
 
@@ -156,21 +156,19 @@ namespace Common.Plugin.Plugins
       SafeCreateDirectory(_targetPluginPath);
       foreach (string directory in Directory.GetDirectories(_sourcePluginPath, "*", SearchOption.AllDirectories))
       {
-        string str = directory.Replace(_sourcePluginPath, _targetPluginPath);
-        SafeCreateDirectory(str);
+        SafeCreateDirectory(directory.Replace(_sourcePluginPath, _targetPluginPath));
       }
-      foreach (string file1 in Directory.GetFiles(_sourcePluginPath, "*.*", SearchOption.AllDirectories))
+      foreach (string sourceFile in Directory.GetFiles(_sourcePluginPath, "*.*", SearchOption.AllDirectories))
       {
-        string file2 = file1.Replace(_sourcePluginPath, _targetPluginPath);
-        ReplacePlaceholders(file1, file2);
+        ReplacePlaceholders(sourceFile, sourceFile.Replace(_sourcePluginPath, _targetPluginPath));
       }
       SafeCreateDirectory(_targetExternalEditorsPresetsPath);
-      foreach (string file1 in Directory.GetFiles(_sourceExternalEditorsPresets, "*.lrtemplate", SearchOption.AllDirectories))
+      foreach (string sourceFile in Directory.GetFiles(_sourceExternalEditorsPresets, "*.lrtemplate", SearchOption.AllDirectories))
       {
-        string file2 = file1.Replace(_sourceExternalEditorsPresets, _targetExternalEditorsPresetsPath);
+        string targetFile = sourceFile.Replace(_sourceExternalEditorsPresets, _targetExternalEditorsPresetsPath);
         // Preset files get the app-name prefix so uninstall can find and delete only this app's
         // presets among the user's others.
-        ReplacePlaceholders(file1, ExternalEditorPresetsHelper.AddPrefixToTargetPresetFile(file2));
+        ReplacePlaceholders(sourceFile, ExternalEditorPresetsHelper.AddPrefixToTargetPresetFile(targetFile));
       }
     }
 
@@ -212,8 +210,8 @@ namespace Common.Plugin.Plugins
       if (!args.Contains("-MPResPath"))
         return string.Empty;
 
-      int count = args.IndexOf("-MPResPath");
-      return EncodingHelper.Base64ToUtf8(args.ElementAt(count + 1));
+      int index = args.IndexOf("-MPResPath");
+      return EncodingHelper.Base64ToUtf8(args.ElementAt(index + 1));
     }
 
     protected override void OnPluginDetected(IEnumerable<string> args)
@@ -224,22 +222,19 @@ namespace Common.Plugin.Plugins
 
     protected override void InitHostAppRegistrationInfo()
     {
-      RegistryKey localMachine1 = Registry.LocalMachine;
-      var localMachine = localMachine1?.OpenSubKey("Software");
-      RegistryKey registryKey = localMachine?.OpenSubKey(_targetManufacter);
+      var software = Registry.LocalMachine?.OpenSubKey("Software");
+      RegistryKey registryKey = software?.OpenSubKey(_targetManufacter);
       if (registryKey == null)
-        registryKey = localMachine?.OpenSubKey("Policies")?.OpenSubKey(_targetManufacter);
-      RegistryKey registryKey1 = registryKey;
+        registryKey = software?.OpenSubKey("Policies")?.OpenSubKey(_targetManufacter);
 
-      _targetRegistry = registryKey1?.OpenSubKey(_targetName);
+      _targetRegistry = registryKey?.OpenSubKey(_targetName);
     }
 
     private void InitializePath()
     {
-      string str1 = _appName.Replace(" ", "");
-      string str2 = str1.Replace(".", "");
+      string spacelessAppName = _appName.Replace(" ", "").Replace(".", "");
       // For example, app name "My App 2.0" gives folder "MyApp20Export.lrplugin".
-      string path = $"{str2}Export.lrplugin";
+      string path = $"{spacelessAppName}Export.lrplugin";
       _targetPluginPath = _appData + "/Adobe/Lightroom/Modules/" + path;
       _targetExternalEditorsPresetsPath = _appData + "/Adobe/Lightroom/External Editor Presets/";
             // Backslashes are doubled because the path is inserted into script text, where a
@@ -282,16 +277,13 @@ namespace Common.Plugin.Plugins
       // as installed.
       if (string.IsNullOrEmpty(s))
         return;
-      string str1 = s.Replace("<appName>", _appName);
-      string str2 = _appPath;
-      string str3 = str1.Replace("<pluginPath>", str2);
-      string str4 = _appName.Replace(" ", "");
-      string str5 = str4.Replace(".", "");
+      string spacelessAppName = _appName.Replace(" ", "").Replace(".", "");
       // <pluginPath> receives the escaped executable path, not a plugin folder.
-      string str6 = str3.Replace("<spacelessAppName>", str5).Replace("<GUID>", Guid.NewGuid().ToString());
+      string text = s.Replace("<appName>", _appName).Replace("<pluginPath>", _appPath)
+        .Replace("<spacelessAppName>", spacelessAppName).Replace("<GUID>", Guid.NewGuid().ToString());
       try
       {
-        File.WriteAllText(targetFile, str6);
+        File.WriteAllText(targetFile, text);
       }
       catch (UnauthorizedAccessException)
       {

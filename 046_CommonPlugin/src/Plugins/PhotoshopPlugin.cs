@@ -141,12 +141,11 @@ namespace Common.Plugin.Plugins
       // The argument after the plugin marker is the source image. For example, "C:\a\photo.tif"
       // with app name "My App" gives "C:\a\photo_MyApp-edit.tif"; only the file name is changed.
       int index = args.IndexOf(_targetName);
-      string str = args[index + 1];
-      string withoutExtension = Path.GetFileNameWithoutExtension(str);
-      string str2 = _appName.Replace(" ", "");
-      string str3 = str2.Replace(".", "");
-      string oldValue = $"{withoutExtension}_{str3}-edit";
-      return Path.Combine(Path.GetDirectoryName(str), Path.GetFileName(str).Replace(withoutExtension, oldValue));
+      string imagePath = args[index + 1];
+      string withoutExtension = Path.GetFileNameWithoutExtension(imagePath);
+      string spacelessAppName = _appName.Replace(" ", "").Replace(".", "");
+      string editedName = $"{withoutExtension}_{spacelessAppName}-edit";
+      return Path.Combine(Path.GetDirectoryName(imagePath), Path.GetFileName(imagePath).Replace(withoutExtension, editedName));
     }
 
     protected override void OnPluginDetected(IEnumerable<string> args)

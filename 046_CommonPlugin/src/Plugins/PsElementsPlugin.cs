@@ -142,13 +142,12 @@ namespace Common.Plugin.Plugins
     {
       // If the marker is absent, IndexOf returns -1 and the first argument is used as the image
       // path.
-      int length = args.IndexOf(_targetName);
-      string path = args[length + 1];
+      int index = args.IndexOf(_targetName);
+      string path = args[index + 1];
       string withoutExtension = Path.GetFileNameWithoutExtension(path);
-      string str2 = _appName.Replace(" ", "");
-      string str3 = str2.Replace(".", "");
-      string oldValue = $"{withoutExtension}_{str3}-edit";
-      return Path.Combine(Path.GetDirectoryName(path), Path.GetFileName(path).Replace(withoutExtension, oldValue));
+      string spacelessAppName = _appName.Replace(" ", "").Replace(".", "");
+      string editedName = $"{withoutExtension}_{spacelessAppName}-edit";
+      return Path.Combine(Path.GetDirectoryName(path), Path.GetFileName(path).Replace(withoutExtension, editedName));
     }
 
     protected override void OnPluginDetected(IEnumerable<string> args)
