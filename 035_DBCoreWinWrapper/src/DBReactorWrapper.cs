@@ -63,13 +63,13 @@ namespace DBCoreWinWrapper
 		/// </summary>
 		private static string GenerateNewFilePath(string fullFilePath, string destFolderPath)
 		{
-			int num = fullFilePath.LastIndexOf("\\");
-			string text = fullFilePath;
-			if (-1 != num)
+			int separatorIndex = fullFilePath.LastIndexOf("\\");
+			string fileName = fullFilePath;
+			if (-1 != separatorIndex)
 			{
-				text = fullFilePath.Remove(0, num + 1);
+				fileName = fullFilePath.Remove(0, separatorIndex + 1);
 			}
-			return destFolderPath + "\\" + text;
+			return destFolderPath + "\\" + fileName;
 		}
 	}
 }

@@ -33,8 +33,7 @@ namespace DBCoreWinWrapper
 		[HandleProcessCorruptedStateExceptions]
 		protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			bool flag = disposing;
-			if (flag)
+			if (disposing)
 			{
 				this.DestroyHandle();
 			}
