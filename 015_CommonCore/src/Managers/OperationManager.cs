@@ -95,12 +95,12 @@ namespace Common.Core.Managers
                 // Both stacks are filtered under the lock so no entry moves between them
                 // mid-rebuild. ConcurrentStack enumerates top first and PushRange pushes in array
                 // order, so the filtered entries are reversed to keep each stack's order.
-                var re1 = _undoStack
+                var keptUndo = _undoStack
                     .Where(x => !x.Operation.GetTarget().Equals(obj))
                     .Reverse()
                     .ToArray();
 
-                var re2 = _redoStack
+                var keptRedo = _redoStack
                     .Where(x => !x.Operation.GetTarget().Equals(obj))
                     .Reverse()
                     .ToArray();
@@ -108,14 +108,14 @@ namespace Common.Core.Managers
                 _undoStack.Clear();
                 _redoStack.Clear();
 
-                if (re1.Any())
+                if (keptUndo.Any())
                 {
-                    _undoStack.PushRange(re1);
+                    _undoStack.PushRange(keptUndo);
                 }
 
-                if (re2.Any())
+                if (keptRedo.Any())
                 {
-                    _redoStack.PushRange(re2);
+                    _redoStack.PushRange(keptRedo);
                 }
             }
         }

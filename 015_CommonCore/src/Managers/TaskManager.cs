@@ -69,34 +69,34 @@ namespace Common.Core.Managers
         
         public Task<T> ScheduleAsync<T> (Func<T> func, PriorityEnum priority = PriorityEnum.NormalPriority, SubPriorityEnum subPriority = SubPriorityEnum.LowPriority)
         {
-            var (item1, item2) = OperationFactory.CreateAwaitable(func, (int)priority);
-            EnqueueOperation(priority, subPriority, item1);
+            var (operation, task) = OperationFactory.CreateAwaitable(func, (int)priority);
+            EnqueueOperation(priority, subPriority, operation);
 
-            return item2;
+            return task;
         }
 
         public Task ScheduleAsync (Action action, PriorityEnum priority = PriorityEnum.NormalPriority, SubPriorityEnum subPriority = SubPriorityEnum.LowPriority)
         {
-            var (item1, item2) = OperationFactory.CreateAwaitable(action, (int)priority);
-            EnqueueOperation(priority, subPriority, item1);
+            var (operation, task) = OperationFactory.CreateAwaitable(action, (int)priority);
+            EnqueueOperation(priority, subPriority, operation);
 
-            return item2;
+            return task;
         }
 
         public Task<T> ScheduleAsync<T>(string id, Func<T> func, PriorityEnum priority = PriorityEnum.NormalPriority, SubPriorityEnum subPriority = SubPriorityEnum.LowPriority)
         {
-            var (item1, item2) = OperationFactory.CreateAwaitable(id, func, (int)priority);
-            EnqueueOperation(priority, subPriority, item1);
+            var (operation, task) = OperationFactory.CreateAwaitable(id, func, (int)priority);
+            EnqueueOperation(priority, subPriority, operation);
 
-            return item2;
+            return task;
         }
 
         public Task ScheduleAsync(string id, Action action, PriorityEnum priority = PriorityEnum.NormalPriority, SubPriorityEnum subPriority = SubPriorityEnum.LowPriority)
         {
-            var (item1, item2) = OperationFactory.CreateAwaitable(id, action, (int)priority);
-            EnqueueOperation(priority, subPriority, item1);
+            var (operation, task) = OperationFactory.CreateAwaitable(id, action, (int)priority);
+            EnqueueOperation(priority, subPriority, operation);
 
-            return item2;
+            return task;
         }
 
         /// <summary>

@@ -1758,7 +1758,7 @@ namespace Common.Core.Managers.Layers
         public async Task<TransformPreparedImages> PrepareTransformAsync(IImageDocument document, uint layerID)
         {
             Layer imageLayer = null;
-            var flag = false;
+            var isLayerFound = false;
             foreach (ILayer layer in document.Layers)
             {
                 if (layer.LayerType == LayerTypeEnum.Image)
@@ -1768,12 +1768,12 @@ namespace Common.Core.Managers.Layers
 
                 if (layer.ID == layerID)
                 {
-                    flag = true;
+                    isLayerFound = true;
                     break;
                 }
             }
 
-            if (!flag || imageLayer == null)
+            if (!isLayerFound || imageLayer == null)
             {
                 return null;
             }
