@@ -234,7 +234,7 @@ namespace Common.Core.Models
                     || _disposed || _stopThreadTokenSource.Token.IsCancellationRequested)
                     return;
 
-                bool anyDocument = false;
+                bool anySlotCanServe = false;
 
                 for (int i = 0; i < presetProcessingData.Count; i++)
                 {
@@ -244,7 +244,7 @@ namespace Common.Core.Models
                     // A slot whose clone is still running (no document, not busy) will free up;
                     // only a cleaned slot (no document, left busy) never will.
                     if (data.Document != null || !data.IsProcessing)
-                        anyDocument = true;
+                        anySlotCanServe = true;
                     if (!data.IsProcessing && data.Document != null)
                     {
                         if (_disposed)
@@ -261,7 +261,7 @@ namespace Common.Core.Models
                     }
                 }
 
-                if (!taskIsScheduled && !anyDocument)
+                if (!taskIsScheduled && !anySlotCanServe)
                     return;
 
                 if (!taskIsScheduled)
