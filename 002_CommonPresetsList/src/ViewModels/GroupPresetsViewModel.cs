@@ -208,12 +208,12 @@ namespace Common.PresetsList.ViewModels
 				if (this._previousSelected != null)
 				{
 					this.SelectGroupInUi(this._previousSelected.IdGroup);
-				}
 
-				// Runs the change again with the restored group, so listeners see the previous
-				// group. If the previous group were also the "get more" entry this would repeat,
-				// but _previousSelected is only stored on the other branch.
-				this.GroupChangeCommandExecute();
+					// Runs the change again with the restored group, so listeners see the previous
+					// group. With no previous group the selection stays on the "get more" entry
+					// and nothing is run again.
+					this.GroupChangeCommandExecute();
+				}
 			}
 			else
 			{

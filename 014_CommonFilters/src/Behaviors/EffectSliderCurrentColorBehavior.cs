@@ -19,7 +19,7 @@ namespace Common.Filters.Behaviors
 
         public static DependencyProperty CurrentColorProperty = DependencyProperty.Register(
             "CurrentColor", typeof(Color), typeof(EffectSliderCurrentColorBehavior),
-            new PropertyMetadata(null));
+            new PropertyMetadata(Colors.Transparent));
 
         public static DependencyProperty CurrentBrushProperty = DependencyProperty.Register(
             "CurrentBrush", typeof(Brush), typeof(EffectSliderCurrentColorBehavior),

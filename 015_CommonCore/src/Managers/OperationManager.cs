@@ -134,8 +134,9 @@ namespace Common.Core.Managers
                     {
                         sourceResult.Operation.SetState(sourceResult.State);
                         // Blocks on the async operation while holding the lock, so undo and redo
-                        // never overlap.
-                        IRevertibleOperationResult targetResult = sourceResult.Operation.ExecuteAsync().Result;
+                        // never overlap. GetResult throws a cancellation unwrapped, for the catch
+                        // below.
+                        IRevertibleOperationResult targetResult = sourceResult.Operation.ExecuteAsync().GetAwaiter().GetResult();
                         target.Push(targetResult);
                         isOk = true;
                     }

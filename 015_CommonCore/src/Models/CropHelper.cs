@@ -172,8 +172,8 @@ namespace Common.Core.Models
         }
 
         /// <summary>
-        /// Scales the crop size and location by the ratio of new to old canvas per axis; angle and
-        /// center are copied unchanged. An empty old or new size returns null, which also avoids
+        /// Scales the crop size, location and center by the ratio of new to old canvas per axis; the
+        /// angle is copied unchanged. An empty old or new size returns null, which also avoids
         /// dividing by zero.
         /// </summary>
         public static ICropAdjustment ChangeCropCanvasSize(ICropAdjustment cropAdjustment, Size oldSize, Size newSize)
@@ -187,13 +187,14 @@ namespace Common.Core.Models
             // becomes Round(150.5), which is 150 under banker's rounding.
             Size cropSize = new Size((int)System.Math.Round(cropAdjustment.CropSize.Width * multiWidth), (int)System.Math.Round(cropAdjustment.CropSize.Height * multiHeight));
             Point cropLocation = new Point((int)System.Math.Round(cropAdjustment.CropLocation.X * multiWidth), (int)System.Math.Round(cropAdjustment.CropLocation.Y * multiHeight));
+            Point cropCenter = new Point((int)System.Math.Round(cropAdjustment.CropCenter.X * multiWidth), (int)System.Math.Round(cropAdjustment.CropCenter.Y * multiHeight));
 
             return new CropAdjustment()
             {
                 CropAngle = cropAdjustment.CropAngle,
                 CropLocation = cropLocation,
                 CropSize = cropSize,
-                CropCenter = cropAdjustment.CropCenter
+                CropCenter = cropCenter
             };
         }
 

@@ -313,21 +313,26 @@ namespace Common.Core.Services
             var fullFileName = document.CacheManager.AddMiplImageToCache(image);
 
             // BeginUpdate and EndUpdate bracket the remove-and-add so they act as one update. An
-            // exception between them skips EndUpdate.
+            // exception between them still closes the update.
             _layersManager.BeginUpdate();
-            // RemoveLayers returns the ID the merged layer is inserted after. onlyVisible
-            // restricts which layers are removed.
-            var currentLayerID = _layersManager.RemoveLayers(document, onlyVisible);
+            try
+            {
+                // RemoveLayers returns the ID the merged layer is inserted after. onlyVisible
+                // restricts which layers are removed.
+                var currentLayerID = _layersManager.RemoveLayers(document, onlyVisible);
 
-            _layersManager.AddImageLayerAfterLayer(document, 
-                                                   new AddImageLayerParameters(image,
-                                                                               GetMergedLayerName(document),
-                                                                               fullFileName,
-                                                                               currentLayerID,
-                                                                               ImageMappingModes.Fill,
-                                                                               true), cancellationToken);
-
-            _layersManager.EndUpdate(document);
+                _layersManager.AddImageLayerAfterLayer(document, 
+                                                       new AddImageLayerParameters(image,
+                                                                                   GetMergedLayerName(document),
+                                                                                   fullFileName,
+                                                                                   currentLayerID,
+                                                                                   ImageMappingModes.Fill,
+                                                                                   true), cancellationToken);
+            }
+            finally
+            {
+                _layersManager.EndUpdate(document);
+            }
 
             var name = string.Format(TranslatorExtension.Translate("{0}: Added Merged Layer "), document.CurrentLayer.Name);
             _historyService.AddStep(name, cancellationToken, isActive: true);

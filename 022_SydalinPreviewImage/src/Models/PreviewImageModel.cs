@@ -128,13 +128,20 @@ namespace Sydalin.PreviewImage.Models
       }
 
       // ColorContexts is read only on the thread that owns the frame. A profile that differs from
-      // the monitor's is converted through the task manager and returns via OnUpdateColorContext.
+      // the monitor's is converted through the task manager and returns via OnUpdateColorContext,
+      // unless another preview has replaced this one meanwhile.
       if (preview.CheckAccess())
       {
         if (preview.ColorContexts?.FirstOrDefault() != MonitorInfo.ColorContext)
         {
           var previewManager = _previewManager;
-          _taskManager.Schedule(() => previewManager.UpdateColorContext(preview, OnUpdateColorContext), PriorityEnum.HighestPriority, SubPriorityEnum.LowPriority);
+          _taskManager.Schedule(() => previewManager.UpdateColorContext(preview, converted =>
+          {
+            if (_currentArgs == args)
+            {
+              OnUpdateColorContext(converted);
+            }
+          }), PriorityEnum.HighestPriority, SubPriorityEnum.LowPriority);
         }
       }
 

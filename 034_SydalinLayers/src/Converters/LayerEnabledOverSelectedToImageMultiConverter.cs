@@ -35,7 +35,6 @@ namespace Sydalin.Layers.Converters
                                 new Uri(@"pack://application:,,,/Sydalin.Layers;component/Resources/layer_on@2x.png", UriKind.Absolute);
                         break;
                     }
-                // The selected-enabled state shows the same off icon as a disabled layer.
                 case LayerEnabledEnum.DisableInHierarchy:
                 case LayerEnabledEnum.DisableByUser:
                     url = new Uri(@"pack://application:,,,/Sydalin.Layers;component/Resources/layer_off@2x.png", UriKind.Absolute);

@@ -331,8 +331,8 @@ namespace Sydalin.Layers.Models
         }
 
         /// <summary>
-        /// The progress overlay is hidden on the normal path and after cancellation; the early
-        /// return for a missing document leaves it shown, since it is left before the hide call.
+        /// The progress overlay is hidden on every way out, the early return for a missing
+        /// document included.
         /// </summary>
         public async Task AddLuminosityMaskToLayerAsync(uint layerId)
         {
@@ -345,7 +345,10 @@ namespace Sydalin.Layers.Models
                 await _layersService.SetLuminosityMaskAsync(_document, layerId, _document.CancellationToken).ConfigureAwait(true);
             }
             catch (OperationCanceledException) { }
-            RaiseHideProgress();
+            finally
+            {
+                RaiseHideProgress();
+            }
         }
 
         /// <summary>
@@ -363,7 +366,10 @@ namespace Sydalin.Layers.Models
                 await _layersService.MergeLayersAsync(_document, onlyVisible: false, _document.CancellationToken).ConfigureAwait(true);
             }
             catch (OperationCanceledException) { }
-            RaiseHideProgress();
+            finally
+            {
+                RaiseHideProgress();
+            }
         }
 
         public async void MergeVisibleLayers()
@@ -377,7 +383,10 @@ namespace Sydalin.Layers.Models
                 await _layersService.MergeLayersAsync(_document, onlyVisible: true, _document.CancellationToken).ConfigureAwait(true);
             }
             catch (OperationCanceledException) { }
-            RaiseHideProgress();
+            finally
+            {
+                RaiseHideProgress();
+            }
         }
 
         /// <summary>

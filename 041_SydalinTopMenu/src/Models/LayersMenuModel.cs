@@ -83,22 +83,23 @@ namespace Sydalin.TopMenu.Models
                 if (_layersService != null)
                 {
                     // Copied into locals so the task captures these references rather than the
-                    // fields.
+                    // fields, and a new document arriving meanwhile does not change which
+                    // document is used.
                     var loader = _textureLoader;
                     var imageReader = _imageReader;
+                    var document = _document;
+                    var layersService = _layersService;
                     Task.Run(() =>
                     {
-                        // Reads _document inside the task, so a new document arriving meanwhile
-                        // changes which document is used.
                         IMiplImage texture = loader.LoadImage(imageReader, pathToFile,
-                            generateMipmaps: true, opaque: false, _document.CancellationToken);
+                            generateMipmaps: true, opaque: false, document.CancellationToken);
 
                         // A failed load adds no layer.
                         if (texture == null)
                             return;
 
-                        _layersService.AddImageLayerAfterCurrent(_document, texture, Path.GetFileName(pathToFile),
-                            pathToFile, _document.CancellationToken);
+                        layersService.AddImageLayerAfterCurrent(document, texture, Path.GetFileName(pathToFile),
+                            pathToFile, document.CancellationToken);
                     });
                 }
             }

@@ -77,10 +77,10 @@ namespace Sydalin4.Filters.ViewModels
 		private void LoadOriginalSkyCommandExecute(ICommonMenuItem item)
 		{
 			// An empty value stands for the original sky. Its menu name is stored as the info, so
-			// the header and check mark follow it.
-			_model.UpdateValue(String.Empty);
-			// The info is set after the value, which is the reverse of SetTexture.
+			// the header and check mark follow it. As in SetTexture, the info is set before the
+			// value, so the ValueChanged header refresh already sees it.
 			_model.SetOptionalDataInfo(item.Name);
+			_model.UpdateValue(String.Empty);
 		}
 
 		internal void Reset()

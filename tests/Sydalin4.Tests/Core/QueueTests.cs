@@ -85,6 +85,12 @@ namespace Sydalin4.Tests.Core
             manager.Redo();
             Assert.Equal(3, a.Value);
             Assert.False(manager.CanRedo());
+
+            // A cancelled undo leaves the step where it was.
+            a.IsCancelling = true;
+            manager.Undo();
+            Assert.Equal(3, a.Value);
+            Assert.False(manager.CanRedo());
         }
 
         [Fact]
@@ -129,6 +135,8 @@ namespace Sydalin4.Tests.Core
         private class Box : IStatefullObject
         {
             public int Value { get; set; }
+
+            public bool IsCancelling { get; set; }
         }
 
         private class Memento : IMemento
@@ -157,6 +165,11 @@ namespace Sydalin4.Tests.Core
 
             public Task<IRevertibleOperationResult> ExecuteAsync()
             {
+                if (_box.IsCancelling)
+                {
+                    return Task.FromCanceled<IRevertibleOperationResult>(new CancellationToken(true));
+                }
+
                 var previous = _box.Value;
                 _box.Value = _value;
                 return Task.FromResult<IRevertibleOperationResult>(new RevertibleOperationResult(this, new Memento(previous)));

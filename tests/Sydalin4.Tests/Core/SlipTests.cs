@@ -7,6 +7,7 @@ using Common.Core.DataModels;
 using Common.Core.DataModels.History;
 using Common.Core.Helpers;
 using Common.Core.Interfaces;
+using Common.Core.Models;
 using Common.Core.Models.Document;
 using Unity;
 using Xunit;
@@ -62,6 +63,16 @@ namespace Sydalin4.Tests.Core
             DocumentStatesValidator.ValidateStates(core.Document.CacheManager, state);
 
             Assert.Contains("grain.png", File.ReadAllText(state));
+        }
+
+        [Fact]
+        public void ACropRescaledToAnotherCanvasKeepsItsCenterInTheCrop()
+        {
+            var crop = new CropAdjustment { CropSize = new Size(40, 30), CropLocation = new Point(10, 10), CropCenter = new Point(30, 25) };
+
+            var rescaled = CropHelper.ChangeCropCanvasSize(crop, new Size(100, 50), new Size(200, 100));
+
+            Assert.Equal(new Point(60, 50), rescaled.CropCenter);
         }
     }
 }

@@ -155,6 +155,24 @@ namespace Sydalin4.Tests.Filters
             Assert.Equal("Luminance", Assert.IsType<TabViewModel>(tabs.SelectedTab).Caption);
         }
 
+        /// <summary>
+        /// The sky replacement's picker, its original sky picked: the title names it and its menu
+        /// entry is ticked.
+        /// </summary>
+        [Fact]
+        public void TheOriginalSkyPickedIsNamedAndTicked()
+        {
+            var core = new CoreDocument();
+            FilterCatalog.AddFiltersService(core);
+            var sky = CreateModel(core, FilterType.SkyReplacementAdjustmentLayer).GetFilterItems().OfType<SkyTexturesViewModel>().Single();
+            var original = sky.MenuItems.Single(x => x.Command == sky.LoadOriginalSkyCommand);
+
+            sky.LoadOriginalSkyCommand.Execute(original);
+
+            Assert.Equal(original.Name, sky.Title);
+            Assert.True(original.IsChecked);
+        }
+
         private static FilterModel CreateModel(CoreDocument core, FilterType filterType)
         {
             var dispatcher = core.Container.Resolve<IDispatcher>();

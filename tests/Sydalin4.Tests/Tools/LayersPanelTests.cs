@@ -3,6 +3,7 @@ using System.Threading;
 using Common.Core.Events.DocumentEvents;
 using Common.Core.Interfaces;
 using Common.LoadImage.Models;
+using Common.Infrastructure.Events;
 using Common.Infrastructure.Logics;
 using Common.Infrastructure.Mediators;
 using Sydalin.DAM.Core.Mediators;
@@ -44,6 +45,13 @@ namespace Sydalin4.Tests.Tools
             model.SetOpacity(added.ID, 0.4);
             Assert.Equal(0.4, added.Opacity, 3);
             Assert.Equal((added.ID, 0.4), (fadedLayer, fadedTo));
+
+            // With no document a merge does nothing, and hides the progress it showed.
+            var hidden = false;
+            EventContainer.EventInstance.EventAggregator.GetEvent<UIEvents.HideProgress>().Subscribe(() => hidden = true, keepSubscriberReferenceAlive: true);
+            model.SetDocument(null);
+            model.MergeAllLayers();
+            Assert.True(hidden);
         }
     }
 }

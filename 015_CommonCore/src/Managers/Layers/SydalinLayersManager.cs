@@ -199,14 +199,16 @@ namespace Common.Core.Managers.Layers
             // cancellation end up in the unobserved task.
             Task.Factory.StartNew(() =>
             {
+                var isBatchOpen = false;
                 try
                 {
                     document.CancellationToken.ThrowIfCancellationRequested();
 
                     ImageLoadState imageLoadState = (ImageLoadState)document.Original.GetLoadState();
-                    // BeginUpdate is not matched by EndUpdate when cancellation is thrown between
-                    // here and the render wait.
+                    // A cancellation between here and the render wait closes the batch in the
+                    // catch below.
                     BeginUpdate();
+                    isBatchOpen = true;
                     document.CancellationToken.ThrowIfCancellationRequested();
 
                     // Filters are reset only when the stored load state is not a valid initial
@@ -233,10 +235,10 @@ namespace Common.Core.Managers.Layers
 
                     document.CancellationToken.ThrowIfCancellationRequested();
                     document.CancellationToken.ThrowIfCancellationRequested();
-                    // .Result blocks this pool thread until the render is done; a cancellation
-                    // inside it comes wrapped in an AggregateException, which the catch below does
-                    // not handle.
-                    var updateResult = EndUpdateWaitRenderAsync(document, token).Result;
+                    // Blocks this pool thread until the render is done; a cancellation inside it
+                    // comes out unwrapped, so the catch below handles it.
+                    isBatchOpen = false;
+                    var updateResult = EndUpdateWaitRenderAsync(document, token).GetAwaiter().GetResult();
 
                     document.CancellationToken.ThrowIfCancellationRequested();
                     // The new load state is stored only after the render finishes, so a cancelled
@@ -245,7 +247,10 @@ namespace Common.Core.Managers.Layers
                 }
                 catch (OperationCanceledException)
                 {
-                    //ignored
+                    if (isBatchOpen)
+                    {
+                        EndUpdate(document);
+                    }
                 }
             }, token);
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Common.Core.DataModels.History;
@@ -201,14 +202,14 @@ namespace Common.Core.Models.Document
 			var loadingHistoryStep = (int) PListParseHelper.GetValueLongNode(historyNode, "currentLevelOfHistory");
 			var historyArray = PListParseHelper.GetArrayNode(historyNode, "historyDicts");
 			var historySteps = GetHistorySteps(document, historyArray);
-			// An out-of-range saved level falls back to step 0. With no steps at all, step 0 does
-			// not exist and the indexing below throws.
+			// An out-of-range saved level falls back to step 0. With no steps at all there is no
+			// step file, so the default step below is applied.
 			if (loadingHistoryStep < 0 || loadingHistoryStep >= historySteps.Count)
 			{
 				loadingHistoryStep = 0;
 			}
 
-			string path = document.CacheManager.GetNameHistoryStepFile(historySteps[loadingHistoryStep].Guid);
+			string path = historySteps.Count > 0 ? document.CacheManager.GetNameHistoryStepFile(historySteps[loadingHistoryStep].Guid) : string.Empty;
 			var deserializeHistoryStep = new DeserializeHistoryStep(uiController, layersManager);
 
 			IDeserializeHistoryStepResult historyResult;
@@ -228,7 +229,7 @@ namespace Common.Core.Models.Document
 
 			document.HistoryService.CreateHistory(historySteps, loadingHistoryStep);
 
-			Log.Warning("LoadHistory loadingHistoryStep = " + loadingHistoryStep + " file name =" + historySteps[loadingHistoryStep].Guid);
+			Log.Warning("LoadHistory loadingHistoryStep = " + loadingHistoryStep + " file name =" + historySteps.ElementAtOrDefault(loadingHistoryStep)?.Guid);
 
 			return resultFactory.CreateResult(historyResult.ErrorCode == DocumentErrorsEnum.OK, historyResult.ErrorCode, historyResult.ErrorInfo,
 				document);
@@ -243,7 +244,7 @@ namespace Common.Core.Models.Document
 			where T : IImageDocument
 		{
 			var historySteps = new List<HistoryStepInfo>();
-			if (historyArray == null)
+			if (historyArray == null || historyArray.Count == 0)
 			{
 				return historySteps;
 			}

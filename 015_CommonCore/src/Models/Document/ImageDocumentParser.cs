@@ -123,7 +123,7 @@ namespace Common.Core.Models.Document
         {
             var historySteps = new List<HistoryStepInfo>();
 
-            if (historyArray == null)
+            if (historyArray == null || historyArray.Count == 0)
             {
                 return historySteps;
             }

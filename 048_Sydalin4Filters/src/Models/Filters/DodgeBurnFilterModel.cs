@@ -38,7 +38,7 @@ namespace Sydalin4.Filters.Models.Filters
             // The brush mask sits two levels down: the PaintDodgeBurn sub-filter, then its
             // DrawMask sub-filter. Returns null if either level is missing.
             return GetDTO().SubFilters?.FirstOrDefault(x => x.FilterType == FilterType.DodgeBurnOverlayLayer)
-                   ?.SubFilters.FirstOrDefault(x => x.FilterType == FilterType.DodgeBurnBlackLayer);
+                   ?.SubFilters?.FirstOrDefault(x => x.FilterType == FilterType.DodgeBurnBlackLayer);
         }
 
         public override List<ObservableItem> GetFilterItems()
