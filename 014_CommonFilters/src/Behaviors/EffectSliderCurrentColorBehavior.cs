@@ -123,10 +123,11 @@ namespace Common.Filters.Behaviors
             var maxGradientStop = gsc.First(w => w.Offset == gsc.Max(m => m.Offset));
             foreach (var gradientStop in gsc)
             {
-                // Uses strict comparisons, so a stop sitting exactly at the progress is never
-                // picked as a bound.
-                if (gradientStop.Offset < progress
-                    && gradientStop.Offset > minGradientStop.Offset)
+                // A stop sitting exactly at the progress is the lower bound, so its own colour is
+                // taken; the outermost upper stop stays the upper bound.
+                if (gradientStop.Offset <= progress
+                    && gradientStop.Offset > minGradientStop.Offset
+                    && gradientStop.Offset < maxGradientStop.Offset)
                 {
                     minGradientStop = gradientStop;
                 }

@@ -805,7 +805,7 @@ namespace Common.Core.Services
             {
                 DictionaryNode rootNode;
 
-                using (var stream = File.Open(preset.PresetFilePath, FileMode.Open))
+                using (var stream = File.OpenRead(preset.PresetFilePath))
                 {
                     rootNode = PList.Load(stream) as DictionaryNode;
 

@@ -113,14 +113,14 @@ namespace Sydalin4.Tests.Core
             };
         }
 
-        public PreviewImageDocument Open(string path, bool isNewDocument = true)
+        public PreviewImageDocument Open(string path, bool isNewDocument = true, CancellationToken documentToken = default)
         {
             var image = Container.Resolve<IImageLoader>().LoadImage(path, Size.Empty, CancellationToken.None, false);
             var imageStorage = new ImageStorage { ImageState = new ImageState(), ImageInfo = new ImageInfo { FileInfo = new FileInfo(path), ImageSize = image.GetSize() } };
             imageStorage.ImageState.SetImageLoadState(new ImageLoadState());
             imageStorage.UpdateImageSize();
             var cacheManager = new CacheManager(Container.Resolve<IPathsProvider>(), new FiltersPreviewCollection());
-            var document = new PreviewImageDocument(image, new DocumentProcessingManager(), cacheManager, imageStorage, CancellationToken.None);
+            var document = new PreviewImageDocument(image, new DocumentProcessingManager(), cacheManager, imageStorage, documentToken);
             var uiController = Container.Resolve<IUIController>();
             var analytics = Container.Resolve<IAnalyticsHelper>();
             var settings = AppStorages.AppSettings.ProcessingSettings;

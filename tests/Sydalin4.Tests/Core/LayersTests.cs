@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading;
 using Xunit;
@@ -26,7 +27,7 @@ namespace Sydalin4.Tests.Core
         }
 
         [Fact]
-        public void ForcedRenderAfterABatchSendsTheBatchOnce()
+        public void ALoadsBatchIsSentOnceAfterAForcedRenderOrACancelledLoad()
         {
             // As a document load does: the image's batch is sent, then the state is forced to render.
             var core = new CoreDocument();
@@ -36,6 +37,13 @@ namespace Sydalin4.Tests.Core
             core.LayersManager.ForceRenderCurrentStateWaitRenderAsync(core.Document, CancellationToken.None).Wait();
 
             Assert.Equal(sent, processing.BatchedOperationsCount);
+
+            // A load cancelled by opening another image leaves none of its operations to the next.
+            var cancelled = new CancellationTokenSource();
+            cancelled.Cancel();
+            Assert.Throws<AggregateException>(() => core.Open(core.ImagePath, documentToken: cancelled.Token));
+            var next = core.Open(core.ImagePath);
+            Assert.Equal(sent, ((DocumentProcessingManager)next.ProcessingManager).BatchedOperationsCount);
         }
     }
 }

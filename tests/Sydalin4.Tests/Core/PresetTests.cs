@@ -34,6 +34,15 @@ namespace Sydalin4.Tests.Core
             Assert.Equal(saved.Uuid, read.Uuid);
             Assert.Equal(FilterType.BrightnessContrast, read.Filters.Single().FilterType);
             Assert.Equal(saved.Filters.Single().BlendMode.ToString(), read.Filters.Single().BlendMode.ToString());
+
+            // A look that is open for reading elsewhere is copied, as only reading it is needed.
+            var copy = Path.Combine(core.Folder, "copy.lmp");
+            using (File.Open(saved.PresetFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                storage.CopyPreset(saved, copy);
+            }
+            Assert.True(File.Exists(copy));
+            Assert.NotEqual(saved.Uuid, storage.GetPresetFromFile(copy, saved.Name, 2).Uuid);
         }
 
         [Fact]

@@ -41,13 +41,22 @@ namespace Common.Core.Managers.Layers
         public override async Task<ILayer> LoadImageWaitRenderAsync(IImageDocument document, string cacheNameImageFile, string layerName,
             MiplImageData middleImage, bool isNewDocument, CancellationToken cancellationToken)
         {
-            // BeginUpdate opens a batch that EndUpdateWaitRenderAsync closes; if LoadImage throws,
-            // the batch is left open, because no finally closes it.
+            // BeginUpdate opens a batch that EndUpdateWaitRenderAsync closes; if LoadImage throws
+            // or the document is cancelled first, the catch closes it.
             BeginUpdate();
-            ILayer layer = LoadImage(document, cacheNameImageFile, layerName, middleImage, cancellationToken);
-            // Only the document's token is checked here; the cancellationToken argument is passed
-            // on to the render wait but never checked directly.
-            document.CancellationToken.ThrowIfCancellationRequested();
+            ILayer layer;
+            try
+            {
+                layer = LoadImage(document, cacheNameImageFile, layerName, middleImage, cancellationToken);
+                // Only the document's token is checked here; the cancellationToken argument is
+                // passed on to the render wait but never checked directly.
+                document.CancellationToken.ThrowIfCancellationRequested();
+            }
+            catch
+            {
+                EndUpdate(document);
+                throw;
+            }
             await EndUpdateWaitRenderAsync(document, cancellationToken);
             document.CancellationToken.ThrowIfCancellationRequested();
             return layer;
